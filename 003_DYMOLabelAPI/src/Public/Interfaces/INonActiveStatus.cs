@@ -1,0 +1,12 @@
+using DYMO.CrossPlatform.Common.Native;
+
+namespace DYMO.LabelAPI.Public.Interfaces
+{
+    /// <summary>
+    /// Turns on status reporting for printers that are not active.
+    /// </summary>
+    public interface INonActiveStatus
+    {
+        bool NonActiveStatusEnabled { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DYMO.LabelAPI.Public.Interfaces
+{
+    /// <summary>
+    /// ConfigurationComplete reports when Configure has finished.
+    /// </summary>
+    public interface IWiFiConfigure
+    {
+        void Configure(WiFiConfigParameters parameters);
+        bool ConfigurationComplete { get; }
+    }
+}

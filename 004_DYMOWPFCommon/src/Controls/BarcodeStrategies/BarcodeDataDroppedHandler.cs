@@ -1,0 +1,11 @@
+using DYMO.WPFCommon.DataSourceClasses;
+
+namespace DYMO.WPFCommon.Controls.BarcodeStrategies
+{
+	#region BarcodeDataDroppedHandler
+	/// <summary>
+	/// BarcodeDataDroppedHandler
+	/// </summary>
+	public delegate void BarcodeDataDroppedHandler(StaticElement element);
+	#endregion BarcodeDataDroppedHandler
+}

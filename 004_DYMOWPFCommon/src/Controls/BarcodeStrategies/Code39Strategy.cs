@@ -1,0 +1,50 @@
+using DYMO.Common;
+using DYMO.WPFCommon.Resources;
+using System;
+
+namespace DYMO.WPFCommon.Controls.BarcodeStrategies
+{
+    #region Code39Strategy namespace
+    /// <summary>
+    /// A barcode strategy for the Code39 barcode type.
+    /// It is a linear barcode strategy since its barcode type is linear.
+    /// Its character length is not fixed.
+    /// Its values are not numeric-only, but have limited character set.
+    /// </summary>
+    public class Code39Strategy : LinearBarcodeStrategy
+    {
+        #region Code39Strategy constructor
+
+        /// <summary>
+        /// This is the default constructor that initializes the Code39Strategy.
+        /// Code39 barcode type is <see cref="BarcodeType.Code39"/> which is passed to the base constructor.
+        /// </summary>
+        public Code39Strategy()
+            : base(BarcodeType.Code39)
+        {
+        }
+
+        #endregion
+
+        #region Code39Strategy methods
+
+        /// <summary>
+        /// Looks deeper into why the barcode validation has failed and returns a more specific error message
+        /// for the Code39 type.
+        /// </summary>
+        /// <returns>a string that describes the validation error that this current barcode has.</returns>
+        public override string GetErrorMessage()
+        {
+            // Over 40 characters gives the length message, and any other failure is treated as a
+            // character outside the allowed set.
+            if (!String.IsNullOrEmpty(Data) && Data.Length > 40)
+            {
+                return String.Format(LocalizationResources.Barcode.Invalid_MaxNumber, "Code39", 40);
+            }
+            return String.Format(LocalizationResources.Barcode.Invalid_LimitedSet, "Code39");
+        }
+
+        #endregion
+    }
+    #endregion
+}

@@ -1,0 +1,64 @@
+using DYMO.Common;
+using DYMO.WPFCommon.Resources;
+using System;
+
+namespace DYMO.WPFCommon.Controls.BarcodeStrategies
+{
+    #region EAN8Strategy namespace
+
+    /// <summary>
+    /// A barcode strategy for the EAN8 barcode type.
+    /// It is a linear barcode strategy since its barcode type is linear.
+    /// It is a char count strategy since its character length is fixed.
+    /// Its values are numeric-only and takes extra validation to accept.
+    /// </summary>
+    public class EAN8Strategy : LinearBarcodeWithCheckDigitStrategy
+    {
+        #region EAN8Strategy constructor
+
+        /// <summary>
+        /// This is the default constructor that initializes the EAN8Strategy.
+        /// EAN8 barcode type is <see cref="BarcodeType.EAN8"/> which is passed to the base constructor.
+        /// </summary>
+        public EAN8Strategy()
+            : base(BarcodeType.EAN8)
+        {
+        }
+
+        #endregion
+
+        #region EAN8Strategy properties
+
+        /// <summary>
+        /// Returns the hard count required by EAN8 barcodes. 
+        /// </summary>
+        public override int CharCount
+        {
+            // This length excludes the check digit, which is computed and shown separately.
+            get { return 7; }
+        }
+
+        #endregion
+
+        #region EAN8Strategy methods
+
+        /// <summary>
+        /// Returns a more specific error message for the barcode data error. 
+        /// EAN8 can have too many or too few char errors, or be not numeric only errors.
+        /// </summary>
+        /// <returns>an error string reflecting the type of error for the EAN8 barcode type.</returns>
+        public override string GetErrorMessage()
+        {
+            // Data is assumed non-null here, because the base indexer handles empty data before
+            // calling this. Too long gives the length message, and any other failure is treated as
+            // non-numeric.
+            if (Data.Length > CharCount)
+            {
+                return String.Format(LocalizationResources.Barcode.Invalid_MaxNumberDigits, "EAN8", CharCount);
+            }
+            return String.Format(LocalizationResources.Barcode.Invalid_NumbersOnly, "EAN8");
+        }
+        #endregion
+    }
+    #endregion
+}

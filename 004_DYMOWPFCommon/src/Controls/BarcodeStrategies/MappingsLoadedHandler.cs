@@ -1,0 +1,9 @@
+namespace DYMO.WPFCommon.Controls.BarcodeStrategies
+{
+	#region MappingsLoadedHandler
+	/// <summary>
+	/// MappingsLoadedHandler
+	/// </summary>
+	public delegate void MappingsLoadedHandler(MapEditBox box);
+	#endregion MappingsLoadedHandler
+}

@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DYMO.WPFCommon.Controls.FilterControl
+{
+    public class FilterTemplateSelector : DataTemplateSelector
+    {
+        public DataTemplate DetailsTemplate { get; set; }
+        public DataTemplate PreviewTemplate { get; set; }
+
+        /// <summary>
+        /// Any mode other than Normal uses PreviewTemplate. A null item, or one that is not
+        /// IFilterData, falls back to DetailsTemplate.
+        /// </summary>
+        public override DataTemplate  SelectTemplate(object item, DependencyObject container)
+        {
+            IFilterData data = item as IFilterData;
+            if (data != null)
+            {
+                if (data.Mode != EListMode.Normal)
+                {
+                    return PreviewTemplate;
+                }
+                else
+                {
+                    return DetailsTemplate;
+                }
+            }
+            else return DetailsTemplate;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+
+using DrawingMode = DYMO.WPFCommon.Controls.EditFrame.DrawingMode;
+
+namespace DYMO.WPFCommon.Controls
+{
+	#region ObjectManipulateHandle
+	/// <summary>
+	/// ObjectManipulateEventHandler
+	/// </summary>
+	public delegate void ObjectManipulateEventHandler(object sender, ObjectManipulateEventArgs e);
+	#endregion ObjectManipulateHandle
+}

@@ -1,0 +1,9 @@
+namespace DYMO.WPFCommon.DataSerialization
+{
+	#region ESegmentType
+	/// <summary>
+	/// ESegmentType
+	/// </summary>
+	public enum ESegmentType { Variable, Fixed }
+	#endregion ESegmentType
+}

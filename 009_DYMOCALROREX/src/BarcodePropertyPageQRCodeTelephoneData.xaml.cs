@@ -1,0 +1,246 @@
+using System;
+using System.Windows;
+using System.Text.RegularExpressions;
+
+namespace DYMO.CALROREX
+{
+    /// <summary>
+    /// Summary description for BarcodePropertyPageQRCodeTelephoneData.
+    /// </summary>
+
+#region Promoted Controls
+
+#region BarcodePropertyPageQRCodeTelephoneData
+    /// <summary>
+    /// This is the panel in the barcode edit dialog that allows editing concerning QR Telephone data.
+    /// </summary>
+    public partial class BarcodePropertyPageQRCodeTelephoneData : System.Windows.Controls.UserControl, IBarcodePropertyPageData
+    {
+        /// <summary>
+        /// Telephone number
+        /// </summary>
+        public string TelephoneData { get; set; }
+
+        /// <summary>
+        /// Parent object
+        /// </summary>
+        IObjectPropertyEditDlg _parent = null;
+
+        /// <summary>
+        /// Created only in InitializeBarcodePropertyPageData; validation and OK button updates
+        /// before that would hit a null reference.
+        /// </summary>
+        BarcodeValidationErrorInfo _errorInfo;
+
+        private const char QrCodeKeySeperator = ':';
+
+        /// <summary>
+        /// Gets the help topic ID for this page of the object edit dlg.
+        /// </summary>
+        public int HelpTopicId { get { return 1052; } }
+
+        /// <summary>
+        /// Prefixed QR content built from TelephoneData; empty while no number is entered.
+        /// </summary>
+        public string Data { get; set; }
+
+        /// <summary>
+        /// Gets or sets the selected barcode type.
+        /// </summary>
+        /// <value>The type of the selected barcode.</value>
+        public DYMO.Common.BarcodeType SelectedBarcodeType { get; set; }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        public BarcodePropertyPageQRCodeTelephoneData()
+        {
+            InitializeComponent();
+            // The empty default lets ValidateBarcodeData report no-text when the label holds no
+            // telephone data.
+            SetDefaultValuesOfFeildsToEmptyString();
+        }
+
+        /// <summary>
+        /// Updates the Properties with the UI data.
+        /// </summary>
+        /// <param name="barcodeObject">parameter is of type BarcodeObject</param>
+        /// <returns>bool true if successful</returns>
+        public bool UpdateProperties(CALROREX.Runtime.BarcodeObject barcodeObject)
+        {
+            try
+            {
+                // Validates again on commit so that invalid content is never written to the
+                // barcode object; a throw from validation also counts as failure.
+                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR) != DYMO.Common.BarcodeError.None)
+                {
+                    return false;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            barcodeObject.BarcodeText = this.Data;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Fills the UI fields with data from the template.
+        /// </summary>
+        /// <param name="propDlg">parameter is of type IObjectPropertyEditDlg</param>
+        /// <param name="labelTemplate">parameter is of type Label</param>
+        /// <param name="labelObject">parameter is of type labelObject</param>
+        /// <returns>System.Windows.UIElement</returns>
+        public System.Windows.UIElement InitializeBarcodePropertyPageData(IObjectPropertyEditDlg propDlg,
+                                                                          CALROREX.Runtime.Label labelTemplate,
+                                                                          CALROREX.Runtime.LabelObject labelObject)
+        {
+            _parent = propDlg;
+
+            CALROREX.Runtime.BarcodeObject barcodeObject = labelObject as CALROREX.Runtime.BarcodeObject;
+            if (barcodeObject == null)
+            {
+                return null;
+            }
+
+            UpdateUIData(barcodeObject.BarcodeText);
+            // The number is loaded before the error info is created, and ValidateBarcodeData then
+            // needs both to exist.
+            _errorInfo = new BarcodeValidationErrorInfo(barcodeObject);
+            ErrorIcon.DataContext = _errorInfo;
+            ErrorLabel.DataContext = _errorInfo;
+            ErrorHelpLink.DataContext = _errorInfo;
+            ValidateBarcodeData();
+
+            return this.textBoxTelephone;
+        }
+
+
+        /// <summary>
+        /// Validate barcode data in telephone format
+        /// </summary>
+        public void ValidateBarcodeData()
+        {
+            Data = string.Empty;
+            // An empty number is rejected before a prefix is added, because the prefix alone would
+            // otherwise make Data non-empty.
+            if (string.IsNullOrEmpty(TelephoneData))
+            {
+                RaiseBarcodeNoTextError();
+            }
+            else
+            {
+                CreateData();
+                // The returned error is not read; the OK button uses _errorInfo.Error, which the
+                // validation is relied on to update.
+                _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR);
+
+                ChangeEnableStateOfOkButton();
+            }
+        }
+
+        /// <summary>
+        /// Sets Telephone number data from barcode data
+        /// </summary>
+        /// <param name="data">barcode data String</param>
+        private void UpdateUIData(string data)
+        {
+            if (!QrBarcodeDataType.IsTelephoneText(data))
+                return;
+
+            // Strips the telephone prefix in any letter case, which leaves only the number in the
+            // text box.
+            TelephoneData = Regex.Replace(data, QrBarcodeDataType.TelephoneNumberPrefix, string.Empty, RegexOptions.IgnoreCase);
+        }
+
+       /// <summary>
+        /// Changes the enabled state of OK button based on the errors.
+        /// </summary>
+        private void ChangeEnableStateOfOkButton()
+        {
+            System.Windows.Controls.Button btnOK = null;
+            if (_parent != null)
+                btnOK = _parent.GetOKButton();
+
+            if (btnOK != null)
+                btnOK.IsEnabled = (_errorInfo.Error == DYMO.Common.BarcodeError.None);
+        }
+
+        /// <summary>
+        /// Validates the barcode data every time the text changes.
+        /// </summary>
+        /// <param name="sender">parameter is of type object</param>
+        /// <param name="e">parameter is of type TextChangedEventArgs</param>
+        private void DataTextBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+            System.Windows.Controls.TextBox textBox = sender as System.Windows.Controls.TextBox;
+            if (textBox == null)
+                return;
+
+            ValidateBarcodeData();
+        }
+
+
+        /// <summary>
+        /// Error help link click event.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The <see cref="System.Windows.RoutedEventArgs" /> instance containing the event data.</param>
+        private void ErrorHelpLink_Click(object sender, RoutedEventArgs e)
+        {
+            // Null until InitializeBarcodePropertyPageData has run.
+            if (_errorInfo == null)  // no errors to report
+                return;
+
+            int nErrorHelpID = BarcodeErrorConverter.BarcodeErrorToHelpID(_errorInfo.Error);
+
+            if (nErrorHelpID != -1)
+                CalrorexHelp.Show(nErrorHelpID);  // show error help for the current error
+        }
+
+        /// <summary>
+        /// Sets the default values of fields with empty string.
+        /// </summary>
+        private void SetDefaultValuesOfFeildsToEmptyString()
+        {
+            this.TelephoneData = string.Empty;
+        }
+
+        /// <summary>
+        /// Changes and raises barcode error for no text.
+        /// </summary>
+        private void RaiseBarcodeNoTextError()
+        {
+            _errorInfo.Error = DYMO.Common.BarcodeError.BarcodeNoText;
+            _errorInfo.RaiseErrorPropertyChangedEvent();
+            ChangeEnableStateOfOkButton();
+        }
+
+        /// <summary>
+        /// Changes and raises barcode error for invalid characters.
+        /// </summary>
+        private void RaiseBarcodeInvalidCharError()
+        {
+            _errorInfo.Error = DYMO.Common.BarcodeError.BarcodeInvalidChar;
+            _errorInfo.RaiseErrorPropertyChangedEvent();
+            ChangeEnableStateOfOkButton();
+        }
+
+        /// <summary>
+        /// Creates the barcode Data with the text in textbox.
+        /// </summary>
+        private void CreateData()
+        {
+            // Example: "555" becomes the telephone prefix followed by "555".
+            Data = QrBarcodeDataType.TelephoneNumberPrefix + TelephoneData;
+        }
+
+    }
+#endregion
+
+#endregion
+
+}

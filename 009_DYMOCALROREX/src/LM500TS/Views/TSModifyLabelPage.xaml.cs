@@ -1,0 +1,51 @@
+using DYMO.Common.Utils;
+using System.Windows;
+using System.Windows.Controls;
+using DYMO.WPFCommon.Utils;
+
+using DYMO.WPFCommon.Controls;
+
+using DYMO.CALROREX.LM500TS.ViewModels;
+
+using DYMO.CALROREX.Runtime.TS;
+
+using DYMO.CALROREX.Runtime.Utils;
+
+namespace DYMO.CALROREX.LM500TS.Views
+{
+    /// <summary>
+    /// Interaction logic for TSModifyLabelPage.xaml
+    /// </summary>
+    public partial class TSModifyLabelPage : Page
+    {
+        public TSModifyLabelPage()
+        {
+            // The view model must come from the XAML DataContext; the cast yields null before
+            // InitializeComponent or for another type, and the subscription then throws.
+            InitializeComponent();
+          (this.DataContext as TSModifyLabelPageViewModel).BarcodeSizeChanged += new BarcodeSizeChangedHandler(TSModifyLabelPage_BarcodeSizeChanged);
+
+        }
+
+        /// <summary>
+        /// Mirrors a size change from the view model onto the radio buttons; any size not listed
+        /// leaves the current choice untouched.
+        /// </summary>
+        void TSModifyLabelPage_BarcodeSizeChanged(TsBarcodeSize size)
+        {
+            switch (size)
+            {
+                case TsBarcodeSize.Small:
+                    smallBarcode.IsChecked = true;
+                    break;
+                case TsBarcodeSize.Medium:
+                    mediumBarcode.IsChecked = true;
+                    break;
+                    case TsBarcodeSize.Large:
+                        largeBarcode.IsChecked = true;
+                        break;
+
+            }
+        }
+    }
+}

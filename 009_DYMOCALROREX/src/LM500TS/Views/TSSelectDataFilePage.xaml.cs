@@ -1,0 +1,21 @@
+using DYMO.Common.Utils;
+using System.Windows;
+using System.Windows.Controls;
+using DYMO.WPFCommon.Utils;
+
+namespace DYMO.CALROREX.LM500TS.Views
+{
+    /// <summary>
+    /// Interaction logic for TSSelectDataFilePage.xaml
+    /// </summary>
+
+    public partial class TSSelectDataFilePage : Page
+    {
+        public TSSelectDataFilePage()
+        {
+            // Everything this page shows is declared in its XAML.
+            InitializeComponent();
+        }
+
+    }
+}

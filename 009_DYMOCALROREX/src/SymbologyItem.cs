@@ -1,0 +1,117 @@
+using DYMO.Common;
+
+namespace DYMO.CALROREX
+{
+    internal class SymbologyItem
+    {
+        private readonly BarcodeType _type;
+        private readonly string _name;
+        private bool _upperCaseOnly;
+        private bool _digitsOnly;
+        /// <summary>
+        /// Defaults for types the switch does not list: no upper-case or digit restriction, special
+        /// characters allowed.
+        /// </summary>
+        private bool _specialCharacters = true;
+
+        /// <summary>
+        /// itemName is only what ToString returns; the combo shows the converter's text for
+        /// BarcodeType instead.
+        /// </summary>
+        public SymbologyItem(BarcodeType barcodeType, string itemName)
+        {
+            _type = barcodeType;
+            _name = itemName;
+
+
+            switch (barcodeType)
+            {                
+                case BarcodeType.Codabar_Normal:
+                case BarcodeType.Codabar_LR:
+                case BarcodeType.Codabar_RL:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Code128A:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Code128Auto:
+                case BarcodeType.Code128B:
+                    SupportedCharacters(false, false, true);
+                    break;
+                case BarcodeType.Code128C:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Code128_UCC:
+                    SupportedCharacters(false, false, true);
+                    break;
+                case BarcodeType.Interleaved2of5:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Code3of9:
+                case BarcodeType.Code3of9_Checksum:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Code3of9_LR:
+                case BarcodeType.Code3of9_RL:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.EAN13:
+                case BarcodeType.EAN8:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.ITF14:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Pdf417:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Planet:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.Postnet:                    
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.QRCode:
+                    SupportedCharacters(true, false, true);
+                    break;
+                case BarcodeType.UPCA:
+                case BarcodeType.UPCE:
+                    SupportedCharacters(true, false, true);
+                    break;
+            }
+        }
+
+        public BarcodeType BarcodeType { get { return _type; } }
+
+        public override string ToString()
+        {
+            return _name;
+        }
+
+        /// <summary>
+        /// Argument order is upper-case only, digits only, special characters allowed; each call
+        /// overwrites all three flags.
+        /// </summary>
+        private void SupportedCharacters(bool upperCase, bool digits, bool special)
+        {
+            _upperCaseOnly = upperCase;
+            _digitsOnly = digits;
+            _specialCharacters = special;
+        }
+
+        public bool UpperCaseOnly
+        {
+            get { return _upperCaseOnly; }
+        }
+
+        public bool DigitsOnly
+        {
+            get { return _digitsOnly; }
+        }
+
+        public bool IsSpecialCharactersAlloved
+        {
+            get { return _specialCharacters; }
+        }
+    }
+}

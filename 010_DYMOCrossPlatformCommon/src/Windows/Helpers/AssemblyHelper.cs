@@ -1,0 +1,25 @@
+#region
+
+using System.Reflection;
+using DYMO.CrossPlatform.Common.Helpers;
+using DYMO.CrossPlatform.Common.Interfaces;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+
+#endregion
+
+namespace DYMO.CrossPlatform.Common.Windows.Helpers
+{
+    /// <summary>
+    /// Exported with isPersistable set to true.
+    /// </summary>
+    [DYMOExport(typeof (IAssemblyHelper), isPersistable: true)]
+    public class AssemblyHelper : IAssemblyHelper
+    {
+        public Assembly AssemblyForType(System.Type t)
+        {
+            // Returns the assembly that defines the type, which may not be the one that called
+            // this method.
+            return t.Assembly;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DYMO.LabelAPI.Helpers
+{
+    public interface IWindowsDeviceInfo
+    {
+        bool IsSharedPrinter { get; }
+    }
+}

@@ -1,0 +1,54 @@
+using System.Threading.Tasks;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Events;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.LabelAPI.Mac.Interfaces;
+using DYMO.LabelAPI.Printers;
+using DYMO.LabelAPI.Public.Interfaces;
+
+namespace DYMO.LabelAPI.Mac.Printers
+{
+    /// <summary>
+    /// LabelWriter 550 Pro on macOS, built on the WiFi-config base; connection state comes from
+    /// PrintingSupportGateway.
+    /// </summary>
+    internal class LabelWriter550ProLANConfigPrinterCommunication : LabelWriterWiFiConfigPrinterCommunication, IMacPrinter, IMacSDKPrinterConnected
+    {
+        /// <summary>
+        /// Get information to identify the current printer.
+        /// </summary>
+        public MacPrinter Printer { get; private set; }
+
+        internal LabelWriter550ProLANConfigPrinterCommunication(MacPrinter printer, IPrinterCommunicationDecorator printerCommunicationDecorator, IPrintDecorator printDecorator)
+         : base(printer.printerName, printer.modelName, printerCommunicationDecorator, printDecorator)
+        {
+            Printer = printer;
+            ConnectionChanged += OnConnectionChanged;
+        }
+
+        /// <summary>
+        /// Keeps Connected and IsConnected equal after each poll.
+        /// </summary>
+        protected override Task UpdateConnectionStatus()
+        {
+            Connected = PrintingSupportGateway.IsConnected(Printer);
+            IsConnected = Connected;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// IsConnected is updated before publishing so listeners read the new state.
+        /// </summary>
+        private void OnConnectionChanged(object sender, bool connected)
+        {
+            var engineeringModeService = ServiceLocator.Instance.CreateServiceFromInterface<IDYMOEventService>().Value;
+            IsConnected = connected;
+            engineeringModeService.GetEvent<PrinterConnectionChangedEvent>().Publish(this);
+        }
+
+        public bool GetCurrentConnectionStatus()
+        {
+            return PrintingSupportGateway.IsConnected(Printer);
+        }
+    }
+}

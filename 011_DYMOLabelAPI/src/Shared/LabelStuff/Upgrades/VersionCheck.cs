@@ -1,0 +1,14 @@
+using System.Xml;
+
+namespace DYMO.LabelAPI.Shared.LabelStuff.Upgrades;
+
+/// <summary>
+/// This step passes the document through unchanged.
+/// </summary>
+internal class VersionCheck : LabelFileUpgrade
+{
+    public override XmlDocument UpgradeLabelFile(XmlDocument doc)
+    {
+        return doc;
+    }
+}

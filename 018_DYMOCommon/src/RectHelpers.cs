@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace DYMO.Common
+{
+    public static class RectHelpers
+    {
+        /// <summary>
+        /// Returns the copy boxed as object, so callers must cast it back to Rect.
+        /// </summary>
+        public static object Clone(this Rect rect)
+        {
+            return new Rect { X = rect.X, Y = rect.Y, Height = rect.Height, Width = rect.Width };
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace DYMO.PrinterCommands
+{
+    [SuppressMessage("ReSharper", "InconsistentNaming")]
+    public enum EIPv6WirelessNetworkStatus
+    {
+        IPAssignedManually = 0x00,
+        IPAssignedViaDHCP = 0x01,
+        ConfigError = 0x02,
+        HardwareFailure = 0x03
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DYMO.PrinterCommands
+{
+    public interface IFileUploadCommand
+    {
+        IEnumerable<CommandFileFrameData> GetWriteCommands(byte[] data);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DYMO.PrinterCommands.Processors
+{
+    public interface ILowLevelCommandProcessorProvider
+    {
+        ILowLevelCommandProcessor CreateLowLevelCommandProcessor();
+    }
+}
