@@ -1,6 +1,5 @@
 using System.Windows;
 
-using DrawingMode = DYMO.WPFCommon.Controls.EditFrame.DrawingMode;
 
 namespace DYMO.WPFCommon.Controls
 {

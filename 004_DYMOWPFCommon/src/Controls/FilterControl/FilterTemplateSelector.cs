@@ -9,7 +9,7 @@ namespace DYMO.WPFCommon.Controls.FilterControl
         public DataTemplate PreviewTemplate { get; set; }
 
         /// <summary>
-        /// Any mode other than Normal uses PreviewTemplate. A null item, or one that is not
+        /// Any mode other than Details uses PreviewTemplate. A null item, or one that is not
         /// IFilterData, falls back to DetailsTemplate.
         /// </summary>
         public override DataTemplate  SelectTemplate(object item, DependencyObject container)
@@ -17,7 +17,7 @@ namespace DYMO.WPFCommon.Controls.FilterControl
             IFilterData data = item as IFilterData;
             if (data != null)
             {
-                if (data.Mode != EListMode.Normal)
+                if (data.Mode != EFilterSelectionMode.Details)
                 {
                     return PreviewTemplate;
                 }
