@@ -443,7 +443,7 @@ namespace DYMO.WPFCommon.AttachedProperties
             int firstColumn = 0;
             int lastColumn = details.ColumnsPerRow;
             int rowIndex = dg.Items.IndexOf(row.Item);
-            if (details.Direction == SerializationDirection.Horizontal)
+            if (details.Direction == ESerializationDirection.Row)
             {
                 if (rowIndex == details.RowStart)
                 {

@@ -16,11 +16,11 @@ namespace DYMO.WPFCommon.Controls
 
 		#region FIELDS
 
-		public static readonly DependencyProperty CheckedImageProperty = DependencyProperty.Register("CheckedImage", typeof(ImageSource), typeof(DymoComboBox));
-		public static readonly DependencyProperty UncheckedImageProperty = DependencyProperty.Register("UncheckedImage", typeof(ImageSource), typeof(DymoComboBox));
+		public static readonly DependencyProperty CheckedImageProperty = DependencyProperty.Register("CheckedImage", typeof(ImageSource), typeof(DymoImageCheckBox));
+		public static readonly DependencyProperty UncheckedImageProperty = DependencyProperty.Register("UncheckedImage", typeof(ImageSource), typeof(DymoImageCheckBox));
 
-		public static readonly DependencyProperty CheckedMouseOverImageProperty = DependencyProperty.Register("CheckedMouseOverImage", typeof(ImageSource), typeof(DymoComboBox));
-		public static readonly DependencyProperty UncheckedMouseOverImageProperty = DependencyProperty.Register("UncheckedMouseOverImage", typeof(ImageSource), typeof(DymoComboBox));
+		public static readonly DependencyProperty CheckedMouseOverImageProperty = DependencyProperty.Register("CheckedMouseOverImage", typeof(ImageSource), typeof(DymoImageCheckBox));
+		public static readonly DependencyProperty UncheckedMouseOverImageProperty = DependencyProperty.Register("UncheckedMouseOverImage", typeof(ImageSource), typeof(DymoImageCheckBox));
 
 		static ResourceDictionary _rd = null;
 

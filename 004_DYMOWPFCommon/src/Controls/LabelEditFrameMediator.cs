@@ -194,7 +194,7 @@ namespace DYMO.WPFCommon.Controls
                         VAlignment = TextVerticalAlignment.Middle
                     };
                     double fontSize = 14.666666666666666;
-                    _defaultTextFormattingModel.SetFontInfo(TextFitMode.ShrinkToFit, new FontInfo(_dymoFont, fontSize, FontInfo.Style.Regular));
+                    _defaultTextFormattingModel.SetFontInfo(TextFitMode.ShrinkToFit, new FontInfo(_dymoFont, fontSize, FontInfo.Style.None));
                 }
                 return _defaultTextFormattingModel;
             }
@@ -359,7 +359,7 @@ namespace DYMO.WPFCommon.Controls
                 {
                     showFormatLocation = new Point(location.X, location.Y - (200));
                 }
-                if (((BarcodeObject)frame.LabelObject).BarcodeType == BarcodeType.PDF417)
+                if (((BarcodeObject)frame.LabelObject).BarcodeType == BarcodeType.Pdf417)
                     {
                         showFormatLocation = new Point(location.X, location.Y - (160));
                     }
@@ -1483,7 +1483,7 @@ namespace DYMO.WPFCommon.Controls
                                 var firstElement = txtStyled.First();
                                 txtstyle = firstElement.Attributes;
                             }
-                            ((TextObject)lbldata).FitMode = TextFitMode.NoShrink;
+                            ((TextObject)lbldata).FitMode = TextFitMode.None;
                             ((TextObject)lbldata).StyledText = new StyledText(strValue, txtstyle);
                             if(((TextObject)lbldata).IsOverFlow)
                                 isValidOn = false;
@@ -1505,7 +1505,7 @@ namespace DYMO.WPFCommon.Controls
                                 var firstElement = txtStyled.First();
                                 txtstyle = firstElement.Attributes;
                             }
-                            ((TextObject)lbldata).FitMode = TextFitMode.NoShrink;
+                            ((TextObject)lbldata).FitMode = TextFitMode.None;
                             ((TextObject)lbldata).StyledText = new StyledText(strValue, txtstyle);
                             if (((TextObject)lbldata).IsOverFlow)
                             {

@@ -511,13 +511,13 @@ namespace DYMO.WPFCommon.Controls
                     textFormattingModel.RaiseAutoLayoutChanged("fitMode");
 
                 TextFitMode _textfitmode = textFormattingModel.fitMode;
-                if (_textfitmode == TextFitMode.AutoFit && _textfitmode != OverFlowTextBlock.FitMode)
+                if (_textfitmode == TextFitMode.AlwaysFit && _textfitmode != OverFlowTextBlock.FitMode)
                     SetToAutoFit(_textfitmode);
 
                 UpdateTextBlock();
 
                 // A continuous label in auto-fit asks its host to resize and does not take focus.
-                if (isContinuousLabel && _textfitmode == TextFitMode.AutoFit && _continuousReSize != null)
+                if (isContinuousLabel && _textfitmode == TextFitMode.AlwaysFit && _continuousReSize != null)
                 {
                     _continuousReSize(this, new ContinuousReSizeEventArgs(OnContinuousReSizeEvent, this, Rect.Empty, null));
                     return;
@@ -1650,7 +1650,7 @@ namespace DYMO.WPFCommon.Controls
              // In auto-fit mode the font size is derived to fit originalBound, and the editor is
              // not grown. In other modes the editor is grown to the text's natural size in
              // ChangeSize.
-             if (OverFlowTextBlock.FitMode == TextFitMode.AutoFit)
+             if (OverFlowTextBlock.FitMode == TextFitMode.AlwaysFit)
              {
                  if (isContinuousLabel)
                  {
@@ -1754,7 +1754,7 @@ namespace DYMO.WPFCommon.Controls
             }
             // In auto-fit mode the document and last paragraph take the model's size. New text
             // typed at the end then starts at the fitted size instead of the document default.
-            if (OverFlowTextBlock.FitMode == TextFitMode.AutoFit && textFormattingModel != null)
+            if (OverFlowTextBlock.FitMode == TextFitMode.AlwaysFit && textFormattingModel != null)
             {
                 Document.FontSize = textFormattingModel.fontInfor.Size;
 
@@ -1839,7 +1839,7 @@ namespace DYMO.WPFCommon.Controls
 
             Point changedPoint;
 
-            if (contentViewer != null && OverFlowTextBlock.FitMode != TextFitMode.AutoFit)
+            if (contentViewer != null && OverFlowTextBlock.FitMode != TextFitMode.AlwaysFit)
             {
                 // Update the editor with new size only if the requested size is greater than existing size.
                 if (_overFlowSizeChanged != null)
@@ -1974,7 +1974,7 @@ namespace DYMO.WPFCommon.Controls
 
                 case TextAlignment.Center:
                     Document.TextAlignment = System.Windows.TextAlignment.Center;
-                    if (OverFlowTextBlock.FitMode == TextFitMode.AutoFit)
+                    if (OverFlowTextBlock.FitMode == TextFitMode.AlwaysFit)
                         vOffset = 0;
                     else
                         vOffset = vOffset / 2;
@@ -2798,7 +2798,7 @@ namespace DYMO.WPFCommon.Controls
 
             // UIFontsize control's changedhandler is not fired when the user is changing font size, 
             // push the font size to the EditorSelection and the Element
-            if (OverFlowTextBlock.FitMode != TextFitMode.AutoFit)
+            if (OverFlowTextBlock.FitMode != TextFitMode.AlwaysFit)
             {
                 if (propName == "UIFontSize")
                     SetSelectionProperty(selection, TextElement.FontSizeProperty, textFormattingModel.ObjectFontSize);
@@ -2843,7 +2843,7 @@ namespace DYMO.WPFCommon.Controls
                     changetoVerticalized = OverFlowTextBlock.Verticalized;
                     if (textFormattingModel.FontRotation != null)
                     {
-                        if (OverFlowTextBlock.FitMode != TextFitMode.AutoFit)
+                        if (OverFlowTextBlock.FitMode != TextFitMode.AlwaysFit)
                         {
                             CheckRotation((WidgetRotation)textFormattingModel.FontRotation, originalBound);
                         }

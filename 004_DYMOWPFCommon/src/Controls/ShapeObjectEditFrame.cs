@@ -49,8 +49,8 @@ namespace DYMO.WPFCommon.Controls
             IsAspecRatio = true;
             if ( LabelObject != null )
             {
-                IsHorizonLine = LabelObject.ShapeType == ShapeType.HorzLine;
-                IsVerticalLine = LabelObject.ShapeType == ShapeType.VertLine;
+                IsHorizonLine = LabelObject.ShapeType == ShapeType.HorizontalLine;
+                IsVerticalLine = LabelObject.ShapeType == ShapeType.VerticalLine;
             }
         }
 

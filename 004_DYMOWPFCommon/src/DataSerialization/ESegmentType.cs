@@ -4,6 +4,6 @@ namespace DYMO.WPFCommon.DataSerialization
 	/// <summary>
 	/// ESegmentType
 	/// </summary>
-	public enum ESegmentType { Variable, Fixed }
+	public enum ESegmentType { Variable, Fixed, NongeneratableElement }
 	#endregion ESegmentType
 }

@@ -364,7 +364,7 @@ namespace DYMO.WPFCommon.DataSerialization
             // An empty or single-row table counts as one row. Example: 10 rows, start row 2, 4
             // columns and start column 1 give 8 in vertical mode and 24 in horizontal mode.
             int rows = dataTable.Rows.Count <= 1 ? 1 : dataTable.Rows.Count;
-            if (Direction == ESerializationDirection.Vertical)
+            if (Direction == ESerializationDirection.Column)
                 DefaultCount = dataTable == null ? 1 : rows - currentRowIndx;
             else
                 DefaultCount = dataTable == null ? 1 : ((rows - currentRowIndx) * (dataTable.Columns.Count - currentColumnIndx));
@@ -610,7 +610,7 @@ namespace DYMO.WPFCommon.DataSerialization
                 // Writes land in a copy of dataTable, so each run starts again from the
                 // unserialized data and leftovers from an earlier run are not kept.
                 dt.Rows[currentRow][currentColumn] = resultString;
-                if (Direction == ESerializationDirection.Horizontal)
+                if (Direction == ESerializationDirection.Row)
                 {
                     currentColumn++;
                     if (currentColumn == dt.Columns.Count)

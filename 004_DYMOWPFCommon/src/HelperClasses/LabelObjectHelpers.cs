@@ -342,10 +342,10 @@ namespace DYMO.WPFCommon.HelperClasses
 						if(!string.IsNullOrEmpty(additionalData))
 							barcodeType = (BarcodeType)Enum.Parse(typeof(BarcodeType), additionalData);
 						// QR codes get BarcodeLinear size; every other type gets BarcodeSmall.
-						BarcodeSize barcodeSize = barcodeType == BarcodeType.QRCode ? BarcodeSize.BarcodeLinear : BarcodeSize.BarcodeSmall;
-						BarcodeObject newBarcodeObject = new BarcodeObject( name, barcodeType, "123", barcodeSize, HumanReadablePosition.BottomCenter,
-							new FontInfo( LabelEditFrameMediator.Instance._dymoFont, 8, FontInfo.Style.Regular, true ) );
-						newBarcodeObject.BarcodeHRTFontCheckSum = new FontInfo( LabelEditFrameMediator.Instance._dymoFont, 8, FontInfo.Style.Regular, true );
+						BarcodeSize barcodeSize = barcodeType == BarcodeType.QRCode ? BarcodeSize.Medium : BarcodeSize.Small;
+						BarcodeObject newBarcodeObject = new BarcodeObject( name, barcodeType, "123", barcodeSize, HumanReadablePosition.Bottom,
+							new FontInfo( LabelEditFrameMediator.Instance._dymoFont, 8, FontInfo.Style.None, true ) );
+						newBarcodeObject.BarcodeHRTFontCheckSum = new FontInfo( LabelEditFrameMediator.Instance._dymoFont, 8, FontInfo.Style.None, true );
 
 						newBarcodeObject.BackgroundColor = LabelEditFrameMediator.Instance.LabelEditFrame.LabelColors.BackgroundColor;
 						newBarcodeObject.ForegroundColor = LabelEditFrameMediator.Instance.LabelEditFrame.LabelColors.ForegroundColor;

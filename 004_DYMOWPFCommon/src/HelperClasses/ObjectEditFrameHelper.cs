@@ -50,34 +50,34 @@ namespace DYMO.WPFCommon.HelperClasses
         /// </summary>
         private static void AdjustBrushAlignment(VisualBrush vBrush, BarcodeObject obj)
         {
-            if (obj.Rotation == WidgetRotation.NoRotation)
+            if (obj.Rotation == WidgetRotation.Rotation0)
             {
-                if (obj.BarcodeAlignment == Alignment.Far)
+                if (obj.BarcodeAlignment == Alignment.Right)
                     vBrush.AlignmentX = AlignmentX.Left;
-                if (obj.BarcodeAlignment == Alignment.Near)
+                if (obj.BarcodeAlignment == Alignment.Left)
                     vBrush.AlignmentX = AlignmentX.Right;
 
 
             }
-            if (obj.Rotation == WidgetRotation.Rotate90)
+            if (obj.Rotation == WidgetRotation.Rotation90)
             {
-                if (obj.BarcodeAlignment == Alignment.Far)
+                if (obj.BarcodeAlignment == Alignment.Right)
                     vBrush.AlignmentY = AlignmentY.Bottom;
-                if (obj.BarcodeAlignment == Alignment.Near)
+                if (obj.BarcodeAlignment == Alignment.Left)
                     vBrush.AlignmentY = AlignmentY.Top;
             }
-            if (obj.Rotation == WidgetRotation.Rotate180)
+            if (obj.Rotation == WidgetRotation.Rotation180)
             {
-                if (obj.BarcodeAlignment == Alignment.Far)
+                if (obj.BarcodeAlignment == Alignment.Right)
                     vBrush.AlignmentX = AlignmentX.Right;
-                if (obj.BarcodeAlignment == Alignment.Near)
+                if (obj.BarcodeAlignment == Alignment.Left)
                     vBrush.AlignmentX = AlignmentX.Left;
             }
-            if (obj.Rotation == WidgetRotation.Rotate270)
+            if (obj.Rotation == WidgetRotation.Rotation270)
             {
-                if (obj.BarcodeAlignment == Alignment.Far)
+                if (obj.BarcodeAlignment == Alignment.Right)
                     vBrush.AlignmentY = AlignmentY.Top;
-                if (obj.BarcodeAlignment == Alignment.Near)
+                if (obj.BarcodeAlignment == Alignment.Left)
                     vBrush.AlignmentY = AlignmentY.Bottom;
             }
         }

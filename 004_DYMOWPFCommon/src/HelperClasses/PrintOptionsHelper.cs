@@ -26,7 +26,7 @@ namespace DYMO.WPFCommon.HelperClasses
             // and any value after it are left out.
             foreach (PrintRange printRange in Enum.GetValues(typeof(PrintRange)))
             {
-                if (HidePrintRange == true && printRange.Equals(PrintRange.Range))
+                if (HidePrintRange == true && printRange.Equals(PrintRange.PrintInRange))
                 {
                     break;
                 }
@@ -82,9 +82,9 @@ namespace DYMO.WPFCommon.HelperClasses
         {
             switch (Print_Range)
             {
-                case PrintRange.Selected:
+                case PrintRange.PrintCurrent:
                     return LocalizationResources.Controls.PrintCurrentSet;
-                case PrintRange.Range:
+                case PrintRange.PrintInRange:
                     return LocalizationResources.Controls.PrintRangeOfSets;
                 // Every value other than Selected and Range gets the all-sets text.
                 default:
@@ -96,9 +96,9 @@ namespace DYMO.WPFCommon.HelperClasses
         {
             switch (Print_Range)
             {
-                case PrintRange.Selected:
+                case PrintRange.PrintCurrent:
                     return LocalizationResources.Controls.PrintCurrentSheet;
-                case PrintRange.Range:
+                case PrintRange.PrintInRange:
                     return LocalizationResources.Controls.PrintRangeOfSheets;
                 // Likewise, any other value gets the all-sheets text.
                 default:

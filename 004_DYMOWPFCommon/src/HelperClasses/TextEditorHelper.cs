@@ -521,7 +521,7 @@ namespace DYMO.WPFCommon.HelperClasses
                 SolidColorBrush sb = element.Foreground as SolidColorBrush;
                 Color color = sb.Color;
 
-                FontInfo.Style style = FontInfo.Style.Normal;
+                FontInfo.Style style = FontInfo.Style.None;
                 if (element.FontStyle == FontStyles.Italic)
                 {
                     style |= FontInfo.Style.Italic;
@@ -840,7 +840,7 @@ namespace DYMO.WPFCommon.HelperClasses
                         
                         // Flags are rebuilt from Normal, not edited in place, so only bold, italic
                         // and underline survive.
-                        default: csstyle = FontInfo.Style.Normal;
+                        default: csstyle = FontInfo.Style.None;
                             switch (PropName)
                             {
                                 case "IsBold":
@@ -1824,7 +1824,7 @@ namespace DYMO.WPFCommon.HelperClasses
             SolidColorBrush sb = telElement.Foreground as SolidColorBrush;
             Color color = sb.Color;
 
-            FontInfo.Style style = FontInfo.Style.Normal;
+            FontInfo.Style style = FontInfo.Style.None;
             if (telElement.FontStyle == FontStyles.Italic)
             {
                 style |= FontInfo.Style.Italic;
@@ -1868,7 +1868,7 @@ namespace DYMO.WPFCommon.HelperClasses
             // SizeInPoints is used here, where other methods use Size.
             inline.FontSize = info.SizeInPoints;
 
-            FontInfo.Style style = FontInfo.Style.Normal;
+            FontInfo.Style style = FontInfo.Style.None;
             inline.FontStyle = info.FontStyle;
             if (info.IsItalic)
             {
@@ -1947,20 +1947,20 @@ namespace DYMO.WPFCommon.HelperClasses
         /// </summary>
         public static WidgetRotation getWidgetfromAngle(int intValue)
         {
-            WidgetRotation val = WidgetRotation.Degree0;
+            WidgetRotation val = WidgetRotation.Rotation0;
             switch (intValue)
             {
                 case -90:
-                    val = WidgetRotation.Degree90;
+                    val = WidgetRotation.Rotation90;
                     break;
                 case 90:
-                    val = WidgetRotation.Degree270;
+                    val = WidgetRotation.Rotation270;
                     break;
                 case 180:
-                    val = WidgetRotation.Degree180;
+                    val = WidgetRotation.Rotation180;
                     break;
                 case 270:
-                    val = WidgetRotation.Degree90;
+                    val = WidgetRotation.Rotation90;
                     break;
                
 
@@ -1978,13 +1978,13 @@ namespace DYMO.WPFCommon.HelperClasses
             int degree = 0;
 switch (widge)
 {
-    case WidgetRotation.Degree90:
+    case WidgetRotation.Rotation90:
         degree = -90;
         break;
-    case WidgetRotation.Degree270:
+    case WidgetRotation.Rotation270:
         degree = 90;
         break;
-    case WidgetRotation.Degree180:
+    case WidgetRotation.Rotation180:
         degree = 180;
         break;
                 }
@@ -2074,10 +2074,10 @@ switch (widge)
         /// gets the widget Alignment from current textalignment  and the current verticalAlignment
         /// </summary>
         /// <returns></returns>
-        public static System.Windows.HorizontalAlignment getHAlignmentFromRuntimeHAlignment(DYMO.CALROREX.Runtime.TextAlignment runtimeAlignment, TextVerticalAlignment valignment, WidgetRotation rotation = WidgetRotation.Degree0)
+        public static System.Windows.HorizontalAlignment getHAlignmentFromRuntimeHAlignment(DYMO.CALROREX.Runtime.TextAlignment runtimeAlignment, TextVerticalAlignment valignment, WidgetRotation rotation = WidgetRotation.Rotation0)
         {
             System.Windows.HorizontalAlignment horAlignment = System.Windows.HorizontalAlignment.Center;
-            if (rotation == WidgetRotation.Degree0 || (int)rotation == 180)
+            if (rotation == WidgetRotation.Rotation0 || (int)rotation == 180)
             {
                 switch (runtimeAlignment)
                 {
@@ -2108,7 +2108,7 @@ switch (widge)
                         else
                             horAlignment = System.Windows.HorizontalAlignment.Left;
                         break;
-                    case TextVerticalAlignment.Center:
+                    case TextVerticalAlignment.Middle:
                         horAlignment = System.Windows.HorizontalAlignment.Center;
                         break;
                     case TextVerticalAlignment.Bottom:
@@ -2126,7 +2126,7 @@ switch (widge)
         /// With either value null this returns Left, while the non-nullable path defaults to Center
         /// for unmatched values.
         /// </summary>
-        public static System.Windows.HorizontalAlignment getHAlignmentFromRuntimeHAlignment(DYMO.CALROREX.Runtime.TextAlignment? runtimeAlignment, TextVerticalAlignment? valignment, WidgetRotation rotation = WidgetRotation.Degree0)
+        public static System.Windows.HorizontalAlignment getHAlignmentFromRuntimeHAlignment(DYMO.CALROREX.Runtime.TextAlignment? runtimeAlignment, TextVerticalAlignment? valignment, WidgetRotation rotation = WidgetRotation.Rotation0)
         {
             System.Windows.HorizontalAlignment horAlignment = System.Windows.HorizontalAlignment.Left;
             if (valignment != null && runtimeAlignment != null)
@@ -2142,14 +2142,14 @@ switch (widge)
         /// </summary>
         public static DYMO.CALROREX.Runtime.TextVerticalAlignment getRunTimeVAlignmentFromAlignment(System.Windows.VerticalAlignment valignment)
         {
-            TextVerticalAlignment returnAlignment = TextVerticalAlignment.Center;
+            TextVerticalAlignment returnAlignment = TextVerticalAlignment.Middle;
             switch (valignment)
             {
                 case VerticalAlignment.Top:
                     returnAlignment = TextVerticalAlignment.Top;
                     break;
                 case VerticalAlignment.Center:
-                    returnAlignment = TextVerticalAlignment.Center;
+                    returnAlignment = TextVerticalAlignment.Middle;
                     break;
                 case VerticalAlignment.Bottom:
                     returnAlignment = TextVerticalAlignment.Bottom;
@@ -2163,10 +2163,10 @@ switch (widge)
         /// decides, mirrored at 180. At other rotations the text alignment decides: Left gives Top
         /// at 270 and Bottom otherwise. Center and Justified keep the default Center.
         /// </summary>
-        public static System.Windows.VerticalAlignment getVAlignmentFromRunTimeVAlignment(TextAlignment runtimeAlignment, TextVerticalAlignment valignment, WidgetRotation rotation = WidgetRotation.Degree0)
+        public static System.Windows.VerticalAlignment getVAlignmentFromRunTimeVAlignment(TextAlignment runtimeAlignment, TextVerticalAlignment valignment, WidgetRotation rotation = WidgetRotation.Rotation0)
         {
             System.Windows.VerticalAlignment vAlignment = System.Windows.VerticalAlignment.Center;
-            if (rotation == WidgetRotation.Degree0 || (int)rotation == 180)
+            if (rotation == WidgetRotation.Rotation0 || (int)rotation == 180)
             {
                 switch (valignment)
                 {
@@ -2177,7 +2177,7 @@ switch (widge)
                         else
                             vAlignment = VerticalAlignment.Top;
                         break;
-                    case TextVerticalAlignment.Center:
+                    case TextVerticalAlignment.Middle:
                         vAlignment = System.Windows.VerticalAlignment.Center;
                         break;
                     case TextVerticalAlignment.Bottom:
@@ -2210,7 +2210,7 @@ switch (widge)
             return vAlignment;
         }
 
-        public static System.Windows.VerticalAlignment getVAlignmentFromRunTimeVAlignment(System.Nullable<TextAlignment> runtimeAlignment, System.Nullable<TextVerticalAlignment> valignment, WidgetRotation rotation = WidgetRotation.Degree0)
+        public static System.Windows.VerticalAlignment getVAlignmentFromRunTimeVAlignment(System.Nullable<TextAlignment> runtimeAlignment, System.Nullable<TextVerticalAlignment> valignment, WidgetRotation rotation = WidgetRotation.Rotation0)
         {
             // With either value null this returns Center.
             System.Windows.VerticalAlignment returnAlignment = System.Windows.VerticalAlignment.Center;
@@ -2257,7 +2257,7 @@ switch (widge)
             double ObjTop = originalTop;
             switch (vAlignment)
             {
-                case TextVerticalAlignment.Center:
+                case TextVerticalAlignment.Middle:
                     ObjTop = originalTop - (diffValue != 0 ? diffValue / 2 : 0);
                     break;
                 case TextVerticalAlignment.Bottom:
@@ -2294,7 +2294,7 @@ switch (widge)
                         rect = new Rect(rect.X, rect.Y, rect.Width, rect.Height);
                     if (vAlignment == TextVerticalAlignment.Top)
                         rect = new Rect(rect.X - (bounds.Height - originalBound.Width), rect.Y, rect.Width, rect.Height);
-                    if (vAlignment == TextVerticalAlignment.Center)
+                    if (vAlignment == TextVerticalAlignment.Middle)
                         rect = new Rect(rect.X - (bounds.Height - originalBound.Width) / 2, rect.Y, rect.Width, rect.Height);
                     break;
                 case 270:
@@ -2309,7 +2309,7 @@ switch (widge)
                         rect = new Rect(rect.X - (bounds.Height - originalBound.Width), rect.Y, rect.Width, rect.Height);
                     if (vAlignment == TextVerticalAlignment.Top)
                         rect = new Rect(rect.X, rect.Y, rect.Width, rect.Height);
-                    if (vAlignment == TextVerticalAlignment.Center)
+                    if (vAlignment == TextVerticalAlignment.Middle)
                         rect = new Rect(rect.X - (bounds.Height - originalBound.Width) / 2, rect.Y, rect.Width, rect.Height);
                     break;
                 case 180:
@@ -2324,7 +2324,7 @@ switch (widge)
                         rect = new Rect(rect.X, rect.Y, rect.Width, rect.Height);
                     if (vAlignment == TextVerticalAlignment.Top)
                         rect = new Rect(rect.X, rect.Y - (bounds.Height - originalBound.Height), rect.Width, rect.Height);
-                    if (vAlignment == TextVerticalAlignment.Center)
+                    if (vAlignment == TextVerticalAlignment.Middle)
                         rect = new Rect(rect.X, rect.Y - (bounds.Height - originalBound.Height) / 2, rect.Width, rect.Height);
                     break;
 
@@ -2386,20 +2386,20 @@ switch (widge)
         internal static FontInfo.Style returnStyleFromStyledText(StyledText styledText)
         {
             TextStyle firsttxtStyle = styledText.First().Attributes;
-            FontInfo.Style style = FontInfo.Style.Normal;
+            FontInfo.Style style = FontInfo.Style.None;
             if (styledText.Count() == 1)
             {
-                style |= firsttxtStyle.FontInfo.IsBold ? FontInfo.Style.Bold : FontInfo.Style.Normal;
-                style |= firsttxtStyle.FontInfo.IsItalic ? FontInfo.Style.Italic : FontInfo.Style.Normal;
-                style |= firsttxtStyle.FontInfo.IsUnderline ? FontInfo.Style.Underline : FontInfo.Style.Normal;
+                style |= firsttxtStyle.FontInfo.IsBold ? FontInfo.Style.Bold : FontInfo.Style.None;
+                style |= firsttxtStyle.FontInfo.IsItalic ? FontInfo.Style.Italic : FontInfo.Style.None;
+                style |= firsttxtStyle.FontInfo.IsUnderline ? FontInfo.Style.Underline : FontInfo.Style.None;
             }
             else
             {
                 foreach (TextStyle txtstyle in styledText.Where(a => a.Attributes.Equals(firsttxtStyle) == false).Select(a => a.Attributes).ToList())
                 {
-                    style |= firsttxtStyle.FontInfo.IsBold == txtstyle.FontInfo.IsBold && firsttxtStyle.FontInfo.IsBold == true ? FontInfo.Style.Bold : FontInfo.Style.Normal;
-                    style |= firsttxtStyle.FontInfo.IsItalic == txtstyle.FontInfo.IsItalic && firsttxtStyle.FontInfo.IsItalic == true ? FontInfo.Style.Italic : FontInfo.Style.Normal;
-                    style |= firsttxtStyle.FontInfo.IsUnderline == txtstyle.FontInfo.IsUnderline && firsttxtStyle.FontInfo.IsUnderline == true ? FontInfo.Style.Underline : FontInfo.Style.Normal;
+                    style |= firsttxtStyle.FontInfo.IsBold == txtstyle.FontInfo.IsBold && firsttxtStyle.FontInfo.IsBold == true ? FontInfo.Style.Bold : FontInfo.Style.None;
+                    style |= firsttxtStyle.FontInfo.IsItalic == txtstyle.FontInfo.IsItalic && firsttxtStyle.FontInfo.IsItalic == true ? FontInfo.Style.Italic : FontInfo.Style.None;
+                    style |= firsttxtStyle.FontInfo.IsUnderline == txtstyle.FontInfo.IsUnderline && firsttxtStyle.FontInfo.IsUnderline == true ? FontInfo.Style.Underline : FontInfo.Style.None;
                     if (!(firsttxtStyle.FontInfo.CompositStyle).Equals(style))
                         break;
                 }

@@ -19,13 +19,13 @@ namespace DYMO.WPFCommon.ValueConverters
 
 			// Layout types are checked in this order, so a cassette matching several types gets
 			// the first match.
-			if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.HeatShrink))
+			if (dzCassette.LabelLayoutType.ValueInCommon((ELabelLayoutType.HeatShrinkContinuous | ELabelLayoutType.HeatShrinkPreSized)))
 				return LabelPreviewType.HeatShrink;
-			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.Selflaminating))
+			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.SelfLam))
 				return LabelPreviewType.SelfLam;
-			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.Diecut))
+			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.DieCut))
 				return LabelPreviewType.DieCut;
-			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.ProtectTwoEnds))
+			else if (dzCassette.LabelLayoutType.ValueInCommon(ELabelLayoutType.RightToKnow))
 				return LabelPreviewType.RTK;
 			else
 				return LabelPreviewType.Continuous;

@@ -24,7 +24,7 @@ namespace DYMO.WPFCommon.ValueConverters
             double locationPixels = 0.0;
 
             // Any unit other than centimeters takes the inch branch.
-            if (unitType == Unit.Centimeter)
+            if (unitType == Unit.Cm)
             {
                 // Width and location are each rounded before they are added, so the end point can
                 // differ by one from rounding their sum.

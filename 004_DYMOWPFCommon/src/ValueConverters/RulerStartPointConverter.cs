@@ -20,7 +20,7 @@ namespace DYMO.WPFCommon.ValueConverters
       var rulerZeroPoint = (double)values[2];
 
       // Only centimeters converts to cm; every other unit is treated as inches.
-      var converter = rulerUnit == Unit.CENTIMETER ? (Func<double, double>)DipHelper.DipToCm : DipHelper.DipToInch;
+      var converter = rulerUnit == Unit.Cm ? (Func<double, double>)DipHelper.DipToCm : DipHelper.DipToInch;
       // For example an offset converting to 3 with a zero point of 1 gives 3, then 2 after the
       // decrement below.
       var startOffsetPoint = Math.Round(converter(labelOffSetPoint) / rulerZeroPoint);

@@ -284,7 +284,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             {
                 DataMappingTextItem text = (item as DataMappingTextItem);
                 //if item is a text item, the font size must be overridden, since the font size can't be changed
-                FontInfo adjustedFont = new FontInfo("Arial", 12, FontInfo.Style.Normal, true);
+                FontInfo adjustedFont = new FontInfo("Arial", 12, FontInfo.Style.None, true);
                 (item as DataMappingTextItem).Text.StyledText = new StyledText(text.Text.Text, new TextStyle(adjustedFont, Colors.Black));
             }
         }

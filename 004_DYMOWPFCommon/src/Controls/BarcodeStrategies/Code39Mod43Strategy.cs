@@ -18,10 +18,10 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 
         /// <summary>
         /// This is the default constructor that initializes the Code39Mod43Strategy.
-        /// Code39Mod43 barcode type is <see cref="BarcodeType.Code39Mod43"/> which is passed to the base constructor.
+        /// Code39Mod43 barcode type is <see cref="BarcodeType.Code39CS"/> which is passed to the base constructor.
         /// </summary>
         public Code39Mod43Strategy()
-            : base(BarcodeType.Code39Mod43)
+            : base(BarcodeType.Code39CS)
         {
         }
 

@@ -18,10 +18,10 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 
         /// <summary>
         /// This is the default constructor that initializes the EAN13Strategy.
-        /// EAN13 barcode type is <see cref="BarcodeType.EAN13"/> which is passed to the base constructor.
+        /// EAN13 barcode type is <see cref="BarcodeType.Ean13"/> which is passed to the base constructor.
         /// </summary>
         public EAN13Strategy()
-            : base(BarcodeType.EAN13)
+            : base(BarcodeType.Ean13)
         {
         }
 

@@ -18,10 +18,10 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 
         /// <summary>
         /// This is the default constructor that initializes the EAN8Strategy.
-        /// EAN8 barcode type is <see cref="BarcodeType.EAN8"/> which is passed to the base constructor.
+        /// EAN8 barcode type is <see cref="BarcodeType.Ean8"/> which is passed to the base constructor.
         /// </summary>
         public EAN8Strategy()
-            : base(BarcodeType.EAN8)
+            : base(BarcodeType.Ean8)
         {
         }
 

@@ -99,7 +99,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             if (barcode.BarcodeHRTPosition != HumanReadablePosition.None)
             {
                 ShowText = true;
-                ShowTextAbove = (barcode.BarcodeHRTPosition == HumanReadablePosition.Above);
+                ShowTextAbove = (barcode.BarcodeHRTPosition == HumanReadablePosition.Top);
             }
             else
             {
@@ -127,7 +127,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             if (ShowText)
             {
                 // ShowTextAbove only counts while ShowText is true, and is otherwise ignored.
-                barcode.BarcodeHRTPosition = (ShowTextAbove) ? HumanReadablePosition.Above : HumanReadablePosition.Below;
+                barcode.BarcodeHRTPosition = (ShowTextAbove) ? HumanReadablePosition.Top : HumanReadablePosition.Bottom;
             }
             else
             {

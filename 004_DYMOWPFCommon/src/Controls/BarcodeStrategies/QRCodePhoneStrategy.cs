@@ -26,7 +26,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
         private bool _isLoading;
 
         public QRCodePhoneStrategy()
-            : base(QRCodeType.Phone)
+            : base(QRCodeType.PhoneNumber)
         {
         }
 

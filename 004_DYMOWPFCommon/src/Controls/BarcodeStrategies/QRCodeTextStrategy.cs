@@ -26,7 +26,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
                 OnPropertyChanged("Text");
             }
         }
-        public QRCodeTextStrategy():base(QRCodeType.PlainText)
+        public QRCodeTextStrategy():base(QRCodeType.Text)
         {
             
         }

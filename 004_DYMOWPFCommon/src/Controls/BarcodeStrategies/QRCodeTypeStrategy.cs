@@ -79,7 +79,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             else if (item is DataMappingTextItem)
             {
                 DataMappingTextItem textItem = item as DataMappingTextItem;
-                FontInfo fi = new FontInfo("Arial", fontSize, FontInfo.Style.Regular, true);
+                FontInfo fi = new FontInfo("Arial", fontSize, FontInfo.Style.None, true);
                 (item as DataMappingTextItem).Text.StyledText = new StyledText(textItem.Text.Text, new TextStyle(fi, Colors.Black));
             }
         }
@@ -279,7 +279,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
         protected StyledText CreateStyledText(string text)
         {
             // Built-in prefix and separator texts use the label editor's default font at 12 point.
-            TextStyle ts = new TextStyle(new FontInfo(LabelEditFrameMediator.Instance._dymoFont, 12, FontInfo.Style.Regular), Colors.Black);
+            TextStyle ts = new TextStyle(new FontInfo(LabelEditFrameMediator.Instance._dymoFont, 12, FontInfo.Style.None), Colors.Black);
             StyledText res = new StyledText(text, ts);
             return res;
         }

@@ -60,14 +60,14 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                 {
                     // Cast throws if the current object is not a ShapeObject; the selection is
                     // filtered by type but the current object is not.
-                    retVal = ((ShapeObject)CurrentObject).ShapeType == ShapeType.Line || ((ShapeObject)CurrentObject).ShapeType == ShapeType.Curved;
+                    retVal = ((ShapeObject)CurrentObject).ShapeType == ShapeType.HorizontalLine || ((ShapeObject)CurrentObject).ShapeType == ShapeType.VerticalLine;
                     if (!retVal && this.SelectedjectList != null)
                     {
                         // The other selected items are checked only when the current one is not a
                         // line or curve.
                         retVal = this.SelectedjectList.Where(o => o is ShapeObject && 
-                                                            (((ShapeObject)o).ShapeType == ShapeType.Curved || 
-                                                            ((ShapeObject)o).ShapeType == ShapeType.Line)).Count() > 0;
+                                                            (((ShapeObject)o).ShapeType == ShapeType.VerticalLine || 
+                                                            ((ShapeObject)o).ShapeType == ShapeType.HorizontalLine)).Count() > 0;
                     }
                 }
                 return retVal;

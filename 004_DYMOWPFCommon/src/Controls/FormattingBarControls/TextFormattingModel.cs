@@ -328,7 +328,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                     this.DisplayFontSize = Math.Truncate(Math.Round(this.UIFontSize, 3)).ToString();
                 }
                 else
-                    this.fitMode = DYMO.CALROREX.Runtime.TextFitMode.AutoFit;
+                    this.fitMode = DYMO.CALROREX.Runtime.TextFitMode.AlwaysFit;
 
                 IsFontSizeUpdatedFromUI = false;
             }
@@ -561,7 +561,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                 fontInforProperty = new FontInfo(LabelEditFrameMediator.Instance._dymoFont, this.ObjectFontSize, style);
                 // In AutoFit the size is ignored in comparisons, because the stored size is only a
                 // placeholder.
-                fontInforProperty.skipCompareFontSize = fitMode == DYMO.CALROREX.Runtime.TextFitMode.AutoFit;
+                fontInforProperty.skipCompareFontSize = fitMode == DYMO.CALROREX.Runtime.TextFitMode.AlwaysFit;
                 return fontInforProperty;
             }
         }
@@ -678,11 +678,11 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
 
         private void HandleTextFitMode(TextFitMode Value)
         {
-            if (Value == TextFitMode.AutoFit)
+            if (Value == TextFitMode.AlwaysFit)
             {
-                if (fitMode != TextFitMode.AutoFit)
+                if (fitMode != TextFitMode.AlwaysFit)
                 {
-                    fitModeProperty = TextFitMode.AutoFit;
+                    fitModeProperty = TextFitMode.AlwaysFit;
                     // When the auto-fit handler is attached it receives the old size and the
                     // default size. OnTextFormatChanged is raised only as a fallback, so a
                     // listener sees just one of the two events.
@@ -1054,7 +1054,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                 if (SelectedjectList == null || (SelectedjectList != null && SelectedjectList.Count == 0))
                 {
                     // A switch to AutoFit is not sent to the text editor handler.
-                    if (propInfo.propertyName != fitModeName || fitMode != TextFitMode.AutoFit) //because we don't want this event to be raised for Autofit changes
+                    if (propInfo.propertyName != fitModeName || fitMode != TextFitMode.AlwaysFit) //because we don't want this event to be raised for Autofit changes
                     {
                         OnTextFormatChanged(this, new OnTextFormattingModelChanged(propInfo.propertyName));
                         // Target is the last subscriber's target. Only one handler is expected

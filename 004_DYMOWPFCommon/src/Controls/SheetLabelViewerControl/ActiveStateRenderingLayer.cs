@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 {
-    public class ActiveStateRenderingLayer : BaseRenderingLayer
+    public class ActiveStateRenderingLayer : BaseRenderingLayer, IRenderingLayer
     {
         public static string NAME = "Active State Layer";
 

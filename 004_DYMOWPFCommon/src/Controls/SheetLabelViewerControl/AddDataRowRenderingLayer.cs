@@ -5,7 +5,7 @@ using DYMO.WPFCommon.HelperClasses;
 
 namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 {
-    public class AddDataRowRenderingLayer : BaseRenderingLayer
+    public class AddDataRowRenderingLayer : BaseRenderingLayer, IRenderingLayer
     {
         public static string NAME = "Add Data Row";
         protected ImageSource _plusSignImage;

@@ -41,7 +41,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 			FormattedText ft = new FormattedText(StickerInfo.BackgroundNumber.ToString(), Thread.CurrentThread.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Arial"), 26.6, ContentToBackgroundBrush);
 			// Centred horizontally, and placed below the sticker height minus the overlap plus 3
 			// inches.
-			Point p = new Point((StickerInfo.Width - ft.Width) / 2, StickerInfo.Height - StickerInfo.TransparentHeight + LengthConverters.ToDIPS(3, MeasureUnits.IN));
+			Point p = new Point((StickerInfo.Width - ft.Width) / 2, StickerInfo.Height - StickerInfo.TransparentHeight + LengthConverters.ToDIPS(3, MeasureUnits.English));
 			dc.DrawText(ft, p);
 		}
 

@@ -4,7 +4,7 @@ using System.Windows.Media;
 
 namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 {
-    public class HoverStateRenderingLayer : BaseRenderingLayer
+    public class HoverStateRenderingLayer : BaseRenderingLayer, IRenderingLayer
     {
         public  static string NAME = "Hover State Layer";
 

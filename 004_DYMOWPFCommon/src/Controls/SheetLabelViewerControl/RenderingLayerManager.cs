@@ -25,7 +25,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             rm.Add(new LabelContentRenderingLayer(mode));
             rm.Add(new BackgroundRenderingLayer(mode));
 
-            if (mode == ERenderingMode.RenderingMode_StickerPrinting)
+            if (mode == ERenderingMode.SetStartingPoint)
             {
                 rm.Add(new ActiveStateRenderingLayer());
                 rm.Add(new HoverStateRenderingLayer());

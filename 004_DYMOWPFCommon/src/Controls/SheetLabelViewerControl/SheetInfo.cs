@@ -28,8 +28,8 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 			double cell_height_dips = LengthConverters.TwipsToDips(consumable.CellHeight);
 			double cell_width_dips = LengthConverters.TwipsToDips(consumable.CellWidth);
 			double overlap_dips = LengthConverters.TwipsToDips(consumable.Overlap);
-			double offset_x_dips = LengthConverters.ToDIPS(OFFSETX, MeasureUnits.IN);
-			double offset_y_dips = LengthConverters.ToDIPS(OFFSETY, MeasureUnits.IN);
+			double offset_x_dips = LengthConverters.ToDIPS(OFFSETX, MeasureUnits.English);
+			double offset_y_dips = LengthConverters.ToDIPS(OFFSETY, MeasureUnits.English);
 
 			Point labelContentsOffset = new Point(offset_x_dips, offset_y_dips);
 			for (int row = 0; row < consumable.Rows; row++)

@@ -21,7 +21,11 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 		/// sheet.
 		/// </summary>
 		Normal,
-		SetStartingPoint
+		SetStartingPoint,
+		/// <summary>
+		/// Roll labels: the sticker shape shows the transparent notch strip.
+		/// </summary>
+		DrawNotch
 	}
 	#endregion ERenderingMode
 	

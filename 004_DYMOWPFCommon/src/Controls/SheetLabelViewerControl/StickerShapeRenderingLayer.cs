@@ -7,7 +7,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
     /// <summary>
     /// Draws the border and the greyed out transperant area
     /// </summary>
-    public class StickerShapeRenderingLayer : BaseRenderingLayer
+    public class StickerShapeRenderingLayer : BaseRenderingLayer, IRenderingLayer
     {
         #region Constructor
         /// <summary>

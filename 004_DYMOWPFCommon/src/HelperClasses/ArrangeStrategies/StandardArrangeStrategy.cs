@@ -13,13 +13,13 @@ namespace DYMO.WPFCommon.HelperClasses.ArrangeStrategies
         /// </summary>
         public void Arrange(DieCutLabel label, LabelObject toArrange, ELabelObjectArrangeType type)
         {
-            if (type == ELabelObjectArrangeType.SendToDesktopBack)
+            if (type == ELabelObjectArrangeType.SendToBack)
                 label.SendToBack(toArrange);
-            else if (type == ELabelObjectArrangeType.SendDesktopBackward)
+            else if (type == ELabelObjectArrangeType.SendBackward)
                 label.SendBackward(toArrange);
-            else if (type == ELabelObjectArrangeType.BringDesktopForward)
+            else if (type == ELabelObjectArrangeType.SendForward)
                 label.SendForward(toArrange);
-            else if (type == ELabelObjectArrangeType.BringToTheFront)
+            else if (type == ELabelObjectArrangeType.SendToFront)
                 label.SendToFront(toArrange);
         }
 
@@ -39,7 +39,7 @@ namespace DYMO.WPFCommon.HelperClasses.ArrangeStrategies
             // Index 0 is the back of the stack, so backward moves need an index above 0 and
             // forward moves need one below the last index. An object not found gives -1, which
             // fails the backward test and passes the forward one.
-            if (param == ELabelObjectArrangeType.SendToDesktopBack || param == ELabelObjectArrangeType.SendDesktopBackward)
+            if (param == ELabelObjectArrangeType.SendToBack || param == ELabelObjectArrangeType.SendBackward)
                 return frameList.CurrentLabel.LabelObjects.ToList().IndexOf(toArrange) > 0;
             else
                 return frameList.CurrentLabel.LabelObjects.ToList().IndexOf(toArrange) < frameList.CurrentLabel.LabelObjects.Count() - 1;

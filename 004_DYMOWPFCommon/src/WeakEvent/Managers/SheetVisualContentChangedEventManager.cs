@@ -1,5 +1,5 @@
 using System;
-using DYMO.WPFCommon.Controls;
+using SheetLabelViewerControl = DYMO.WPFCommon.Controls.SheetLabelViewerControl;
 
 
 namespace DYMO.WPFCommon.WeakEvent.Managers

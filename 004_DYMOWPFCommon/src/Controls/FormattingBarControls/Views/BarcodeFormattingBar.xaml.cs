@@ -189,14 +189,14 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
                 int iAutoFit = bfb.cmbSize.Items.Add(new BarcodeSizeDescriptor()
                 {
                     Header = DYMO.WPFCommon.Resources.LocalizationResources.Barcode.AutoFitSize,
-                    Data = BarcodeSize.AutoFitSize
+                    Data = BarcodeSize.AutoFit
                 });
                 bfb.cmbSize.SelectedIndex = iAutoFit;
             }
             else
             {
                 BarcodeSizeDescriptor toBeRemoved = bfb.cmbSize.Items.OfType<BarcodeSizeDescriptor>()
-                                                  .FirstOrDefault(bc => bc.Data == BarcodeSize.AutoFitSize);
+                                                  .FirstOrDefault(bc => bc.Data == BarcodeSize.AutoFit);
                 if (toBeRemoved != null)
                 {
                     bfb.cmbSize.Items.Remove(toBeRemoved);
@@ -204,7 +204,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
                 // Every non-MaxiCode type resets the size to Small, whatever size was selected
                 // before.
                 var toBeSelect = bfb.cmbSize.Items.OfType<BarcodeSizeDescriptor>()
-                                                  .FirstOrDefault(bc => bc.Data == BarcodeSize.SmallSize);
+                                                  .FirstOrDefault(bc => bc.Data == BarcodeSize.Small);
                 // Select the size
                 bfb.cmbSize.SelectedItem = toBeSelect;
             }
@@ -290,17 +290,17 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
             cmbSize.Items.Add(new BarcodeSizeDescriptor()
                                 {
                                     Header = DYMO.WPFCommon.Resources.LocalizationResources.Barcode.SmallSize,
-                                    Data = BarcodeSize.SmallSize
+                                    Data = BarcodeSize.Small
                                 });
             cmbSize.Items.Add(new BarcodeSizeDescriptor()
                                 {
                                     Header = DYMO.WPFCommon.Resources.LocalizationResources.Barcode.MediumSize,
-                                    Data = BarcodeSize.MediumSize
+                                    Data = BarcodeSize.Medium
                                 });
             cmbSize.Items.Add(new BarcodeSizeDescriptor()
                                 {
                                     Header = DYMO.WPFCommon.Resources.LocalizationResources.Barcode.LargeSize,
-                                    Data = BarcodeSize.LargeSize
+                                    Data = BarcodeSize.Large
                                 });
         }
 

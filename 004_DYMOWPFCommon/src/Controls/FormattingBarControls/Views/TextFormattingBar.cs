@@ -222,7 +222,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
             if (double.TryParse(fontsize, out val) && Utils.PointsToDip(val) >= textFormattingModel.minFontSize)
             {
                 // In Hard fit mode a value equal to the default size is not pushed to the model.
-                if (textFormattingModel.fitMode != TextFitMode.Hard || Utils.PointsToDip(val) != TextFormattingModel.defaultFontSize)
+                if (textFormattingModel.fitMode != TextFitMode.None || Utils.PointsToDip(val) != TextFormattingModel.defaultFontSize)
                     if (textFormattingModel.UIFontSize != val)
                     {
                         // Clamped to the range 1 to 1638 before it is assigned.
