@@ -15,7 +15,6 @@ using DYMO.WPFCommon.DataSerialization;
 using DYMO.WPFCommon.Controls.DataSerializationControls;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.WeakEvent.Managers;
-using DYMO.WPFCommon.Managers;
 
 
 namespace DYMO.WPFCommon.AttachedProperties

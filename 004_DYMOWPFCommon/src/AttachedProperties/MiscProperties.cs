@@ -6,6 +6,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.Common;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.Controls;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.AttachedProperties
 {

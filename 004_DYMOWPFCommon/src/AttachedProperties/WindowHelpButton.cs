@@ -7,8 +7,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using DYMO.WPFCommon.WeakEvent;
 using DYMO.WPFCommon.WeakEvent.Managers;
-using DYMO.WPFCommon.Windows;
-using Microsoft.Windows.Shell;
 using F=System.Windows.Forms;
 
 namespace DYMO.WPFCommon.AttachedProperties

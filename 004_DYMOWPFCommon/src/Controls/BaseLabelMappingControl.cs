@@ -9,11 +9,13 @@ using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using DYMO.WPFCommon.WeakEvent.Managers;
 using DYMO.WPFCommon.WeakEvent;
 using DYMO.Common;
-using DYMO.WPFCommon.Resources.LocalizationResources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Windows.Media;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using DYMO.WPFCommon.AttachedProperties;
+using Thickness = System.Windows.Thickness;
+using Label = System.Windows.Controls.Label;
 
 namespace DYMO.WPFCommon.Controls
 {

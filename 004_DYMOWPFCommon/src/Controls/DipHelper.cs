@@ -1,5 +1,4 @@
 using DYMO.Common;
-using DYMO.WPFCommon.Drawing.Private;
 using System;
 using System.Windows;
 using System.Windows.Media;

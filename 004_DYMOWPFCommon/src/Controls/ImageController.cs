@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 
 
 using DYMO.Common;
-using DYMO.WPFCommon.Resources.Messages;
 using DYMO.WPFCommon.Resources;
 using DYMO.ImageLibrary.Model;
 using System.Windows.Automation;

@@ -12,9 +12,8 @@ using DYMO.WPFCommon.DataSerialization;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.HelperClasses.ClipboardHelpers;
-using DYMO.WPFCommon.Resources.LocalizationResources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using DYMO.WPFCommon.ValueConverters;
-using DYMO.WPFCommon.WorkAreaTools;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -28,6 +27,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using FontInfo = DYMO.CALROREX.Runtime.FontInfo;
 using Point = System.Windows.Point;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {

@@ -12,7 +12,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.AttachedProperties;
-using DYMO.Common.ExceptionHandling;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DYMO.Common;
-using DYMO.WPFCommon.Controls.ResizeBehavior;
-using Microsoft.Expression.Interactivity;
 
 namespace DYMO.WPFCommon.Controls
 {

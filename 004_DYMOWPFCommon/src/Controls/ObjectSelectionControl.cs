@@ -8,7 +8,6 @@ using System.Windows.Input;
 using DYMO.WPFCommon.Commands;
 using System.Linq;
 using System.ComponentModel;
-using DYMO.WPFCommon.Properties;
 using DYMO.ImageLibrary;
 using DYMO.CALROREX.Runtime;
 

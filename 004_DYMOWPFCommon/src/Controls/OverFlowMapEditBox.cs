@@ -25,6 +25,7 @@ using ListBox = System.Windows.Controls.ListBox;
 using ListBoxItem = System.Windows.Controls.ListBoxItem;
 using DYMO.WPFCommon.MVVM;
 using System.Windows.Controls.Primitives;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {

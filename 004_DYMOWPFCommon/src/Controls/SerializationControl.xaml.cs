@@ -15,6 +15,7 @@ using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.DataSerialization;
 using DYMO.WPFCommon.HelperClasses;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {

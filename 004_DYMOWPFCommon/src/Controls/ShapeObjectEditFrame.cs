@@ -5,6 +5,7 @@ using DYMO.WPFCommon.HelperClasses;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {

@@ -1,9 +1,7 @@
 using DYMO.Common;
-using DYMO.Common.Display;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
-using DYMO.WPFCommon.DataSourceClasses.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -9,6 +9,7 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using System.Data.OleDb;
 using System.Text;
+using XmlRetriever = DYMO.Common.XmlRetriever;
 
 namespace DYMO.WPFCommon.DataSourceClasses
 {

@@ -10,7 +10,6 @@ using DYMO.CALROREX.Runtime;
 using System.Data;
 using System.Diagnostics;
 using DYMO.Common;
-using DYMO.Common.Language;
 
 namespace DYMO.WPFCommon.DataSourceClasses
 {

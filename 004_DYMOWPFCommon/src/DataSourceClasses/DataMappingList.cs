@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using DYMO.CALROREX.Runtime;
 using DYMO.Common;
-using DYMO.Common.Language;
 
 namespace DYMO.WPFCommon.DataSourceClasses
 {

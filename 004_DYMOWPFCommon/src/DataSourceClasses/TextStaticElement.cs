@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DYMO.CALROREX.Runtime;
-using Microsoft.Expression.Interactivity.Layout;
 using System.Windows.Controls.Primitives;
 
 namespace DYMO.WPFCommon.DataSourceClasses

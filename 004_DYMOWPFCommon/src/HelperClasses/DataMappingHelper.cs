@@ -2,14 +2,9 @@ using System;
 using System.Linq;
 
 using DYMO.WPFCommon.DataSourceClasses;
-using DYMO.WPFCommon.Utilities;
-using DYMO.WPFCommon.Constants;
 using DYMO.CALROREX.Runtime;
 using DYMO.Common;
 using System.Data;
-using DYMO.WPFCommon.Exceptions;
-using DYMO.WPFCommon.CALROREXUtility;
-using DYMO.WPFCommon.DataBaseActions;
 using System.Windows;
 
 namespace DYMO.WPFCommon.HelperClasses

@@ -7,10 +7,12 @@ using System.Windows;
 using System.Xml;
 using System.Globalization;
 using DYMO.WPFCommon.DataSourceClasses;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
+using XmlRetriever = DYMO.Common.XmlRetriever;
+using XmlComposer = DYMO.Common.XmlComposer;
 
 namespace DYMO.WPFCommon.HelperClasses
 {

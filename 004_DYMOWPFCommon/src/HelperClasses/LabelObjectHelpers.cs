@@ -11,6 +11,7 @@ using DYMO.WPFCommon.Controls;
 using System.Windows.Media.Imaging;
 using DYMO.WPFCommon.Controls.FormattingBarControls;
 using System.IO;
+using Label = DYMO.CALROREX.Runtime.Label;
 
 namespace DYMO.WPFCommon.HelperClasses
 {

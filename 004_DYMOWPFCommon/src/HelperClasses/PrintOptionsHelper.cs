@@ -1,6 +1,6 @@
 using DYMO.Common;
 using System.Collections.Generic;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System;
 
 namespace DYMO.WPFCommon.HelperClasses

@@ -9,12 +9,13 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 
 using FormattingBarModel = DYMO.WPFCommon.Controls.FormattingBarControls.TextFormattingModel;
 using TextAlignment = DYMO.CALROREX.Runtime.TextAlignment;
+using Thickness = System.Windows.Thickness;
 namespace DYMO.WPFCommon.HelperClasses
 {
     /// <summary>

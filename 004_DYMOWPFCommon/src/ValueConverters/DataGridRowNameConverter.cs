@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
 
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using DYMO.WPFCommon.HelperClasses;
 
 namespace DYMO.WPFCommon.ValueConverters

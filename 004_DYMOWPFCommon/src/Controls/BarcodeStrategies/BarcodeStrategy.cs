@@ -5,7 +5,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM;
 using System.ComponentModel;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Collections.Generic;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using System.Data;

@@ -1,5 +1,5 @@
 using DYMO.Common;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies

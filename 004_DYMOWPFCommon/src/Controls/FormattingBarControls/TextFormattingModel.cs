@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DYMO.Common;
-using DYMO.Common.TextLayout;
 using DYMO.CALROREX.Runtime;
-using DYMO.WPFCommon.Printing.FloatingPanels;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DYMO.Common.Resources;
-using DYMO.WPFCommon.ToolPanel;
 using System.Windows;
 using DYMO.WPFCommon.HelperClasses;
 

@@ -1,7 +1,6 @@
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.Controls;
-using DYMO.WPFCommon.HelperClasses.LabelMgt;
 
 namespace DYMO.WPFCommon.HelperClasses.ArrangeStrategies
 {

@@ -10,6 +10,7 @@ using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
 using System.Windows.Controls;
 using System.IO;
+using Label = DYMO.CALROREX.Runtime.Label;
 
 namespace DYMO.WPFCommon.HelperClasses.ClipboardHelpers
 {

@@ -5,7 +5,6 @@ using DYMO.WPFCommon.Controls;
 using System.Windows;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
-using DYMO.CALROREX.Schema;
 
 using DYMO.Common;
 namespace DYMO.WPFCommon.HelperClasses.ClipboardHelpers

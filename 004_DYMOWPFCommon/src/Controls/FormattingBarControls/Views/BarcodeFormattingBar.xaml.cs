@@ -5,7 +5,6 @@ using DYMO.WPFCommon.Controls.BarcodeStrategies;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.KeyboardShortcuts;
-using DYMO.WPFCommon.SoundEffects;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -10,17 +10,12 @@ using DYMO.CALROREX.Runtime;
 using System.Windows.Threading;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.KeyboardShortcuts;
-using DYMO.WPFCommon.Resources;
-using DYMO.WPFCommon.WPF;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 
 using DYMO.Common;
 using DYMO.WPFCommon.MVVM;
 
-using DYMO.WPFCommon.Controls.Model;
-using DYMO.WPFCommon.Controls.FormattingBarControls.Models;
-using DYMO.WPFCommon.Controls.Model.ColorModels;
 using DYMO.CALROREX.Runtime.TS.Common.Color;
-using DYMO.WPFCommon.WPF.Classes;
 
 
 namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
