@@ -16,5 +16,13 @@ namespace DYMO.CrossPlatform.Common
         public void Error(Exception ex, string sourceFile, string callingMethod, int lineNumber)
         {
         }
+
+        public void Save(string info, string sourceFile, string callingMethod, int lineNumber)
+        {
+        }
+
+        public void Flush()
+        {
+        }
     }
 }

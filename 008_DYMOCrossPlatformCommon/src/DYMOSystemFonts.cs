@@ -1,4 +1,3 @@
-using DYMO.CrossPlatform.Common.Extensions;
 using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;

@@ -11,5 +11,6 @@ namespace DYMO.CrossPlatform.Common.Enums
         Windows,
         Mac,
         Web,
+        All,
     }
 }

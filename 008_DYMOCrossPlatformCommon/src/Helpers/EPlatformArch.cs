@@ -6,6 +6,7 @@ namespace DYMO.CrossPlatform.Common.Helpers
 		/// The process architecture, as 32-bit or 64-bit.
 		/// </summary>
 		x32,
-		x64
+		x64,
+		ARM64
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using DYMO.CrossPlatform.Common.DataObjects;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Enums;

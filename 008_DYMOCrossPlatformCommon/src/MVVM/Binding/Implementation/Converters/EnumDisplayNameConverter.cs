@@ -1,5 +1,5 @@
 using System;
-using System.ComponentModel.DataAnnotations;
+using DYMO.CrossPlatform.Common.Attributes;
 
 namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Converters
 {
