@@ -181,9 +181,15 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
                 var existingTypeInfo = exportedPair.Implementation.GetTypeInfo();
                 var newTypeInfo = newClass.Implementation.GetTypeInfo();
 
+                // The same class registered again (the platform-specific assembly's system exports
+                // are read in the constructor and again in Add) stays one entry.
                 // The subclass checks come first, so a derived override beats its base. The plain
                 // Override-flag checks only apply to unrelated types.
-                if (newTypeInfo.IsSubclassOf(existingTypeInfo.AsType()) && newClass.Override == true)
+                if (existingTypeInfo == newTypeInfo)
+                {
+                    addNew = false;
+                }
+                else if (newTypeInfo.IsSubclassOf(existingTypeInfo.AsType()) && newClass.Override == true)
                 {
                     destroyMapping.Add(exportedPair);
                 }

@@ -13,7 +13,7 @@ namespace DYMO.CrossPlatform.Common.Mac.Helpers
 		{
 			get
 			{
-				return EPlatform.Mac;
+				return EPlatform.Desktop;
 			}
 		}
 
@@ -21,7 +21,7 @@ namespace DYMO.CrossPlatform.Common.Mac.Helpers
 		{
 			get
 			{
-				return EOperatingSystem.OSX;
+				return EOperatingSystem.MacOS;
 			}
 		}
 

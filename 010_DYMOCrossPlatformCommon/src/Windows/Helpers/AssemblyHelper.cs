@@ -10,9 +10,9 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 namespace DYMO.CrossPlatform.Common.Windows.Helpers
 {
     /// <summary>
-    /// Exported with isPersistable set to true.
+    /// Exported as a singleton.
     /// </summary>
-    [DYMOExport(typeof (IAssemblyHelper), isPersistable: true)]
+    [DYMOExport(typeof (IAssemblyHelper), true)]
     public class AssemblyHelper : IAssemblyHelper
     {
         public Assembly AssemblyForType(System.Type t)

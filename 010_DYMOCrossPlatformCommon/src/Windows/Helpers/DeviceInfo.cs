@@ -16,7 +16,7 @@ namespace DYMO.CrossPlatform.Common.Windows.Helpers
 
         public EPlatform Platform
         {
-            get { return EPlatform.Win; }
+            get { return EPlatform.Desktop; }
         }
 
         public EOperatingSystem OperatingSystem
@@ -35,7 +35,7 @@ namespace DYMO.CrossPlatform.Common.Windows.Helpers
         {
             // This reports the OS bitness rather than the process, so a 32-bit process on 64-bit
             // Windows still gets x64.
-            get { return Environment.Is64BitOperatingSystem ? EPlatformArch.x64 : EPlatformArch.x86; }
+            get { return Environment.Is64BitOperatingSystem ? EPlatformArch.x64 : EPlatformArch.x32; }
         }
 
         #endregion
