@@ -1,0 +1,52 @@
+using System;
+using System.Linq;
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Enums;
+using DYMO.CrossPlatform.Common.Helpers;
+using DYMO.CrossPlatform.Common.Interfaces;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Common.Shared.Communications;
+using Xunit;
+
+namespace Tests._008
+{
+	public interface ITwiceExported { }
+
+	[DYMOExport(typeof(ITwiceExported))]
+	public class FirstTwiceExported : ITwiceExported { }
+
+	[DYMOExport(typeof(ITwiceExported))]
+	public class SecondTwiceExported : ITwiceExported { }
+
+	// J5: the locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
+	public class ServiceLocatorTests
+	{
+		[Fact]
+		public void ResolvesExportsServicesAndMetadataFromThePlatformBuild()
+		{
+			var locator = ServiceLocator.Instance;
+
+			var deviceInfo = locator.CreateTypeFromInterface<IDeviceInfo>();
+			Assert.Equal("DYMO.CrossPlatform.Common.PlatformSpecific", deviceInfo.GetType().Assembly.GetName().Name);
+			Assert.Equal(EOperatingSystem.MacOS, deviceInfo.OperatingSystem);
+			Assert.Same(locator.CreateTypeFromInterface<IFileHelper>(), locator.CreateTypeFromInterface<IFileHelper>());
+
+			var locale = locator.CreateServiceFromInterface<ILocaleService>();
+			Assert.Same(locale, locator.CreateServiceFromInterface<ILocaleService>());
+			Assert.Equal(System.Threading.Thread.CurrentThread.CurrentCulture, locale.Value.CurrentCulture);
+
+			var tcp = locator.CreateMany<ICommunicationsProtocol, ICommCapabilties>()
+				.Single(c => c.Metadata != null && c.Metadata.CommunicationsMethod == ECommunicationMethods.TCP);
+			Assert.IsType<TcpCommunications>(tcp.Value);
+		}
+
+		[Fact]
+		public void TwoUnrelatedExportsOfOneInterfaceThrow()
+		{
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(ITwiceExported).Assembly);
+			var error = Assert.Throws<InvalidOperationException>(() => ServiceLocator.Instance.CreateTypeFromInterface<ITwiceExported>());
+			Assert.Contains("several implementations", error.Message);
+			Assert.Equal(2, ServiceLocator.Instance.CreateMany<ITwiceExported>().Count);
+		}
+	}
+}
