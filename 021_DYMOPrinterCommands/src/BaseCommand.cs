@@ -64,7 +64,7 @@ namespace DYMO.PrinterCommands
             {
                 // The timeout is kept as the inner exception, so callers can catch one printer
                 // exception type and still see the original cause.
-                throw new DYMOPrinterCommandException(PrinterCommandException.TimedOut, ex.Message, ex);
+                throw new DYMOPrinterCommandException(DYMOPrinterCommandException.ERROR_CODE_READ_TIMEOUT, ex.Message, ex);
             }
         }
         /// <summary>

@@ -127,12 +127,12 @@ namespace DYMO.PrinterCommands
         /// Gets instance of command result from result bytes.
         /// </summary>
         /// <param name="resultBytes">Result bytes to parse for command result.</param>
-        /// <returns>Instance of network config command result.</returns>
+        /// <returns>Instance of file data command result.</returns>
         public override ICommandResult<object> GetResult(byte[] resultBytes)
         {
             ValidateHeaderBytes(resultBytes);
 
-            var result = new CommandResultNetworkConfig();
+            var result = new CommandResultFileData();
             result.ParseResultBytes(resultBytes);
 
             return result;

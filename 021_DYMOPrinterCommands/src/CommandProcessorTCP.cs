@@ -37,7 +37,7 @@ namespace DYMO.PrinterCommands {
         public bool IsWifiHost { get; private set; }
 
         public override async Task<ICommandResult<TResult>> ProcessCommand<TResult>(BaseCommand<TResult> command) {
-            var result = EmptyCommandResult<TResult>.New();
+            ICommandResult<TResult> result = EmptyCommandResult<TResult>.New();
 
             // Connect is synchronous and blocks until it succeeds or fails.
             var client = new TcpClient();

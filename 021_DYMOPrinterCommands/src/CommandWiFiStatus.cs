@@ -81,7 +81,7 @@ namespace DYMO.PrinterCommands
         {
             // Sized to the read response length, because this payload imitates what the device
             // sends back.
-            var payload = base.GetReadPayload();
+            var payload = new byte[GetResponseLength() - ControlCommandConstants.HeaderSize];
             var byteId = 0;
 
             payload[byteId] = (byte) data.IPv4Status;

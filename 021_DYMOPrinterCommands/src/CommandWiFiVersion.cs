@@ -62,12 +62,11 @@ namespace DYMO.PrinterCommands
         }
 
         /// <summary>
-        /// Simulated data fills only the first 36 bytes; the build number and hash bytes stay as
-        /// returned by GetReadPayload.
+        /// Simulated data fills only the first 36 bytes; the build number and hash bytes stay zero.
         /// </summary>
         private byte[] GetPayloadBytes(WiFiVersion data)
         {
-            var payload = GetReadPayload();
+            var payload = new byte[GetResponseLength() - ControlCommandConstants.HeaderSize];
             var byteId = 0;
 
             // Each version string must encode to at most 17 bytes, or CopyTo throws.

@@ -2,11 +2,11 @@ using System;
 
 namespace DYMO.PrinterCommands {
     /// <summary>
-    /// Reads a short from offset 0, which is the start of the header, not the payload.
+    /// Reads the short that follows the response header.
     /// </summary>
     public class CutterCommandResult : ControlCommandResult<short> {
         public override void ParseResultBytes(byte[] rawBytes) {
-            Result = BitConverter.ToInt16(rawBytes, 0);
+            Result = BitConverter.ToInt16(rawBytes, HeaderSize);
         }
     }
 }

@@ -55,6 +55,7 @@ namespace DYMO.PrinterCommands {
                 LabelIndex = (ushort) LabelIndex,
                 CutterStatus = (byte) CutterStatus,
                 MainBayStatus = (byte) MainBayStatus,
+                SkuInfo = new byte[12],
                 ErrorCode = (uint) ErrorID,
                 LabelCount = (ushort) LabelCount,
                 EpsAndChargingStatus = (byte) (((byte) ChargingStatus << 4) & 0xF0 | (byte) EPSStatus & 0x0F),
