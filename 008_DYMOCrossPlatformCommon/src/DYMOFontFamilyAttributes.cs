@@ -18,19 +18,4 @@ namespace DYMO.CrossPlatform.Common
 		public bool CanBeItalic { get; set; }
 		public bool CanBeBold { get; set; }
 	}
-
-	/// <summary>
-	/// A font name offered in font lists, and whether it is a custom (not installed) font.
-	/// </summary>
-	public class FontPair
-	{
-		public FontPair(string fontName, bool isCustomFont)
-		{
-			FontName = fontName;
-			IsCustomFont = isCustomFont;
-		}
-
-		public string FontName { get; private set; }
-		public bool IsCustomFont { get; private set; }
-	}
 }
