@@ -40,6 +40,7 @@ namespace Tests._008
 	}
 
 	// J6: save an IDYMOXMLSerializable document and open it with schema validation.
+	[Collection("ServiceLocator")]
 	public class CommonFileHelperTests
 	{
 		[Fact]

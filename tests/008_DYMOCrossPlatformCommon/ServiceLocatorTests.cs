@@ -19,6 +19,7 @@ namespace Tests._008
 	public class SecondTwiceExported : ITwiceExported { }
 
 	// J5: the locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
+	[Collection("ServiceLocator")]
 	public class ServiceLocatorTests
 	{
 		[Fact]
@@ -43,10 +44,11 @@ namespace Tests._008
 		[Fact]
 		public void TwoUnrelatedExportsOfOneInterfaceThrow()
 		{
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(ITwiceExported).Assembly);
-			var error = Assert.Throws<InvalidOperationException>(() => ServiceLocator.Instance.CreateTypeFromInterface<ITwiceExported>());
+			var locator = ServiceLocator.Instance;
+			locator.AddAssemblyToLocator(typeof(ITwiceExported).Assembly);
+			var error = Assert.Throws<InvalidOperationException>(() => locator.CreateTypeFromInterface<ITwiceExported>());
 			Assert.Contains("several implementations", error.Message);
-			Assert.Equal(2, ServiceLocator.Instance.CreateMany<ITwiceExported>().Count);
+			Assert.Equal(2, locator.CreateMany<ITwiceExported>().Count);
 		}
 	}
 }

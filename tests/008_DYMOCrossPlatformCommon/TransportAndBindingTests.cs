@@ -29,6 +29,7 @@ namespace Tests._008
 	}
 
 	// J7: TCP transport to a printer over loopback, and a code-behind binding.
+	[Collection("ServiceLocator")]
 	public class TransportAndBindingTests
 	{
 		[Fact]
