@@ -31,6 +31,8 @@ namespace Tests._008
 			Assert.Equal("DYMO.CrossPlatform.Common.PlatformSpecific", deviceInfo.GetType().Assembly.GetName().Name);
 			Assert.Equal(EOperatingSystem.MacOS, deviceInfo.OperatingSystem);
 			Assert.Same(locator.CreateTypeFromInterface<IFileHelper>(), locator.CreateTypeFromInterface<IFileHelper>());
+			// The bootstrap export is read twice (constructor and Add) and must stay one registration.
+			Assert.NotNull(locator.CreateTypeFromInterface<IClassAttributeReader<DYMOExportAttribute>>());
 
 			var locale = locator.CreateServiceFromInterface<ILocaleService>();
 			Assert.Same(locale, locator.CreateServiceFromInterface<ILocaleService>());
