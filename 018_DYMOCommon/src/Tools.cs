@@ -10,7 +10,6 @@ using System.Text;
 using System.Reflection;
 using System.Diagnostics;
 using System.Linq;
-using DYMO.Common.SDK.Barcode;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 namespace DYMO.Common

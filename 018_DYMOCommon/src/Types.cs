@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Reflection;
-using DYMO.Common.Utils;
 using DYMO.Common.Resources;
 
 // ReSharper disable CheckNamespace

@@ -8,7 +8,7 @@ namespace DYMO.Common
 	{
 		public static void Serialize<T>(XmlWriter writer, T value)
 		{
-			XmlSerializer s = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(T));
             // Mapping the empty prefix to the empty namespace keeps XmlSerializer from adding its
             // default xsi and xsd declarations to the root element.
             XmlSerializerNamespaces emptyNamepsaces = new XmlSerializerNamespaces();
@@ -18,7 +18,7 @@ namespace DYMO.Common
 
 		public static void Serialize<T>(string fileName, T value)
 		{
-			XmlSerializer s = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(T));
 
 			// FileMode.Create overwrites an existing file, so a failed serialize can leave it
 			// truncated.
@@ -38,7 +38,7 @@ namespace DYMO.Common
 		/// </summary>
 		public static MemoryStream Serialize<T>(T value)
 		{
-			XmlSerializer s = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(T));
 			MemoryStream mStream = new MemoryStream();
 
             XmlSerializerNamespaces emptyNamepsaces = new XmlSerializerNamespaces();
@@ -52,7 +52,7 @@ namespace DYMO.Common
 	    {
             // Uses the runtime type rather than a generic one, so derived types serialize fully; a
             // null value throws here.
-            XmlSerializer s = new XmlSerializer(value.GetType());
+            System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(value.GetType());
             XmlSerializerNamespaces emptyNamepsaces = new XmlSerializerNamespaces();
             emptyNamepsaces.Add(string.Empty, string.Empty);
             s.Serialize(writer, value, emptyNamepsaces);
@@ -88,7 +88,7 @@ namespace DYMO.Common
 		{
             string xmlDescription = "";
 
-			XmlSerializer s = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer s = new System.Xml.Serialization.XmlSerializer(typeof(T));
             XmlSerializerNamespaces emptyNamepsaces = new XmlSerializerNamespaces();
             emptyNamepsaces.Add(string.Empty, string.Empty);
 			using (Stream stream = new MemoryStream())
@@ -109,7 +109,7 @@ namespace DYMO.Common
 		{
 			T t;
 
-			XmlSerializer d = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer d = new System.Xml.Serialization.XmlSerializer(typeof(T));
 
 			using (Stream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
 			{
@@ -125,7 +125,7 @@ namespace DYMO.Common
 		{
 			T t;
 
-			XmlSerializer d = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer d = new System.Xml.Serialization.XmlSerializer(typeof(T));
 
 			t = (T)d.Deserialize(mStream);
 
@@ -134,14 +134,14 @@ namespace DYMO.Common
 
         public static T Deserialize<T>(XmlReader reader)
         {
-            XmlSerializer d = new XmlSerializer(typeof(T));
+            System.Xml.Serialization.XmlSerializer d = new System.Xml.Serialization.XmlSerializer(typeof(T));
 
             return (T)d.Deserialize(reader);
         }
 
 		public static T DeserializeFromString<T>(string xml)
 		{
-			XmlSerializer d = new XmlSerializer(typeof(T));
+			System.Xml.Serialization.XmlSerializer d = new System.Xml.Serialization.XmlSerializer(typeof(T));
 			
 			StringReader stringReader = new StringReader(xml);
 
