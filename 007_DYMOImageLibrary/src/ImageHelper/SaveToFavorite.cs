@@ -57,13 +57,18 @@ namespace DYMO.ImageLibrary.ImageHelper
                 // IsolatedStorageFile has no such field.
                 String path = isoStore.GetType().GetField("m_RootDir", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(isoStore).ToString();
 
-                StreamReader reader = new StreamReader(new IsolatedStorageFileStream(FILENAME, FileMode.OpenOrCreate, isoStore));
-                while (!reader.EndOfStream)
+                istream = new IsolatedStorageFileStream(FILENAME, FileMode.OpenOrCreate, isoStore);
+                StreamReader reader = new StreamReader(istream);
+                rvalue = new ObservableCollection<Item>();
+                // StoreFavorites wrote one serialized document per item, each wrapping the Item
+                // element that Item.ReadXml reads.
+                foreach (String itemXml in reader.ReadToEnd().Split(new[] { "<?xml" }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    String line = reader.ReadLine();
+                    System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(new StringReader("<?xml" + itemXml));
+                    xmlReader.MoveToContent();
+                    xmlReader.ReadToDescendant(LibraryConst.ItemNode);
+                    rvalue.Add(XMLSerializationHelpers.Deserialize<Item>(xmlReader));
                 }
-
-                XMLSerializationHelpers.Deserialize<Item>(istream);
             }
             catch(InvalidOperationException)
             { }

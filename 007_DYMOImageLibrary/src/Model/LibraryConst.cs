@@ -125,7 +125,7 @@ namespace DYMO.ImageLibrary.Model
                         XMLDoc.XmlResolver = null;
                         XMLDoc.Load(FileStream);
 
-                        XmlSerializer ObjSerialize = new XmlSerializer(this.GetType());
+                        System.Xml.Serialization.XmlSerializer ObjSerialize = new System.Xml.Serialization.XmlSerializer(this.GetType());
 
                         // A temporary instance is deserialized and its collection object is kept.
                         // The PropertyChanged handlers attached in ReadXml belong to that
@@ -151,7 +151,7 @@ namespace DYMO.ImageLibrary.Model
 
             try
             {
-                XmlSerializer ObjSerialize = new XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer ObjSerialize = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 TextWriter Write = new StreamWriter(path);
                 ObjSerialize.Serialize(Write, this);
                 Write.Close();
