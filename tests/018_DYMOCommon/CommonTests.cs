@@ -126,5 +126,29 @@ namespace Tests._018
                 new AttributedString<string>("d", "bold") + new AttributedString<string>("e", "plain")));
             Assert.Throws<System.IndexOutOfRangeException>(() => text.GetAttributesAtIndex(6));
         }
+
+        public class Adapter { public int Width { get; set; } }
+
+        [Fact]
+        public void CombinedPropertyEditReachesTheAdapterAndIsAnnounced()
+        {
+            var combiner = new AdapterCombiner();
+            var adapter = new Adapter { Width = 3 };
+            combiner.adapterList.Add(adapter);
+            var seen = new List<string>();
+            NotificationHandler handler = n => seen.Add(n.Name + " " + n.UserData.AsInteger("OldValue") + ">" + n.UserData.AsInteger("NewValue"));
+            NotificationManager.DefaultManager.AddObserver(this, handler, AdapterCombinerPropertyDescriptor.AfterSetValueNotification, null);
+            try
+            {
+                var width = combiner.GetProperties()["Width"];
+                width.SetValue(combiner, 7);
+                Assert.Equal(7, adapter.Width);
+                Assert.Equal(7, width.GetValue(combiner));
+                Assert.Equal(new[] { AdapterCombinerPropertyDescriptor.AfterSetValueNotification + " 3>7" }, seen);
+            }
+            finally { NotificationManager.DefaultManager.RemoveObserver(this); }
+            combiner.GetProperties()["Width"].SetValue(combiner, 9);
+            Assert.Single(seen);
+        }
     }
 }
