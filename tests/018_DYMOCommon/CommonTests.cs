@@ -127,6 +127,13 @@ namespace Tests._018
             Assert.Throws<System.IndexOutOfRangeException>(() => text.GetAttributesAtIndex(6));
         }
 
+        [Fact]
+        public void EnumDescriptionsComeFromTheStringResources()
+        {
+            Assert.Equal("1/2 inch", TapeWidth.tw12.GetLocalizedDescription());
+            Assert.Equal("3/8 or 1/2 inch", TapeWidth.tw9or12.GetLocalizedDescription());
+        }
+
         public class Adapter { public int Width { get; set; } }
 
         [Fact]
