@@ -2,7 +2,6 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Resources.Localization;
-using DYMO.LabelAPI.XML;
 using System;
 using System.Data;
 using System.IO;

@@ -141,17 +141,17 @@ namespace DYMO.LabelAPI
             return labelObject;
         }
 
-        public void AlignLabelObjectsHorizontal(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, DYMO.CrossPlatform.Common.Types.EHorizAlignment horizAlignment)
+        public void AlignLabelObjectsHorizontal(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, EHorizAlignment horizAlignment)
         {
             switch (horizAlignment)
             {
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Left:
+                case EHorizAlignment.Left:
                     AlignObjectsHorizontalLeft(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Center:
+                case EHorizAlignment.Center:
                     AlignObjectsHorizontalCenter(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Right:
+                case EHorizAlignment.Right:
                     AlignObjectsHorizontalRight(labelObjects);
                     break;
                 default:
@@ -159,17 +159,17 @@ namespace DYMO.LabelAPI
             }
         }
 
-        public void AlignLabelObjectsVertical(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, DYMO.CrossPlatform.Common.Types.EVertAlignment vertAlignment)
+        public void AlignLabelObjectsVertical(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, EVertAlignment vertAlignment)
         {
             switch (vertAlignment)
             {
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Top:
+                case EVertAlignment.Top:
                     AlignObjectsVerticalTop(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Middle:
+                case EVertAlignment.Middle:
                     AlignObjectsVerticalMiddle(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Bottom:
+                case EVertAlignment.Bottom:
                     AlignObjectsVerticalBottom(labelObjects);
                     break;
                 default:
@@ -308,17 +308,17 @@ namespace DYMO.LabelAPI
         }
 
 
-        public void AlignToLabelHorizontal(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, DYMO.CrossPlatform.Common.Types.EHorizAlignment horizAlignment)
+        public void AlignToLabelHorizontal(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, EHorizAlignment horizAlignment)
         {
             switch (horizAlignment)
             {
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Left:
+                case EHorizAlignment.Left:
                     AlignToLabelHorizontalLeft(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Center:
+                case EHorizAlignment.Center:
                     AlignToLabelHorizontalCenter(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EHorizAlignment.Right:
+                case EHorizAlignment.Right:
                     AlignToLabelHorizontalRight(labelObjects);
                     break;
                 default:
@@ -326,17 +326,17 @@ namespace DYMO.LabelAPI
             }
         }
 
-        public void AlignToLabelVertical(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, DYMO.CrossPlatform.Common.Types.EVertAlignment vertAlignment)
+        public void AlignToLabelVertical(System.Collections.Generic.IEnumerable<DYMO.LabelAPI.Interfaces.ILabelObject> labelObjects, EVertAlignment vertAlignment)
         {
             switch (vertAlignment)
             {
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Top:
+                case EVertAlignment.Top:
                     AlignToLabelVerticalTop(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Middle:
+                case EVertAlignment.Middle:
                     AlignToLabelVerticalMiddle(labelObjects);
                     break;
-                case DYMO.CrossPlatform.Common.Types.EVertAlignment.Bottom:
+                case EVertAlignment.Bottom:
                     AlignToLabelVerticalBottom(labelObjects);
                     break;
                 default:

@@ -137,23 +137,23 @@ namespace DYMO.LabelAPI
 
             // LM640 MainBayStatus check
             if (Status.MainBayStatus == EBayStatus.LabelJam)
-                errorsList.Add(DisplayAttributeHelper.GetDisplayName(EErrorID.MediaJam));
+                errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.MediaJam));
             if (Status.MainBayStatus == EBayStatus.NoMedia)
-                errorsList.Add(DisplayAttributeHelper.GetDisplayName(EErrorID.NoMediaInstalled));
+                errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.NoMediaInstalled));
 
             // LM640 CutterStatus check
             if (Status.CutterStatus == ECutterStatus.Jam)
-                errorsList.Add(DisplayAttributeHelper.GetDisplayName(EErrorID.CutterJam));
+                errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.CutterJam));
 
             if (Status.MainBayStatus == EBayStatus.Open)
-                errorsList.Add(DisplayAttributeHelper.GetDisplayName(EErrorID.DoorOpen));
+                errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.DoorOpen));
 
             // LM640 EPS check
             if (Status.EPSStatus != EPowerSupply.OK)
             {
                 // A low battery counts as an error only when external power is not OK.
                 if (Status.BatteryStatus == EBatteryStatus.Low || Status.BatteryStatus == EBatteryStatus.VeryLow)
-                    errorsList.Add(DisplayAttributeHelper.GetDisplayName(EErrorID.DYMOBatteryTooLow));
+                    errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.DYMOBatteryTooLow));
             }
 
             Errors = errorsList.ToArray();

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common;
 using DYMO.LabelAPI.Interfaces;
-using DYMO.LabelAPI.Shapes;
 using System.Text.RegularExpressions;
 using System.Collections.Specialized;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using DYMO.CrossPlatform.Common.Config;
 using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Interfaces;
 

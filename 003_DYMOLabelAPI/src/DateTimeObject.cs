@@ -1,5 +1,4 @@
 using DYMO.CrossPlatform.Common.ServiceLocator;
-using DYMO.CrossPlatform.Common.Shapes;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Resources.Localization;
 using SkiaSharp;

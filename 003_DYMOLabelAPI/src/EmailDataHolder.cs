@@ -1,7 +1,6 @@
 using System;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
-using DYMO.LabelAPI.Properties;
 using System.Xml;
 using DYMO.CrossPlatform.Common.Interfaces;
 

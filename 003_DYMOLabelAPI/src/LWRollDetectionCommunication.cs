@@ -3,12 +3,10 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 
-using DYMO.LabelAPI.Bitmaps;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Public.CommonClasses;
 using DYMO.LabelAPI.Public.Interfaces;
 using DYMO.LabelAPI.Printers;
-using DYMO.LabelAPI.Printers.StatusClasses;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.Helpers;

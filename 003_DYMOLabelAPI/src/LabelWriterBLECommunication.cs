@@ -225,7 +225,7 @@ namespace DYMO.LabelAPI
         {
             // Any error ID apart from the two link failures still counts as in range, because the
             // printer answered.
-            if (StatusResult.ErrorID != EErrorID.CommunicationFailureX && StatusResult.ErrorID != EErrorID.ConnectionFailure)
+            if (StatusResult.ErrorID != CommandResultStatus.EErrorID.CommunicationFailureX && StatusResult.ErrorID != CommandResultStatus.EErrorID.ConnectionFailure)
             {
                 InRange = true;
             }

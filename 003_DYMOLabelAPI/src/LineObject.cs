@@ -5,7 +5,6 @@ using System.Xml;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI.Resources.Localization;
 using SkiaSharp;
-using DYMO.CrossPlatform.Common.Shapes;
 
 namespace DYMO.LabelAPI
 {

@@ -2,7 +2,6 @@ using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI.Interfaces;
-using DYMO.LabelAPI.Interfaces.Shapes;
 
 namespace DYMO.LabelAPI
 {

@@ -1,10 +1,7 @@
-using DYMO.LabelAPI.Internal;
 using System;
 using System.Linq;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.CrossPlatform.Common.Interfaces;
-using DYMO.LabelAPI.Rendering;
-using DYMO.LabelAPI.Rendering.Interfaces;
 using SkiaSharp;
 
 namespace DYMO.LabelAPI

@@ -4,7 +4,7 @@ namespace DYMO.LabelAPI.BLE {
     class LM640ManufacturerData {
         public ETapeWidth TapeWidth { get; private set; }
         public ECarbonType CarbonType { get; private set; }
-        public EErrorID ErrorID { get; private set; }
+        public CommandResultStatus.EErrorID ErrorID { get; private set; }
         public EBatteryLevel BatteryLevel { get; private set; }
         public bool IsIdle { get; private set; }
         public bool IsCharging { get; private set; }
@@ -26,20 +26,20 @@ namespace DYMO.LabelAPI.BLE {
             // When several error bits are set only one is reported, checked in this order: bit 2,
             // bit 3, bit 1, bit 0.
             if ((bleErrorCode & 0b00000100) == 4) {
-                ErrorID = EErrorID.NotEnoughPowerToPrint;
+                ErrorID = CommandResultStatus.EErrorID.NotEnoughPowerToPrint;
             } else if ((bleErrorCode & 0b00001000) == 8) {
-                ErrorID = EErrorID.LowBattery;
+                ErrorID = CommandResultStatus.EErrorID.LowBattery;
             } else if ((bleErrorCode & 0b00000010) == 2) {
-                ErrorID = EErrorID.CutterJam;
+                ErrorID = CommandResultStatus.EErrorID.CutterJam;
             } else if ((bleErrorCode & 0b00000001) == 1) {
-                ErrorID = EErrorID.MediaJam;
+                ErrorID = CommandResultStatus.EErrorID.MediaJam;
             }
             // Tape state is mapped to an error only when no flag bit reported one.
-            if (ErrorID == EErrorID.NoError) {
+            if (ErrorID == CommandResultStatus.EErrorID.NoError) {
                 if (TapeWidth == ETapeWidth.NoCassette) {
-                    ErrorID = EErrorID.DYMOMediaMissing;
+                    ErrorID = CommandResultStatus.EErrorID.DYMOMediaMissing;
                 } else if (TapeWidth == ETapeWidth.Empty) {
-                    ErrorID = EErrorID.DoorOpen;
+                    ErrorID = CommandResultStatus.EErrorID.DoorOpen;
                 }
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using DYMO.CrossPlatform.Common.Shapes;
 using DYMO.LabelAPI.Interfaces;
 
 namespace DYMO.LabelAPI.Barcode
@@ -47,7 +46,7 @@ namespace DYMO.LabelAPI.Barcode
 					Brushes.Transparent,
 					0.0f,
 					new DYMOSize(width, height),
-					DYMO.CrossPlatform.Common.Shapes.EDashPattern.SolidLine)
+					EDashPattern.SolidLine)
 				{
 					IsAntialiased = false
 				});
@@ -74,7 +73,7 @@ namespace DYMO.LabelAPI.Barcode
 					Brushes.Transparent,
 					0.0f,
 					new DYMOSize(width, height),
-					DYMO.CrossPlatform.Common.Shapes.EDashPattern.SolidLine)
+					EDashPattern.SolidLine)
 				{
 					IsAntialiased = false
 				});

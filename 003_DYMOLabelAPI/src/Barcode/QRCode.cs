@@ -1,5 +1,4 @@
 using System.Drawing.Imaging;
-using DYMO.CrossPlatform.Common.Shapes;
 using DYMO.LabelAPI.Interfaces;
 using QRCoder;
 

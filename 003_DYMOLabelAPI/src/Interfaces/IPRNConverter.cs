@@ -1,7 +1,5 @@
 using System;
-using DYMO.CrossPlatform.Common.IO;
 using DYMO.CrossPlatform.Common.Interfaces;
-using DYMO.CrossPlatform.Common.Platform;
 
 namespace DYMO.LabelAPI.Interfaces
 {

@@ -1,5 +1,4 @@
 using DYMO.CrossPlatform.Common;
-using DYMO.CrossPlatform.Common.Native;
 using DYMO.CrossPlatform.Common.Enums;
 using Resources = DYMO.LabelAPI.Resources.Resource_en;
 

@@ -166,7 +166,7 @@ namespace DYMO.LabelAPI.Printers
 
         protected abstract byte[] GetBluetoothConfigFromPrinter();
 
-        static Interfaces.ILabelInfo<Interfaces.IPaperInfo> GetLabelInfo(int indicatedCartridge)
+        static LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> GetLabelInfo(int indicatedCartridge)
         {
             try
             {

@@ -12,22 +12,22 @@ namespace DYMO.LabelAPI.Printers
     /// </summary>
     internal abstract class BasePrintDecorator : IPrintDecorator
     {
-        public virtual DYMOPoint GetLabelOffsets(ILabel<Interfaces.ILayoutManager> label, out bool custom)
+        public virtual DYMOPoint GetLabelOffsets(ILabel<LabelAPI.Interfaces.ILayoutManager> label, out bool custom)
         {
             custom = false;
             return new DYMOPoint();
         }
 
-        public virtual DYMOPoint GetOffsetFix(ILabel<Interfaces.ILayoutManager> label)
+        public virtual DYMOPoint GetOffsetFix(ILabel<LabelAPI.Interfaces.ILayoutManager> label)
         {
             return new DYMOPoint();
         }
 
-        public abstract Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
+        public abstract Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<LabelAPI.Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
 
-        public abstract Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
+        public abstract Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<LabelAPI.Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
 
-        public virtual async Task<IDYMOBitmap> GetLabelBitmap(ILabel<Interfaces.ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
+        public virtual async Task<IDYMOBitmap> GetLabelBitmap(ILabel<LabelAPI.Interfaces.ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
             // The offsets argument is ignored here. The bitmap comes from the registered
             // IBitmapFactory, trimmed and optionally mirrored.

@@ -50,14 +50,14 @@ namespace DYMO.LabelAPI.Printers
         }
         protected void UpdatePrinterErrors()
         {
-            List<EErrorID> errors = new List<EErrorID>();
+            List<CommandResultStatus.EErrorID> errors = new List<CommandResultStatus.EErrorID>();
 
             if (!this.IsConnected)
             {
-                errors.Add(EErrorID.DYMONotConnected);
+                errors.Add(CommandResultStatus.EErrorID.DYMONotConnected);
             }
 
-            if (this._manufacturerData != null && _manufacturerData.ErrorID != EErrorID.NoError)
+            if (this._manufacturerData != null && _manufacturerData.ErrorID != CommandResultStatus.EErrorID.NoError)
             {
                 errors.Add(_manufacturerData.ErrorID);
             }

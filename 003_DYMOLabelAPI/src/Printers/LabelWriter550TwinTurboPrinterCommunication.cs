@@ -50,9 +50,9 @@ namespace DYMO.LabelAPI.Printers
             }
         }
 
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _consumableLeft;
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _lastConsumableLeft;
-        public Interfaces.ILabelInfo<Interfaces.IPaperInfo> ConsumableLeft
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _consumableLeft;
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _lastConsumableLeft;
+        public LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> ConsumableLeft
         {
             get
             {
@@ -84,9 +84,9 @@ namespace DYMO.LabelAPI.Printers
             }
         }
 
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _consumableRight;
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _lastConsumableRight;
-        public Interfaces.ILabelInfo<Interfaces.IPaperInfo> ConsumableRight
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _consumableRight;
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _lastConsumableRight;
+        public LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> ConsumableRight
         {
             get
             {
@@ -269,7 +269,7 @@ namespace DYMO.LabelAPI.Printers
             get;
         }
 
-        public override Interfaces.ILabelInfo<Interfaces.IPaperInfo> CurrentConsumable
+        public override LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> CurrentConsumable
         {
             get
             {
@@ -331,8 +331,8 @@ namespace DYMO.LabelAPI.Printers
             this.SkuNumberLeft = string.Empty;
             this.SkuNumberRight = string.Empty;
 
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumableLeft = null;
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumableRight = null;
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumableLeft = null;
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumableRight = null;
 
             try
             {
@@ -397,7 +397,7 @@ namespace DYMO.LabelAPI.Printers
                 LabelsRemainingLeft = activeBayStatus.LabelCount;
                 LabelsRemainingRight = otherBayStatus.LabelCount;
 
-                (Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumable, ERollValidity rollValidity) = UpdateConsumable(activeBayStatus.InsertedSKU, RollValidityLeft);
+                (LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumable, ERollValidity rollValidity) = UpdateConsumable(activeBayStatus.InsertedSKU, RollValidityLeft);
                 newConsumableLeft = newConsumable;
                 RollValidityLeft = rollValidity;
 
@@ -456,7 +456,7 @@ namespace DYMO.LabelAPI.Printers
             return rollValidity;
         }
 
-        (Interfaces.ILabelInfo<Interfaces.IPaperInfo> labelInfo, ERollValidity rollValidity) UpdateConsumable(string insertedSKU, ERollValidity rollValidity)
+        (LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> labelInfo, ERollValidity rollValidity) UpdateConsumable(string insertedSKU, ERollValidity rollValidity)
         {
             // Only a valid roll with a SKU is looked up. Otherwise the given validity is returned
             // unchanged.
@@ -465,7 +465,7 @@ namespace DYMO.LabelAPI.Printers
                 return (null, rollValidity);
             }
 
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> labelInfo = LabelInfoFactory.GetRegionableLabelInfoForPrinterBySKU(this.DriverName, insertedSKU);
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> labelInfo = LabelInfoFactory.GetRegionableLabelInfoForPrinterBySKU(this.DriverName, insertedSKU);
 
             if (labelInfo == null)
             {

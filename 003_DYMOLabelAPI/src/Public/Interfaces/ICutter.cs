@@ -1,4 +1,3 @@
-using DYMO.CrossPlatform.Common.Native;
 using Resources = DYMO.LabelAPI.Resources.Resource_en;
 
 namespace DYMO.LabelAPI.Public.Interfaces

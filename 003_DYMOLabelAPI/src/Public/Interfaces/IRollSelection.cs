@@ -1,4 +1,3 @@
-using DYMO.CrossPlatform.Common.Native;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
