@@ -24,7 +24,7 @@ namespace DYMO.CALROREX.Runtime
         /// <summary>
         /// One inch is 1440 twips. For example, 1440 twips at 300 dpi give 300 pixels.
         /// </summary>
-        public static double ToPixels(double twips, double res)
+        public static double ToPixels(this double twips, double res = Consts.DipsPerInch)
         {
             return twips * res / 1440.0;
         }
@@ -33,7 +33,7 @@ namespace DYMO.CALROREX.Runtime
         /// A zero resolution yields infinity or NaN instead of throwing, because the arithmetic is
         /// on doubles.
         /// </summary>
-        public static double ToTwips(double pixels, double res)
+        public static double ToTwips(this double pixels, double res = Consts.DipsPerInch)
         {
             return pixels * 1440.0 / res;
         }
@@ -42,37 +42,37 @@ namespace DYMO.CALROREX.Runtime
         /// X and width use the horizontal resolution, Y and height the vertical one, so non-square
         /// pixels scale correctly.
         /// </summary>
-        public static Rect ToPixels(Rect rect, double resX, double resY)
+        public static Rect ToPixels(this Rect rect, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Rect(ToPixels(rect.X, resX), ToPixels(rect.Y, resY), ToPixels(rect.Width, resX), ToPixels(rect.Height, resY));
         }
 
-        public static Rect ToTwips(Rect rect, double resX, double resY)
+        public static Rect ToTwips(this Rect rect, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Rect(ToTwips(rect.X, resX), ToTwips(rect.Y, resY), ToTwips(rect.Width, resX), ToTwips(rect.Height, resY));
         }
 
-        public static Size ToPixels(Size size, double resX, double resY)
+        public static Size ToPixels(this Size size, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Size(ToPixels(size.Width, resX), ToPixels(size.Height, resY));
         }
 
-        public static Size ToTwips(Size size, double resX, double resY)
+        public static Size ToTwips(this Size size, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Size(ToTwips(size.Width, resX), ToTwips(size.Height, resY));
         }
 
-        public static Point ToPixels(Point point, double resX, double resY)
+        public static Point ToPixels(this Point point, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Point(ToPixels(point.X, resX), ToPixels(point.Y, resY));
         }
 
-        public static Point ToTwips(Point point, double resX, double resY)
+        public static Point ToTwips(this Point point, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Point(ToTwips(point.X, resX), ToTwips(point.Y, resY));
         }
 
-        public static Thickness ToPixels(Thickness thickness, double resX, double resY)
+        public static Thickness ToPixels(this Thickness thickness, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Thickness(ToPixels(thickness.Left, resX),
                 ToPixels(thickness.Top, resY),
@@ -80,7 +80,7 @@ namespace DYMO.CALROREX.Runtime
                 ToPixels(thickness.Bottom, resY));
         }
 
-        public static Thickness ToTwips(Thickness thickness, double resX, double resY)
+        public static Thickness ToTwips(this Thickness thickness, double resX = Consts.DipsPerInch, double resY = Consts.DipsPerInch)
         {
             return new Thickness(ToTwips(thickness.Left, resX),
                 ToTwips(thickness.Top, resY),
@@ -88,7 +88,7 @@ namespace DYMO.CALROREX.Runtime
                 ToTwips(thickness.Bottom, resY));
         }
 
-        public static bool ColorEquals(System.Windows.Media.Color color1, System.Windows.Media.Color color2)
+        public static bool ColorEquals(this System.Windows.Media.Color color1, System.Windows.Media.Color color2)
         {
             return (color1.A == color2.A)
                 && (color1.R == color2.R)

@@ -1,0 +1,58 @@
+namespace DYMO.CALROREX.Runtime
+{
+    /// <summary>
+    /// Text of an object as plain text or as styled text. Built from plain text it has no styled
+    /// form, so the receiving object applies its own style.
+    /// </summary>
+    public class TextData : IText
+    {
+        private readonly string _text;
+        private readonly StyledText _styledText;
+
+        public TextData(string text)
+        {
+            _text = text ?? string.Empty;
+        }
+
+        public TextData(StyledText styledText)
+        {
+            _styledText = styledText;
+            _text = styledText == null ? string.Empty : styledText.String;
+        }
+
+        public string Text
+        {
+            get { return _text; }
+        }
+
+        public StyledText StyledText
+        {
+            get { return _styledText; }
+        }
+    }
+
+    /// <summary>
+    /// Plain text with an optional styled form, as read from a data record.
+    /// </summary>
+    public class SimpleText : IText
+    {
+        private readonly string _text;
+        private readonly StyledText _styledText;
+
+        public SimpleText(string text, StyledText styledText)
+        {
+            _text = text ?? string.Empty;
+            _styledText = styledText;
+        }
+
+        public string Text
+        {
+            get { return _text; }
+        }
+
+        public StyledText StyledText
+        {
+            get { return _styledText; }
+        }
+    }
+}
