@@ -361,7 +361,7 @@ namespace DYMO.CALROREX.Runtime
          ftText.MaxTextWidth = bounds.Width;
          ftText.MaxTextHeight = bounds.Height;
 
-         ftText.TextAlignment = TextAlignment.Center;
+         ftText.TextAlignment = System.Windows.TextAlignment.Center;
 
          var thisExe = Assembly.GetExecutingAssembly();
          // The warning icon is read from a resource embedded in this assembly, so the resource
@@ -414,7 +414,7 @@ namespace DYMO.CALROREX.Runtime
                            SystemFonts.StatusFontSize,
                            new SolidColorBrush(this.ForegroundColor));
 
-         ftText.TextAlignment = TextAlignment.Center;
+         ftText.TextAlignment = System.Windows.TextAlignment.Center;
          ftText.MaxTextHeight = maxHeight;
          var textWidth = ftText.Width;
 
@@ -625,7 +625,7 @@ namespace DYMO.CALROREX.Runtime
              // A zero width together with a validation error means the data cannot be encoded. In
              // that case the room needed for the warning is reported instead, so the warning still
              // gets space.
-             if (barcodeSize.Width == 0 && this._barcodeRenderer.Validate() != BarcodeError.NoError)
+             if (barcodeSize.Width == 0 && this._barcodeRenderer.Validate() != BarcodeError.None)
              {
                  barcodeSize = this.MeasureWarningText(renderParams, quietZoneBounds.Height,
                                                             string.IsNullOrEmpty(this.BarcodeText) ? Strings.BarcodeObjectErrorNoData : Strings.BarcodeObjectErrorInvalidData);
@@ -645,7 +645,7 @@ namespace DYMO.CALROREX.Runtime
                                                 new Rect(quietZoneBoundsVertical.Y, quietZoneBoundsVertical.X, quietZoneBoundsVertical.Height, quietZoneBoundsVertical.Width));
          // Here the warning text is measured against the rotated frame's width, because that width
          // is the unrotated height.
-         if (barcodeSizeVertical.Width == 0 && this._barcodeRenderer.Validate() != BarcodeError.NoError)
+         if (barcodeSizeVertical.Width == 0 && this._barcodeRenderer.Validate() != BarcodeError.None)
          {
              barcodeSizeVertical = this.MeasureWarningText(renderParams, quietZoneBoundsVertical.Width,
                                                         string.IsNullOrEmpty(this.BarcodeText) ? Strings.BarcodeObjectErrorNoData : Strings.BarcodeObjectErrorInvalidData);
@@ -684,7 +684,7 @@ namespace DYMO.CALROREX.Runtime
          get { return this.TextData; }
          set
          {
-            this.TextData = DYMO.Common.TextObject.GetTextData(value);
+            this.TextData = TextObject.GetTextData(value);
             this.OnPropertyChanged("Data");
          }
       }

@@ -245,7 +245,7 @@ namespace DYMO.CALROREX.Runtime
 
             // An invalid barcode measures as zero width with the full layout height, and
             // RenderBarcode then draws nothing because the width is zero.
-            if (_barcodeLib.Validate() != BarcodeError.NoError)
+            if (_barcodeLib.Validate() != BarcodeError.None)
             {
                 return new System.Drawing.Size(0, layoutHeight);
             }
@@ -263,7 +263,7 @@ namespace DYMO.CALROREX.Runtime
             int width;
             int height;
 
-            if (_barcodeLib.Validate() != BarcodeError.NoError)
+            if (_barcodeLib.Validate() != BarcodeError.None)
             {
                 return 0;
             }
@@ -278,7 +278,7 @@ namespace DYMO.CALROREX.Runtime
 
             // For 90 and 270 degrees the bitmap is made with width and height swapped, and with
             // swapped resolutions, so the drawn bars fill it after rotation.
-            if (rotation == WidgetRotation.Rotate90 || rotation == WidgetRotation.Rotate270)
+            if (rotation == WidgetRotation.Rotation90 || rotation == WidgetRotation.Rotation270)
             {
                 bmp = new Bitmap(bitmapHeight, bitmapWidth);
                 bmp.SetResolution(dpiY, dpiX);
@@ -368,17 +368,17 @@ namespace DYMO.CALROREX.Runtime
             // 0,0 with width and height swapped for 90 and 270.
             switch (rotation)
             {
-                case WidgetRotation.Rotate90:
+                case WidgetRotation.Rotation90:
                     transformGroup.Children.Add(new RotateTransform(90.0));
                     transformGroup.Children.Add(new TranslateTransform(rcActBars.Right, rcActBars.Top));
                     rcActBars = new Rect(0, 0, rcActBars.Height, rcActBars.Width);
                     break;
-                case WidgetRotation.Rotate180:
+                case WidgetRotation.Rotation180:
                     transformGroup.Children.Add(new RotateTransform(180.0));
                     transformGroup.Children.Add(new TranslateTransform(rcActBars.Right, rcActBars.Bottom));
                     rcActBars = new Rect(0, 0, rcActBars.Width, rcActBars.Height);
                     break;
-                case WidgetRotation.Rotate270:
+                case WidgetRotation.Rotation270:
                     transformGroup.Children.Add(new RotateTransform(270.0));
                     transformGroup.Children.Add(new TranslateTransform(rcActBars.Left, rcActBars.Bottom));
                     rcActBars = new Rect(0, 0, rcActBars.Height, rcActBars.Width);
@@ -396,7 +396,7 @@ namespace DYMO.CALROREX.Runtime
                     // The per-pixel rectangle path is used only when printing at Rotate0 and for
                     // types other than Code128, Datamatrix and QRCode; all other cases draw the
                     // bitmap as an image.
-                    if (rotation == WidgetRotation.Rotate0 && BarcodeType != BarcodeType.Code128 && BarcodeType != BarcodeType.Datamatrix && BarcodeType != BarcodeType.QRCode && isPrinting == true)
+                    if (rotation == WidgetRotation.Rotation0 && BarcodeType != BarcodeType.Code128Auto && BarcodeType != BarcodeType.QRCode && isPrinting == true)
                         DrawBarcodeUsingPattern(bmp, dc, deviceResX, deviceResY, rcActBars);
                     else
                     {
@@ -426,7 +426,7 @@ namespace DYMO.CALROREX.Runtime
                     }
                     else
                     {
-                        if (_barcodeLib.HRTextPosition == HumanReadablePosition.AboveBarcode)
+                        if (_barcodeLib.HRTextPosition == HumanReadablePosition.Top)
                             textBgRect = new Rect(textBgRect.X, textBgRect.Y - 1, textBgRect.Width, textBgRect.Height + 1);
                         else
                             textBgRect = new Rect(textBgRect.X, textBgRect.Y, textBgRect.Width, textBgRect.Height + 1); // Extra pixel to account for the decender in the font
@@ -437,7 +437,7 @@ namespace DYMO.CALROREX.Runtime
                     System.Windows.Point drawPt = textBgRect.Location;
                     System.Windows.Point drawPtText = new System.Windows.Point(drawPt.X + Math.Max(0, textBgRect.Width / 2 - portionText.Width / 2),
                                              textBgRect.Location.Y + Math.Max(0, textBgRect.Height / 2 - portionText.Height / 2));
-                    if (_barcodeLib.HRTextPosition == HumanReadablePosition.AboveBarcode)
+                    if (_barcodeLib.HRTextPosition == HumanReadablePosition.Top)
                         drawPtText.Y -= 2;
 
                     SolidColorBrush textBrush = new SolidColorBrush();
@@ -665,7 +665,7 @@ namespace DYMO.CALROREX.Runtime
         {
             get
             {
-                if (_position == HumanReadablePosition.AboveBarcode)
+                if (_position == HumanReadablePosition.Top)
                 {
                     {
                         if (_fixedHeight)
@@ -788,7 +788,7 @@ namespace DYMO.CALROREX.Runtime
                 double barWidth = hrtPortion.Width == 0 ? _bars.Width : hrtPortion.Width;
                 x = LeftSpace + hrtPortion.OffsetX + Math.Max(0, barWidth / 2 - sz.Width / 2);
             }
-            if (_position == HumanReadablePosition.BelowBarcode)
+            if (_position == HumanReadablePosition.Bottom)
             {
               // Below the bars the text sits at the bottom of the total height, taking its own
               // height.
@@ -1015,12 +1015,12 @@ namespace DYMO.CALROREX.Runtime
         /// The rotation argument is not stored; rotation is passed on each draw.
         /// </summary>
         public PostnetBarcodeRenderer(WidgetRotation rotation)
-            : base(BarcodeType.PostNet, "", BarcodeSize.S1, HumanReadablePosition.None, 0)
+            : base(BarcodeType.Postnet, "", BarcodeSize.Small, HumanReadablePosition.None, 0)
         {
         }
 
         public PostnetBarcodeRenderer(string text, WidgetRotation rotation)
-            : base(BarcodeType.PostNet, text, BarcodeSize.S1, HumanReadablePosition.None, 0)
+            : base(BarcodeType.Postnet, text, BarcodeSize.Small, HumanReadablePosition.None, 0)
         {
         }
 
@@ -1044,7 +1044,7 @@ namespace DYMO.CALROREX.Runtime
         string _mailer_id;
 
         public IMailBarcodeRenderer(string bcid, string service_id, string mailer_id, string route, WidgetRotation rotation)
-            : base(BarcodeType.IntelligentMail, ConstructIMailData(bcid, service_id, mailer_id, route), BarcodeSize.S1, HumanReadablePosition.None, 0)
+            : base(BarcodeType.IMail, ConstructIMailData(bcid, service_id, mailer_id, route), BarcodeSize.Small, HumanReadablePosition.None, 0)
         {
             _bcid = bcid;
             _service_id = service_id;

@@ -219,21 +219,21 @@ namespace DYMO.CALROREX.Runtime
         {
             switch (tapeWidth)
             {
-                case TapeWidth.Tape6mm:
+                case TapeWidth.tw6:
                     return "ns0000:_6mmLabel";
-                case TapeWidth.Tape9mm:
+                case TapeWidth.tw9:
                     return "ns0000:_9mmLabel";
-                case TapeWidth.Tape12mm:
+                case TapeWidth.tw12:
                     return "ns0000:_12mmLabel";
-                case TapeWidth.Tape18mm:
+                case TapeWidth.tw19:
                     return "ns0000:_18mmLabel";
-                case TapeWidth.Tape24mm:
+                case TapeWidth.tw24:
                     return "ns0000:_24mmLabel";
-                case TapeWidth.Tape36mm:
+                case TapeWidth.tw41:
                     // The 36mm tape maps to the 41mm option name, so the printer's 41mm entry
                     // serves 36mm tape.
                     return "ns0000:_41mmLabel";
-                case TapeWidth.Tape54mm:
+                case TapeWidth.tw54:
                     return "ns0000:_54mmLabel";
                 default:
                     // An unmapped width yields an empty option name, so the lookup below finds no

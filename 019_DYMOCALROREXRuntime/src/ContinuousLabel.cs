@@ -104,7 +104,7 @@ namespace DYMO.CALROREX.Runtime
         /// <param name="paperOrientation">Paper orientation</param>
         /// <param name="labelInfo">Continuous label info</param>
         /// <param name="lengthMode">Length mode</param>
-        /// <param name="labelLength">> Label length. Used when lengthMode == LabelLengthMode.Manual.</param>
+        /// <param name="labelLength">> Label length. Used when lengthMode == LabelLengthMode.Fixed.</param>
         public ContinuousLabel
         (
             PaperOrientation paperOrientation,
@@ -124,8 +124,8 @@ namespace DYMO.CALROREX.Runtime
             // given length becomes the specified layout length.
             _layoutManager = new CellLayoutManager(
                 paperOrientation == PaperOrientation.Landscape ? CellLayoutManager.Orientation.Horizontal : CellLayoutManager.Orientation.Vertical,
-                lengthMode == LabelLengthMode.Auto ? CellLayoutManager.LengthMode.Auto : CellLayoutManager.LengthMode.Specified,
-                labelLength, null);
+                lengthMode == LabelLengthMode.Auto ? CellLayoutManager.LengthMode.Auto : CellLayoutManager.LengthMode.Fixed,
+                labelLength, (IEnumerable<CellLayoutManager.Cell>)null);
 
             AddHandlers();
         }
@@ -177,7 +177,7 @@ namespace DYMO.CALROREX.Runtime
         /// <param name="args">event arguments</param>
         private void RootCell_CellChanged(object sender, CellLayoutManager.CellChangedEventArgs args)
         {
-            if (args.CellChangeType == CellLayoutManager.CellChangedEventArgs.Type.ObjectChange)
+            if (args.CellChangeType == CellLayoutManager.CellChangeType.Property)
             {
                 OnLabelChanged(ELabelChangeType.LabelObjectChanged, "");
             }
@@ -406,7 +406,7 @@ namespace DYMO.CALROREX.Runtime
             double length = 0;
             switch (_lengthMode)
             {
-                case LabelLengthMode.Manual:
+                case LabelLengthMode.Fixed:
                     length = _labelLength;
                     break;
 
@@ -563,7 +563,7 @@ namespace DYMO.CALROREX.Runtime
             }
 
             Pen stroke = new Pen(new SolidColorBrush(cell.BorderColor), borderWidth);
-            stroke.DashStyle = new DashStyle(DieCutLabelInfo.GetDashPattern(cell.BorderStyle), 0);
+            stroke.DashStyle = new System.Windows.Media.DashStyle(DieCutLabelInfo.GetDashPattern(cell.BorderStyle), 0);
             renderParams.RenderGraphics.DrawRectangle
             (
                 null,
@@ -918,7 +918,7 @@ namespace DYMO.CALROREX.Runtime
         {
             double width = renderParams.ContinuousLabelMetrics.PrintableWidth;
             double length;
-            if (ContinuousLabelMode == LabelLengthMode.Manual)
+            if (ContinuousLabelMode == LabelLengthMode.Fixed)
             {
                 // Leader and trailer come out of the manual length and the result is clamped at
                 // zero. For example, length 300 with leader 20 and trailer 30 leaves 250 for

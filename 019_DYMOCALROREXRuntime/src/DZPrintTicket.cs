@@ -122,34 +122,34 @@ namespace DYMO.CALROREX.Runtime
     {
       // Unknown values fall back to W19mm after a trace line, so parsing never fails on an
       // unrecognised option.
-      TapeWidth tapeWidth = DYMO.Common.TapeWidth.W19mm;
+      TapeWidth tapeWidth = DYMO.Common.TapeWidth.tw19;
       if (value == TapeWidth_OptionDZ6mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W6mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw6;
       }
       else if (value == TapeWidth_OptionDZ9mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W9mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw9;
       }
       else if (value == TapeWidth_OptionDZ12mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W12mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw12;
       }
       else if (value == TapeWidth_OptionDZ19mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W19mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw19;
       }
       else if (value == TapeWidth_OptionDZ24mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W24mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw24;
       }
       else if (value == TapeWidth_OptionDZ41mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W41mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw41;
       }
       else if (value == TapeWidth_OptionDZ54mm)
       {
-        tapeWidth = DYMO.Common.TapeWidth.W54mm;
+        tapeWidth = DYMO.Common.TapeWidth.tw54;
       }
       else
       {
@@ -165,19 +165,19 @@ namespace DYMO.CALROREX.Runtime
     {
       switch (value)
       {
-        case DYMO.Common.TapeWidth.W6mm:
+        case DYMO.Common.TapeWidth.tw6:
           return TapeWidth_OptionDZ6mm;
-        case DYMO.Common.TapeWidth.W9mm:
+        case DYMO.Common.TapeWidth.tw9:
           return TapeWidth_OptionDZ9mm;
-        case DYMO.Common.TapeWidth.W12mm:
+        case DYMO.Common.TapeWidth.tw12:
           return TapeWidth_OptionDZ12mm;
-        case DYMO.Common.TapeWidth.W19mm:
+        case DYMO.Common.TapeWidth.tw19:
           return TapeWidth_OptionDZ19mm;
-        case DYMO.Common.TapeWidth.W24mm:
+        case DYMO.Common.TapeWidth.tw24:
           return TapeWidth_OptionDZ24mm;
-        case DYMO.Common.TapeWidth.W41mm:
+        case DYMO.Common.TapeWidth.tw41:
           return TapeWidth_OptionDZ41mm;
-        case DYMO.Common.TapeWidth.W54mm:
+        case DYMO.Common.TapeWidth.tw54:
           return TapeWidth_OptionDZ54mm;
         default:
           return String.Empty;
@@ -193,19 +193,19 @@ namespace DYMO.CALROREX.Runtime
       // must change together.
       switch (tapeWidth)
       {
-        case TapeWidth.W6mm:
+        case TapeWidth.tw6:
           return "ns0000:_6mmDZLabel";
-        case TapeWidth.W9mm:
+        case TapeWidth.tw9:
           return "ns0000:_9mmDZLabel";
-        case TapeWidth.W12mm:
+        case TapeWidth.tw12:
           return "ns0000:_12mmDZLabel";
-        case TapeWidth.W19mm:
+        case TapeWidth.tw19:
           return "ns0000:_18mmDZLabel";
-        case TapeWidth.W24mm:
+        case TapeWidth.tw24:
           return "ns0000:_24mmDZLabel";
-        case TapeWidth.W41mm:
+        case TapeWidth.tw41:
           return "ns0000:_41mmDZLabel";
-        case TapeWidth.W54mm:
+        case TapeWidth.tw54:
           return "ns0000:_54mmDZLabel";
         default:
           return "";

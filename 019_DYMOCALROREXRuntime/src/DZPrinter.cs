@@ -67,12 +67,12 @@ namespace DYMO.CALROREX.Runtime
             double trailer = paperInfo.Trailer;
             switch ( alignment )
             {
-                case TapeAlignment.Top:
+                case TapeAlignment.Left:
                     // Top alignment overrides only the leader and Bottom only the trailer; the
                     // other margin keeps its incoming value.
                     leader = 7.04;
                     break;
-                case TapeAlignment.Bottom:
+                case TapeAlignment.Right:
                     trailer = 7.04;
                     break;
                 default:

@@ -45,7 +45,7 @@ namespace DYMO.CALROREX.Runtime
             : base(name)
         {
             _font = CALROREXDefaults.LabelObjectFont;
-            _format = DateFormat.DayMonthYearTimeA;
+            _format = DateFormat.WeekdayLongMonthDayLongYear;
             _pretext = string.Empty;
             _posttext = string.Empty;
             _includeTime = false;
@@ -419,69 +419,69 @@ namespace DYMO.CALROREX.Runtime
 
             switch (format)
             {
-                case DateFormat.DayMonthYear:
+                case DateFormat.LongSystemDate:
                     // "D" and "d" are the culture's own long and short date patterns, so their
                     // field order comes from the culture rather than from the enum name.
                     dateResult = date.ToString("D", culture);
                     break;
 
-                case DateFormat.LocaleDate:
+                case DateFormat.ShortSystemDate:
                     dateResult = date.ToString("d", culture);
                     break;
 
-                case DateFormat.DayMonthYearTimeA:
+                case DateFormat.WeekdayLongMonthDayLongYear:
                     dateResult = date.ToString("dddd, MMMM d, yyyy", culture);
                     break;
 
-                case DateFormat.DayMonthYearTimeE:
+                case DateFormat.WeekdayDayLongMonthLongYear:
                     dateResult = date.ToString("dddd, d MMMM, yyyy", culture);
                     break;
 
-                case DateFormat.DayDashMonthDashYearTimeA:
+                case DateFormat.AbbrWeekdayAbbrMonthDayLongYear:
                     dateResult = date.ToString("ddd, MMM d, yyyy", culture);
                     break;
 
-                case DateFormat.DayDashMonthDashYearTimeE:
+                case DateFormat.AbbrWeekdayDayAbbrMonthLongYear:
                     dateResult = date.ToString("ddd, d MMM, yyyy", culture);
                     break;
 
-                case DateFormat.MonthDayYearTimeA:
+                case DateFormat.LongMonthDayLongYear:
                     dateResult = date.ToString("MMMM d, yyyy", culture);
                     break;
 
-                case DateFormat.MonthDayYearTimeE:
+                case DateFormat.DayLongMonthLongYear:
                     dateResult = date.ToString("d MMMM, yyyy", culture);
                     break;
 
-                case DateFormat.MonthSlashDayYear4TimeA:
+                case DateFormat.MonthDayLongYear:
                     dateResult = date.ToString("M/d/yyyy", culture);
                     break;
 
-                case DateFormat.DaySlashMonthYear4TimeE:
+                case DateFormat.DayMonthLongYear:
                     dateResult = date.ToString("d/M/yyyy", culture);
                     break;
 
-                case DateFormat.MonthSlashDayYear2TimeA:
+                case DateFormat.MonthDayYear:
                     dateResult = date.ToString("M/d/yy", culture);
                     break;
 
-                case DateFormat.DaySlashMonthYear2TimeE:
+                case DateFormat.DayMonthYear:
                     dateResult = date.ToString("d/M/yy", culture);
                     break;
 
-                case DateFormat.MonthDashDayYear2TimeA:
+                case DateFormat.AbbrMonthDayLongYear:
                     dateResult = date.ToString("MMM d, yyyy", culture);
                     break;
 
-                case DateFormat.DayDashMonthYear2TimeE:
+                case DateFormat.AbbrMonthDayYear:
                     dateResult = date.ToString("MMM d, yy", culture);
                     break;
 
-                case DateFormat.MonthDashDayYear4TimeA:
+                case DateFormat.DayAbbrMonthLongYear:
                     dateResult = date.ToString("d-MMM-yyyy", culture);
                     break;
 
-                case DateFormat.DayDashMonthYear4TimeE:
+                case DateFormat.DayAbbrMonthYear:
                     dateResult = date.ToString("d-MMM-yy", culture);
                     break;
             }

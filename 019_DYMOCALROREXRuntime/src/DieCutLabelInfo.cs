@@ -80,7 +80,7 @@ namespace DYMO.CALROREX.Runtime
 
             _paperName = paperName;
             _drawCommands = drawCommands == null ? new List<IDrawCommand>() : new List<IDrawCommand>(drawCommands);
-            _platform = ELabelPlatform.Classic;
+            _platform = ELabelPlatform.Roll;
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace DYMO.CALROREX.Runtime
         {
             _customPaperInfo = customPaperInfo;
             _drawCommands = drawCommands == null ? new List<IDrawCommand>() : new List<IDrawCommand>(drawCommands);
-            _platform = ELabelPlatform.Classic;
+            _platform = ELabelPlatform.Roll;
         }
 
         public DieCutLabelInfo(XmlRetriever xmlRetriever)
@@ -101,7 +101,7 @@ namespace DYMO.CALROREX.Runtime
             if (xmlRetriever.Root["Platform"] != null)
                 _platform = xmlRetriever.AsEnum<ELabelPlatform>("Platform");
             else
-                _platform = ELabelPlatform.Classic;
+                _platform = ELabelPlatform.Roll;
 
             // A missing PaperName defaults to empty, which selects the CustomPaper branch below.
             _paperName = xmlRetriever.AsString("PaperName", string.Empty);
@@ -204,7 +204,7 @@ namespace DYMO.CALROREX.Runtime
                                               double.Parse(elem.Attributes["Height"].Value, retriever.NumberFormatProvider),
                                               double.Parse(elem.Attributes["Rx"].Value, retriever.NumberFormatProvider),
                                               double.Parse(elem.Attributes["Ry"].Value, retriever.NumberFormatProvider),
-                                              elem.Attributes["Style"].Value.StringToEnum<DashStyle>());
+                                              Tools.StringToEnum<DashStyle>(elem.Attributes["Style"].Value));
         }
 
         private static IDrawCommand CreateFoldLineCommand(XmlRetriever retriever, System.Xml.XmlNode elem)
@@ -213,7 +213,7 @@ namespace DYMO.CALROREX.Runtime
                                            double.Parse(elem.Attributes["Y1"].Value, retriever.NumberFormatProvider),
                                            double.Parse(elem.Attributes["X2"].Value, retriever.NumberFormatProvider),
                                            double.Parse(elem.Attributes["Y2"].Value, retriever.NumberFormatProvider),
-                                           elem.Attributes["Style"].Value.StringToEnum<DashStyle>());
+                                           Tools.StringToEnum<DashStyle>(elem.Attributes["Style"].Value));
         }
 
         private static IDrawCommand CreateRoundRectangleCommand(XmlRetriever retriever, System.Xml.XmlNode elem)

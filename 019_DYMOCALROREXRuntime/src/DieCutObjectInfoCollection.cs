@@ -3,8 +3,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using DieCutLabel;
-using DYMO.Common.LabelObjects;
+using static DYMO.CALROREX.Runtime.DieCutLabel;
 
 namespace DYMO.CALROREX.Runtime
 {

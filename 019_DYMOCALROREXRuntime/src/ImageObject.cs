@@ -106,7 +106,7 @@ namespace DYMO.CALROREX.Runtime
             }
 
             _scaleMode = xmlRetriever.AsEnum<ScaleMode>(ScaleModeTag);
-            _borderWidth = Common.Tools.ToPixels(xmlRetriever.AsDouble(BorderWidthTag));
+            _borderWidth = Utils.ToPixels(xmlRetriever.AsDouble(BorderWidthTag));
             _borderColor = xmlRetriever.AsColor(BorderColorTag);
 
             _horizAlignment = xmlRetriever.AsEnum<Common.Alignment>(HorizontalAlignmentTag);
@@ -127,7 +127,7 @@ namespace DYMO.CALROREX.Runtime
 
             
 			xmlComposer.Add(ScaleModeTag, _scaleMode.ToString());
-			xmlComposer.Add(BorderWidthTag, Common.Tools.ToTwips(_borderWidth));
+			xmlComposer.Add(BorderWidthTag, Utils.ToTwips(_borderWidth));
 			xmlComposer.Add(BorderColorTag, _borderColor);
 
             xmlComposer.Add(HorizontalAlignmentTag, _horizAlignment.ToString());

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
-using DYMO.Extensions;
 using DYMO.Common;
 
-using DYMO.CALROREX.Runtime.Compatibility;
 
 namespace DYMO.CALROREX.Runtime
 {

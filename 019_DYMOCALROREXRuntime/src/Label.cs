@@ -21,10 +21,8 @@ namespace DYMO.CALROREX.Runtime
 {
     using DYMO.Common;
 
-    using DYMO.CALROREX.Runtime.Rendering;
-
-    using DYMO.CALROREX.Runtime.Shared;
-
+    
+    
     
 
     /// <summary>
@@ -538,7 +536,7 @@ namespace DYMO.CALROREX.Runtime
         {
             // Returns the first object with that exact, case-sensitive name, or null when there is
             // none; with duplicate names, later objects are never found.
-            return objects.Find(w => w.Name == name).First;
+            return FP.Find(objects, w => w.Name == name).First;
         }
 
         /// <summary>

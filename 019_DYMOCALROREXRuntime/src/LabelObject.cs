@@ -443,14 +443,14 @@ namespace DYMO.CALROREX.Runtime
             switch (Rotation)
             {
                 // no transformations needed
-                case WidgetRotation.ROTATE_0:
+                case WidgetRotation.Rotation0:
                     transform.Children.Add(new TranslateTransform(bounds.X, bounds.Y));
                     break;
 
                 // translate back to the left & top edge of label
                 // rotate clockwise by 90deg
                 // translate right
-                case WidgetRotation.ROTATE_90:
+                case WidgetRotation.Rotation90:
                     // RotateTransform(-90) maps (x, y) to (y, -x), so the content goes up from the
                     // origin; translating to (X, Bottom) brings it back inside the bounds. For
                     // bounds 10,20,100x40 the 40x100 label rect lands on x 10..110, y 20..60.
@@ -461,7 +461,7 @@ namespace DYMO.CALROREX.Runtime
                 // translate back to the left & top edge of label
                 // rotate clockwise by 180deg
                 // translate right and down
-                case WidgetRotation.ROTATE_180:
+                case WidgetRotation.Rotation180:
                     // A 180 degree turn maps (w, h) to (-w, -h), so the translation goes to the
                     // bottom-right corner.
                     transform.Children.Add(new RotateTransform(180));
@@ -471,7 +471,7 @@ namespace DYMO.CALROREX.Runtime
                 // translate back to the left & top edge of label
                 // rotate clockwise by 270deg
                 // translate right 
-                case WidgetRotation.ROTATE_270:
+                case WidgetRotation.Rotation270:
                     // RotateTransform(90) maps (x, y) to (-y, x), so the content lies to the left
                     // of the origin; translating to (Right, Y) shifts it back into the bounds.
                     transform.Children.Add(new RotateTransform(90));
@@ -480,7 +480,7 @@ namespace DYMO.CALROREX.Runtime
             }
 
             // reverse width & height
-            if (Rotation == WidgetRotation.ROTATE_90 || Rotation == WidgetRotation.ROTATE_270)
+            if (Rotation == WidgetRotation.Rotation90 || Rotation == WidgetRotation.Rotation270)
                 bounds = new Rect(0, 0, bounds.Height, bounds.Width);
             else
                 bounds = new Rect(0, 0, bounds.Width, bounds.Height);
@@ -565,7 +565,7 @@ namespace DYMO.CALROREX.Runtime
         {
             var res = renderParams.DeviceResolution;
             var bounds = renderParams.Bounds;
-            if (_rotation == WidgetRotation.ROTATE_90 || _rotation == WidgetRotation.ROTATE_270)
+            if (_rotation == WidgetRotation.Rotation90 || _rotation == WidgetRotation.Rotation270)
             {
                 // switch to label coordinate system
                 res = new Resolution(res.Y, res.X);
@@ -590,7 +590,7 @@ namespace DYMO.CALROREX.Runtime
             }
 
             // switch back to device coordinate system
-            if (_rotation == WidgetRotation.ROTATE_90 || _rotation == WidgetRotation.ROTATE_270)
+            if (_rotation == WidgetRotation.Rotation90 || _rotation == WidgetRotation.Rotation270)
                 contentSize = new Size(contentSize.Height, contentSize.Width);
 
             return contentSize;

@@ -141,7 +141,7 @@ namespace DYMO.CALROREX.Runtime
         /// <summary>
         /// The None default is always overwritten by both constructors.
         /// </summary>
-        private readonly RollSelection _rollSelection = RollSelection.None;
+        private readonly RollSelection _rollSelection = RollSelection.Auto;
         private readonly PrintQuality _printQuality;
         private readonly MediaType _mediaType;
 
@@ -194,7 +194,7 @@ namespace DYMO.CALROREX.Runtime
         /// <param name="mediaType">The media type.</param>
         public LabelWriterPrintParams(string fileName, int copies, IEnumerable<ITextRecord> textSet, string jobDesctiption,
             FlowDirection flowDirection, RollSelection rollSelection, PrintQuality printQuality, 
-            MediaType mediaType = MediaType.None)
+            MediaType mediaType = MediaType.Default)
             : base(fileName, copies, textSet, jobDesctiption, flowDirection)
         {
             _rollSelection = rollSelection;
@@ -208,7 +208,7 @@ namespace DYMO.CALROREX.Runtime
         /// </summary>
         internal LabelWriterPrintParams(string fileName, int copies, IEnumerable<ITextRecord> textSet, string jobDesctiption,
             FlowDirection flowDirection, PrintJob printJob, RollSelection rollSelection, PrintQuality printQuality,
-            MediaType mediaType = MediaType.None)
+            MediaType mediaType = MediaType.Default)
             : base(fileName, copies, textSet, jobDesctiption, flowDirection, printJob)
         {
             _rollSelection = rollSelection;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DYMO.Devices;
 using DYMO.Common;
 using System.Windows;
-using DYMO.Common.Labels;
 using DYMO.Common.PrinterSupport;
 using System.Printing;
 using DYMO.CALROREX.Runtime.PrinterSupport;
@@ -72,7 +70,7 @@ namespace DYMO.CALROREX.Runtime
         {
             // Exact driver names are matched against the 300 list. A driver name outside that list
             // counts as supporting continuous paper.
-            get { return !LabelWriter300Models.Exists(DriverName); }
+            get { return !FP.Exists(LabelWriter300Models, DriverName); }
         }
 
         /// <summary>
@@ -127,7 +125,7 @@ namespace DYMO.CALROREX.Runtime
 				// Checks run in order and the first match wins. Driver names are compared with
 				// exact, case-sensitive equality, so a driver name that differs in any character
 				// falls through to the default size.
-				if (LabelWriter4XLModels.Exists(m => m == DriverName))
+				if (FP.Exists(LabelWriter4XLModels, m => m == DriverName))
 				{
 					return new System.Windows.Size(399.36d, 10240d);
 				}				       
@@ -136,11 +134,11 @@ namespace DYMO.CALROREX.Runtime
 				{
 					return new System.Windows.Size(210.82d, 10240d);
 				}
-                else if (LabelWriter300NarrowModels.Exists(m => m == DriverName))
+                else if (FP.Exists(LabelWriter300NarrowModels, m => m == DriverName))
 				{
 					return new System.Windows.Size(135d, 1440d);
 				}		
-				else if(LabelWriter300Models.Exists(m => m == DriverName))
+				else if(FP.Exists(LabelWriter300Models, m => m == DriverName))
 				{
 					return new System.Windows.Size(215.04d, 1440d);
 				}				
@@ -164,7 +162,7 @@ namespace DYMO.CALROREX.Runtime
 			{
 				// Models in the 300 list are capped at the same 1440 length that MaxCustomSize
 				// gives them, so the two limits stay consistent.
-				if (LabelWriter300Models.Exists(m => m == DriverName))
+				if (FP.Exists(LabelWriter300Models, m => m == DriverName))
 				{
 					return 1440d;
 				}

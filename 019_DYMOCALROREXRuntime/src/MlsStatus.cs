@@ -88,7 +88,7 @@ namespace DYMO.CALROREX.Runtime {
                 case 53715:
                 case 53718:
                 case 53721:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.TWENTYFOURMM);
+                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw24);
                 case 2:
                 case 7:
                 case 12:
@@ -104,7 +104,7 @@ namespace DYMO.CALROREX.Runtime {
                 case 45808:
                 case 45809:
                 case 45811:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.NINETEENMM);
+                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw19);
                 case 3:
                 case 8:
                 case 13:
@@ -123,7 +123,7 @@ namespace DYMO.CALROREX.Runtime {
                 case 45019:
                 case 45020:
                 case 45021:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.TWELVEMM);
+                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw12);
                 case 5:
                 case 10:
                 case 15:
@@ -132,14 +132,14 @@ namespace DYMO.CALROREX.Runtime {
                 case 40914:
                 case 40915:
                 case 41913:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.NINEMM);
+                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw9);
                 case 4:
                 case 9:
                 case 14:
                 case 22:
                 case 43610:
                 case 43613:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.SIXMM);
+                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw6);
                 case 16:
                 case 17:
                 case 18:

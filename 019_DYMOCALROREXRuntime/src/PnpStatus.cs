@@ -88,19 +88,19 @@ namespace DYMO.CALROREX.Runtime
                     tapeWidth = Option.None<TapeWidth>();
                     break;
                 case 1:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W6mm);
+                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw6);
                     break;
                 case 2:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W9mm);
+                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw9);
                     break;
                 case 3:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W12mm);
+                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw12);
                     break;
                 case 4:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W19mm);
+                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw19);
                     break;
                 case 5:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W24mm);
+                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw24);
                     break;
                 case 6:
                     tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W32mm);

@@ -110,8 +110,8 @@ namespace DYMO.CALROREX.Runtime
 			var dzConsumables = new List<DZConsumable>();
 			var dzConsumablesPapers = new PrinterPapers<DZConsumable>(dzConsumables);
 
-			var continuousInfos = labelInfos.ContinuousInfos.Cast<ContinuousLabelInfo>().Where(info => info.CassettePlatform == ECassettePlatform.DYMODuo);
-			var dieCutInfos = labelInfos.DieCutInfos.Cast<DieCutLabelInfo>().Where(info=>info.Platform == ELabelPlatform.DYMODuo);
+			var continuousInfos = labelInfos.ContinuousInfos.Cast<ContinuousLabelInfo>().Where(info => info.CassettePlatform == ECassettePlatform.DZ);
+			var dieCutInfos = labelInfos.DieCutInfos.Cast<DieCutLabelInfo>().Where(info=>info.Platform == ELabelPlatform.Cassette);
 
 			foreach (var info in continuousInfos)
 			{
@@ -139,10 +139,10 @@ namespace DYMO.CALROREX.Runtime
 
 				var dzConsumable = new DZConsumable(cassettesInfos[info.Id], info, paper);
 				//needed for shrinkWrap printing
-				if(dzConsumable.LabelLayoutType == ELabelLayoutType.ShrinkWrap)
+				if(dzConsumable.LabelLayoutType == ELabelLayoutType.HeatShrinkPreSized)
 				{
 					// Shrink-wrap images start at the bottom edge of the vertical printable area.
-					dzConsumable.LabelImageOrigin = new Point(0d, info.PaperInfo.GetPrintableArea(PaperOrientation.Vertical).Bottom);
+					dzConsumable.LabelImageOrigin = new Point(0d, info.PaperInfo.GetPrintableArea(PaperOrientation.Portrait).Bottom);
 				}
 				dzConsumables.Add(dzConsumable);
 			}
@@ -191,19 +191,19 @@ namespace DYMO.CALROREX.Runtime
                     // only when it is invoked.
                     setDimensionsCallback = () =>
                                                  new DieCutPaperDimensions(
-                                                     size: new Size(Utils.ToPixels(value: paper.Width, Dpi: 96.0),
+                                                     size: new Size(Utils.ToPixels(paper.Width, 96.0),
                                                                     Utils.ToPixels(paper.Height, 96.0)),
 
                                                      printableSize: new Size(Utils.ToPixels(paper.PrintableWidth, 96.0),
                                                                      Utils.ToPixels(paper.PrintableHeight, 96.0)),
 
-                                                     offset: new Point(Utils.ToPixels(paper.OriginX, 96.0),
+                                                     printableOrigin: new Point(Utils.ToPixels(paper.OriginX, 96.0),
                                                                      Utils.ToPixels(paper.OriginY, 96.0)),
-                                                     bleedOffset: new Point(0.0, 0.0)
+                                                     offset: new Point(0.0, 0.0)
                                                  );
                 }
 
-			    var paperInfo = new DieCutPaperInfo(paperName, isCustomizable: true, setDimensionsCallback: setDimensionsCallback);
+			    var paperInfo = new DieCutPaperInfo(paperName, isDriverDefined: true, dimensionsUpdateAction: setDimensionsCallback);
 
 				result.Add(paperInfo);
 			}

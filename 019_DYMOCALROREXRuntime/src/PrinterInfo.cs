@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using DYMO.Common;
 using CyneVex;
+using TapeWidth = CyneVex.TapeWidth;
+using TapeAlignment = CyneVex.TapeAlignment;
+using PaperOrientation = CyneVex.PaperOrientation;
 using System.Collections;
 
 namespace DYMO.CALROREX.Runtime
@@ -132,7 +135,7 @@ namespace DYMO.CALROREX.Runtime
 			
 			// The label length goes out in twips and the result comes back through Tools, unlike
 			// the Utils conversions above; the cast drops any fractional twip.
-			return Tools.ToPixels(_tape.GetDevModePaperLength(tapeAlignment, (uint)Tools.ToTwips(fullLabelLength)));
+			return Utils.ToPixels(_tape.GetDevModePaperLength(tapeAlignment, (uint)Utils.ToTwips(fullLabelLength)));
 		}
 	}
 

@@ -10,7 +10,7 @@ namespace DYMO.CALROREX.Runtime
         public RhinoPrinters()
         {
             // Category set here fixes this group's listing category.
-            Category = PrinterCategory.ProductionLabel;
+            Category = PrinterCategory.Rhino;
         }
     }
 }

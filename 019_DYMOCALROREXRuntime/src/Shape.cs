@@ -1,5 +1,4 @@
 using System.Windows;
-using DYMO.Extensions;
 using DYMO.Common;
 
 

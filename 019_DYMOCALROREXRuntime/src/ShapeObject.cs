@@ -363,7 +363,7 @@ namespace DYMO.CALROREX.Runtime
                         {
                             pen.DashCap = PenLineCap.Round;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
                         else if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
@@ -371,7 +371,7 @@ namespace DYMO.CALROREX.Runtime
                             // however, for some reason it's not
                             pen.DashCap = PenLineCap.Flat;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
                         // The radii are inset by half the stroke so the whole stroke stays inside
                         // the bounds.
@@ -403,7 +403,7 @@ namespace DYMO.CALROREX.Runtime
                         if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         dc.DrawRectangle(
@@ -432,7 +432,7 @@ namespace DYMO.CALROREX.Runtime
                         if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         dc.DrawLine(
@@ -459,7 +459,7 @@ namespace DYMO.CALROREX.Runtime
                         if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         dc.DrawLine(
@@ -476,13 +476,13 @@ namespace DYMO.CALROREX.Runtime
                         {
                             pen.DashCap = PenLineCap.Round;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
                         else if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
                             pen.DashCap = PenLineCap.Flat;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         // Flat ends keep the closed outline from adding caps at the start point.
@@ -516,7 +516,7 @@ namespace DYMO.CALROREX.Runtime
                         {
                             pen.DashCap = PenLineCap.Round;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
                         else if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
@@ -525,7 +525,7 @@ namespace DYMO.CALROREX.Runtime
                                 pen.DashCap = PenLineCap.Flat;
                             }
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         // The corner radius is fixed at 7 whatever the shape's size.
@@ -544,13 +544,13 @@ namespace DYMO.CALROREX.Runtime
                         {
                             pen.DashCap = PenLineCap.Round;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
                         else if (_dashPenPattern != ShapeStrokeDashPattern.SolidLine)
                         {
                             pen.DashCap = PenLineCap.Flat;
                             DoubleCollection coll = _shapeStrokeStyle.GetStyleValue(_dashPenPattern);
-                            pen.DashStyle = new DashStyle(coll, 0);
+                            pen.DashStyle = new System.Windows.Media.DashStyle(coll, 0);
                         }
 
                         pen.EndLineCap = PenLineCap.Flat;

@@ -111,7 +111,7 @@ namespace DYMO.CALROREX.Runtime
 
     private  TapeWidth GetTapeWidth()
     {
-      TapeWidth tapeWidth = TapeWidth.Width19mm;
+      TapeWidth tapeWidth = TapeWidth.tw19;
 
       // Reads the first Option under the DocumentLabelWidth feature. If the ticket has no such
       // feature, the getter returns Width19mm and logs a trace line.
@@ -167,28 +167,28 @@ namespace DYMO.CALROREX.Runtime
     /// </summary>
     protected virtual TapeWidth XmlOptionToTapeWidth(string value)
     {
-      TapeWidth width = TapeWidth.Width19mm;
+      TapeWidth width = TapeWidth.tw19;
       if (value == TapeWidthOption6mm)
       {
-        width = TapeWidth.Width6mm;
+        width = TapeWidth.tw6;
       }
       else if (value == TapeWidthOption9mm)
       {
-        width = TapeWidth.Width9mm;
+        width = TapeWidth.tw9;
       }
       else if (value == TapeWidthOption12mm)
       {
-        width = TapeWidth.Width12mm;
+        width = TapeWidth.tw12;
       }
       else if (value == TapeWidthOption19mm)
       {
         // Width19mm corresponds to the option named Option18mm. Keep this and TapeWidthToXmlOption
         // in step when changing the constants.
-        width = TapeWidth.Width19mm;
+        width = TapeWidth.tw19;
       }
       else if (value == TapeWidthOption24mm)
       {
-        width = TapeWidth.Width24mm;
+        width = TapeWidth.tw24;
       }
       else
       {
@@ -205,15 +205,15 @@ namespace DYMO.CALROREX.Runtime
     {
       switch (value)
       {
-        case TapeWidth.Width6mm:
+        case TapeWidth.tw6:
           return TapeWidthOption6mm;
-        case TapeWidth.Width9mm:
+        case TapeWidth.tw9:
           return TapeWidthOption9mm;
-        case TapeWidth.Width12mm:
+        case TapeWidth.tw12:
           return TapeWidthOption12mm;
-        case TapeWidth.Width19mm:
+        case TapeWidth.tw19:
           return TapeWidthOption19mm;
-        case TapeWidth.Width24mm:
+        case TapeWidth.tw24:
           return TapeWidthOption24mm;
       }
       return string.Empty;
@@ -231,7 +231,7 @@ namespace DYMO.CALROREX.Runtime
 
     private TapeCutMode GetTapeCutMode()
     {
-      var value = TapeCutMode.Manual;
+      var value = TapeCutMode.AutoCut;
       // When the device lists no auto-cut option, the ticket is not read at all and the mode is
       // always reported as Manual.
       if (IsAutoCutSupported)
@@ -282,15 +282,15 @@ namespace DYMO.CALROREX.Runtime
     {
       // Manual is stored as CutAtPageEnd and Auto as ChainMarksAtPageEnd. TapeCutToXmlOption uses
       // the same pairing, so both must change together to keep a value round-tripping.
-      TapeCutMode cutMode = TapeCutMode.Manual;
+      TapeCutMode cutMode = TapeCutMode.AutoCut;
       switch (value)
       {
         case TapeCutOptionAuto:
           // CutAtPageEnd is read back as Manual, matching how TapeCutToXmlOption writes Manual.
-          cutMode = TapeCutMode.Manual;
+          cutMode = TapeCutMode.AutoCut;
           break;
         case TapeCutOptionchainMarks:
-          cutMode = TapeCutMode.Auto;
+          cutMode = TapeCutMode.ChainMarks;
           break;
       }
       return cutMode;
@@ -302,9 +302,9 @@ namespace DYMO.CALROREX.Runtime
       // Inverse of XmlOptionToTapeCutMode. Any other value yields an empty option name.
       switch (value)
       {
-        case TapeCutMode.Manual:
+        case TapeCutMode.AutoCut:
           return TapeCutOptionAuto;
-        case TapeCutMode.Auto:
+        case TapeCutMode.ChainMarks:
           return TapeCutOptionchainMarks;
       }
 
@@ -652,7 +652,7 @@ namespace DYMO.CALROREX.Runtime
     //Cut Mode Constants
     private const string TapeCutOptionAuto = "ns0000:CutAtPageEnd";
     /// <summary>
-    /// This is the option used for TapeCutMode.Auto. Manual uses TapeCutOptionAuto.
+    /// This is the option used for TapeCutMode.ChainMarks. Manual uses TapeCutOptionAuto.
     /// </summary>
     private const string TapeCutOptionchainMarks = "ns0000:ChainMarksAtPageEnd";
 

@@ -75,12 +75,12 @@ namespace DYMO.CALROREX.Runtime
 
             switch (alignment)
             {
-                case TapeAlignment.Print:
+                case TapeAlignment.Left:
                     // Print alignment replaces only the leader with a fixed length and keeps the
                     // trailer; Center and any other value return both margins unchanged.
                     leader = 22.933333333333334;
                     break;
-                case TapeAlignment.Cut:
+                case TapeAlignment.Right:
                     // Cut alignment does the reverse: it replaces only the trailer with the same
                     // fixed length and keeps the leader.
                     trailer = 22.933333333333334;
@@ -192,7 +192,7 @@ namespace DYMO.CALROREX.Runtime
 
             lock (_printerAccessLock)
             {
-                byte[] statusBytes = PrintingSupportGateway.GetPrinterControlObject(Name, PrinterControlObject.MLSBluetoothConfig);
+                byte[] statusBytes = PrintingSupportGateway.GetPrinterControlObject(Name, (int)ControlObjectID.BluetoothConfig);
 
                 if (statusBytes != null && statusBytes.Length == MLS_CONFIG_LENGTH)
                     return Option.Some(new MlsBluetoothConfig(statusBytes));
@@ -226,7 +226,7 @@ namespace DYMO.CALROREX.Runtime
             {
                 // No reply is read back. When the printer is not a connected local PnP device, the
                 // call returns without doing anything.
-                PrintingSupportGateway.SetPrinterControlObject(Name, PrinterControlObject.MLSBluetoothConfig, config.ToArray(), false, 0);
+                PrintingSupportGateway.SetPrinterControlObject(Name, (int)ControlObjectID.BluetoothConfig, config.ToArray(), false, 0);
             }
         }
 

@@ -21,22 +21,22 @@ namespace DYMO.CALROREX.Runtime
 		/// </summary>
 		static readonly Dictionary<string, TapeWidth> _tapes = new Dictionary<string, TapeWidth>
 		{
-			                                               {"06 mm (1/4\") Label", TapeWidth._6mm},
-			                                               {"09 mm (3/8\") Label", TapeWidth._9mm},
-			                                               {"12 mm (1/2\") Label", TapeWidth._12mm},
-			                                               {"19 mm (3/4\") Label", TapeWidth._19mm},
-			                                               {"24 mm (1\") Label", TapeWidth._24mm},
-			                                               {"6mm DZ Label", TapeWidth._6mm},
-			                                               {"9mm DZ Label", TapeWidth._9mm},
-			                                               {"12mm DZ Label", TapeWidth._12mm},
-			                                               {"19mm DZ Label", TapeWidth._19mm},
-			                                               {"24mm DZ Label", TapeWidth._24mm},
-			                                               {"41.1mm DZ Label", TapeWidth._41_1mm},
-			                                               {"53.8mm DZ Label", TapeWidth._53_8mm},
-			                                               {"6mm HST DZ Label", TapeWidth._6mm},
-			                                               {"12mm HST DZ Label", TapeWidth._12mm},
-			                                               {"24mm HST DZ Label", TapeWidth._24mm},
-			                                               {"53.8mm HST DZ Label", TapeWidth._53_8mm}
+			                                               {"06 mm (1/4\") Label", TapeWidth.tw6},
+			                                               {"09 mm (3/8\") Label", TapeWidth.tw9},
+			                                               {"12 mm (1/2\") Label", TapeWidth.tw12},
+			                                               {"19 mm (3/4\") Label", TapeWidth.tw19},
+			                                               {"24 mm (1\") Label", TapeWidth.tw24},
+			                                               {"6mm DZ Label", TapeWidth.tw6},
+			                                               {"9mm DZ Label", TapeWidth.tw9},
+			                                               {"12mm DZ Label", TapeWidth.tw12},
+			                                               {"19mm DZ Label", TapeWidth.tw19},
+			                                               {"24mm DZ Label", TapeWidth.tw24},
+			                                               {"41.1mm DZ Label", TapeWidth.tw41},
+			                                               {"53.8mm DZ Label", TapeWidth.tw54},
+			                                               {"6mm HST DZ Label", TapeWidth.tw6},
+			                                               {"12mm HST DZ Label", TapeWidth.tw12},
+			                                               {"24mm HST DZ Label", TapeWidth.tw24},
+			                                               {"53.8mm HST DZ Label", TapeWidth.tw54}
 		                                               };
 
 		public Tapes(InstalledPrinter printer)
@@ -103,7 +103,7 @@ namespace DYMO.CALROREX.Runtime
 			{
 				var paper = FindPaperByName(supportedPaper.Key, papers);
 				if (paper != null)
-					Add(new TapeInfo(supportedPaper.Value, paper, AlignedLeader));
+					Add(new PrinterSupport.TapeInfo(supportedPaper.Value, paper, AlignedLeader));
 			}
 		}
 

@@ -1,5 +1,4 @@
 using DYMO.Common;
-using DYMO.CALROREX.Runtime.ControlObjects.Processors;
 
 using System;
 using System.Collections.Generic;

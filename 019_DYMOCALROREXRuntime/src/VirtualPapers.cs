@@ -269,8 +269,8 @@ namespace DYMO.CALROREX.Runtime
 
             // A printer group's paper group Id must match a loaded group; otherwise First is null
             // and the next line fails.
-            var paperGroup = paperGroups.Find(pg => pg.Id == printerGroup.Papers.Id).First;
-            return paperGroup.Find(pi => pi.Name == paperName).First;
+            var paperGroup = FP.Find(paperGroups, pg => pg.Id == printerGroup.Papers.Id).First;
+            return FP.Find(paperGroup, pi => pi.Name == paperName).First;
         }
 
         private IEnumerable<T> GetPaperInfos<T>(string driverName, IEnumerable<IdList<T>> paperGroups)
@@ -283,7 +283,7 @@ namespace DYMO.CALROREX.Runtime
             }
 
             var printerPapers = printerGroup.Papers;
-            var paperGroup = paperGroups.Find(pg => pg.Id == printerPapers.Id).First;
+            var paperGroup = FP.Find(paperGroups, pg => pg.Id == printerPapers.Id).First;
             // Filtered lazily, and the result follows the order of the paper group, not the order
             // of the printer group's list.
             return paperGroup.Where(pi => printerPapers.Contains(pi.Name));

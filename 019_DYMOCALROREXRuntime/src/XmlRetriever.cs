@@ -283,7 +283,7 @@ namespace DYMO.CALROREX.Runtime
                 style |= FontInfo.Style.Strikeout;
             }
 
-            return new FontInfo(family, sizeInPoints, style, isWysiwyg: true);
+            return new FontInfo(family, sizeInPoints, style, isSizeInPoints: true);
         }
 
         public AttributedString<T> AsAttributedString<T>(string elemName, DeserializeDelegate<T> deserializer)

@@ -208,7 +208,7 @@ namespace DYMO.CALROREX.Runtime
         /// </summary>
         IEnumerator<ITextRecord> IEnumerable<ITextRecord>.GetEnumerator()
         {
-            return _textSet.GetEnumerator();
+            return ((IEnumerable<ITextRecord>)_textSet).GetEnumerator();
         }
         
         [DYMO.Common.NoCoverageAttribute]

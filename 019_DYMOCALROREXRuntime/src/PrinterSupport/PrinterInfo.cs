@@ -33,7 +33,7 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
         /// </summary>
         public static PrinterCategory DeterminePrinterCategory(string driverName, string driverType)
         {
-            PrinterCategory printerCategory = PrinterCategory.None;
+            PrinterCategory printerCategory = PrinterCategory.All;
 
             if (driverType.Equals("LabelWriter"))
             {
@@ -49,11 +49,11 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
                 {
                     if (Regex.Match(driverName, "3M").Success)
                     {
-                        printerCategory = PrinterCategory.MLS;
+                        printerCategory = PrinterCategory.Rhino3M;
                     }
                     else
                     {
-                        printerCategory = PrinterCategory.Industrial;
+                        printerCategory = PrinterCategory.Rhino;
                     }
                 }
             }

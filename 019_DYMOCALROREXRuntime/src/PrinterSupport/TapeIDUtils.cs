@@ -12,25 +12,25 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
             string tapeName = "";
             switch (tapeWidth)
             {
-                case TapeWidth.W6mm:
+                case TapeWidth.tw6:
                     tapeName = "6mm";
                     break;
-                case TapeWidth.W9mm:
+                case TapeWidth.tw9:
                     tapeName = "9mm";
                     break;
-                case TapeWidth.W12mm:
+                case TapeWidth.tw12:
                     tapeName = "12mm";
                     break;
-                case TapeWidth.W19mm:
+                case TapeWidth.tw19:
                     tapeName = "19mm";
                     break;
-                case TapeWidth.W24mm:
+                case TapeWidth.tw24:
                     tapeName = "24mm";
                     break;
-                case TapeWidth.W41mm:
+                case TapeWidth.tw41:
                     tapeName = "41mm";
                     break;
-                case TapeWidth.W54mm:
+                case TapeWidth.tw54:
                     tapeName = "54mm";
                     break;
             }
@@ -50,26 +50,26 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
                 case "6mm HST DZ Label":
                 case "6mm DZ Label":
                 case "6mm":
-                    return TapeWidth.W6mm;
+                    return TapeWidth.tw6;
                 case "9mm DZ Label":
                 case "9mm":
-                    return TapeWidth.W9mm;
+                    return TapeWidth.tw9;
                 case "12mm HST DZ Label":
 				case "12mm DZ Label":
 				case "12mm":
-					return TapeWidth.W12mm;
+					return TapeWidth.tw12;
 				case "19mm DZ Label":
 				case "19mm":
-					return TapeWidth.W19mm;
+					return TapeWidth.tw19;
 				case "24mm HST DZ Label":
 				case "24mm DZ Label":
 				case "24mm":
-					return TapeWidth.W24mm;
+					return TapeWidth.tw24;
 				case "41.1mm DZ Label":
-					return TapeWidth.W41mm;
+					return TapeWidth.tw41;
 				case "53.8mm HST DZ Label":
 				case "53.8mm DZ Label":
-					return TapeWidth.W54mm;
+					return TapeWidth.tw54;
             }
 
             return null;
@@ -83,19 +83,19 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
             switch (tapeId)
             {
                 case "Tape6mm":
-                    return TapeWidth.W6mm;
+                    return TapeWidth.tw6;
                 case "Tape9mm":
-                    return TapeWidth.W9mm;
+                    return TapeWidth.tw9;
                 case "Tape12mm":
-                    return TapeWidth.W12mm;
+                    return TapeWidth.tw12;
                 case "Tape19mm":
-                    return TapeWidth.W19mm;
+                    return TapeWidth.tw19;
                 case "Tape24mm":
-                    return TapeWidth.W24mm;
+                    return TapeWidth.tw24;
                 case "Tape41mm":
-                    return TapeWidth.W41mm;
+                    return TapeWidth.tw41;
                 case "Tape54mm":
-                    return TapeWidth.W54mm;
+                    return TapeWidth.tw54;
             }
 
             return null;

@@ -134,10 +134,10 @@ namespace DYMO.CALROREX.Runtime.PrinterSupport
             // other alignments keep the driver margins.
             switch (alignment)
             {
-                case TapeAlignment.Leading:
+                case TapeAlignment.Left:
                     top = AlignedLeader;
                     break;
-                case TapeAlignment.Trailing:
+                case TapeAlignment.Right:
                     bottom = AlignedLeader;
                     break;
             }
