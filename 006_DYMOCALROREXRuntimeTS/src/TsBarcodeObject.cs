@@ -34,13 +34,13 @@ namespace DYMO.CALROREX.Runtime.TS
             _calrorexBarcode = new BarcodeObject("", TsLabel.ToCalrorexBarcodeType(type), data, TsLabel.ToCalrorexBarcodeSize(size),
                 hrtPosition);
 
-            // Code 128B and Code 39 use SWAPPACK text embedding. Every other symbology uses
-            // ROTATED.
+            // Code 128B and Code 39 keep the text out of the bars (the device's SWAPPACK layout).
+            // Every other symbology embeds it half (the device's ROTATED layout).
             if (type == TsBarcodeType.CODE128B ||
                 type == TsBarcodeType.CODE39)
-                _calrorexBarcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.SWAPPACK;
+                _calrorexBarcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.None;
             else
-                _calrorexBarcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.ROTATED;
+                _calrorexBarcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.Half;
 
             _type = type;
             _size = size;
