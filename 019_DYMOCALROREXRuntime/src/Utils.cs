@@ -15,7 +15,7 @@ namespace DYMO.CALROREX.Runtime
         /// Pack URI prefix naming this assembly, so resources resolve here even when another
         /// assembly is the entry point.
         /// </summary>
-        private static readonly string _resourcePrefix = string.Format("/{0};component/", Assembly.GetAssembly(typeof(Utils)).FullName);
+        private static readonly string _resourcePrefix = string.Format("/{0};component/", Assembly.GetAssembly(typeof(Utils)).GetName().Name);
 
         #endregion
 
