@@ -74,7 +74,7 @@ namespace DYMO.CALROREX.Runtime {
 
         /// <summary>
         /// Maps the main bay's media code to a tape width; only the main bay is considered. None
-        /// means the code is not in this table.
+        /// means the code is not in this table or no tape is inserted.
         /// </summary>
         public Option<TapeWidth> TapeWidth {
             get {
@@ -144,7 +144,7 @@ namespace DYMO.CALROREX.Runtime {
                 case 17:
                 case 18:
                 case 24:
-                    return Option.Some<TapeWidth>(DYMO.Common.TapeWidth.NOTAPE);
+                    return Option.None<TapeWidth>();
                 default:
                     return Option.None<TapeWidth>();
                 }

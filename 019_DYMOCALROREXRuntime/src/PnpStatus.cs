@@ -103,7 +103,7 @@ namespace DYMO.CALROREX.Runtime
                     tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.tw24);
                     break;
                 case 6:
-                    tapeWidth = Option.Some<TapeWidth>(DYMO.Common.TapeWidth.W32mm);
+                    // 32 mm tape: DYMO.Common.TapeWidth has no member for it, so the width stays None.
                     break;
                 // Unknown width bytes are only logged; the width stays None, the same result as
                 // byte 0.

@@ -262,7 +262,7 @@ namespace DYMO.CALROREX.Runtime
                 return default(T);
             }
 
-            if (!printerGroup.Papers.Exists(paperName))
+            if (!FP.Exists(printerGroup.Papers, paperName))
             {
                 return default(T);
             }
