@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 using DYMO.Common;
 
 namespace DYMO.CALROREX.Runtime
@@ -89,6 +90,21 @@ namespace DYMO.CALROREX.Runtime
 
             var paper = VirtualPapers.Instance.ContinuousPapers.SelectMany(g => g).FirstOrDefault(p => p.Name == _paperName);
             return paper == null ? 0 : paper.Width;
+        }
+
+        /// <summary>
+        /// A strip as wide as the paper and the given length (96-dpi pixels), running along X in
+        /// landscape, painted over its shadow like a die-cut label shape.
+        /// </summary>
+        public Drawing GetLabelShape(PaperOrientation orientation, Color labelColor, Color shadowColor, double shadowOffset, double length)
+        {
+            double width = GetWidth();
+            var rect = orientation == PaperOrientation.Landscape ? new Rect(0, 0, length, width) : new Rect(0, 0, width, length);
+            var drawingGroup = new DrawingGroup();
+            if (shadowOffset != 0)
+                drawingGroup.Children.Add(new GeometryDrawing(new SolidColorBrush(shadowColor), null, new RectangleGeometry(Rect.Offset(rect, new Vector(shadowOffset, shadowOffset)))));
+            drawingGroup.Children.Add(new GeometryDrawing(LabelColors.getBackgroundBrush(labelColor), null, new RectangleGeometry(rect)));
+            return drawingGroup;
         }
 
         public override void Save(XmlComposer composer)

@@ -1,3 +1,5 @@
+using System.Xml;
+
 namespace DYMO.CALROREX.Runtime
 {
     /// <summary>
@@ -28,6 +30,36 @@ namespace DYMO.CALROREX.Runtime
         public StyledText StyledText
         {
             get { return _styledText; }
+        }
+
+        private const string RootTag = "TextData";
+        private const string TextTag = "Text";
+
+        /// <summary>
+        /// Writes &lt;TextData&gt; holding the styled text when there is one, else the plain text.
+        /// </summary>
+        public void WriteXml(XmlWriter writer)
+        {
+            writer.WriteStartElement(RootTag);
+            if (_styledText != null)
+            {
+                writer.WriteStartElement(StyledText.RootElementTag);
+                _styledText.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            else
+                writer.WriteElementString(TextTag, _text);
+            writer.WriteEndElement();
+        }
+
+        public static TextData ItemFromXml(XmlReader reader)
+        {
+            reader.ReadStartElement(RootTag);
+            var result = reader.IsStartElement(StyledText.RootElementTag)
+                ? new TextData(StyledText.ItemFromXml(reader))
+                : new TextData(reader.ReadElementString(TextTag));
+            reader.ReadEndElement();
+            return result;
         }
     }
 
