@@ -3,6 +3,7 @@ namespace DYMO.AddressFixer.LocalizationSupport
     #region Using Directives
 
     using System;
+    using RootLibrary.WPF.Localization;
     using System.Windows.Markup;
     using System.Windows.Media;
 

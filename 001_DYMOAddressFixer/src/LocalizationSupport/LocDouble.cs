@@ -3,6 +3,7 @@ namespace DYMO.AddressFixer.LocalizationSupport
     #region Using Directives
 
     using System;
+    using RootLibrary.WPF.Localization;
     using System.Globalization;
     using System.Windows.Markup;
 
