@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
-using DYMO.Common.AddressFixer;
 using DYMO.AddressFixer.Properties;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
