@@ -123,13 +123,19 @@ namespace DYMO.CALROREX.Printing.Service
             {
                 pkcs12Store.Save(cerStream, tempPassword.ToCharArray(), new SecureRandom());
                 var retCert = new DotNet.X509Certificate2(cerStream.ToArray(), tempPassword, flags);
-                retCert.FriendlyName = (string.IsNullOrWhiteSpace(friendlyName)) ? retCert.GetNameInfo(DotNet.X509NameType.SimpleName, false) : friendlyName;
+                // FriendlyName cannot be set on Unix (Mono)
+                if (Environment.OSVersion.Platform != PlatformID.Unix)
+                    retCert.FriendlyName = (string.IsNullOrWhiteSpace(friendlyName)) ? retCert.GetNameInfo(DotNet.X509NameType.SimpleName, false) : friendlyName;
                 return retCert;
             }
         }
 
         internal static DotNet.X509Certificate2 ToNetCertificate2(this CryptoGenResult cert, bool addPrivateKey, DotNet.X509KeyStorageFlags flags, string friendlyName = null)
         {
+            // the PrivateKey and FriendlyName setters throw on Unix (Mono): take the PKCS#12 path there
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                return cert.ToNetCertificate(addPrivateKey, flags, friendlyName);
+
             var retCert = new DotNet.X509Certificate2(cert.Cert.GetEncoded(), (string)null, flags);
             if (addPrivateKey)
             {

@@ -89,10 +89,11 @@ namespace DYMO.CALROREX.Printing.Service
 
             foreach (var p in ports)
             {
+                WebServiceHost svcHost = null;
                 try 
                 {
                     var uriStr = string.Format("{0}://{1}:{2}{3}", _useSSL ? "https" : "http", host, p, path);
-                    var svcHost = new WebServiceHost(new DymoPrintingService(_framework), new Uri(uriStr));
+                    svcHost = new WebServiceHost(new DymoPrintingService(_framework), new Uri(uriStr));
 
                     svcHost.Description.Behaviors.Add(new ServiceMetadataBehavior { HttpGetEnabled = false, HttpsGetEnabled = true });
                     var debugBehavior = svcHost.Description.Behaviors.Find<ServiceDebugBehavior>();
@@ -130,9 +131,10 @@ namespace DYMO.CALROREX.Printing.Service
                     System.Diagnostics.Trace.TraceInformation("StartHost: {0}", uriStr);
                     return p;
                 }
-                catch (AddressAlreadyInUseException)
+                catch (Exception ex) when (ex is AddressAlreadyInUseException || ex is System.Net.Sockets.SocketException)
                 {
-                    // move to next port
+                    // move to next port (Mono raises SocketException for a port in use)
+                    svcHost.Abort();
                     continue;
                 }
             }
