@@ -110,6 +110,7 @@ namespace Tests._023
                 File.Copy(f, Path.Combine(MacHost.CertDir(copy), Path.GetFileName(f)));
             Assert.True(MacHost.Run(copy, "/u").WaitForExit(60000));
             Assert.Empty(Directory.GetFiles(MacHost.CertDir(copy)));
+            Directory.Delete(copy, true);
         }
     }
 }
