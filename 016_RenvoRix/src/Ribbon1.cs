@@ -50,15 +50,15 @@ namespace RenvoRix
         {
             switch (helpEventSource)
             {
-                case AddinUIHelpEventSource.AddinUIHelpEventSource_Corporate:
+                case AddinUIHelpEventSource.IDH_ADDINUI_QUICKPRINTOPTIONS:
                     helpContextID = 1038;
                     break;
 
-                case AddinUIHelpEventSource.AddinUIHelpEventSource_Professional:
+                case AddinUIHelpEventSource.IDH_ADDINUI_PRINTPREVIEW:
                     helpContextID = 1037;
                     break;
 
-                case AddinUIHelpEventSource.AddinUIHelpEventSource_Standard:
+                case AddinUIHelpEventSource.IDH_ADDINUI_PRINT:
                     helpContextID = 1036;
                     break;
 

@@ -702,5 +702,13 @@ namespace BeldaRex
             this.LabelWriterAddInTab.PerformLayout();
             this.ResumeLayout(false);
         }
+
+        private DymoAddinUI.DymoAddinUI _dymoAddin; // AddinUI reference
+        private System.ComponentModel.IContainer components = null;
+        internal RibbonGroup LabelWriterAddInTab;
+        internal RibbonButton AddressFixerBtn;
+        public RibbonTab DymoAddinTab;
+        internal RibbonButton QuickPrintBtn;
+        internal RibbonButton PrintLabelBtn;
     }
 }

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
+using DYMO.CALROREX.SDK;
+
+namespace DymoAddinUI
+{
+    public partial class DymoAddinUI
+    {
+        /// <summary>
+        /// Prints through the desktop designer's SDK: opens the most recently used label, puts each
+        /// address on it and prints one copy per address in one print job.
+        /// </summary>
+        partial void PrintLabels(IList<string> addresses, bool quickPrint, ref bool printed)
+        {
+            var addIn = new DymoAddIn();
+            var labels = new DymoLabels();
+            if (addIn.GetMRULabelFileCount() == 0 || !addIn.OpenMRULabelFile(0))
+            {
+                Trace.TraceWarning("DymoAddinUI: no label to print on");
+                if (_initParams.showNoPrinterError)
+                    MessageBox.Show("No label file is open in the label software.", _addinName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            printed = true;
+            addIn.StartPrintJob();
+            foreach (string address in addresses)
+                printed &= labels.SetAddress(1, address) && addIn.Print(1, false);
+            addIn.EndPrintJob();
+        }
+    }
+}
