@@ -8,6 +8,14 @@ namespace Outlook07DymoAddIn
 
     public partial class ExplorerRibbon : Microsoft.Office.Tools.Ribbon.RibbonBase, Microsoft.Office.Tools.Ribbon.OfficeRibbon
     {
+        private System.ComponentModel.IContainer components;
+        internal Microsoft.Office.Tools.Ribbon.RibbonTab DymoAddInTab;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton QuickPrintBtn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton PrintLabelBtn;
+        public static ExplorerRibbon _defaultInstance;
+        private Microsoft.Office.Interop.Outlook.Explorer _explorer;
+
         public static ExplorerRibbon DefaultInstance
         {
             get { return _defaultInstance; }
@@ -25,6 +33,24 @@ namespace Outlook07DymoAddIn
             using (new DymoAddinUI.LanguageSelector())
             {
                 this.InitializeComponent();
+            }
+        }
+
+        /// <summary>
+        /// The ribbon loads in its explorer window: it follows that explorer's folder switches.
+        /// </summary>
+        private void ExplorerRibbon_Load(object sender, RibbonUIEventArgs e)
+        {
+            _defaultInstance = this;
+            _explorer = this.Context as Explorer;
+            if (_explorer != null)
+            {
+                _explorer.FolderSwitch += new ExplorerEvents_10_FolderSwitchEventHandler(_explorer_FolderSwitch);
+                _explorer_FolderSwitch();
+            }
+            if (LabelWriterAddin.Default != null && LabelWriterAddin.Default.DymoAddin != null)
+            {
+                QuickPrintBtn.Visible = LabelWriterAddin.Default.DymoAddin.Configuration.EnableQuickPrint;
             }
         }
 

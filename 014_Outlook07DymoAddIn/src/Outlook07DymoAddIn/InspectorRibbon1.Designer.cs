@@ -61,6 +61,11 @@ namespace Outlook07DymoAddIn
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
+        internal Microsoft.Office.Tools.Ribbon.RibbonTab DymoAddInTab;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton QuickPrintBtn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton PrintLabelBtn;
+
         /// <summary>
         /// Verwendete Ressourcen bereinigen.
         /// </summary>
@@ -177,9 +182,9 @@ namespace Outlook07DymoAddIn
             }
         }
 
-        System.Collections.Generic.IList<RibbonTab> OfficeRibbon.get_Tabs()
+        System.Collections.Generic.IList<RibbonTab> OfficeRibbon.Tabs
         {
-            return base.Tabs;
+            get { return base.Tabs; }
         }
 
         string OfficeRibbon.RibbonType
