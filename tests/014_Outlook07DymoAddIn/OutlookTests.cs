@@ -6,6 +6,7 @@ using Tests._016;
 
 namespace Tests._014
 {
+    [Collection(OfficeHost.Collection)]
     public class OutlookTests
     {
         static readonly ContactItem Ann = new ContactItem { FullName = "Ann Lee", MailingAddress = "1 Main St\nSpringfield" };

@@ -11,6 +11,9 @@ namespace Tests._016
     /// <summary>Does the host's part for the add-in tests: loads an add-in, and answers its modal windows.</summary>
     public static class OfficeHost
     {
+        /// <summary>The add-in tests share the process's open windows, so they run one after another.</summary>
+        public const string Collection = "Add-in hosts";
+
         class Services : IServiceProvider
         {
             readonly object _app;

@@ -5,6 +5,7 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Tests._016
 {
+    [Collection(OfficeHost.Collection)]
     public class RenvoRixTests
     {
         static RibbonBase Load(Excel.Application excel)

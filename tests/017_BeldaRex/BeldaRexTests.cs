@@ -6,6 +6,7 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace Tests._017
 {
+    [Collection(OfficeHost.Collection)]
     public class BeldaRexTests
     {
         static RibbonBase Load(Word.Application word)

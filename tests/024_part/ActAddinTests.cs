@@ -8,6 +8,7 @@ using Tests._016;
 
 namespace Tests._024
 {
+    [Collection(OfficeHost.Collection)]
     public class ActAddinTests
     {
         const string Urn = "act-ui://com.act/application/menu/tools/PrintLabel";
