@@ -5,6 +5,7 @@ using DYMO.WPFCommon.HelperClasses;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.WPFCommon.Controls
 {
@@ -49,8 +50,8 @@ namespace DYMO.WPFCommon.Controls
             IsAspecRatio = true;
             if ( LabelObject != null )
             {
-                IsHorizonLine = LabelObject.ShapeType == ShapeType.HorzLine;
-                IsVerticalLine = LabelObject.ShapeType == ShapeType.VertLine;
+                IsHorizonLine = LabelObject.ShapeType == ShapeType.HorizontalLine;
+                IsVerticalLine = LabelObject.ShapeType == ShapeType.VerticalLine;
             }
         }
 

@@ -10,17 +10,12 @@ using DYMO.CALROREX.Runtime;
 using System.Windows.Threading;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.KeyboardShortcuts;
-using DYMO.WPFCommon.Resources;
-using DYMO.WPFCommon.WPF;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 
 using DYMO.Common;
 using DYMO.WPFCommon.MVVM;
 
-using DYMO.WPFCommon.Controls.Model;
-using DYMO.WPFCommon.Controls.FormattingBarControls.Models;
-using DYMO.WPFCommon.Controls.Model.ColorModels;
 using DYMO.CALROREX.Runtime.TS.Common.Color;
-using DYMO.WPFCommon.WPF.Classes;
 
 
 namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
@@ -222,7 +217,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
             if (double.TryParse(fontsize, out val) && Utils.PointsToDip(val) >= textFormattingModel.minFontSize)
             {
                 // In Hard fit mode a value equal to the default size is not pushed to the model.
-                if (textFormattingModel.fitMode != TextFitMode.Hard || Utils.PointsToDip(val) != TextFormattingModel.defaultFontSize)
+                if (textFormattingModel.fitMode != TextFitMode.None || Utils.PointsToDip(val) != TextFormattingModel.defaultFontSize)
                     if (textFormattingModel.UIFontSize != val)
                     {
                         // Clamped to the range 1 to 1638 before it is assigned.
