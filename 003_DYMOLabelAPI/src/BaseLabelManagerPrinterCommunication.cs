@@ -46,7 +46,7 @@ namespace DYMO.LabelAPI
                 commandProcessor = null;
             }
 
-            _firmwarePrinterManager = new Lm640FirmwarePrinterManager(commandProcessor);
+            _firmwarePrinterManager = new Lm640FirmwarePrinterManager(commandProcessor, new Printers.Firmware.CommunicationSuspender(this));
         }
 
         internal override async Task UpdatePrinterStatus()
@@ -81,7 +81,7 @@ namespace DYMO.LabelAPI
 
                 // Tape width is taken only when a real cartridge is in the bay, not counterfeit or
                 // missing media.
-                var isDoorCloses = Status.MainBayStatus != EBayStatus.CounterfeitMedia && Status.MainBayStatus != EBayStatus.NoMedia;
+                var isDoorCloses = Status.MainBayStatus != EBayStatus.MediaPresentCounterfeit && Status.MainBayStatus != EBayStatus.NoMedia;
 
                 if (!string.IsNullOrEmpty(Status.InsertedSKU) && isDoorCloses)
                 {
@@ -136,23 +136,23 @@ namespace DYMO.LabelAPI
             }
 
             // LM640 MainBayStatus check
-            if (Status.MainBayStatus == EBayStatus.LabelJam)
+            if (Status.MainBayStatus == EBayStatus.MediaPresentJammed)
                 errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.MediaJam));
             if (Status.MainBayStatus == EBayStatus.NoMedia)
                 errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.NoMediaInstalled));
 
             // LM640 CutterStatus check
-            if (Status.CutterStatus == ECutterStatus.Jam)
+            if (Status.CutterStatus == ECutterStatus.Jammed)
                 errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.CutterJam));
 
-            if (Status.MainBayStatus == EBayStatus.Open)
+            if (Status.MainBayStatus == EBayStatus.BayOpenMediaPresenceUnknown)
                 errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.DoorOpen));
 
             // LM640 EPS check
-            if (Status.EPSStatus != EPowerSupply.OK)
+            if (Status.EPSStatus != DYMO.PrinterCommands.EPowerSupply.Present)
             {
                 // A low battery counts as an error only when external power is not OK.
-                if (Status.BatteryStatus == EBatteryStatus.Low || Status.BatteryStatus == EBatteryStatus.VeryLow)
+                if (Status.BatteryStatus == EBatteryStatus.Low || Status.BatteryStatus == EBatteryStatus.CriticallyLow)
                     errorsList.Add(DisplayAttributeHelper.GetDisplayName(CommandResultStatus.EErrorID.DYMOBatteryTooLow));
             }
 

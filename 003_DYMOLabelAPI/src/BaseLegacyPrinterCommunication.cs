@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Timers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.LabelAPI.Helpers;
@@ -46,14 +47,14 @@ namespace DYMO.LabelAPI
 
         #region Abstract Methods
 
-        protected abstract void UpdateConnectionStatus();
+        protected abstract Task UpdateConnectionStatus();
 
         internal abstract DYMOPoint GetLabelOffsets(ILabel<ILayoutManager> label, out bool custom);
         #endregion
 
         #region Internal Properties
 
-        internal abstract void UpdatePrinterStatus();
+        internal abstract Task UpdatePrinterStatus();
         internal abstract DYMOBitmap GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored);
 
         public string PrinterName { get; private set; }
@@ -63,14 +64,15 @@ namespace DYMO.LabelAPI
 
         #region Public Methods
 
-        public void Activate(bool setQueueFromNewLPS = false)
+        public Task Activate(bool setQueueFromNewLPS = false)
         {
-            PrinterCommunicationDecorator.Activate(this, setQueueFromNewLPS);
+            return PrinterCommunicationDecorator.Activate(this, setQueueFromNewLPS);
         }
 
-        public void Deactivate()
+        public Task Deactivate()
         {
             PrinterCommunicationDecorator.Deactivate(this);
+            return Task.CompletedTask;
         }
         #endregion
 
@@ -99,16 +101,16 @@ namespace DYMO.LabelAPI
 
         #region Print Methods
 
-        public void Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution)
+        public Task Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution)
         {
             List<ILabel<ILayoutManager>> someLabels = new List<ILabel<ILayoutManager>>() { label };
 
-            Print(someLabels, printParam, resolution);
+            return Print(someLabels, printParam, resolution);
         }
 
-        public virtual void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public virtual Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
-            PrintDecorator.Print(this, labels, printParam, resolution);
+            return PrintDecorator.Print(this, labels, printParam, resolution);
         }
 
         #endregion

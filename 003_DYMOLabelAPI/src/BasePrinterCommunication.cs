@@ -188,11 +188,11 @@ namespace DYMO.LabelAPI
         /// <param name="label">Label layout.</param>
         /// <param name="printParam">Print specifications.</param>
         /// <param name="resolution">resolution to print bitmaps in</param>
-        public virtual void Print(ILabel<ILayoutManager> label, PrintParameters printParameters, IResolution resolution)
+        public virtual Task Print(ILabel<ILayoutManager> label, PrintParameters printParameters, IResolution resolution)
         {
             List<ILabel<ILayoutManager>> someLabels = new List<ILabel<ILayoutManager>>() { label };
 
-            Print(someLabels, printParameters, resolution);
+            return Print(someLabels, printParameters, resolution);
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace DYMO.LabelAPI
         /// <param name="labels">Bitmaps used in print.</param>
         /// <param name="printParameters">Print specifications.</param>
         /// <param name="resolution">resolution to print bitmaps in</param>
-        public void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParameters, IResolution resolution)
+        public Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParameters, IResolution resolution)
         {
             // Idle polling is stopped first so its checks don't share the channel with print data.
             // Every exit path in finally turns polling back on, directly or via
@@ -235,7 +235,7 @@ namespace DYMO.LabelAPI
 
                 foreach (ILabel<ILayoutManager> label in labels)
                 {
-                    DYMOBitmap bmp = BitmapFactory.CreateTrimmed(label, resolution, printParameters.Mirror);
+                    DYMOBitmap bmp = BitmapFactory.CreateTrimmed(label, resolution, printParameters.Mirror, false);
                     printParameters.PrintQuality = GetPrintQualityForlabel(label);
                     printParameters.PrinterModel = PrinterModel;
                     printParameters.MaxLineSize = MaxLineSize;
@@ -261,7 +261,7 @@ namespace DYMO.LabelAPI
                 {
                     // Wait for print to finish before we start polling printer status (only macOS 11+)
                     IDeviceInfo deviceInfo = ServiceLocator.Instance.CreateTypeFromInterface<IDeviceInfo>();
-                    if (deviceInfo.OperatingSystem == EOperatingSystem.macOS && deviceInfo.OSVersion.Major >= 11)
+                    if (deviceInfo.OperatingSystem == EOperatingSystem.MacOS && deviceInfo.OSVersion.Major >= 11)
                     {
                         double totalInches = 0;
                         foreach (ILabel<ILayoutManager> label in labels)
@@ -307,6 +307,7 @@ namespace DYMO.LabelAPI
                     EnableStatusWhileIdle();
                 }
             }
+            return Task.CompletedTask;
         }
 
         protected virtual bool GetPrintLock()
@@ -363,7 +364,7 @@ namespace DYMO.LabelAPI
         /// <summary>
         /// Check connection and get initial printer status.
         /// </summary>
-        public void Activate(bool setQueueFromNewLPS = false)
+        public Task Activate(bool setQueueFromNewLPS = false)
         {
             // Does nothing when already connected, so calling it again gives no retries and no
             // extra timers.
@@ -399,12 +400,13 @@ namespace DYMO.LabelAPI
                     throw new DYMOPrinterException(PrinterExceptionsLoc.DPEFailedToConnect, ex);
                 }
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>
         /// Stops idle status polling and closes the connection to the printer.
         /// </summary>
-        public void Deactivate()
+        public Task Deactivate()
         {
             // Ignored while printing, so an active job keeps its connection and polling.
             if (State != EPrintState.Printing)
@@ -423,6 +425,7 @@ namespace DYMO.LabelAPI
                     throw new DYMOPrinterException(PrinterExceptionsLoc.DPEFailedToDisconnect, ex);
                 }
             }
+            return Task.CompletedTask;
         }
         #endregion
 

@@ -61,7 +61,7 @@ namespace DYMO.LabelAPI
 
                 // send the command
                 _printComm.Write(cmdLeaderBuffer,
-                    cmdLeaderBuffer.Length, EChannels.PrintCommands);
+                    cmdLeaderBuffer.Length, EChannels.Command);
 
                 // retrieve the response
                 int responseSize = printCmd.ResponseLength;
@@ -72,7 +72,7 @@ namespace DYMO.LabelAPI
                 {
                     byte[] responseBuffer = new byte[responseSize];
                     // A short read is treated as failure; partial replies are never parsed.
-                    if (_printComm.Read(responseBuffer, responseSize, EChannels.PrintCommands) != responseSize)
+                    if (_printComm.Read(responseBuffer, responseSize, EChannels.Command) != responseSize)
                         throw new DYMOPrinterException(PrinterExceptionsLoc.DPEReadFailure);
                     ResultValue = (TResult)(printCmd.GetResult(responseBuffer));
                 }

@@ -45,7 +45,7 @@ namespace DYMO.LabelAPI
                 _blePrintComm.Open();
                 // send the command
                 await _blePrintComm.Write(cmdLeaderBuffer,
-                    cmdLeaderBuffer.Length, EChannels.PrintCommands);
+                    cmdLeaderBuffer.Length, EChannels.Command);
 
                 // retrieve the response
                 int responseSize = printCmd.ResponseLength;
@@ -54,7 +54,7 @@ namespace DYMO.LabelAPI
                     byte[] responseBuffer = new byte[responseSize];
                     // Demands the full response length in one read; a shorter read counts as
                     // failure.
-                    if (await _blePrintComm.Read(responseBuffer, responseSize, EChannels.PrintCommands) != responseSize)
+                    if (await _blePrintComm.Read(responseBuffer, responseSize, EChannels.Command) != responseSize)
                         throw new DYMOPrinterException(PrinterExceptionsLoc.DPEReadFailure);
 
                     ResultValue = (TResult)(printCmd.GetResult(responseBuffer));

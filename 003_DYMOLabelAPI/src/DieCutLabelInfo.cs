@@ -141,7 +141,7 @@ namespace DYMO.LabelAPI
 
 			DieCutLabelInfo rhs = (DieCutLabelInfo)obj;
 			if (this.Material.Equals(rhs.Material) &&
-				this.PaperInfo.LayoutBounds(DYMO.CrossPlatform.Common.ELabelOrientation.Landscape).Equals(rhs.PaperInfo.LayoutBounds(DYMO.CrossPlatform.Common.ELabelOrientation.Landscape)) &&
+				this.PaperInfo.LayoutBounds(ELabelOrientation.Landscape).Equals(rhs.PaperInfo.LayoutBounds(ELabelOrientation.Landscape)) &&
 				this.Name.Equals(rhs.Name))
 			{
 				isEqual = true;

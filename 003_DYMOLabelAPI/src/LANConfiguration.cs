@@ -1,3 +1,4 @@
+using DYMO.PrinterCommands;
 using DYMO.CrossPlatform.Common.MVVM;
 using System.Net;
 

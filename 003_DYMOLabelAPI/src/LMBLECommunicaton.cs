@@ -1,5 +1,6 @@
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Interfaces;
+using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI
 {

@@ -79,7 +79,7 @@ namespace DYMO.LabelAPI
                     // MediaPresentOk counts as Error, so an empty or counterfeit roll puts the
                     // printer in Error even while it is otherwise idle. A print status that is
                     // neither Printing nor Idle leaves State unchanged.
-                    if (this.StatusResult.ErrorID != CommandResultStatus.EErrorID.NoError ||
+                    if (this.StatusResult.ErrorID != CommandResultStatus.EErrorID.NotApplicable ||
                             this.StatusResult.PrintStatus == CommandResultStatus.EPrintStatus.Error ||
                             this.StatusResult.PrintHeadStatus == CommandResultStatus.EPrintHeadStatus.Overheated ||
                             this.StatusResult.MainBayStatus != CommandResultStatus.EMainBayStatus.MediaPresentOk)
@@ -236,7 +236,7 @@ namespace DYMO.LabelAPI
         /// As an async void method, exceptions other than the two caught types cannot be observed
         /// by the caller. The timer starts only after the first status check has completed.
         /// </summary>
-        public async void Activate(bool setQueueFromNewLPS = false) // Async void yuck
+        public async Task Activate(bool setQueueFromNewLPS = false)
         {
             try
             {
@@ -252,7 +252,7 @@ namespace DYMO.LabelAPI
             }
         }
 
-        public void Deactivate()
+        public Task Deactivate()
         {
             // Connected is cleared and polling stopped before the protocol is closed, so a failed
             // Close still leaves the object deactivated.
@@ -270,6 +270,7 @@ namespace DYMO.LabelAPI
             catch (DYMOPrinterException)
             {
             }
+            return Task.CompletedTask;
         }
         #endregion Implementation of IPrinter
 
@@ -326,6 +327,31 @@ namespace DYMO.LabelAPI
 
         #endregion // periodic status check
 
+        #region IPrint
+        public Task Print(ILabel<ILayoutManager> label, PrintParameters printParams, IResolution resolution)
+        {
+            return Print(new List<ILabel<ILayoutManager>>() { label }, printParams, resolution);
+        }
+
+        /// <summary>Sends the labels as one raster print job over the BLE print channel.</summary>
+        public async Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParams, IResolution resolution)
+        {
+            byte[] data = await new PRNConverterHelpers().GetPrintData(labels, EPrinterModel.LabelWriter, printParams, resolution);
+            await this.CommunicationProtocol.Write(data, data.Length, EChannels.PrintJob);
+        }
+        #endregion
+
+        #region IPrinterVersion / IPrinterError
+        public VersionInfo GetVersionInfo()
+        {
+            return new CommandProcessorBLE<CommandVersion, CommandResultVersion>(this.CommunicationProtocol).ProcessCommand().Result?.AsVersionInfo();
+        }
+
+        public string Error => StatusResult != null ? DisplayAttributeHelper.GetDisplayName(StatusResult.ErrorID) : "unknown";
+
+        public bool IsDebugError => StatusResult != null && (StatusResult.ErrorID == CommandResultStatus.EErrorID.DebugError0 || StatusResult.ErrorID == CommandResultStatus.EErrorID.DebugError1);
+        #endregion
+
         #region ILabelWriterCommunication
         public ILabelInfo<IPaperInfo> CurrentConsumable
         {
@@ -351,7 +377,7 @@ namespace DYMO.LabelAPI
                     this._currentConsumable = value;
                     if (this.ConsumableChanged != null)
                     {
-                        this.ConsumableChanged(this._currentConsumable, prevBadge);
+                        this.ConsumableChanged(this._currentConsumable, prevBadge, this._currentConsumable?.SKU);
                     }
                 }
 
@@ -625,13 +651,13 @@ namespace DYMO.LabelAPI
 
         #region Print
 
-        public void Print(ILabel<ILayoutManager> label, PrintParameters printParams)
+        public Task Print(ILabel<ILayoutManager> label, PrintParameters printParams)
         {
             List<ILabel<ILayoutManager>> labels = new List<ILabel<ILayoutManager>>() { label };
-            Print(labels, printParams);
+            return Print(labels, printParams);
         }
 
-        public void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParams)
+        public async Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParams)
         {
             //Create clone for every label in label chain
             if (this.PrinterCommunication is IPrint)
@@ -674,7 +700,7 @@ namespace DYMO.LabelAPI
 
                 try
                 {
-                    printer.Print(labelCollection, printParams, this.Resolution);
+                    await printer.Print(labelCollection, printParams, this.Resolution);
                 }
                 catch (DYMOPrinterException e)
                 {
@@ -695,7 +721,7 @@ namespace DYMO.LabelAPI
             // on an empty label sequence when analytics is enabled.
             if (labels.Count() > 1)
             {
-                printParams.PrintAnalytics.PrintAction = EPrintAction.PrintBatch;
+                printParams.PrintAnalytics.PrintAction = EPrintAction.Batch;
             }
 
             printParams.PrintAnalytics.NumberAddressObjects = labels.First().LayoutManager.LabelObjects.Count(a => a is IAddressObject);
@@ -774,6 +800,15 @@ namespace DYMO.LabelAPI
             }
         }
 
+        public IEnumerable<IResolution> SupportedResolutions => new[] { Resolution };
+
+        public bool Active { get; set; }
+
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as IPrinter)?.Name, StringComparison.Ordinal);
+        }
+
         #endregion Properties
 
         #endregion
@@ -809,6 +844,13 @@ namespace DYMO.LabelAPI
             }
 
             return pc;
+        }
+
+        /// <summary>Creates the communication with a LabelWriter on the network.</summary>
+        /// <param name="address">"host;port" of the printer's raw print port.</param>
+        public static IPrinterCommunication GetNetworkPrinterCommunication(String deviceName, String driverName, String address)
+        {
+            return new LabelWriterNetworkCommunication(deviceName, driverName, new LabelWriterNetworkCommunicationDecorator(), new LabelWriterNetworkPrinterDecorator(deviceName), address);
         }
 
         /// <summary>Creates the printer communication object.</summary>

@@ -118,6 +118,38 @@ namespace DYMO.LabelAPI
         }
 
         /// <summary>
+        /// Label infos for the printer in the current region (plus the global ones)
+        /// </summary>
+        public static EnumerableCollection<ILabelInfo<IPaperInfo>> GetRegionableLabelInfosForPrinter(string driverName)
+        {
+            return GetLabelInfosForPrinter(driverName, DYMORegionHelper.CurrentRegion);
+        }
+
+        /// <summary>
+        /// Label info of the SKU for the printer in the current region, null if the SKU is not sold there
+        /// </summary>
+        public static ILabelInfo<IPaperInfo> GetRegionableLabelInfoForPrinterBySKU(string driverName, string sku)
+        {
+            return GetRegionableLabelInfosForPrinter(driverName).FirstOrDefault(li => li.SKU == sku);
+        }
+
+        /// <summary>
+        /// True when the SKU is known for the printer in any region
+        /// </summary>
+        public static bool IsSkuFoundForPrinterRegionWide(string driverName, string sku)
+        {
+            return GetLabelInfosForPrinter(driverName).Any(li => li.SKU == sku);
+        }
+
+        /// <summary>
+        /// True when the SKU is sold for the printer in the given region
+        /// </summary>
+        public static bool IsSkuCompatibleWithRegion(string driverName, string sku, EDYMO_Region region)
+        {
+            return GetLabelInfosForPrinter(driverName, region).Any(li => li.SKU == sku);
+        }
+
+        /// <summary>
         /// Reset the _allLabelInfos field so that the labels are loaded again when GetAllLabelInfos is called
         /// </summary>
         internal static void ClearLabelInfos()

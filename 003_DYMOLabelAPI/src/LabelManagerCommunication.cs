@@ -57,14 +57,14 @@ namespace DYMO.LabelAPI
     /// Printing is refused up front when the last polled status says the main bay has no media; any
     /// other bay state, including an unknown one, is passed to the base class.
     /// </summary>
-    public override void Print(ILabel<ILayoutManager> label, PrintParameters printParameters, IResolution resolution)
+    public override Task Print(ILabel<ILayoutManager> label, PrintParameters printParameters, IResolution resolution)
     {
       if (StatusResult.MainBayStatus == CommandResultStatus.EMainBayStatus.NoMedia)
       {
         DYMOLog.Info(ERROR_PRINT_WITHOUT_MEDIA);
         throw new DYMOPrinterException(Resources.Localization.PrinterExceptionsLoc.DPENoCassetteInPrinter);
       }
-      base.Print(label, printParameters, resolution);
+      return base.Print(label, printParameters, resolution);
     }
 
     #region BasePrinterCommunicationBase
@@ -187,7 +187,7 @@ namespace DYMO.LabelAPI
         if (StatusResult != null)
         {
           // Good condition - no error, printer is idle and can be locked!!
-          retVal = StatusResult.PrintJobID == 0 && (StatusResult.PrintStatus == CommandResultStatus.EPrintStatus.Idle) && (StatusResult.PrintHeadStatus == CommandResultStatus.EPrintHeadStatus.Ready) && (StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Idle) && StatusResult.ErrorID == CommandResultStatus.EErrorID.NotApplicable;
+          retVal = StatusResult.PrintJobID == 0 && (StatusResult.PrintStatus == CommandResultStatus.EPrintStatus.Idle) && (StatusResult.PrintHeadStatus == CommandResultStatus.EPrintHeadStatus.Ok) && (StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Idle) && StatusResult.ErrorID == CommandResultStatus.EErrorID.NotApplicable;
         }
         // Handle Retry
         // ------------
@@ -195,7 +195,7 @@ namespace DYMO.LabelAPI
         if (!retVal)
         {
           // Exit in case we have an error or printing state!!
-          if (StatusResult.PrintHeadStatus != CommandResultStatus.EPrintHeadStatus.Ready || StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Jammed || StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Error)
+          if (StatusResult.PrintHeadStatus != CommandResultStatus.EPrintHeadStatus.Ok || StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Jammed || StatusResult.CutterStatus == CommandResultStatus.ECutterStatus.Jammed)
           {
             break;
           }
@@ -297,7 +297,8 @@ namespace DYMO.LabelAPI
     {
       if (ConsumableChanged != null)
       {
-        ConsumableChanged(GetLabelInfo(e), null);
+        var labelInfo = GetLabelInfo(e);
+        ConsumableChanged(labelInfo, null, labelInfo?.SKU);
       }
     }
 
@@ -430,6 +431,16 @@ namespace DYMO.LabelAPI
     }
 
     /// <summary>
+    /// True when the last cutter move sent to the printer put it down.
+    /// </summary>
+    public bool IsCutterExposed()
+    {
+      return _cutterPosition == CommandSPCutter.CutterPositionDown;
+    }
+
+    private short _cutterPosition;
+
+    /// <summary>
     /// Idle status polling is paused so a status request does not interleave with the cutter
     /// command, and is turned back on whether the move worked or not.
     /// </summary>
@@ -442,6 +453,7 @@ namespace DYMO.LabelAPI
       {
         var Processor = new CommandProcessor<CommandSPCutter, CommandResultEmpty>(CommunicationProtocol) { CommandValue = { CutterPosition = cutterPosition } };
         Processor.ProcessCommand();
+        _cutterPosition = cutterPosition;
       }
       catch (DYMOPrinterException p)
       {
@@ -467,7 +479,7 @@ namespace DYMO.LabelAPI
       switch (chargingStatus)
       {
         case CommandResultStatus.EChargingStatus.Charging:
-        case CommandResultStatus.EChargingStatus.Charged:
+        case CommandResultStatus.EChargingStatus.TrickleCharging:
           return true;
         default:
           return false;

@@ -43,7 +43,7 @@ namespace DYMO.LabelAPI
                     DYMOSize pxSize = label.LabelSize.ToPixelFromInches(Resolution);
 
                     //rotate the canvas around center of label
-                    if (label.Orientation == EOrientation.Portrait)
+                    if (label.Orientation == ELabelOrientation.Portrait)
                     {
                         // In portrait the pivot is half width by half height. For a 2 x 1 inch
                         // label at 300 DPI that is (300, 150) pixels.

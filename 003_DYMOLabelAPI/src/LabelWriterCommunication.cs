@@ -120,7 +120,7 @@ namespace DYMO.LabelAPI
         if (StatusResult != null)
         {
           // Good condition - no error, printer is idle and can be locked!!
-          retVal = StatusResult.PrintStatus == CommandResultStatus.EPrintStatus.Idle && StatusResult.PrintHeadStatus == CommandResultStatus.EPrintHeadStatus.Ready && StatusResult.ErrorID == CommandResultStatus.EErrorID.NotApplicable;
+          retVal = StatusResult.PrintStatus == CommandResultStatus.EPrintStatus.Idle && StatusResult.PrintHeadStatus == CommandResultStatus.EPrintHeadStatus.Ok && StatusResult.ErrorID == CommandResultStatus.EErrorID.NotApplicable;
         }
         // Handle Retry
         // ------------
@@ -128,7 +128,7 @@ namespace DYMO.LabelAPI
         if (!retVal)
         {
           // Exit in case we have an error or printing state!!
-          if (StatusResult.PrintHeadStatus != CommandResultStatus.EPrintHeadStatus.Ready)
+          if (StatusResult.PrintHeadStatus != CommandResultStatus.EPrintHeadStatus.Ok)
           {
             break;
           }

@@ -1,3 +1,4 @@
+using DYMO.CrossPlatform.Common.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using DYMO.LabelAPI.Interfaces;

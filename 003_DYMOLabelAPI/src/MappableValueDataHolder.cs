@@ -128,7 +128,7 @@ namespace DYMO.LabelAPI
         /// </summary>
         public void RemoveMapping(string columnName)
         {
-            switch (Value)
+            switch ((object)Value)
             {
                 case MappableDataString _:
                     Value = new DataString();
@@ -155,7 +155,7 @@ namespace DYMO.LabelAPI
         /// </summary>
         public void ClearMappings()
         {
-            switch (Value)
+            switch ((object)Value)
             {
                 case MappableDataString _:
                     Value = new DataString();

@@ -75,7 +75,7 @@ internal class PRNConverterHelpers
             verticalOffset = GetVerticalOffset(tapeWidth);
         }
         // The vertical offset is null for non-tape media, so only tape labels get shifted.
-        return await ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored, false, verticalOffset);
+        return ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored, false, verticalOffset);
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace DYMO.LabelAPI
 {
     using DYMO.CrossPlatform.Common;
@@ -283,18 +284,19 @@ namespace DYMO.LabelAPI
             }
         }
 
-        public void DrawShape(ShapeDrawingParameters prms)
+        public Task DrawShape(ShapeDrawingParameters prms)
         {
             // layout and draw shape so it fits into bounding box (rectangle or ellipse to cover the area)
             using (var drawHelper = new DrawHelper(this, prms.Size))
             {
                 // The caller's parameter object is changed in place to the rotation-adjusted size.
                 prms.Size = drawHelper.GetAdjustedSize();
-                DrawShapeInternal(prms);
+                DrawShapeRaw(prms);
             }
+            return Task.CompletedTask;
         }
 
-        public void DrawText(TextDrawingParameters prms)
+        public Task DrawText(TextDrawingParameters prms)
         {
             //layout text in bounding box
             using (var drawHelper = new DrawHelper(this, prms.Size))
@@ -302,6 +304,7 @@ namespace DYMO.LabelAPI
                 var adjustedSize = drawHelper.GetAdjustedSize();
                 DrawTextInternal(new TextDrawingParameters(prms.FormattedText, adjustedSize, prms.BackgroundBrush));
             }
+            return Task.CompletedTask;
         }
 
         public void DrawCircularText(CircularTextDrawingParameters prms)
@@ -324,12 +327,13 @@ namespace DYMO.LabelAPI
             }
         }
 
-        public void Rotate(ERotation rotate)
+        public Task Rotate(ERotation rotate)
         {
             Rotate(rotate, 0, 0);
+            return Task.CompletedTask;
         }
 
-        public void Rotate(ERotation rotate, float centerX, float centerY)
+        public Task Rotate(ERotation rotate, float centerX, float centerY)
         {
             // Rotation is remembered so DrawHelper can swap width and height for 90 and 270
             // degrees until the next Restore.
@@ -337,32 +341,36 @@ namespace DYMO.LabelAPI
             float degrees = DrawHelper.GetDegrees(rotate);
 
             _canvas.RotateDegrees(degrees, centerX, centerY);
+            return Task.CompletedTask;
         }
 
-        public void Translate(float x, float y)
+        public Task Translate(float x, float y)
         {
             _canvas.Translate(x, y);
+            return Task.CompletedTask;
         }
 
-        public void Save()
+        public Task Save()
         {
             _canvas.Save();
+            return Task.CompletedTask;
         }
 
         /// <summary>
         /// Restores the canvas matrix and clip and clears the remembered rotation; calls must pair
         /// with Save.
         /// </summary>
-        public void Restore()
+        public Task Restore()
         {
             _canvas.Restore();
             // after each restore we need to lift possible change of coordinates caused by Rotate() as it is the same instance of canvas
             // issue test case: design EVAL-750509 Supertape Lite Template.dymo: first object is 180 degree rotated text, then Barcode objects which need coordinates adjusted back
             // similarly for "Translate" method
             Rotation = ERotation.Rotation0;
+            return Task.CompletedTask;
         }
 
-        public void DrawShapeInternal(ShapeDrawingParameters prms)
+        public Task DrawShapeRaw(ShapeDrawingParameters prms)
         {
             // inflate the rectangle by 2 * the half width of the line to account for the
             // line width that's drawn outside of the rectangle above the specified geometry
@@ -406,6 +414,7 @@ namespace DYMO.LabelAPI
                     _canvas.DrawPath(path, strokePaint);
                 }
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>

@@ -7,14 +7,17 @@ namespace DYMO.LabelAPI
     /// </summary>
     public class TextDrawingParameters
     {
-        public TextDrawingParameters(DYMOFormattedText text, DYMOSize size, IDYMOBrush backgroundBrush)
+        public TextDrawingParameters(DYMOFormattedText text, DYMOSize size, IDYMOBrush backgroundBrush = null, RoundRectParameter rectParam = null)
         {
             this.FormattedText = text;
             this.Size = size;
             this.BackgroundBrush = backgroundBrush;
+            this.RectParam = rectParam;
         }
 
         public IDYMOBrush BackgroundBrush { get; private set; }
+
+        public RoundRectParameter RectParam { get; private set; }
 
         public DYMOFormattedText FormattedText { get; private set; }
 

@@ -147,7 +147,7 @@ namespace DYMO.LabelAPI
 
         #region IDataMappable implementation
 
-        public void MapData(System.Data.DataTable dataTable, int rowIndex)
+        public void MapData(DataTable dataTable, int rowIndex)
         {
             // Only address kinds that implement IDataMappable take part. For a plain DataString,
             // nothing is mapped and no change event fires.

@@ -35,7 +35,7 @@ namespace DYMO.LabelAPI.BLE {
                 ErrorID = CommandResultStatus.EErrorID.MediaJam;
             }
             // Tape state is mapped to an error only when no flag bit reported one.
-            if (ErrorID == CommandResultStatus.EErrorID.NoError) {
+            if (ErrorID == CommandResultStatus.EErrorID.NotApplicable) {
                 if (TapeWidth == ETapeWidth.NoCassette) {
                     ErrorID = CommandResultStatus.EErrorID.DYMOMediaMissing;
                 } else if (TapeWidth == ETapeWidth.Empty) {

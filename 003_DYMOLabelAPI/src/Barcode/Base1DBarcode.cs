@@ -53,7 +53,7 @@ namespace DYMO.LabelAPI.Barcode {
                 }
                 else if (clickCount == 0) {
                     // A zero run has no width and would stall the layout, so it is rejected.
-                    throw new Exceptions.DYMOBarcodeException("Invalid encoding.");
+                    throw new DYMOBarcodeException("Invalid encoding.");
                 }
                 xOffset += barWidth;
             }

@@ -19,8 +19,8 @@ namespace DYMO.LabelAPI.Barcode {
 
         protected override async Task DrawBarcode(BarcodeDrawingParameters prms) {
             // 2D codes validate before drawing and throw on bad data, unlike the 1D path.
-            if (Validate(prms.Data) != EValidationResult.NoErrors) {
-                throw new Exceptions.DYMOBarcodeException("Unable to render barcode. Invalid data");
+            if (Validate(prms.Data) != BarcodeError.None) {
+                throw new DYMOBarcodeException("Unable to render barcode. Invalid data");
             }
 
             var encoding = GetEncoding(prms.Data);

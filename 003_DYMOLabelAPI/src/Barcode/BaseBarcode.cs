@@ -122,7 +122,7 @@ namespace DYMO.LabelAPI.Barcode
             IResolution resolution = GetDeviceResolution(bdp);
             ITextMeasurer measurer = ServiceLocator.Instance.CreateTypeFromInterface<ITextMeasurer>();
             // Only the first text span is measured.
-            return await measurer.MeasureText(iecText.AllTextSpans[0], resolution);
+            return measurer.MeasureText(iecText.AllTextSpans[0], resolution);
         }
 
         /// <summary>

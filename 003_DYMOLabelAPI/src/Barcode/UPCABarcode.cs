@@ -242,7 +242,7 @@ namespace DYMO.LabelAPI.Barcode
 		{
 			List<BarcodeTextPart> parts = new List<BarcodeTextPart>();
 
-			if (prms.TextPosition != ETextPosition.None)
+			if (prms.TextPosition != EHRTPosition.None)
 			{
 				var padded = prms.Data.PadLeft(MaxDataLength, '0');			
 				var encoding = GetEncoding(prms.Data);
@@ -330,7 +330,7 @@ namespace DYMO.LabelAPI.Barcode
 				baseUnit);
 
 			// There are spaces for the check digit and the number system
-			if (prms.TextPosition != ETextPosition.None)
+			if (prms.TextPosition != EHRTPosition.None)
 			{
 				var padded = prms.Data.PadLeft(MaxDataLength, '0');
 				barcodeWidth += await MeasureText(prms, padded.Substring(0, 1));
@@ -354,7 +354,7 @@ namespace DYMO.LabelAPI.Barcode
 			float width = await CalculateBarcodeWidth(prms, encoding, 1.0f);
 			float availableWidth = prms.Size.Width;
 
-			if (prms.TextPosition != ETextPosition.None)
+			if (prms.TextPosition != EHRTPosition.None)
 			{				
 				string padded = prms.Data.PadLeft(MaxDataLength, '0');
 				availableWidth -= await MeasureText(prms, padded.Substring(0, 1));
@@ -383,7 +383,7 @@ namespace DYMO.LabelAPI.Barcode
 		{
 			float retVal = 0.0f;
 
-			if (prms.TextPosition != ETextPosition.None)
+			if (prms.TextPosition != EHRTPosition.None)
 			{
 				string padded = prms.Data.PadLeft(MaxDataLength, '0');
 				retVal += await MeasureText(prms, padded.Substring(0, 1));

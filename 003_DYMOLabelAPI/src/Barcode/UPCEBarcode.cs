@@ -155,7 +155,7 @@ namespace DYMO.LabelAPI.Barcode
 		{
 			List<BarcodeTextPart> parts = new List<BarcodeTextPart>();
 
-			if (prms.TextPosition != ETextPosition.None)
+			if (prms.TextPosition != EHRTPosition.None)
 			{
 				var padded = prms.Data.PadLeft(MaxDataLength, '0');
 				var encoding = GetEncoding(prms.Data);

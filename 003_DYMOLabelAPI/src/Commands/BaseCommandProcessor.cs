@@ -1,7 +1,7 @@
 using System;
 
 namespace DYMO.LabelAPI.Commands {
-    public abstract class BaseCommandProcessor<TCommand, TResult> where TCommand : BaseCommand where TResult : CommandResult {
+    internal abstract class BaseCommandProcessor<TCommand, TResult> where TCommand : BaseCommand where TResult : CommandResult {
         public TCommand CommandValue { get; protected set; }
         public BaseCommandProcessor() {
             // Requires TCommand to have a public parameterless constructor, or Activator throws at

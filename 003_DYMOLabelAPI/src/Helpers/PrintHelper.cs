@@ -24,7 +24,7 @@ namespace DYMO.LabelAPI.Helpers {
         /// </summary>
         public static DYMOSize GetCustomPaperSize(ILabel<ILayoutManager> label) {
             var size = label.LayoutBounds.Size;
-            if (label.Orientation == ELayoutOrientation.Portrait) {
+            if (label.Orientation == ELabelOrientation.Portrait) {
                 size = new DYMOSize(size.Height, size.Width);
             }
             return size;

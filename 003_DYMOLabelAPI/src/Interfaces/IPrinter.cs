@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DYMO.CrossPlatform.Common.Enums;
 using System;
+using System.Threading.Tasks;
 using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Interfaces
@@ -49,12 +50,12 @@ namespace DYMO.LabelAPI.Interfaces
 		/// <summary>
 		/// Calls the underluing print driver to print the given label
 		/// </summary>
-		void Print(ILabel<ILayoutManager> label, PrintParameters param);
+		Task Print(ILabel<ILayoutManager> label, PrintParameters param);
 
         /// <summary>
         /// Calls the underluing print driver to print the given set of labels as a batch
         /// </summary>
-        void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters param);
+        Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters param);
 
         /// <summary>
         /// Returns the length of the smallest paper type supported by this printer

@@ -11,7 +11,7 @@ namespace DYMO.LabelAPI.PrinterDiscovery
     /// </summary>
     public abstract class BaseBluetoothDeviceDiscoveryAgent<CP> : BaseDeviceDiscoveryAgent where CP : ICommunicationsProtocol, new()
     {
-        public override EDiscoveryType DiscoveryType => EDiscoveryType.BluetoothClassic;
+        public override EDiscoveryType DiscoveryType => EDiscoveryType.Bluetooth;
         protected override string VirtualPrinterName => PrinterStatusLoc.MLVirtualName;
         
         public override string DriverName => "DYMO MobileLabeler";

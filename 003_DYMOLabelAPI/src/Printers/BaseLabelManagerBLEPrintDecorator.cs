@@ -155,10 +155,10 @@ namespace DYMO.LabelAPI.Printers
         public async override Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
             IBitmapFactory bitmapFactory = ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>();
-            var bitmap = await bitmapFactory.CreateTrimmed(label, resolution, isMirrored, false, GetHeightOverrideForLabel(label));
+            var bitmap = bitmapFactory.CreateTrimmed(label, resolution, isMirrored, false, GetHeightOverrideForLabel(label));
 
             // The label MUST be rotated. Otherwise the server will rotate it and the bitmap will end up upside down for the customer
-            if (label.Orientation == ETextOrientation.Reverse)
+            if (label.Orientation == ELabelOrientation.Landscape)
             {
                 bitmap.Rotate();
             }

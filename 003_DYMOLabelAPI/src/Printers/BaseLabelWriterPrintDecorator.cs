@@ -39,10 +39,10 @@ namespace DYMO.LabelAPI.Printers
             // the offsets are not used.
             if (label.LabelInfo is IDieCutLabelInfo)
             {
-                return await bitmapFactory.CreateWithOffsets(label, resolution, offsets, isMirrored, false);
+                return bitmapFactory.CreateWithOffsets(label, resolution, offsets, isMirrored, false);
             }
 
-            return await bitmapFactory.CreateTrimmed(label, resolution, isMirrored, false, null);
+            return bitmapFactory.CreateTrimmed(label, resolution, isMirrored, false, null);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace DYMO.LabelAPI.Printers
             if (gotStatus)
             {
                 BatteryLevel = Status.BatteryLevel;
-                IsCharging = Status.ChargingStatus == EChargingStatus.Charging;
+                IsCharging = Status.ChargingStatus == CommandResultStatus.EChargingStatus.Charging;
                 // A media type outside 0 to 15 makes GetLabelInfo return null instead of throwing.
                 CurrentConsumable = GetLabelInfo(Status.MainBayMediaType);
                 UpdatePrinterErrors(this.Status);

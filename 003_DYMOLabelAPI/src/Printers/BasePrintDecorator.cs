@@ -31,7 +31,7 @@ namespace DYMO.LabelAPI.Printers
         {
             // The offsets argument is ignored here. The bitmap comes from the registered
             // IBitmapFactory, trimmed and optionally mirrored.
-            var bitmap = await ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored);
+            var bitmap = ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored);
             return bitmap;
         }
     }

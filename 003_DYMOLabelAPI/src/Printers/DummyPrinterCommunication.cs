@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace DYMO.LabelAPI.Printers
 {
     using DYMO.CrossPlatform.Common.Interfaces;
@@ -9,12 +10,14 @@ namespace DYMO.LabelAPI.Printers
     /// </summary>
     public class DummyPrinterCommunication : IPrinterCommunication
     {
-        public void Activate(bool setQueueFromNewLPS = false)
+        public Task Activate(bool setQueueFromNewLPS = false)
         {
+            return Task.CompletedTask;
         }
 
-        public void Deactivate()
+        public Task Deactivate()
         {
+            return Task.CompletedTask;
         }
 
         public void Dispose()

@@ -57,7 +57,7 @@ namespace DYMO.LabelAPI.Printers
                 errors.Add(CommandResultStatus.EErrorID.DYMONotConnected);
             }
 
-            if (this._manufacturerData != null && _manufacturerData.ErrorID != CommandResultStatus.EErrorID.NoError)
+            if (this._manufacturerData != null && _manufacturerData.ErrorID != CommandResultStatus.EErrorID.NotApplicable)
             {
                 errors.Add(_manufacturerData.ErrorID);
             }

@@ -41,11 +41,11 @@ namespace DYMO.LabelAPI.Printers
                 // Auto with no side maps to the upper bay, like Right and AutoRight.
                 if (RollSelection == ERollSelection.AutoLeft || RollSelection == ERollSelection.Left)
                 {
-                    return EActiveBay.Lower;
+                    return EActiveBay.Left;
                 }
                 else
                 {
-                    return EActiveBay.Upper;
+                    return EActiveBay.Right;
                 }
             }
         }
@@ -75,7 +75,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // The change event is raised only for the bay currently active. The inactive bay
                 // only updates its property.
-                if (ActiveBay == EActiveBay.Lower)
+                if (ActiveBay == EActiveBay.Left)
                     this.PublishConsumableChangedEvent(value, _lastConsumableLeft, this.SkuNumberLeft);
 
                 // Keeps the last non-null label, so a removed roll still reports what was
@@ -106,7 +106,7 @@ namespace DYMO.LabelAPI.Printers
                     OnPropertyChanged();
                 }
 
-                if (ActiveBay == EActiveBay.Upper)
+                if (ActiveBay == EActiveBay.Right)
                     this.PublishConsumableChangedEvent(value, _lastConsumableRight, this.SkuNumberRight);
 
                 _lastConsumableRight = value != null ? value : _lastConsumableRight;
@@ -273,7 +273,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? ConsumableLeft : ConsumableRight;
+                return (ActiveBay == EActiveBay.Left) ? ConsumableLeft : ConsumableRight;
             }
         }
 
@@ -281,7 +281,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? LabelsRemainingLeft : LabelsRemainingRight;
+                return (ActiveBay == EActiveBay.Left) ? LabelsRemainingLeft : LabelsRemainingRight;
             }
         }
 
@@ -289,7 +289,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? SkuNumberLeft : SkuNumberRight;
+                return (ActiveBay == EActiveBay.Left) ? SkuNumberLeft : SkuNumberRight;
             }
         }
 
@@ -297,7 +297,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == PrinterCommands.EActiveBay.Lower) ? RollValidityLeft : RollValidityRight;
+                return (ActiveBay == PrinterCommands.EActiveBay.Left) ? RollValidityLeft : RollValidityRight;
             }
         }
 
@@ -305,7 +305,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? LastRollValidityLeft : LastRollValidityRight;
+                return (ActiveBay == EActiveBay.Left) ? LastRollValidityLeft : LastRollValidityRight;
             }
         }
 
@@ -313,8 +313,8 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return ((ActiveBay == EActiveBay.Lower && RollValidityLeft == ERollValidity.Invalid && LastRollValidityLeft != ERollValidity.Invalid) ||
-                    (ActiveBay == EActiveBay.Upper && RollValidityRight == ERollValidity.Invalid && LastRollValidityRight != ERollValidity.Invalid));
+                return ((ActiveBay == EActiveBay.Left && RollValidityLeft == ERollValidity.Invalid && LastRollValidityLeft != ERollValidity.Invalid) ||
+                    (ActiveBay == EActiveBay.Right && RollValidityRight == ERollValidity.Invalid && LastRollValidityRight != ERollValidity.Invalid));
             }
         }
 
@@ -371,7 +371,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // The reply lists the active bay first. Swapping puts lower-bay data in the left
                 // fields and upper-bay data in the right fields.
-                if (commandResult.Result.ActiveBay == EActiveBay.Upper)
+                if (commandResult.Result.ActiveBay == EActiveBay.Right)
                 {
                     activeBayStatus = commandResult.Result.OtherBayStatus;
                     otherBayStatus = commandResult.Result.ActiveBayStatus;
@@ -379,7 +379,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // Checks the raw active bay before the swap. While it is feeding or printing, the
                 // poll is dropped and nothing is published.
-                if (commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Feeding ||
+                if (commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Busy ||
                     commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Printing)
                 {
                     aborted = true;
@@ -437,9 +437,9 @@ namespace DYMO.LabelAPI.Printers
         {
             switch (status)
             {
-                case EBayStatus.Missing:
+                case EBayStatus.NoMedia:
                     return ERollValidity.NotPresent;
-                case EBayStatus.Foreign:
+                case EBayStatus.MediaPresentCounterfeit:
                     return ERollValidity.Invalid;
                 default:
                     return ERollValidity.Valid;

@@ -69,7 +69,7 @@ namespace DYMO.LabelAPI.Printers
 
     protected override async Task<ICommandResult<PrinterStatus>> SendStatusCommand()
     {
-      var result = EmptyCommandResult<PrinterStatus>.New();
+      ICommandResult<PrinterStatus> result = EmptyCommandResult<PrinterStatus>.New();
 
       var statusCommand = PrinterStatusCommand<Lw550PrinterStatus>.GetReadCommand();
       try
@@ -139,7 +139,7 @@ namespace DYMO.LabelAPI.Printers
                   }
                   // An all-zero status reply (no job id, no head or print status) means the lock
                   // was granted.
-                  if (result.Result.PrintJobID == 0 && result.Result.PrintHeadStatus == EPrintHeadStatus.None && result.Result.PrintStatus == EPrintStatus.None)
+                  if (result.Result.PrintJobID == 0 && result.Result.PrintHeadStatus == EPrintHeadStatus.Ok && result.Result.PrintStatus == EPrintStatus.Idle)
                   {
                     gotLock = true;
                     break;

@@ -72,20 +72,20 @@ namespace DYMO.LabelAPI.Printers
       _currentPrinterStatus = result.Result.PrintStatus;
       switch (CurrentPrinterStatus)
       {
-        case EPrintStatus.OutOfLabels:
+        case EPrintStatus.Error:
           // Out of labels counts as valid only for the 550 driver with the main bay reported
           // missing, so an empty bay still updates the roll state.
-          if (DriverName != "DYMO LabelWriter 550" || result.Result.MainBayStatus != EBayStatus.Missing)
+          if (DriverName != "DYMO LabelWriter 550" || result.Result.MainBayStatus != EBayStatus.NoMedia)
           {
             return false;
           }
           break;
-        case EPrintStatus.NotReady:
+        case EPrintStatus.Busy:
           return false;
       }
 
       // An unknown label with no SKU gives nothing to resolve, so the result is ignored.
-      if (result.Result.MainBayStatus == EBayStatus.UnknownLabel && string.IsNullOrEmpty(result.Result.InsertedSKU))
+      if (result.Result.MainBayStatus == EBayStatus.MediaPresentStatusUnknown && string.IsNullOrEmpty(result.Result.InsertedSKU))
       {
         return false;
       }
@@ -130,11 +130,11 @@ namespace DYMO.LabelAPI.Printers
         LastRollValidity = RollValidity;
 
         ERollValidity rollValidity;
-        if (commandResult.Result.MainBayStatus == EBayStatus.CorruptedEeprom)
+        if (commandResult.Result.MainBayStatus == EBayStatus.MediaPresentCounterfeit)
         {
           rollValidity = ERollValidity.Invalid;
         }
-        else if (commandResult.Result.MainBayStatus == EBayStatus.Missing)
+        else if (commandResult.Result.MainBayStatus == EBayStatus.NoMedia)
         {
           rollValidity = ERollValidity.NotPresent;
         }
@@ -176,6 +176,8 @@ namespace DYMO.LabelAPI.Printers
           // label is custom, which clears the current consumable.
           CurrentConsumable = newConsumable;
           PublishRollStatusChangedEvent();
+          if (IsUnknownLabelInserted)
+            UnknownLabelInserted?.Invoke(this, EventArgs.Empty);
         }
       }
     }
@@ -191,7 +193,7 @@ namespace DYMO.LabelAPI.Printers
       DYMOLog.Info($"User inserted SKU {insertedSku} which is not compatible with region {RegionHelper.Region}. Printer will report that no consumable is inserted");
       // Note: Workaround to mitigate issue where the printer will constantly report that
       // there is no label inserted even when the correct one is inserted. 
-      if ((RegionHelper.Region != ERegion.Libre) || LabelInfoFactory.IsSkuFoundForPrinterRegionWide(_driverName, insertedSku))
+      if ((RegionHelper.Region != EDYMO_Region.Libre) || LabelInfoFactory.IsSkuFoundForPrinterRegionWide(_driverName, insertedSku))
         return ERollValidity.NotPresent;
 
       // Note: ConsumableValid needs to be returned so that LabelWriterStatusValidator checks for other statuses e.g Printf Fail.
@@ -234,6 +236,7 @@ namespace DYMO.LabelAPI.Printers
 
     public event ConsumableChangedDelegate ConsumableChanged;
     public event EventHandler RollStatusChanged;
+    public event EventHandler UnknownLabelInserted;
 
     public virtual int LabelsRemaining
     {

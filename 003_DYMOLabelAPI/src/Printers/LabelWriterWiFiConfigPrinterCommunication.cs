@@ -230,13 +230,13 @@ namespace DYMO.LabelAPI.Printers
                         case EIPv4WirelessConnectionStatus.Connected:
                             return true;
 
-                        case EIPv4WirelessConnectionStatus.Failed:
-                        case EIPv4WirelessConnectionStatus.ConnectionLost:
-                        case EIPv4WirelessConnectionStatus.NotConnected:
+                        case EIPv4WirelessConnectionStatus.ConnectionFailure:
+                        case EIPv4WirelessConnectionStatus.Disconnected:
+                        case EIPv4WirelessConnectionStatus.Idle:
                             return false;
 
                         case EIPv4WirelessConnectionStatus.Connecting:
-                        case EIPv4WirelessConnectionStatus.Scanning:
+                        case EIPv4WirelessConnectionStatus.WPSConnecting:
                         default:
                             // This keeps the printer lock alive while pairing runs. The lock is
                             // sent on loop 0 and then every tenth loop.
@@ -280,15 +280,15 @@ namespace DYMO.LabelAPI.Printers
                         switch (statusCmdResult.Result.IPv4WirelessConnectionStatus)
                         {
                             case EIPv4WirelessConnectionStatus.Connecting:
-                            case EIPv4WirelessConnectionStatus.Scanning:
+                            case EIPv4WirelessConnectionStatus.WPSConnecting:
                                 break;
 
                             case EIPv4WirelessConnectionStatus.Connected:
                                 return true;
 
-                            case EIPv4WirelessConnectionStatus.Failed:
-                            case EIPv4WirelessConnectionStatus.ConnectionLost:
-                            case EIPv4WirelessConnectionStatus.NotConnected:
+                            case EIPv4WirelessConnectionStatus.ConnectionFailure:
+                            case EIPv4WirelessConnectionStatus.Disconnected:
+                            case EIPv4WirelessConnectionStatus.Idle:
                                 return false;
                         }
                     }
@@ -326,7 +326,7 @@ namespace DYMO.LabelAPI.Printers
             // The upload goes ahead only if the lock command got a reply. A reply with no status
             // is accepted, and so is an idle or printing state; any other state makes the lock
             // fail.
-            if ((lockResult is EmptyCommandResult<Lw550PrinterStatus>) || ((lockResult.Result != null) && (lockResult.Result.PrintStatus != EPrintStatus.IdleAndOpen) && (lockResult.Result.PrintStatus != EPrintStatus.IdleAndClosed) && (lockResult.Result.PrintStatus != EPrintStatus.BusyPrinting)))
+            if ((lockResult is EmptyCommandResult<Lw550PrinterStatus>) || ((lockResult.Result != null) && (lockResult.Result.PrintStatus != EPrintStatus.Idle) && (lockResult.Result.PrintStatus != EPrintStatus.Idle) && (lockResult.Result.PrintStatus != EPrintStatus.Printing)))
             {
                 throw new DYMOPrinterException("Can't obtain lock");
             }

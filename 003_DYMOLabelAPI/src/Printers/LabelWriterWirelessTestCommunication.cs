@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace DYMO.LabelAPI.Printers
 {
     using DYMO.CrossPlatform.Common;
@@ -33,22 +34,24 @@ namespace DYMO.LabelAPI.Printers
         public event EventHandler PrintStateChanged;
         public event EventHandler<bool> ConnectionChanged;
 
-        public void Activate(bool setQueueFromNewLPS = false)
+        public Task Activate(bool setQueueFromNewLPS = false)
         {
+            return Task.CompletedTask;
         }
 
-        public void Deactivate()
+        public Task Deactivate()
         {
+            return Task.CompletedTask;
         }
 
-        public void Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution)
+        public Task Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution)
         {
             List<ILabel<ILayoutManager>> labels = new List<ILabel<ILayoutManager>>();
             labels.Add(label);
-            Print(labels, printParam, resolution);
+            return Print(labels, printParam, resolution);
         }
 
-        public void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
             var temp = this.PrintStateChanged;
             var temp2 = this.ConnectionChanged;
@@ -64,11 +67,12 @@ namespace DYMO.LabelAPI.Printers
                     var buffer = new byte[stream.Length];
                     // A single Read is assumed to fill the whole buffer.
                     stream.Read(buffer, 0, (int)stream.Length);
-                    CommProtocol.Write(buffer, buffer.Length, EChannels.Default);
+                    CommProtocol.Write(buffer, buffer.Length, EChannels.PrintJob);
                 }
 
                 CommProtocol.Close();
             }
+            return Task.CompletedTask;
         }
 
         public void Dispose()

@@ -16,6 +16,11 @@ namespace DYMO.LabelAPI
             return Math.Abs(value - other) <= range;
         }
 
+        public static float TwipsToInches(this float twips)
+        {
+            return twips / 1440f;
+        }
+
         public static float AsFloat(this string value)
         {
             return float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);

@@ -141,6 +141,12 @@ namespace DYMO.LabelAPI.Interfaces
         string Encode(string zip);
     }
 
+    public interface IDYMOBLELock
+    {
+        bool Enter(ELockState reason);
+        bool Exit(ELockState reason);
+    }
+
     public interface ILabelInfoUpdate
     {
         void SetDriverName(string driverName);

@@ -45,7 +45,7 @@ namespace DYMO.LabelAPI.Interfaces
 
 namespace DYMO.LabelAPI
 {
-    public interface IPrinterCommunicationDecorator
+    internal interface IPrinterCommunicationDecorator
     {
         Task Activate(BaseLegacyPrinterCommunication communication, bool setQueueFromNewLPS = false);
         void Deactivate(BaseLegacyPrinterCommunication communication);
@@ -59,7 +59,7 @@ namespace DYMO.LabelAPI
         CommandProcessor GetCommandProcessor(BaseLegacyPrinterCommunication communication);
     }
 
-    public interface IPrintDecorator
+    internal interface IPrintDecorator
     {
         Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
         Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
@@ -77,12 +77,6 @@ namespace DYMO.LabelAPI
 
     public interface IBLECommunication
     {
-    }
-
-    public interface IDYMOBLELock
-    {
-        bool Enter(ELockState reason);
-        bool Exit(ELockState reason);
     }
 
     public interface IPrinterModel

@@ -16,9 +16,9 @@ namespace DYMO.LabelAPI.Public.Interfaces
 	}
 
 	/// <summary>
-	/// Receives the newly detected consumable and the last one that was known.
+	/// Receives the newly detected consumable, the last one that was known and the SKU read from the printer.
 	/// </summary>
-	public delegate void ConsumableChangedDelegate(ILabelInfo<IPaperInfo> newConsumable, ILabelInfo<IPaperInfo> lastKnown);
+	public delegate void ConsumableChangedDelegate(ILabelInfo<IPaperInfo> newConsumable, ILabelInfo<IPaperInfo> lastKnown, string skuNumber);
 
     /// <summary>
     /// Reports the label stock in the printer and raises an event when it changes.

@@ -1,24 +1,22 @@
-using DYMO.LabelAPI.Printers;
+using System.Threading.Tasks;
+using DYMO.PrinterCommands;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
-    /// <summary>
-    /// SetLANConfiguration returns 1 on success and 0 on error, not a bool.
-    /// </summary>
     public interface ILANConfiguration
     {
         /// <summary>
         /// Gets the current LAN Configuration
         /// </summary>
         /// <returns>Current LAN configuration</returns>
-        LANConfiguration GetLANConfiguration();
+        Task<NetworkConfiguration> GetLANConfiguration();
 
         /// <summary>
         /// sets the current LAN configuration to the specification
         /// </summary>
         /// <param name="configuration">new configuration</param>
-        /// <returns>1 if success, 0 for errors</returns>
-        int SetLANConfiguration(LANConfiguration configuration);
+        /// <returns>true on success</returns>
+        Task<bool> SetLANConfiguration(NetworkConfiguration configuration);
         
     }
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
@@ -6,6 +7,8 @@ namespace DYMO.LabelAPI.Public.Interfaces
     /// </summary>
     public interface INonActiveStatus
     {
-        bool NonActiveStatusEnabled { get; set; }
+        bool NonActiveStatusEnabled { get; }
+
+        Task SetNonActiveStatusEnabled(bool paramValue);
     }
 }

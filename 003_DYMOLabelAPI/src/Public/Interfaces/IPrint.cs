@@ -1,6 +1,7 @@
 using DYMO.LabelAPI.Interfaces;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
@@ -20,9 +21,9 @@ namespace DYMO.LabelAPI.Public.Interfaces
     /// </summary>
     public interface IPrint
     {
-        void Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution);
+        Task Print(ILabel<ILayoutManager> label, PrintParameters printParam, IResolution resolution);
 
-        void Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
+        Task Print(IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
 
         event EventHandler PrintStateChanged;
 

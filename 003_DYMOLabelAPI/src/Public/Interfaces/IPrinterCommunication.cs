@@ -1,5 +1,6 @@
 using DYMO.LabelAPI.Interfaces;
 using System;
+using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
@@ -8,8 +9,8 @@ namespace DYMO.LabelAPI.Public.Interfaces
     /// </summary>
     public interface IPrinterCommunication : IDisposable
     {
-        void Activate(bool setQueueFromNewLPS = false);
+        Task Activate(bool setQueueFromNewLPS = false);
 
-        void Deactivate();
+        Task Deactivate();
     }
 }
