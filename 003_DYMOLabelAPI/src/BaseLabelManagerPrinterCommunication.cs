@@ -1,3 +1,4 @@
+using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Enums;
 using DYMO.LabelAPI.Public.Interfaces;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.LabelAPI.Helpers;
+using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Public.Interfaces;
 

@@ -1,3 +1,4 @@
+using DYMO.PrinterCommands;
 using System;
 using System.Net;
 

@@ -1,3 +1,4 @@
+using DYMO.CrossPlatform.Common.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ namespace DYMO.LabelAPI.Helpers
     /// <summary>
     /// Class is used to encapsulate all native install implementation of ScreenResolutionFactory.
     /// </summary>
-    [DYMOExport(typeof(IScreenResolutionFactory), isShared: true)]
+    [DYMOExport(typeof(IScreenResolutionFactory), isSingleton: true)]
     public class ScreenResolutionFactory : IScreenResolutionFactory
     {
         /// <summary>

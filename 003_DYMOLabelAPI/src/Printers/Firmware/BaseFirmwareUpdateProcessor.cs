@@ -96,7 +96,7 @@ public abstract class BaseFirmwareUpdateProcessor : IFirmwareUpdateProcessor
             case FirmwareInstallBlocker.NoBlocker:
             case FirmwareInstallBlocker.PrinterRebootRequired:
             {
-                var progressManager = new ProgressHelper.ProgressManager(progress);
+                var progressManager = new ProgressManager(progress);
 
                 var suspendToken = _communicationSuspender?.Suspend();
 
