@@ -81,7 +81,8 @@ namespace DYMO.CALROREX.Runtime
                 return new TapePrintTicket(printQueue);
 
             var tapePrintParams = printParams as TapePrintParams;
-            return new TapePrintTicket(printQueue, TapeIDUtils.TapeNameToTapeWidth(_label.LabelInfo.PaperName).Value, GetLabelLength(renderParams),
+            // Tape label ids name their width ("Tape12mm"); DZ papers below are named by width instead.
+            return new TapePrintTicket(printQueue, TapeIDUtils.TapeIdToTapeWidth(_label.Info.Id).Value, GetLabelLength(renderParams),
                                        _label.PaperOrientation, tapePrintParams.TapeCutMode, tapePrintParams.TapeAlignment,
                                        tapePrintParams.TapeCasetteColor, true);
         }
