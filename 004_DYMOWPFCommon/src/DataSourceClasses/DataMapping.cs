@@ -301,11 +301,11 @@ namespace DYMO.WPFCommon.DataSourceClasses
 		/// </summary>
 		public static ITextRecord DatabaseRecordToTextRecord(DataRow row)
 		{
-			SimpleTextRecord record = new SimpleTextRecord();
+			TextRecord record = new TextRecord();
 			if (row != null)
 			{
 				foreach (DataColumn column in row.Table.Columns)
-					record[column.ColumnName] = new SimpleText(row[column].ToString(), null);
+					record.Add(column.ColumnName, new SimpleText(row[column].ToString(), null));
 			}
 			return record;
 		}

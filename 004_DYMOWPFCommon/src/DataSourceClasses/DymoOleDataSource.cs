@@ -405,7 +405,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
 			if (!File.Exists(GetOleDbTextFileName()))
 				return null;
 			List<List<String>> csvReader;
-			using (var reader = new CsvReader(GetOleDbTextFileName()))
+			using (var reader = new CsvReader(GetOleDbTextFileName(), null, ','))
 				csvReader = reader.Read();
 
 			if (csvReader.Count == 0)
@@ -517,7 +517,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
 		{
 			DataTable table = GetSourceDataTable_OleDbText(hasHeaderLine);
 
-			return new DataTableTextSet(table.DefaultView);
+			return new DataTableTextSet(table.DefaultView, null, null);
 		}
 	}
 }
