@@ -28,6 +28,7 @@ namespace Tests._016
             });
             var ribbon = Load(excel);
             Assert.True(ribbon.FindButton("QuickPrintBtn").Visible);
+            Assert.NotNull(ribbon.FindButton("QuickPrintBtn").Image);
 
             var shown = OfficeHost.RunAnswering(() => ribbon.FindButton("QuickPrintBtn").PerformClick());
 
