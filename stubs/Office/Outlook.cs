@@ -11,9 +11,8 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class Application
     {
-        public Explorer ActiveExplorerWindow { get; set; }
+        /// <summary>The contact window in front, if any.</summary>
         public Inspector ActiveInspectorWindow { get; set; }
-        public Explorer ActiveExplorer() { return ActiveExplorerWindow; }
         public Inspector ActiveInspector() { return ActiveInspectorWindow; }
     }
 
@@ -21,7 +20,6 @@ namespace Microsoft.Office.Interop.Outlook
     {
         public MAPIFolder(OlItemType defaultItemType) { DefaultItemType = defaultItemType; }
         public OlItemType DefaultItemType { get; private set; }
-        public List<object> Items { get; } = new List<object>();
     }
 
     public class Selection : IEnumerable
@@ -61,13 +59,7 @@ namespace Microsoft.Office.Interop.Outlook
     public class ContactItem
     {
         public string FullName { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string MiddleName { get; set; }
-        public string JobTitle { get; set; }
         public string CompanyName { get; set; }
         public string MailingAddress { get; set; }
-        public string BusinessAddress { get; set; }
-        public string HomeAddress { get; set; }
     }
 }

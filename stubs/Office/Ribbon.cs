@@ -19,11 +19,7 @@ namespace Microsoft.Office.Tools.Ribbon
     public delegate void RibbonUIEventHandler(object sender, RibbonUIEventArgs e);
     public delegate void RibbonLoadImageEventHandler(object sender, RibbonLoadImageEventArgs e);
 
-    public class RibbonControlEventArgs : EventArgs
-    {
-        public RibbonControlEventArgs(RibbonControl control) { Control = control; }
-        public RibbonControl Control { get; private set; }
-    }
+    public class RibbonControlEventArgs : EventArgs { }
 
     public class RibbonUIEventArgs : EventArgs
     {
@@ -31,11 +27,7 @@ namespace Microsoft.Office.Tools.Ribbon
         public Microsoft.Office.Core.IRibbonUI RibbonUI { get; private set; }
     }
 
-    public class RibbonLoadImageEventArgs : EventArgs
-    {
-        public string ImageName { get; set; }
-        public Image Image { get; set; }
-    }
+    public class RibbonLoadImageEventArgs : EventArgs { }
 
     public class RibbonOfficeMenu : RibbonComponentBase { }
 
@@ -103,7 +95,7 @@ namespace Microsoft.Office.Tools.Ribbon
         /// <summary>What Office does when the user clicks the button.</summary>
         public void PerformClick()
         {
-            if (Click != null) Click(this, new RibbonControlEventArgs(this));
+            if (Click != null) Click(this, new RibbonControlEventArgs());
         }
     }
 
@@ -202,12 +194,10 @@ namespace Microsoft.Office.Tools
         }
 
         public event EventHandler Startup;
-        public event EventHandler Shutdown;
 
         protected virtual void Initialize() { }
         protected virtual void FinishInitialization() { }
         protected virtual void OnStartup() { if (Startup != null) Startup(this, EventArgs.Empty); }
-        protected virtual void OnShutdown() { if (Shutdown != null) Shutdown(this, EventArgs.Empty); }
         protected virtual IRibbonExtension[] CreateRibbonObjects() { return new IRibbonExtension[0]; }
 
         protected T GetHostItem<T>(Type type, string cookie) { return (T)_host.GetService(type); }
@@ -219,9 +209,6 @@ namespace Microsoft.Office.Tools
             FinishInitialization();
             return CreateRibbonObjects().OfType<RibbonBase>().ToList();
         }
-
-        /// <summary>What Office does when it closes.</summary>
-        public void Unload() { OnShutdown(); }
     }
 }
 

@@ -16,7 +16,7 @@ namespace Tests._014
         public void ExplorerQuickPrintSendsTheSelectedContactsAndTheTabFollowsTheFolder()
         {
             var explorer = new Explorer { CurrentFolder = new MAPIFolder(OlItemType.olContactItem) };
-            var outlook = new Application { ActiveExplorerWindow = explorer };
+            var outlook = new Application();
             var ribbons = OfficeHost.LoadAddIn(typeof(Outlook07DymoAddIn.ThisAddIn), outlook);
             var explorerRibbon = ribbons.Single(r => r.RibbonType == "Microsoft.Outlook.Explorer");
             explorerRibbon.OnLoad(explorer);
