@@ -52,13 +52,16 @@ namespace Tests._017
         }
 
         [Fact]
-        public void NoAddressFoundShowsItsMessage()
+        public void NoAddressFoundOrNoTextToFixShowsItsMessage()
         {
             var word = new Word.Application();
             word.Documents.Add(new Word.Document(""));
             var ribbon = Load(word);
             var shown = OfficeHost.RunAnswering(() => ribbon.FindButton("QuickPrintBtn").PerformClick());
             Assert.Contains("No address was found", Assert.Single(shown));
+
+            shown = OfficeHost.RunAnswering(() => ribbon.FindButton("AddressFixerBtn").PerformClick());
+            Assert.Contains("Please select the address text to fix.", Assert.Single(shown));
         }
     }
 }
