@@ -41,18 +41,18 @@ namespace DYMO.LabelAPI.Printers
                 // Auto with no side maps to the upper bay, like Right and AutoRight.
                 if (RollSelection == ERollSelection.AutoLeft || RollSelection == ERollSelection.Left)
                 {
-                    return EActiveBay.Lower;
+                    return EActiveBay.Left;
                 }
                 else
                 {
-                    return EActiveBay.Upper;
+                    return EActiveBay.Right;
                 }
             }
         }
 
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _consumableLeft;
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _lastConsumableLeft;
-        public Interfaces.ILabelInfo<Interfaces.IPaperInfo> ConsumableLeft
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _consumableLeft;
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _lastConsumableLeft;
+        public LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> ConsumableLeft
         {
             get
             {
@@ -75,7 +75,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // The change event is raised only for the bay currently active. The inactive bay
                 // only updates its property.
-                if (ActiveBay == EActiveBay.Lower)
+                if (ActiveBay == EActiveBay.Left)
                     this.PublishConsumableChangedEvent(value, _lastConsumableLeft, this.SkuNumberLeft);
 
                 // Keeps the last non-null label, so a removed roll still reports what was
@@ -84,9 +84,9 @@ namespace DYMO.LabelAPI.Printers
             }
         }
 
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _consumableRight;
-        Interfaces.ILabelInfo<Interfaces.IPaperInfo> _lastConsumableRight;
-        public Interfaces.ILabelInfo<Interfaces.IPaperInfo> ConsumableRight
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _consumableRight;
+        LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> _lastConsumableRight;
+        public LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> ConsumableRight
         {
             get
             {
@@ -106,7 +106,7 @@ namespace DYMO.LabelAPI.Printers
                     OnPropertyChanged();
                 }
 
-                if (ActiveBay == EActiveBay.Upper)
+                if (ActiveBay == EActiveBay.Right)
                     this.PublishConsumableChangedEvent(value, _lastConsumableRight, this.SkuNumberRight);
 
                 _lastConsumableRight = value != null ? value : _lastConsumableRight;
@@ -269,11 +269,11 @@ namespace DYMO.LabelAPI.Printers
             get;
         }
 
-        public override Interfaces.ILabelInfo<Interfaces.IPaperInfo> CurrentConsumable
+        public override LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> CurrentConsumable
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? ConsumableLeft : ConsumableRight;
+                return (ActiveBay == EActiveBay.Left) ? ConsumableLeft : ConsumableRight;
             }
         }
 
@@ -281,7 +281,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? LabelsRemainingLeft : LabelsRemainingRight;
+                return (ActiveBay == EActiveBay.Left) ? LabelsRemainingLeft : LabelsRemainingRight;
             }
         }
 
@@ -289,7 +289,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? SkuNumberLeft : SkuNumberRight;
+                return (ActiveBay == EActiveBay.Left) ? SkuNumberLeft : SkuNumberRight;
             }
         }
 
@@ -297,7 +297,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == PrinterCommands.EActiveBay.Lower) ? RollValidityLeft : RollValidityRight;
+                return (ActiveBay == PrinterCommands.EActiveBay.Left) ? RollValidityLeft : RollValidityRight;
             }
         }
 
@@ -305,7 +305,7 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return (ActiveBay == EActiveBay.Lower) ? LastRollValidityLeft : LastRollValidityRight;
+                return (ActiveBay == EActiveBay.Left) ? LastRollValidityLeft : LastRollValidityRight;
             }
         }
 
@@ -313,8 +313,8 @@ namespace DYMO.LabelAPI.Printers
         {
             get
             {
-                return ((ActiveBay == EActiveBay.Lower && RollValidityLeft == ERollValidity.Invalid && LastRollValidityLeft != ERollValidity.Invalid) ||
-                    (ActiveBay == EActiveBay.Upper && RollValidityRight == ERollValidity.Invalid && LastRollValidityRight != ERollValidity.Invalid));
+                return ((ActiveBay == EActiveBay.Left && RollValidityLeft == ERollValidity.Invalid && LastRollValidityLeft != ERollValidity.Invalid) ||
+                    (ActiveBay == EActiveBay.Right && RollValidityRight == ERollValidity.Invalid && LastRollValidityRight != ERollValidity.Invalid));
             }
         }
 
@@ -331,8 +331,8 @@ namespace DYMO.LabelAPI.Printers
             this.SkuNumberLeft = string.Empty;
             this.SkuNumberRight = string.Empty;
 
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumableLeft = null;
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumableRight = null;
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumableLeft = null;
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumableRight = null;
 
             try
             {
@@ -371,7 +371,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // The reply lists the active bay first. Swapping puts lower-bay data in the left
                 // fields and upper-bay data in the right fields.
-                if (commandResult.Result.ActiveBay == EActiveBay.Upper)
+                if (commandResult.Result.ActiveBay == EActiveBay.Right)
                 {
                     activeBayStatus = commandResult.Result.OtherBayStatus;
                     otherBayStatus = commandResult.Result.ActiveBayStatus;
@@ -379,7 +379,7 @@ namespace DYMO.LabelAPI.Printers
 
                 // Checks the raw active bay before the swap. While it is feeding or printing, the
                 // poll is dropped and nothing is published.
-                if (commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Feeding ||
+                if (commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Busy ||
                     commandResult.Result.ActiveBayStatus.PrintStatus == EPrintStatus.Printing)
                 {
                     aborted = true;
@@ -397,7 +397,7 @@ namespace DYMO.LabelAPI.Printers
                 LabelsRemainingLeft = activeBayStatus.LabelCount;
                 LabelsRemainingRight = otherBayStatus.LabelCount;
 
-                (Interfaces.ILabelInfo<Interfaces.IPaperInfo> newConsumable, ERollValidity rollValidity) = UpdateConsumable(activeBayStatus.InsertedSKU, RollValidityLeft);
+                (LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> newConsumable, ERollValidity rollValidity) = UpdateConsumable(activeBayStatus.InsertedSKU, RollValidityLeft);
                 newConsumableLeft = newConsumable;
                 RollValidityLeft = rollValidity;
 
@@ -437,9 +437,9 @@ namespace DYMO.LabelAPI.Printers
         {
             switch (status)
             {
-                case EBayStatus.Missing:
+                case EBayStatus.NoMedia:
                     return ERollValidity.NotPresent;
-                case EBayStatus.Foreign:
+                case EBayStatus.MediaPresentCounterfeit:
                     return ERollValidity.Invalid;
                 default:
                     return ERollValidity.Valid;
@@ -456,7 +456,7 @@ namespace DYMO.LabelAPI.Printers
             return rollValidity;
         }
 
-        (Interfaces.ILabelInfo<Interfaces.IPaperInfo> labelInfo, ERollValidity rollValidity) UpdateConsumable(string insertedSKU, ERollValidity rollValidity)
+        (LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> labelInfo, ERollValidity rollValidity) UpdateConsumable(string insertedSKU, ERollValidity rollValidity)
         {
             // Only a valid roll with a SKU is looked up. Otherwise the given validity is returned
             // unchanged.
@@ -465,7 +465,7 @@ namespace DYMO.LabelAPI.Printers
                 return (null, rollValidity);
             }
 
-            Interfaces.ILabelInfo<Interfaces.IPaperInfo> labelInfo = LabelInfoFactory.GetRegionableLabelInfoForPrinterBySKU(this.DriverName, insertedSKU);
+            LabelAPI.Interfaces.ILabelInfo<LabelAPI.Interfaces.IPaperInfo> labelInfo = LabelInfoFactory.GetRegionableLabelInfoForPrinterBySKU(this.DriverName, insertedSKU);
 
             if (labelInfo == null)
             {

@@ -15,7 +15,6 @@ using DYMO.WPFCommon.DataSerialization;
 using DYMO.WPFCommon.Controls.DataSerializationControls;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.WeakEvent.Managers;
-using DYMO.WPFCommon.Managers;
 
 
 namespace DYMO.WPFCommon.AttachedProperties
@@ -443,7 +442,7 @@ namespace DYMO.WPFCommon.AttachedProperties
             int firstColumn = 0;
             int lastColumn = details.ColumnsPerRow;
             int rowIndex = dg.Items.IndexOf(row.Item);
-            if (details.Direction == SerializationDirection.Horizontal)
+            if (details.Direction == ESerializationDirection.Row)
             {
                 if (rowIndex == details.RowStart)
                 {

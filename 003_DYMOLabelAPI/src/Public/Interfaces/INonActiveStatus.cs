@@ -1,4 +1,4 @@
-using DYMO.CrossPlatform.Common.Native;
+using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
@@ -7,6 +7,8 @@ namespace DYMO.LabelAPI.Public.Interfaces
     /// </summary>
     public interface INonActiveStatus
     {
-        bool NonActiveStatusEnabled { get; set; }
+        bool NonActiveStatusEnabled { get; }
+
+        Task SetNonActiveStatusEnabled(bool paramValue);
     }
 }
