@@ -6,7 +6,8 @@ namespace DYMO.LabelAPI
     class AddressLabelObjectNode : TextLabelObjectNode
     {
         /// <summary>
-        /// Any value other than AboveAddress or BelowAddress means no barcode.
+        /// Any value other than AboveAddress or BelowAddress means no barcode. The model names only
+        /// the position above the address (Top); below the address reads as no barcode.
         /// </summary>
         private const string BARCODEPOSITION = (@"BarcodePosition");
 
@@ -35,13 +36,13 @@ namespace DYMO.LabelAPI
 
             if (barcodePosition == @"AboveAddress")
             {
-                BarcodePosition = EIMBBarcodePosition.AboveAddress;
+                BarcodePosition = EIMBBarcodePosition.Top;
                 return;
             }
 
             if (barcodePosition == @"BelowAddress")
             {
-                BarcodePosition = EIMBBarcodePosition.BelowAddress;
+                BarcodePosition = EIMBBarcodePosition.None;
                 return;
             }
 

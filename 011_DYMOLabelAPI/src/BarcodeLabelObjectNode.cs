@@ -96,7 +96,7 @@ internal class BarcodeLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNode
     {
         base.SetProperties(labelObject);
 
-        (labelObject as IBarcodeObject).Data = Data;
+        (labelObject as IBarcodeObject).Data.Text = Data;
         (labelObject as IBarcodeObject).TextPosition = HRTPosition;
         (labelObject as IBarcodeObject).BarcodeSize = BarcodeSize;
         (labelObject as IBarcodeObject).BarcodeType = BarcodeType;

@@ -51,11 +51,11 @@ namespace DYMO.LabelAPI
 
         /// <summary>
         /// The node argument is not used; the mode is read from CALROREXNode, and anything other than
-        /// None means ShrinkToFit.
+        /// None means AlwaysFit.
         /// </summary>
         protected ETextFitMode GetFitMode(XmlNode node)
         {
-            return CALROREXNode.SelectSingleNode(TEXTFITMODE).InnerText.Equals(@"None") ? ETextFitMode.None : ETextFitMode.ShrinkToFit;
+            return CALROREXNode.SelectSingleNode(TEXTFITMODE).InnerText.Equals(@"None") ? ETextFitMode.None : ETextFitMode.AlwaysFit;
         }
 
         /// <summary>

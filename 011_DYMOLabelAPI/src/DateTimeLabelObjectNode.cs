@@ -50,7 +50,7 @@ internal class DateTimeLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNod
         dt.FitMode = FitMode;
         dt.TimeFormat = TimeFormat;
         dt.Use24HourTime = Use24HourFormat;
-        dt.FormattedText.ChangeAllFonts(fontInfo);
+        dt.FormattedText.ChangeAllFonts(fontInfo, null);
         dt.HorizontalAlignment = HorizAlignment;
         dt.VerticalAlignment = VertAlignment;
         dt.IsVertical = Verticalized;
@@ -66,8 +66,8 @@ internal class DateTimeLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNod
         string dateFormat = CALROREXNode.SelectSingleNode(DATETIMEFORMAT).InnerText;
         if (dateFormat.Equals(NONE))
         {
-            TimeFormat = ETimeFormat.Only;
-            DateFormat = EDateFormat.Default;
+            TimeFormat = ETimeFormat.Time;
+            DateFormat = EDateFormat.ShortSystemDate;
         }
         else
         {
@@ -75,9 +75,9 @@ internal class DateTimeLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNod
             // so unknown formats stop the conversion.
             DateFormat = (EDateFormat)Enum.Parse(typeof(EDateFormat), dateFormat);
             if (bool.Parse(CALROREXNode.SelectSingleNode(INCLUDETIME).InnerText))
-                TimeFormat = ETimeFormat.DateTime;
+                TimeFormat = ETimeFormat.DateAndTime;
             else
-                TimeFormat = ETimeFormat.Default;
+                TimeFormat = ETimeFormat.Date;
         }
         PreText = CALROREXNode.SelectSingleNode(PRETEXT).InnerText;
         PostText = CALROREXNode.SelectSingleNode(POSTTEXT).InnerText;

@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Shared.LabelStuff.Nodes;
 
 namespace DYMO.LabelAPI
 {

@@ -70,7 +70,7 @@ internal class v2Tov3 : LabelFileUpgrade
                 // Adds a Solid border style to objects that lack one. Objects that already have a
                 // border style are left as they are.
                 borderStyle = doc.CreateElement("BorderStyle");
-                borderStyle.InnerText = EDashPattern.Solid.ToString();
+                borderStyle.InnerText = EDashPattern.SolidLine.ToString();
 
                 // nodes produced from serialization are ordered, so this works
                 var outlined = childNodes.Where(p => p.Name == "IsOutlined").FirstOrDefault();
@@ -94,7 +94,7 @@ internal class v2Tov3 : LabelFileUpgrade
             if (barcodePosition.Count() <= 0)
             {
                 XmlElement newElement = doc.CreateElement("BarcodePosition");
-                newElement.InnerText = EBarcodePosition.None.ToString();
+                newElement.InnerText = EIMBBarcodePosition.None.ToString();
                 // First() throws if the address object has no FormattedText element.
                 var formattedText = childNodes.Where(p => p.Name == "FormattedText").First();
 
