@@ -561,7 +561,7 @@ namespace DYMO.LabelAPI.Windows
 			}
 
 			List<List<string>> data;
-			using (CsvReader reader = new CsvReader(this.GetOleDbTextFileName()))
+			using (CsvReader reader = new CsvReader(this.GetOleDbTextFileName(), null, (char)0))
 			{
 				data = reader.Read();
 			}

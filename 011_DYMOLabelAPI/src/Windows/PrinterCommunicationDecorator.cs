@@ -258,7 +258,7 @@ namespace DYMO.LabelAPI.Windows
             {
                 if (_tcpProcessor == null || !_tcpProcessor.TryGetTarget(out var processor))
                 {
-                    processor = new CommandProcessorTCP(GetHostName(communication));
+                    processor = new CommandProcessorTCP(GetHostName(communication), 9100);
                     _tcpProcessor = new WeakReference<CommandProcessorTCP>(processor);
                 }
                 return processor;

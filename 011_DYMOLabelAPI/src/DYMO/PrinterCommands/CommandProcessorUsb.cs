@@ -49,7 +49,7 @@ namespace DYMO.PrinterCommands
 						response = PrintingSupportGateway.SendRawCommand5xx(_printerName, request, responseLength, command.RequiresLock);
 					}
 					stopWatch.Stop();
-					var result = CommandResultEmpty<TResult>.New();
+					ICommandResult<TResult> result = EmptyCommandResult<TResult>.New();
 					// A result is parsed only when a response is expected and bytes arrived;
 					// otherwise an empty result is returned, still carrying the timing and raw
 					// bytes.
@@ -67,7 +67,7 @@ namespace DYMO.PrinterCommands
 			}
 			finally
 			{
-				_commandThrottler?.FinnishCommand(command);
+				_commandThrottler?.FinishCommand(command);
 			}
 		}
 	}
