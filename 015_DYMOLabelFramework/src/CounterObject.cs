@@ -54,11 +54,11 @@ namespace DYMO.Label.Framework
         {
             get
             {
-                return this._runtimeCounter.HorizontalAlignment;
+                return (TextAlignment)this._runtimeCounter.HorizontalAlignment;
             }
             set
             {
-                this._runtimeCounter.HorizontalAlignment = value;
+                this._runtimeCounter.HorizontalAlignment = (CALROREX.Runtime.TextAlignment)value;
             }
         }
 
@@ -129,11 +129,11 @@ namespace DYMO.Label.Framework
         {
             get
             {
-                return this._runtimeCounter.Rotation;
+                return (ObjectRotation)this._runtimeCounter.Rotation;
             }
             set
             {
-                this._runtimeCounter.Rotation = value;
+                this._runtimeCounter.Rotation = (Common.WidgetRotation)value;
             }
         }
 
@@ -174,11 +174,11 @@ namespace DYMO.Label.Framework
         {
             get
             {
-                return new FontInfo(_runtimeCounter.Font.Name, _runtimeCounter.Font.SizeInPoints, _runtimeCounter.Font.CompositStyle);
+                return new FontInfo(_runtimeCounter.Font.Name, _runtimeCounter.Font.SizeInPoints, (FontStyle)_runtimeCounter.Font.CompositStyle);
             }
             set
             {
-                _runtimeCounter.Font = new CALROREX.Runtime.FontInfo(value.FontName, value.FontSize, value.FontStyle);
+                _runtimeCounter.Font = new CALROREX.Runtime.FontInfo(value.FontName, value.FontSize, (CALROREX.Runtime.FontInfo.Style)value.FontStyle);
             }
         }
 

@@ -54,11 +54,11 @@ namespace DYMO.Label.Framework
         {
             get
             {
-                return this._runtimeDateTime.HorizontalAlignment;
+                return (TextAlignment)this._runtimeDateTime.HorizontalAlignment;
             }
             set
             {
-                this._runtimeDateTime.HorizontalAlignment = value;
+                this._runtimeDateTime.HorizontalAlignment = (CALROREX.Runtime.TextAlignment)value;
             }
         }
 
@@ -129,11 +129,11 @@ namespace DYMO.Label.Framework
         {
             get
             {
-                return this._runtimeDateTime.Rotation;
+                return (ObjectRotation)this._runtimeDateTime.Rotation;
             }
             set
             {
-                this._runtimeDateTime.Rotation = value;
+                this._runtimeDateTime.Rotation = (Common.WidgetRotation)value;
             }
         }
 

@@ -33,7 +33,7 @@ namespace DYMO.Label.Framework
                 throw new System.ArgumentException(string.Format(Strings.LabelIdIsNotFound, labelId), "labelId");
             }
 
-            CALROREX.Runtime.DieCutLabel runtimeLabel = new CALROREX.Runtime.DieCutLabel(paperOrientation, dieLabelInfo);
+            CALROREX.Runtime.DieCutLabel runtimeLabel = new CALROREX.Runtime.DieCutLabel(paperOrientation, dieLabelInfo, null);
             return runtimeLabel;
         }
 

@@ -114,7 +114,7 @@ namespace DYMO.Label.Framework
             var doc = new System.Xml.XmlDocument();
             System.Xml.XmlElement eRoot = doc.CreateElement("Printers");
             doc.AppendChild(eRoot);
-            CALROREX.Runtime.XmlComposer docComposer = new CALROREX.Runtime.XmlComposer("", eRoot);
+            CALROREX.Runtime.XmlComposer docComposer = new CALROREX.Runtime.XmlComposer("", eRoot, System.Globalization.CultureInfo.InvariantCulture);
 
             var printers = new Printers();
             foreach (IPrinter printer in printers)

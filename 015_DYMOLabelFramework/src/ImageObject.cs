@@ -24,7 +24,7 @@ namespace DYMO.Label.Framework
         /// Initializes a new instance of image object with no name
         /// </summary>
         public ImageObject()
-            : base(new CALROREX.Runtime.ImageObject("", null))
+            : base(new CALROREX.Runtime.ImageObject("", (System.Windows.Media.Imaging.BitmapSource)null))
         {
             _runtimeImage = this.RuntimeObject as CALROREX.Runtime.ImageObject;
         }
@@ -53,8 +53,8 @@ namespace DYMO.Label.Framework
         /// </summary>
         public ObjectRotation Rotation
         {
-            get { return this._runtimeImage.Rotation; }
-            set { this._runtimeImage.Rotation = value; }
+            get { return (ObjectRotation)this._runtimeImage.Rotation; }
+            set { this._runtimeImage.Rotation = (Common.WidgetRotation)value; }
         }
 
         /// <summary>

@@ -568,7 +568,7 @@ namespace DYMO.Label.Framework
 
 			/// <summary>
 			/// Picks the metrics constructor by printer kind. LabelWriter printers use the label
-			/// info; tape printers use the paper name with TapeAlignment.MiddleLeft.
+			/// info; tape printers use the paper name with TapeAlignment.Left.
 			/// </summary>
 			private class ContinuousMetricsVisitor : DYMO.CALROREX.Runtime.IPrinterVisitor
 			{
@@ -590,7 +590,14 @@ namespace DYMO.Label.Framework
 				{
 					Result = new DYMO.CALROREX.Runtime.ContinuousLabel.ContinuousLabelMetrics(printer,
 					                                                                     _label.LabelInfo.PaperName,
-					                                                                     TapeAlignment.MiddleLeft);
+					                                                                     TapeAlignment.Left);
+				}
+
+				public void VisitDZPrinter(DYMO.CALROREX.Runtime.DZPrinter printer)
+				{
+					Result = new DYMO.CALROREX.Runtime.ContinuousLabel.ContinuousLabelMetrics(printer,
+					                                                                     _label.LabelInfo.PaperName,
+					                                                                     TapeAlignment.Left);
 				}
 			}
 
@@ -688,7 +695,7 @@ namespace DYMO.Label.Framework
 		{
 			// Auto mode resets the stored length to 0. GetFixedLength throws in this mode instead
 			// of returning it.
-			_runtimeLabel.ContinuousLabelMode = DYMO.Common.LabelLengthMode.AutoLength;
+			_runtimeLabel.ContinuousLabelMode = DYMO.Common.LabelLengthMode.Auto;
 			_runtimeLabel.ContinuousLabelLength = 0;
 		}
 
@@ -698,7 +705,7 @@ namespace DYMO.Label.Framework
 		/// <param name="fixedLength">Fixed value.</param>
 		public void SetFixedLengthMode(double fixedLength)
 		{
-			_runtimeLabel.ContinuousLabelMode = DYMO.Common.LabelLengthMode.FixedLength;
+			_runtimeLabel.ContinuousLabelMode = DYMO.Common.LabelLengthMode.Fixed;
 			_runtimeLabel.ContinuousLabelLength = fixedLength;
 		}
 		
@@ -709,7 +716,7 @@ namespace DYMO.Label.Framework
 		{
 			// Length has meaning only in fixed mode. In any other mode this throws rather than
 			// return the stored value.
-			if (_runtimeLabel.ContinuousLabelMode != DYMO.Common.LabelLengthMode.FixedLength)
+			if (_runtimeLabel.ContinuousLabelMode != DYMO.Common.LabelLengthMode.Fixed)
 				throw new InvalidOperationException(@"SizeMode != ContinuousLabelLengthMode.Fixed");
 			return _runtimeLabel.ContinuousLabelLength;
 		}
@@ -736,9 +743,9 @@ namespace DYMO.Label.Framework
 	/// </summary>
 	internal class ContinuousLabelCellList: IList<IContinuousLabelCell>
 	{
-		private List<CellLayoutManager.Cell> _list;
+		private IList<CellLayoutManager.Cell> _list;
 
-		public ContinuousLabelCellList(List<CellLayoutManager.Cell> list)
+		public ContinuousLabelCellList(IList<CellLayoutManager.Cell> list)
 		{
 			_list = list;
 		}
@@ -926,7 +933,7 @@ namespace DYMO.Label.Framework
 		/// <param name="ratio">Proportional ratio. 0..1</param>
 		public void SetProportionalSize(Double ratio)
 		{
-			_cell.LengthMode = CellLayoutManager.LengthMode.Proportional;
+			_cell.LengthMode = CellLayoutManager.LengthMode.Star;
 			// No range check here; the ratio is stored as given.
 			_cell.Length = ratio;
 		}
@@ -950,7 +957,7 @@ namespace DYMO.Label.Framework
 		/// <returns>Proportional ratio</returns>
 		public double GetProportionalRatio()
 		{
-			if (_cell.LengthMode == CellLayoutManager.LengthMode.Proportional)
+			if (_cell.LengthMode == CellLayoutManager.LengthMode.Star)
 				return _cell.Length;
 			throw new InvalidOperationException(string.Format(@"GetProportionalRatio() method is invalid for the cell current mode '{0}'", _cell.LengthMode));
 		}

@@ -200,7 +200,7 @@ namespace DYMO.Label.Framework
             this._runtimeShape = runtimeShape;
         }
 
-        public ShapeObject() : base(new DYMO.CALROREX.Runtime.ShapeObject("", Colors.Transparent, Colors.Black, DYMO.CALROREX.Runtime.ShapeType.Box))
+        public ShapeObject() : base(new DYMO.CALROREX.Runtime.ShapeObject("", Colors.Transparent, Colors.Black, DYMO.CALROREX.Runtime.ShapeType.Rectangle))
         {
             this._runtimeShape = base.RuntimeObject as DYMO.CALROREX.Runtime.ShapeObject;
         }
@@ -381,7 +381,7 @@ namespace DYMO.Label.Framework
         internal StyledText(DYMO.CALROREX.Runtime.StyledText styledText)
         {
             this._blocks = new List<IStyledTextBlock>(styledText.Select(delegate (AttributedStringElement<TextStyle> el) {
-                return new StyledTextBlock(el.String, new Framework.FontInfo(el.Attributes.FontInfo), new Color(el.Attributes.TextColor));
+                return new StyledTextBlock(el.String, new DYMO.Label.Framework.FontInfo(el.Attributes.FontInfo), new Color(el.Attributes.TextColor));
             }));
         }
 
@@ -479,7 +479,7 @@ namespace DYMO.Label.Framework
         internal static string ToTextMarkup(DYMO.CALROREX.Runtime.StyledText styledText)
         {
             XmlDocument doc = new XmlDocument();
-            TextStyle defaultStyle = new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 12.0, DYMO.CALROREX.Runtime.FontInfo.Style.Normal, true), Colors.Black);
+            TextStyle defaultStyle = new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 12.0, DYMO.CALROREX.Runtime.FontInfo.Style.None, true), Colors.Black);
             XmlElement rootNode = CreateTextStyleNode(doc, defaultStyle, "");
             doc.AppendChild(rootNode);
             AttributedStringElement<TextStyle>[] textStyleSections = styledText.Elements.ToArray<AttributedStringElement<TextStyle>>();
@@ -633,7 +633,7 @@ namespace DYMO.Label.Framework
         internal static DYMO.CALROREX.Runtime.StyledText Parse(XmlElement rootElem)
         {
             DYMO.CALROREX.Runtime.StyledTextBuilder builder = new DYMO.CALROREX.Runtime.StyledTextBuilder();
-            TextStyle defaultStyle = new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 16.0, DYMO.CALROREX.Runtime.FontInfo.Style.Normal), Colors.Black);
+            TextStyle defaultStyle = new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 16.0, DYMO.CALROREX.Runtime.FontInfo.Style.None), Colors.Black);
 
             TextMarkup.Parse(rootElem, defaultStyle, builder);
 
@@ -754,7 +754,7 @@ namespace DYMO.Label.Framework
             this._runtimeText = base.RuntimeObject as DYMO.CALROREX.Runtime.TextObject;
         }
 
-        public TextObject(string name, string text) : base(new DYMO.CALROREX.Runtime.TextObject(name, new DYMO.CALROREX.Runtime.StyledText(text, new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 16.0, DYMO.CALROREX.Runtime.FontInfo.Style.Normal), Colors.Black))))
+        public TextObject(string name, string text) : base(new DYMO.CALROREX.Runtime.TextObject(name, new DYMO.CALROREX.Runtime.StyledText(text, new TextStyle(new DYMO.CALROREX.Runtime.FontInfo("Arial", 16.0, DYMO.CALROREX.Runtime.FontInfo.Style.None), Colors.Black))))
         {
             this._runtimeText = base.RuntimeObject as DYMO.CALROREX.Runtime.TextObject;
         }
@@ -863,7 +863,7 @@ namespace DYMO.Label.Framework
             }
             set
             {
-                this._runtimeText.Rotation = (DYMO.CALROREX.Runtime.ObjectRotation) value;
+                this._runtimeText.Rotation = (WidgetRotation) value;
             }
         }
 

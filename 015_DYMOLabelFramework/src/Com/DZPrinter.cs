@@ -9,13 +9,13 @@ namespace DYMO.Label.Framework.Com {
     /// </summary>
     [Guid("495B3810-5B4E-4DD0-A4C4-934CECFF62F9")]
     [ComVisible(true)]
-    [WrappedType(typeof(Framework.DZPrinter))]
+    [WrappedType(typeof(DYMO.Label.Framework.DZPrinter))]
     [ClassInterface(ClassInterfaceType.AutoDispatch)]
     public class DZPrinter: Printer, IDZPrinter {
 
-        private readonly Framework.DZPrinter _dzPrinter;
+        private readonly DYMO.Label.Framework.DZPrinter _dzPrinter;
 
-        internal DZPrinter(Framework.DZPrinter dzPrinter)
+        internal DZPrinter(DYMO.Label.Framework.DZPrinter dzPrinter)
             : base(dzPrinter) {
             _dzPrinter = dzPrinter;
         }
