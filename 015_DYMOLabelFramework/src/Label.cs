@@ -827,7 +827,7 @@ namespace DYMO.Label.Framework
 		{
 			CellLayoutManager.Cell[] cellArray = new CellLayoutManager.Cell[array.Length];
 			_list.CopyTo(cellArray, index);
-			for (int i = 0; i < array.Length; i++)
+			for (int i = index; i < index + _list.Count; i++)
 			    array[i] = new ContinuousLabelCell(cellArray[i]);
 		}
 

@@ -9,7 +9,6 @@ namespace DYMO.Label.Framework.Com
     /// COM wrapper of a framework label. Created by WrapperFactory as DieCutLabel or ContinuousLabel.
     /// </summary>
     [ComVisible(true)]
-    [WrappedType(typeof(DYMO.Label.Framework.Label))]
     [Guid("DA6C2C71-A488-475B-982A-8B8681E8D761")]
     [ClassInterface(ClassInterfaceType.AutoDispatch)]
     public abstract class Label : ILabel
