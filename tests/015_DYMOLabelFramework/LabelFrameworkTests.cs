@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Xml;
 using DYMO.Common;
@@ -51,11 +50,12 @@ namespace Tests._015
         [Fact]
         public void LabelSetBuiltIsReadBackAsOneTextRecordPerLabel()
         {
-            var builder = new LabelSetBuilder();
+            // through the COM builder, as a script builds it
+            var builder = new DYMO.Label.Framework.Com.LabelSetBuilder();
             builder.AddRecord().AddText("Name", "Ann <&> Bob");
             var second = builder.AddRecord();
             second.AddText("Name", "Carl");
-            second.AddImage("Logo", new MemoryStream(new byte[] { 1, 2, 3 }));
+            second.AddImagePngBase64("Logo", "AQID");
 
             var records = LabelSetLoader.LoadXml(builder.Xml).ToList();
 
