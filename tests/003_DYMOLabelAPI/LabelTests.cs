@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Xunit;
+
+namespace Tests._003
+{
+	/// <summary> Font list of the host platform (the platform assembly is not loaded in these tests). </summary>
+	[DYMOExport(typeof(IFontFamilyProvider))]
+	public class HostFonts : IFontFamilyProvider
+	{
+		public Dictionary<string, DYMOFontFamilyAttributes> FontFamilies { get; } = new Dictionary<string, DYMOFontFamilyAttributes>
+			{ { "Arial", new DYMOFontFamilyAttributes { FamilyName = "Arial", FontAttributes = new List<DYMOFontAttributes>() } } };
+		public string DefaultFontFamilyName => "Arial";
+		public string GetDefaultFontFamily(string cultureName) => "Arial";
+		public bool RequiresSpecialFont(string cultureName) => false;
+	}
+
+	/// <summary> The label model as a host uses it: locator seeded with the library, labels made from the catalogue. </summary>
+	[Collection("ServiceLocator")]
+	public class LabelTests
+	{
+		public LabelTests()
+		{
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostFonts).Assembly);
+		}
+
+		internal static ILabel<IDynamicLayoutManager> Label(string name)
+		{
+			return LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)LabelInfoFactory.GetLabelInfoByName(name));
+		}
+
+		[Fact] // J8
+		public void LabelForCataloguePaper_UnknownNameRefused()
+		{
+			var label = Label("30252 Address");
+			Assert.Equal("30252 Address", label.LabelInfo.Name);
+			Assert.Equal(3.5f, label.LabelSize.Width, 2);
+			Assert.Equal(1.125f, label.LabelSize.Height, 2);
+			Assert.Null(LabelInfoFactory.GetLabelInfoByName("99999 Unknown"));
+			Assert.Throws<InvalidOperationException>(() => PaperInfoFactory.GetPaperInfoByName("99999 Unknown"));
+		}
+
+		[Fact] // J9
+		public void ObjectsAddedMovedAligned()
+		{
+			var label = Label("30252 Address");
+			var lm = label.LayoutManager;
+			var shape = lm.AddLabelObject<IShapeObject>();
+			var line = lm.AddLabelObject<ILineObject>();
+			Assert.Equal(2, lm.LabelObjects.Count);
+			lm.ReSize(shape, new DYMOSize(1, 0.5f));
+			lm.Move(shape, new DYMOPoint(1.5f, 0.3f));
+			Assert.Equal(1.5f, shape.Layout.Rect.Left, 2);
+			lm.AlignToLabelHorizontal(new ILabelObject[] { shape }, EHorizAlignment.Left);
+			Assert.Equal(label.LayoutBounds.Left, shape.Layout.Rect.Left, 2);
+			lm.AlignToLabelHorizontal(new ILabelObject[] { shape }, EHorizAlignment.Right);
+			Assert.Equal(label.LayoutBounds.Right, shape.Layout.Rect.Right, 2);
+		}
+
+		[Fact] // J10
+		public void SaveWritesDocument()
+		{
+			var label = Label("30252 Address");
+			label.LayoutManager.AddLabelObject<IShapeObject>().ShapeType = EShapeType.Ellipse;
+			var sb = new StringBuilder();
+			using (var w = XmlWriter.Create(sb))
+				Assert.True(label.Save(w));
+			var doc = new XmlDocument();
+			doc.LoadXml(sb.ToString());
+			Assert.Equal("30252 Address", doc.SelectSingleNode("/DYMOLabel/LabelName").InnerText);
+			Assert.Equal("Ellipse", doc.SelectSingleNode("//ShapeObject/ShapeType").InnerText);
+		}
+
+		[Fact] // J12
+		public void DesignMovedToAnotherPaper()
+		{
+			var label = Label("30252 Address");
+			var shape = label.LayoutManager.AddLabelObject<IShapeObject>();
+			label.LayoutManager.ReSize(shape, new DYMOSize(1, 0.5f));
+			var target = LabelInfoFactory.GetLabelInfoByName("30256 Shipping");
+			var moved = LabelFactory.CreateLabelFromExistingLabel(label, LayoutManagerFactory.Create<IDynamicLayoutManager>(), target);
+			Assert.Equal("30256 Shipping", moved.LabelInfo.Name);
+			var copy = moved.LayoutManager.LabelObjects.OfType<IShapeObject>().Single();
+			Assert.True(copy.Layout.Size.Width > 1.01f);
+		}
+
+		[Fact] // J13
+		public void MappedLabelsOnePerRow()
+		{
+			var label = Label("30252 Address");
+			var text = label.LayoutManager.AddLabelObject<ITextObject>();
+			text.AddMapping("Name");
+			var table = new DataTable();
+			table.Columns.Add(new DataColumn("Name"));
+			foreach (var name in new[] { "Ann", "Bob", "Cy" })
+			{
+				var row = table.NewRow();
+				row["Name"] = name;
+				table.Rows.Add(row);
+			}
+			var labels = DataMappingHelper.GetMappedLabels((ILabel<ILayoutManager>)label, table).ToList();
+			Assert.Equal(new[] { "Ann", "Bob", "Cy" }, labels.Select(l => l.LayoutManager.LabelObjects.OfType<ITextObject>().Single().FormattedText.ToString().Trim()));
+		}
+	}
+}
