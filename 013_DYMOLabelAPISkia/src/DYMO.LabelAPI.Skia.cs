@@ -1,5 +1,4 @@
 using DYMO.CrossPlatform.Common.ServiceLocator;
-using DYMO.CrossPlatform.Common.Utilities;
 using DYMO.LabelAPI.Interfaces;
 using SkiaSharp;
 using System;
@@ -93,28 +92,28 @@ namespace DYMO.LabelAPI.Skia
 
             switch (pattern)
             {
-                case EDashPattern.Dash:
+                case EDashPattern.DottedLine:
                     pattern2 = new float[2] { 1, 1 };
                     break;
-                case EDashPattern.Dot:
+                case EDashPattern.FlatDottedLine:
                     pattern2 = new float[2] { 2, 1 };
                     break;
-                case EDashPattern.Square:
+                case EDashPattern.LongDashes:
                     pattern2 = new float[2] { 5, 2 };
                     break;
-                case EDashPattern.DashDotDot:
+                case EDashPattern.LongIrregularDashes:
                     pattern2 = new float[4] { 2, 1, 10, 1 };
                     break;
-                case EDashPattern.DotDashDot:
+                case EDashPattern.LongIrregularDashes1:
                     pattern2 = new float[6] { 10, 1, 2, 1, 2, 1 };
                     break;
-                case EDashPattern.DashDash:
+                case EDashPattern.ShortDashes:
                     pattern2 = new float[2] { 3, 2 };
                     break;
-                case EDashPattern.DotDash:
+                case EDashPattern.ShortIrregularDashes:
                     pattern2 = new float[4] { 2, 1, 5, 1 };
                     break;
-                case EDashPattern.None:
+                case EDashPattern.SolidLine:
                 default:
                     pattern2 = new float[2] { 0, 0 };
                     break;
@@ -391,9 +390,9 @@ namespace DYMO.LabelAPI.Skia
             RenderInfo renderInfo;
             if (applyOffsets)
             {
-                // Only Rotate90 gets an explicit offset; the point is built as (topOffset,
+                // Only a Portrait roll orientation gets an explicit offset; the point is built as (topOffset,
                 // rightOffset), so the two values swap axes for the rotated layout.
-                if (label.RollOrientation() == ELabelOrientation.Rotate90)
+                if (label.RollOrientation() == ELabelOrientation.Portrait)
                 {
                     renderInfo = new RenderInfo(context, false, true, true, new DYMOPoint(topOffset, rightOffset));
                 }

@@ -1,6 +1,5 @@
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;
-using DYMO.LabelAPI.ColorMath;
 using DYMO.LabelAPI.Interfaces;
 
 namespace DYMO.LabelAPI.Skia

@@ -12,6 +12,7 @@ using DYMO.LabelAPI.Skia;
 using SkiaSharp;
 using System.Threading.Tasks;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Skia
 {
@@ -35,7 +36,7 @@ namespace DYMO.LabelAPI.Skia
         {
             // Created lazily through the service locator on first use, then reused for the life of
             // this context.
-            get { return _customConsumableHelper ?? (_customConsumableHelper = ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<ICustomConsumableHelper>()); }
+            get { return _customConsumableHelper ?? (_customConsumableHelper = DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<ICustomConsumableHelper>()); }
         }
 
         /// <summary>
@@ -82,6 +83,8 @@ namespace DYMO.LabelAPI.Skia
         /// nativeData may be a raw byte[] or the SKData returned by GetNativeImageData. Draw
         /// failures are logged, not thrown.
         /// </summary>
+        void IDrawingContext.DrawImage(byte[] bytes, ImageDrawingParameters prms) => DrawImage(bytes, prms);
+
         public void DrawImage(object nativeData, ImageDrawingParameters prms)
         {
             try
@@ -96,7 +99,7 @@ namespace DYMO.LabelAPI.Skia
                         var resizedSize = size;
                         var offset = new DYMOPoint();
 
-                        if (prms.ScaleMode == EScaleMode.Fit)
+                        if (prms.ScaleMode == EScaleMode.Uniform)
                         {
 
                             // Fit keeps the image aspect ratio inside the area, and alignment
@@ -106,7 +109,7 @@ namespace DYMO.LabelAPI.Skia
 
                             offset = AlignmentHelpers.AdjustForAlignments(prms.HorizontalAlignment, prms.VerticalAlignment, size, resizedSize);
                         }
-                        else if (prms.ScaleMode == EScaleMode.Clip)
+                        else if (prms.ScaleMode == EScaleMode.None)
                         {
                             //Adjust to image size
                             resizedSize = new DYMOSize(img.Width, img.Height);
@@ -146,7 +149,7 @@ namespace DYMO.LabelAPI.Skia
 
         public void DrawLabelShapePath(IPath path, IDYMOBrush fillBrush, ILabel<ILayoutManager> label)
         {
-            var native = path as SkiaPath;
+            var native = path?.GetNativePath() as SKPath;
 
             if (native != null)
             {
@@ -186,17 +189,17 @@ namespace DYMO.LabelAPI.Skia
                     }
 
                     // Save here pairs with the Restore at the end of the method. Restore also
-                    // resets Rotation to Rotate0.
+                    // resets Rotation to Rotation0.
                     Save();
                     var newSize = ResolutionHelper.ToPixelFromInches(label.LabelSize, Resolution);
                     if (label.LabelInfo is IDieCutLabelInfo && label.Orientation == ELabelOrientation.Landscape)
                     {
                         // Landscape die-cut labels are rotated 90 degrees and shifted back into
                         // view by the pixel width.
-                        Rotate(ERotation.Rotate90, newSize.Height, newSize.Width);
+                        Rotate(ERotation.Rotation90, newSize.Height, newSize.Width);
                         Translate(0, newSize.Width);
                     }
-                    _canvas.DrawPath(native.GetNativePath() as SKPath, backgroundPaint);
+                    _canvas.DrawPath(native, backgroundPaint);
 
                     if (!string.IsNullOrEmpty(label.LabelInfo.BackgroundImage))
                     {
@@ -256,11 +259,11 @@ namespace DYMO.LabelAPI.Skia
             // center and the rectangle use swapped width and height.
             if (label.Orientation == ELabelOrientation.Portrait)
             {
-                Rotate(ERotation.Rotate180, newSize.Width / 2, newSize.Height / 2);
+                Rotate(ERotation.Rotation180, newSize.Width / 2, newSize.Height / 2);
             }
             else
             {
-                Rotate(ERotation.Rotate180, newSize.Height / 2, newSize.Width / 2);
+                Rotate(ERotation.Rotation180, newSize.Height / 2, newSize.Width / 2);
                 rect = new SKRect(rect.Top, rect.Left, rect.Height, rect.Width);
             }
             _canvas.DrawImage(img, rect, null);
@@ -301,11 +304,11 @@ namespace DYMO.LabelAPI.Skia
                             end = rect.BottomCenter;
                             break;
                         // Runs from bottom-left to top-right despite the enum name.
-                        case ELineType.TopRightToBottomLeft:
+                        case ELineType.ForwardDiagonal:
                             start = rect.BottomLeft;
                             end = rect.TopRight;
                             break;
-                        case ELineType.TopLeftToBottomRight:
+                        case ELineType.BackwardDiagonal:
                             start = rect.TopLeft;
                             end = rect.BottomRight;
                             break;
@@ -321,16 +324,17 @@ namespace DYMO.LabelAPI.Skia
             }
         }
 
-        public void DrawShape(ShapeDrawingParameters prms)
+        public Task DrawShape(ShapeDrawingParameters prms)
         {
             using (var drawHelper = new DrawHelper(this, prms.Size))
             {
                 prms.Size = drawHelper.GetAdjustedSize();
                 DrawShapeRaw(prms);
             }
+            return Task.CompletedTask;
         }
 
-        public void DrawShapeRaw(ShapeDrawingParameters prms)
+        public Task DrawShapeRaw(ShapeDrawingParameters prms)
         {
             var penWidth = ResolutionHelper.ToPixelFromPoint(prms.LineThickness, Resolution);
             // Round to an even number so that half of the pen width falls on each side of the drawing area
@@ -357,7 +361,7 @@ namespace DYMO.LabelAPI.Skia
                 var offset = linePaint.StrokeWidth / -2;
                 rect.Inflate(offset, offset);
 
-                var path = prms.GetPath(rect.ToDYMORect()).GetNativePath() as SKPath;
+                var path = prms.GetPath(rect);
 
                 if (path != null)
                 {
@@ -370,9 +374,10 @@ namespace DYMO.LabelAPI.Skia
                     }
                 }
             }
+            return Task.CompletedTask;
         }
 
-        public void DrawText(TextDrawingParameters prms)
+        public Task DrawText(TextDrawingParameters prms)
         {
             using (var drawHelper = new DrawHelper(this, prms.Size))
             {
@@ -380,6 +385,7 @@ namespace DYMO.LabelAPI.Skia
 
                 DrawTextInternal(new TextDrawingParameters(prms.FormattedText, size, prms.BackgroundBrush, prms.RectParam));
             }
+            return Task.CompletedTask;
         }
 
         public void DrawCircularText(CircularTextDrawingParameters prms)
@@ -397,36 +403,40 @@ namespace DYMO.LabelAPI.Skia
             }
         }
 
-        public void Rotate(ERotation rotate)
+        public Task Rotate(ERotation rotate)
         {
-            Rotate(rotate, 0, 0);
+            return Rotate(rotate, 0, 0);
         }
 
         /// <summary>
         /// Rotation records the last angle so DrawHelper can swap sizes. Restore resets it, but
         /// Save does not store it.
         /// </summary>
-        public void Rotate(ERotation rotate, float centerX, float centerY)
+        public Task Rotate(ERotation rotate, float centerX, float centerY)
         {
             Rotation = rotate;
             var angle = DrawHelper.GetDegrees(rotate);
             _canvas.RotateDegrees(angle, centerX, centerY);
+            return Task.CompletedTask;
         }
 
-        public void Translate(float x, float y)
+        public Task Translate(float x, float y)
         {
             _canvas.Translate(x, y);
+            return Task.CompletedTask;
         }
 
-        public void Save()
+        public Task Save()
         {
             _canvas.Save();
+            return Task.CompletedTask;
         }
 
-        public void Restore()
+        public Task Restore()
         {
             _canvas.Restore();
-            Rotation = ERotation.Rotate0;
+            Rotation = ERotation.Rotation0;
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -488,7 +498,7 @@ namespace DYMO.LabelAPI.Skia
 
                     // Flow mode uses the single auto-fit size for every span. Other modes use each
                     // span's own point size, and a line's height is the largest spacing in it.
-                    if (formattedText.FitMode == ETextFitMode.Flow)
+                    if (formattedText.FitMode == ETextFitMode.AlwaysFit)
                     {
                         using (var paint = line.FirstSpan.GetFontPaint(adjustedFontSize, _antiAlias))
                         {
@@ -509,7 +519,7 @@ namespace DYMO.LabelAPI.Skia
                     }
                     foreach (var span in spans)
                     {
-                        var fontSize = formattedText.FitMode == ETextFitMode.Flow
+                        var fontSize = formattedText.FitMode == ETextFitMode.AlwaysFit
                             ? adjustedFontSize
                             : ResolutionHelper.ToPixelFromPoint(span.FontInformation.FontSize, Resolution);
                         var fontPaint = span.GetFontPaint(fontSize, _antiAlias);
@@ -580,15 +590,15 @@ namespace DYMO.LabelAPI.Skia
             var sReactF = new DYMORect(size).ToSKRect();
             switch (curveType)
             {
-                case ECurvedTextType.CurveUp:
+                case ECurvedTextType.TopArc:
                     // Arcs start at 180 degrees, the left middle. A +180 sweep goes over the top
                     // and a -180 sweep under the bottom.
                     path.AddArc(sReactF, 180, 180);
                     break;
-                case ECurvedTextType.CurveDown:
+                case ECurvedTextType.BottomArc:
                     path.AddArc(sReactF, 180, -180);
                     break;
-                case ECurvedTextType.CurveUpThenDown:
+                case ECurvedTextType.FullCircle:
                     // A 360 sweep goes round the full ellipse.
                     path.AddArc(sReactF, 180, 360);
                     break;
@@ -619,7 +629,7 @@ namespace DYMO.LabelAPI.Skia
                 _dc._canvas.Translate(_dc.Offset.ToSKPoint());
 
                 // Handle 90 and 270 rotations
-                if (dc.Rotation == ERotation.Rotate90 || dc.Rotation == ERotation.Rotate270)
+                if (dc.Rotation == ERotation.Rotation90 || dc.Rotation == ERotation.Rotation270)
                 {
                     // Recenters a rotated object. For 100x40 this shifts by (30, -30), so the
                     // swapped 40x100 box shares the original center.
@@ -639,7 +649,7 @@ namespace DYMO.LabelAPI.Skia
             public DYMOSize GetAdjustedSize()
             {
                 DYMOSize size = _lblObjSize;
-                if (_dc.Rotation == ERotation.Rotate90 || _dc.Rotation == ERotation.Rotate270)
+                if (_dc.Rotation == ERotation.Rotation90 || _dc.Rotation == ERotation.Rotation270)
                 {
                     size = new DYMOSize(size.Height, size.Width);
                 }
@@ -652,16 +662,16 @@ namespace DYMO.LabelAPI.Skia
                 float angle = 0;
                 switch (rotate)
                 {
-                    case ERotation.Rotate0:
+                    case ERotation.Rotation0:
                         angle = 0;
                         break;
-                    case ERotation.Rotate90:
+                    case ERotation.Rotation90:
                         angle = 90;
                         break;
-                    case ERotation.Rotate180:
+                    case ERotation.Rotation180:
                         angle = 180;
                         break;
-                    case ERotation.Rotate270:
+                    case ERotation.Rotation270:
                         angle = 270;
                         break;
                     default:

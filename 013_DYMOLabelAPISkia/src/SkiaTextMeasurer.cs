@@ -4,7 +4,7 @@ using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.LabelAPI.Skia
 {
-    [DYMOExport(typeof(ITextMeasurer), isNativeDefault: true)]
+    [DYMOExport(typeof(ITextMeasurer))]
     internal class SkiaTextMeasurer : ITextMeasurer
     {
         public float MeasureText(TextSpan span, float fontSize)
