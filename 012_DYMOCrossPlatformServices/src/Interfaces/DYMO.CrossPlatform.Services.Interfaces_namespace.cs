@@ -9,7 +9,6 @@ namespace DYMO.CrossPlatform.Services.Interfaces
     using global::DYMO.CrossPlatform.Common.Interfaces;
     using global::DYMO.LabelAPI.Interfaces;
     using global::DYMO.LabelAPI.Public.Interfaces;
-    using global::DYMO.CrossPlatform.Services.ServiceImplementations.CompositeTransactionService;
     using global::DYMO.CrossPlatform.Services.ServiceImplementations.UndoService;
     using global::DYMO.CrossPlatform.Services.ServiceImplementations;
     using global::DYMO.LabelAPI;

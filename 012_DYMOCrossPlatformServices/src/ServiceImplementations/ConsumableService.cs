@@ -349,7 +349,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
             // In the NA region, a label missing from the catalog still counts as supported as long
             // as a SKU is given.
             if (labelInfo == null && !string.IsNullOrWhiteSpace(skuNumber) &&
-                DYMORegionHelper.CurrentRegion == EDYMO_Region.NA)
+                DYMORegionHelper.CurrentRegion == EDYMO_Region.NorthAmerica)
             {
                 return true;
             }
@@ -358,7 +358,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 return false;
             }
 
-            return LabelInfoFactory.IsSkuСompatibleWithRegion(printer.DriverName, labelInfo.SKU, DYMORegionHelper.CurrentRegion);
+            return LabelInfoFactory.IsSkuCompatibleWithRegion(printer.DriverName, labelInfo.SKU, DYMORegionHelper.CurrentRegion);
         }
 
         public EnumerableCollection<ILabelInfo<IPaperInfo>> ConsumablesForPrinter(string driverName)
@@ -398,7 +398,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
             if (r == null)
             {
                 // let's find;
-                var isLabelManager = printer != null && printer.PrinterFamily == EPrinterFamily.LW;
+                var isLabelManager = printer != null && printer.PrinterFamily == EPrinterFamily.LabelWriter;
                 var find = isLabelManager ? FindLabelOfSku(availableLabels, "30251", "S0722370") : FindLabelOfSku(availableLabels, "45013", "S0923310");
                 if (find != null)
                 {
@@ -415,7 +415,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
         private ILabelInfo<IPaperInfo> FindLabelOfSku(EnumerableCollection<ILabelInfo<IPaperInfo>> labelInfos, string skuNumberNA, string skuNumberEMEA)
         {
             // Matching uses a substring test, so a SKU that contains the number also matches.
-            var skuNumber = DYMORegionHelper.CurrentRegion == EDYMO_Region.NA ? skuNumberNA : skuNumberEMEA;
+            var skuNumber = DYMORegionHelper.CurrentRegion == EDYMO_Region.NorthAmerica ? skuNumberNA : skuNumberEMEA;
             return labelInfos.FirstOrDefault(u => u.SKU.Contains(skuNumber));
         }
 

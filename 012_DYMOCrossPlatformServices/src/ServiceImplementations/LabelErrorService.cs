@@ -166,7 +166,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
 					DataMappingHelper.ApplyMappings(mappingLabelCloned, DataService.CurrentDataTable, i);
 					// This throws when no object has the mapped name. The loop's
 					// NullReferenceException handler then retries on the next pass.
-					if (!await labelObject.IsValidRender())
+					if (!labelObject.IsValidRender)
 					{
 						errorList.Add(new LabelObjectError(mappedLabelObjectName, i));
 					}
@@ -197,7 +197,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
 						BarcodeHelper.UpdateResolutionHint(barcodeObject, null);
 					}
 
-					if (!await labelObject.IsValidRender())
+					if (!labelObject.IsValidRender)
 					{
 						errorList.Add(new LabelObjectError(labelObject.Name, errorInt));
 					}

@@ -7,13 +7,10 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
-using DYMO.CrossPlatform.Services.ServiceImplementations.PrintService;
 using DYMO.CrossPlatform.Services.ServiceImplementations.UndoService;
-using DYMO.LabelAPI.Enums;
 using DYMO.LabelAPI.Helpers;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.PrinterCommands;
-using DYMO.PrinterCommands.Interfaces;
 using DYMO.CrossPlatform.Services.Resources;
 using DYMO.LabelAPI;
 

@@ -2,7 +2,6 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Enums;
 using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Interfaces;
-using DYMO.CrossPlatform.Common.Misc;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
@@ -305,7 +304,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
         {
             get
             {
-                ILabelInfo<IPaperInfo> labelInfo = new ContinuousLabelInfo("drew", (IContinuousPaperInfo)PaperInfoFactory.PapersByPlatform(EPaperPlatform.RollLabel).First()
+                ILabelInfo<IPaperInfo> labelInfo = new ContinuousLabelInfo("drew", (IContinuousPaperInfo)PaperInfoFactory.PapersByPlatform(EPaperPlatform.Roll).First()
                     , DYMOColor.White, DYMOColor.Black);
 
                 return labelInfo;
@@ -547,7 +546,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 bool isVertical = address.IsVertical;
 
 
-                string defaultAddress = Constants.DEFAULT_ADDRESS;
+                string defaultAddress = DYMO.CrossPlatform.Common.Helpers.Constants.DEFAULT_ADDRESS;
                 // Reuses the font of the first span, so the address must have at least one text
                 // span or indexing [0] throws.
                 DYMOFormattedText newFormattedText = new DYMOFormattedText(string.Empty, address.FormattedText.AllTextSpans[0].FontInformation,

@@ -11,7 +11,6 @@ using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Helpers;
 using DYMO.LabelAPI.Interfaces;
-using DYMO.LabelAPI.Messages;
 using DYMO.LabelAPI.Public.Interfaces;
 
 namespace DYMO.CrossPlatform.Services.ServiceImplementations
@@ -317,7 +316,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 NumberOfLabelsPrinted = totalNumberOfLabels,
                 PaperName = label.PaperInfo.Name,
                 PrinterDriverName = CurrentPrinter.DriverName,
-                PrintAction = batch ? EPrintAction.Batch : EPrintAction.Single,
+                PrintAction = batch ? EPrintAction.Batch : EPrintAction.Normal,
             };
             prms.PrintAnalytics = analytics;
         }
@@ -470,7 +469,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 return;
 
             // Polling stops on pause only when no print job is still estimated to be running.
-            if (appState == EApplicationState.Pause && EstimatedPrintTimeRemaining == 0)
+            if (appState == EApplicationState.Sleep && EstimatedPrintTimeRemaining == 0)
             {
                 //there should be no background data printing
                 try

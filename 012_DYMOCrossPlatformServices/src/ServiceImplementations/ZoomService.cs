@@ -85,7 +85,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
         /// </summary>
         public void IncrementZoom(EZoomDirection zoomDirection)
         {
-            if (zoomDirection == EZoomDirection.ZoomIn)
+            if (zoomDirection == EZoomDirection.In)
             {
                 ZoomLevel += ZOOM_DELTA;
             }

@@ -10,12 +10,10 @@ namespace DYMO.CrossPlatform.Services.Wrappers
     using global::DYMO.CrossPlatform.Common.Attributes;
     using global::DYMO.CrossPlatform.Common.Interfaces;
     using global::DYMO.CrossPlatform.Services.Resources;
-    using global::DYMO.CrossPlatform.Services.Factories;
     using global::DYMO.CrossPlatform.Services.Interfaces;
     using global::DYMO.CrossPlatform.Services.ServiceImplementations;
     using global::DYMO.LabelAPI.Interfaces;
     using global::System.Collections;
-    using global::DYMO.LabelAPI.SerializableTypes;
     using global::System.Globalization;
     using global::DYMO.LabelAPI;
     using global::System.Xml.Serialization;

@@ -9,17 +9,10 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.LabelApplicationSer
     using global::System.Globalization;
     using global::DYMO.CrossPlatform.Common;
     using global::DYMO.CrossPlatform.Common.Interfaces;
-    using global::DYMO.CrossPlatform.Common.Utilities.Disposable;
-    using global::DYMO.CrossPlatform.Services.Factories;
-    using global::DYMO.CrossPlatform.Services.Helpers;
-    using global::DYMO.CrossPlatform.Services.Validators;
     using global::DYMO.CrossPlatform.Services.Wrappers;
     using global::DYMO.LabelAPI;
     using global::DYMO.LabelAPI.Interfaces;
-    using global::DYMO.LabelAPI.Namespaces;
     using global::DYMO.LabelAPI.Public.Interfaces;
-    using global::DYMO.LabelAPI.Public.Wrappers;
-    using global::DYMO.CrossPlatform.Common.Utilities;
     /// <summary>
     /// Sets up a new label and fills it with default content.
     /// </summary>

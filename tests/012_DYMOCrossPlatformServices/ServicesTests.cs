@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.CrossPlatform.Services.Interfaces;
+using DYMO.CrossPlatform.Services.ServiceImplementations;
+using DYMO.CrossPlatform.Services.ServiceImplementations.EventService;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Xunit;
+
+namespace Tests._012
+{
+	public class OrderEvent : DYMOEvent<int> { }
+
+	/// <summary> The application services as a host wires them: 003 and 012 added to the locator, undo initialised. </summary>
+	[Collection("ServiceLocator")]
+	public class ServicesTests
+	{
+		public ServicesTests()
+		{
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(FileService).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(Tests._003.HostFonts).Assembly);
+		}
+
+		private static T Service<T>() where T : DYMO.CrossPlatform.Common.Interfaces.IDYMOService
+			=> ServiceLocator.Instance.CreateServiceFromInterface<T>().Value;
+
+		[Fact] // J21: event bus
+		public void EventsRunPreviewNormalPostview()
+		{
+			var seen = new List<string>();
+			var ev = Service<IDYMOEventService>().GetEvent<OrderEvent>();
+			System.Action<int> post = i => seen.Add("post" + i), normal = i => seen.Add("normal" + i), pre = i => seen.Add("pre" + i);
+			ev.Subscribe(post, EDYMOEventType.Postview);
+			ev.Subscribe(normal);
+			ev.Subscribe(pre, EDYMOEventType.Preview);
+			ev.Publish(1);
+			Assert.Equal(new[] { "pre1", "normal1", "post1" }, seen);
+		}
+
+		[Fact] // J21: undo/redo over the current label
+		public void UndoRedoCurrentLabel()
+		{
+			var labels = Service<ILabelService>();
+			var undo = Service<IUndoService>();
+			undo.InitializeService(new[] { labels.CommandForUndoService });
+			undo.InitializeStack();
+			var a = Tests._013.RenderTests.MakeLabel();
+			var b = Tests._013.RenderTests.MakeLabel();
+			b.LayoutManager.AddLabelObject<IShapeObject>();
+			labels.CurrentLabel = a;
+			labels.CurrentLabel = b;
+			Assert.Equal(4, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
+			undo.Undo(); // snapshots are clones of the label
+			Assert.Equal(3, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
+			undo.Redo();
+			Assert.Equal(4, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
+		}
+
+		[Fact] // J21: file names
+		public void RepairFilenameReplacesIllegalAndShortens()
+		{
+			var files = Service<IFileService>();
+			Assert.Equal("a_b_c.dymo", files.RepairFilename("a/b:c.dymo"));
+			Assert.Equal(30, files.RepairFilename(new string('x', 40) + ".dymo").Length);
+		}
+	}
+}
