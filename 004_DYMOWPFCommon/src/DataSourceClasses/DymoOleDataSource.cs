@@ -405,7 +405,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
 			if (!File.Exists(GetOleDbTextFileName()))
 				return null;
 			List<List<String>> csvReader;
-			using (var reader = new CsvReader(GetOleDbTextFileName(), null, ','))
+			using (var reader = new CsvReader(GetOleDbTextFileName(), null, '\0'))
 				csvReader = reader.Read();
 
 			if (csvReader.Count == 0)
