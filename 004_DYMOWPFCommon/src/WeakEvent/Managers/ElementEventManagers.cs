@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using DYMO.WPFCommon.Controls;
 
 namespace DYMO.WPFCommon.WeakEvent.Managers
 {
@@ -211,6 +212,22 @@ namespace DYMO.WPFCommon.WeakEvent.Managers
 		protected override void StopListening(UIElement source)
 		{
 			source.PreviewKeyUp -= new KeyEventHandler(DeliverEvent);
+		}
+	}
+
+	/// <summary>
+	/// Weakly forwards TextChanged from a MapEditBox, raised when its mapping content changes.
+	/// </summary>
+	public class MapEditBoxContentChangedEventManager : WeakEventManagerBase<MapEditBoxContentChangedEventManager, MapEditBox>
+	{
+		protected override void StartListening(MapEditBox source)
+		{
+			source.TextChanged += new TextChangedEventHandler(DeliverEvent);
+		}
+
+		protected override void StopListening(MapEditBox source)
+		{
+			source.TextChanged -= new TextChangedEventHandler(DeliverEvent);
 		}
 	}
 }
