@@ -367,7 +367,7 @@ namespace DYMO.CALROREX
                {
                     // The file listener is not added yet, so this reaches only the listeners
                     // already configured.
-                    Trace.TraceError("RotateLog: unable to rotate log '{0}': {1}", logFileName, e.GetExceptionTraceInfo());
+                    Trace.TraceError("RotateLog: unable to rotate log '{0}': {1}", logFileName, ExceptionUtils.GetExceptionTraceInfo(e));
                }
           }
 
@@ -439,7 +439,7 @@ namespace DYMO.CALROREX
                          {
                               try
                               {
-                                   Trace.TraceError("App.Async: {0}", e.GetExceptionTraceInfo());
+                                   Trace.TraceError("App.Async: {0}", ExceptionUtils.GetExceptionTraceInfo(e));
                               }
                               catch (Exception)
                               {}
@@ -525,7 +525,7 @@ namespace DYMO.CALROREX
           /// </summary>
           private static void HandleFatalException(Exception e)
           {
-               string trace = e.GetExceptionTraceInfo();
+               string trace = ExceptionUtils.GetExceptionTraceInfo(e);
                Trace.TraceError(trace);
                if (_splashScreen != null)
                {
@@ -560,7 +560,7 @@ namespace DYMO.CALROREX
                }
                catch (Exception e)
                {
-                    Trace.TraceError("Unable to load default logo image from {0}: {1}", fileName, e.GetExceptionTraceInfo());
+                    Trace.TraceError("Unable to load default logo image from {0}: {1}", fileName, ExceptionUtils.GetExceptionTraceInfo(e));
                }
                return ImageObject.LoadImageFromStream(GetResourceStream(@"Resources/Telephone.BMP").Stream);
           }

@@ -186,14 +186,14 @@ namespace DYMO.CALROREX
             PnpPrinterStatus newStatus;
             if (status == null)
                 newStatus = PnpPrinterStatus.Disconected;
-            else if (status.BatteryStatus == MlsStatus.Enums.BatteryStatus.BatteryError || status.BatteryLevel == 255)
+            else if (status.BatteryStatus == MlsStatus.Enums.BatteryStatus.Unknown || status.BatteryLevel == 255)
                 newStatus = PnpPrinterStatus.BatteryErrorGeneral;
-            else if (status.ChargingStatus == MlsStatus.Enums.ChargingStatus.InsufficientSourceCurrent)
+            else if (status.ChargingStatus == MlsStatus.Enums.ChargingStatus.ChargingFailure)
                 newStatus = PnpPrinterStatus.BatteryErrorNoUsbCurrent;
             else {
                 // Qualification mode counts as charging for the icon.
                 bool isCharging = status.ChargingStatus == MlsStatus.Enums.ChargingStatus.Charging
-                                  || status.ChargingStatus == MlsStatus.Enums.ChargingStatus.QualificationMode;
+                                  || status.ChargingStatus == MlsStatus.Enums.ChargingStatus.TrickleCharging;
                 // Bands by battery level: 75 and up full, 50 to 74 high, 25 to 49 mid, below 25
                 // low; for example 60 while charging gives BatteryChargingHigh.
                 if (status.BatteryLevel >= 75)
@@ -213,7 +213,7 @@ namespace DYMO.CALROREX
             get { 
                 // With no config read yet, the dialog shows temporary discoverability as the
                 // default.
-                return  _lastKnownBtConfig == null ? MlsDiscoverability.DiscoverableTemporarily : _lastKnownBtConfig.Discoverability;
+                return  _lastKnownBtConfig == null ? MlsDiscoverability.Limited : _lastKnownBtConfig.Discoverability;
             }
             set
             {
@@ -310,7 +310,7 @@ namespace DYMO.CALROREX
         {
             get
             {
-                return (_radioMode & WiFiRadioConfig.AP) == WiFiRadioConfig.AP;
+                return (_radioMode & WiFiRadioConfig.AccessPoint) == WiFiRadioConfig.AccessPoint;
             }
             set
             {
@@ -367,7 +367,7 @@ namespace DYMO.CALROREX
             {
                 mode = WiFiRadioConfig.Station;
                 if (ap)
-                    mode = WiFiRadioConfig.AP | WiFiRadioConfig.Station;
+                    mode = WiFiRadioConfig.AccessPoint | WiFiRadioConfig.Station;
             }
             var cfgRes = _printer.SetLwrRadioConfig(mode);
             // The stored mode is what the printer confirms, falling back to Off when it gives no

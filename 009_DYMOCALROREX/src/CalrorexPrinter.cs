@@ -244,26 +244,26 @@ namespace DYMO.CALROREX
 
             switch (info.InsertedKind)
             {
-                case InsertedLabelInfo.Kind.NoPaper:
+                case InsertedLabelInfo.Kind.Empty:
                     status |= CalrorexPrinterAvailabilityStatus.NoPaperInPrinter;
                 // NoPaper and NotSupportedPaper jump into the PaperP branch, so they still get the
                 // label checks and the AvailabilityStatus assignment. Any kind other than these
                 // four reaches the default and throws before AvailabilityStatus changes.
-                goto case InsertedLabelInfo.Kind.PaperP;
+                goto case InsertedLabelInfo.Kind.Unknown;
 
-                case InsertedLabelInfo.Kind.NotSupportedPaper:
+                case InsertedLabelInfo.Kind.Invalid:
                     status |= CalrorexPrinterAvailabilityStatus.InvalidPaperInPrinter;
-                goto case InsertedLabelInfo.Kind.PaperP;
+                goto case InsertedLabelInfo.Kind.Unknown;
 
-                case InsertedLabelInfo.Kind.PaperP:
-                case InsertedLabelInfo.Kind.Paper:
+                case InsertedLabelInfo.Kind.Unknown:
+                case InsertedLabelInfo.Kind.Some:
                     if (label != null && label.Info != null)
                     {
                         if (!IsLabelTypeSupported(label.Info))
                         {
                             status |= CalrorexPrinterAvailabilityStatus.LabelNotSupported;
                         }
-                        else if (info.InsertedKind == InsertedLabelInfo.Kind.Paper)
+                        else if (info.InsertedKind == InsertedLabelInfo.Kind.Some)
                         {
                             _insertedLabelInfoId = info.LabelInfo.Id;
                             if (_insertedLabelInfoId != label.Info.Id)
@@ -414,8 +414,8 @@ namespace DYMO.CALROREX
             {
                 switch (status.BatteryStatus)
                 {
-                    case PnpStatus.Enums.BatteryStatus.ERROR:
-                        if (status.BatteryError == PnpStatus.Enums.BatteryError.ERR_NO_USB_CURRENT)
+                    case PnpStatus.Enums.BatteryStatus.ChargeError:
+                        if (status.BatteryError == PnpStatus.Enums.BatteryError.NoUsbCurrent)
                         {
                             newStatus = PnpPrinterStatus.BatteryErrorNoUsbCurrent;
                         }
@@ -427,7 +427,7 @@ namespace DYMO.CALROREX
 
                     // Bars by percentage: 100 or more gives 3, 51 to 99 gives 2, 1 to 50 gives 1,
                     // and 0 gives none. Example: charging at 75 gives Charging2Bars.
-                    case PnpStatus.Enums.BatteryStatus.CHARGING:
+                    case PnpStatus.Enums.BatteryStatus.Charging:
                         if (status.BatteryChargedPercentage >= 100)
                         {
                             newStatus = PnpPrinterStatus.Charging3Bars;
@@ -448,7 +448,7 @@ namespace DYMO.CALROREX
 
                     // Uses the same thresholds as CHARGING. Example: 50 not charging gives
                     // NotCharging1Bar.
-                    case PnpStatus.Enums.BatteryStatus.NOTCHARGING:
+                    case PnpStatus.Enums.BatteryStatus.Idle:
                         if (status.BatteryChargedPercentage >= 100)
                         {
                             newStatus = PnpPrinterStatus.NotCharging3Bars;
@@ -651,10 +651,10 @@ namespace DYMO.CALROREX
                         case RollSelection.Auto:
                             return App.ResourcePrefix + "Resources\\LabelWriterTwinTurboAuto.PNG";                        
 
-                        case RollSelection.RollBLeftTray:
+                        case RollSelection.Left:
                             return App.ResourcePrefix + "Resources\\LabelWriterTwinTurboLeft.PNG";
 
-                        case RollSelection.RollARightTray:
+                        case RollSelection.Right:
                             return App.ResourcePrefix + "Resources\\LabelWriterTwinTurboRight.PNG";
                     }
                 }
@@ -666,10 +666,10 @@ namespace DYMO.CALROREX
                         case RollSelection.Auto:
                             return App.ResourcePrefix + "Resources\\LabelWriter450TwinTurboAuto.PNG";                        
 
-                        case RollSelection.RollBLeftTray:
+                        case RollSelection.Left:
                             return App.ResourcePrefix + "Resources\\LabelWriter450TwinTurboLeft.PNG";
 
-                        case RollSelection.RollARightTray:
+                        case RollSelection.Right:
                             return App.ResourcePrefix + "Resources\\LabelWriter450TwinTurboRight.PNG";
                     }
                 }
@@ -749,7 +749,7 @@ namespace DYMO.CALROREX
             }
         }
                 
-        public bool IsLabelTypeSupported(LabelInfo labelInfo)
+        public bool IsLabelTypeSupported(Runtime.LabelInfo labelInfo)
         {
             return _printer.IsLabelTypeSupported(labelInfo);
         }
@@ -758,12 +758,12 @@ namespace DYMO.CALROREX
         {
             switch (insertedLabelInfo.InsertedKind)
             {
-                case InsertedLabelInfo.Kind.NoPaper:
-                case InsertedLabelInfo.Kind.NotSupportedPaper:
+                case InsertedLabelInfo.Kind.Empty:
+                case InsertedLabelInfo.Kind.Invalid:
                     return "";
-                case InsertedLabelInfo.Kind.PaperP:
+                case InsertedLabelInfo.Kind.Unknown:
                     return _insertedLabelInfoId;
-                case InsertedLabelInfo.Kind.Paper:
+                case InsertedLabelInfo.Kind.Some:
                     return insertedLabelInfo.LabelInfo.Id;
 
                 default: throw new InvalidOperationException(String.Format("CalrorexPrinter.get_InsertedLabelInfoId: Unhandled InsertedLabelInfo.Kind '{0}'", insertedLabelInfo.InsertedKind));

@@ -141,7 +141,7 @@ namespace DYMO.CALROREX
                 if (CalrorexPrinter.GetIsTwinTurbo(printer))
                 {
                     printerList.Add(CreatePrinter(printer));
-                    printerList.Add(CreatePrinter(printer, DYMO.Common.RollSelection.TapeRight));
+                    printerList.Add(CreatePrinter(printer, DYMO.Common.RollSelection.Right));
                 }
                 else
                 {
@@ -152,7 +152,7 @@ namespace DYMO.CALROREX
             InitPrinters(printerList);
         }
 
-        CalrorexPrinter CreatePrinter(Runtime.Printer printer, RollSelection roll = RollSelection.TapeLeft)
+        CalrorexPrinter CreatePrinter(Runtime.Printer printer, RollSelection roll = RollSelection.Left)
         {   
             if (!string.IsNullOrEmpty(printer.DriverName))
             {
@@ -206,7 +206,7 @@ namespace DYMO.CALROREX
             }
         }
 
-        public bool IsLabelTypeSupported(LabelInfo labelInfo)
+        public bool IsLabelTypeSupported(Runtime.LabelInfo labelInfo)
         {
             foreach (var printer in this.Items)
             {
@@ -224,7 +224,7 @@ namespace DYMO.CALROREX
             }
         }
 
-        public CalrorexPrinter FindPrinterSupportsLabelType(LabelInfo labelInfo)
+        public CalrorexPrinter FindPrinterSupportsLabelType(Runtime.LabelInfo labelInfo)
         {
             if (CurrentPrinter != null && CurrentPrinter.IsLabelTypeSupported(labelInfo))
                 return CurrentPrinter;
@@ -242,7 +242,7 @@ namespace DYMO.CALROREX
                     var printers = new List<CalrorexPrinter>(){CreatePrinter(p)};
                     if (printers[0].IsTwinTurbo)
                     {
-                        printers.Add(CreatePrinter(p, DYMO.Common.RollSelection.TapeRight));
+                        printers.Add(CreatePrinter(p, DYMO.Common.RollSelection.Right));
                     }
                     var x = this.Items.ToList();
                     x.AddRange(printers);

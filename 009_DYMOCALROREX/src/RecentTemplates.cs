@@ -85,7 +85,7 @@ namespace DYMO.CALROREX
             }
             catch (IOException e)
             {
-                Trace.TraceWarning("Loading recent templates from '{0}' failed: {1}", fileName, e.GetExceptionTraceInfo());
+                Trace.TraceWarning("Loading recent templates from '{0}' failed: {1}", fileName, ExceptionUtils.GetExceptionTraceInfo(e));
             }
 
             List<TemplateInfo> templates = new List<TemplateInfo>();

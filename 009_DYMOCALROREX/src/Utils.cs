@@ -309,13 +309,13 @@ namespace DYMO.CALROREX
 			// overrides InsertedLabelInfoId.
 			string id = this._printer.InsertedLabelInfoId;
 			InsertedLabelInfo insertedLabelInfo = this._printer.GetInsertedLabelInfo();
-			if (insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.UnknownLabel)
+			if (insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.Some)
 			{
 				id = insertedLabelInfo.LabelInfo.Id;
 			}
 			// The last used label is kept when the inserted kind is anything other than
 			// UnknownLabel. For UnknownLabel it is kept only if its id equals that label's id.
-			if (option.HasValue && ((insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.UnknownLabel && option.Value.Info.Id == id) || insertedLabelInfo.InsertedKind != InsertedLabelInfo.Kind.UnknownLabel))
+			if (option.HasValue && ((insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.Some && option.Value.Info.Id == id) || insertedLabelInfo.InsertedKind != InsertedLabelInfo.Kind.Some))
 			{
 				// A saved label reports its file name and an empty layout name. A layout reports
 				// the reverse.

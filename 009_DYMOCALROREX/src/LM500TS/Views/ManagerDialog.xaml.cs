@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DYMO.WPFCommon.Utils;
 
 namespace DYMO.CALROREX.LM500TS.Views
 {

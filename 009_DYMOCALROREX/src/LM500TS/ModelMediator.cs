@@ -1,0 +1,47 @@
+using System.ComponentModel;
+
+namespace DYMO.CALROREX.LM500TS
+{
+    /// <summary>
+    /// The one state the LabelManager 500TS views and view models share: the printer they work on.
+    /// </summary>
+    public class ModelMediator : INotifyPropertyChanged
+    {
+        private static readonly ModelMediator _instance = new ModelMediator();
+        private CalrorexPrinter _printer;
+
+        public static ModelMediator Instance
+        {
+            get { return _instance; }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void OnPropertyChanged(string name)
+        {
+            var handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs(name));
+            }
+        }
+
+        public CalrorexPrinter Printer
+        {
+            get { return _printer; }
+            set
+            {
+                _printer = value;
+                OnPropertyChanged("Printer");
+            }
+        }
+
+        /// <summary>
+        /// Starts a new session: the state of the previous one is dropped.
+        /// </summary>
+        public void Refresh()
+        {
+            Printer = null;
+        }
+    }
+}
