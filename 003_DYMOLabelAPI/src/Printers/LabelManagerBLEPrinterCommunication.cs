@@ -1,3 +1,4 @@
+using DYMO.CrossPlatform.Common.Attributes;
 using DYMO.CrossPlatform.Common; 
 using DYMO.PrinterCommands;
 using System;
@@ -57,7 +58,7 @@ namespace DYMO.LabelAPI.Printers
                 errors.Add(CommandResultStatus.EErrorID.DYMONotConnected);
             }
 
-            if (this._manufacturerData != null && _manufacturerData.ErrorID != CommandResultStatus.EErrorID.NoError)
+            if (this._manufacturerData != null && _manufacturerData.ErrorID != CommandResultStatus.EErrorID.NotApplicable)
             {
                 errors.Add(_manufacturerData.ErrorID);
             }
