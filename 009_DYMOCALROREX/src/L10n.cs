@@ -35,7 +35,7 @@ namespace DYMO.CALROREX {
 		//Can be used in xaml
 		public static Visibility USVisiblity {
 			get {
-				if (IsIncluded(MarketRegion.NA))
+				if (IsIncluded(MarketRegion.US))
 					return Visibility.Visible;
 				else
 					return Visibility.Collapsed;

@@ -6,9 +6,9 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using DYMO.Common;
-using DYMO.CALROREX.Localization;
 using DYMO.CALROREX.Runtime;
 using NoCoverage = DYMO.Common.NoCoverageAttribute;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
 
 namespace DYMO.CALROREX
 {
@@ -287,7 +287,7 @@ namespace DYMO.CALROREX
         private readonly PaperOrientation _defaultOrientation;
     }
 
-    [NoCoverage]
+    [@NoCoverage]
     public class LabelCategoryInfo
     {
         private static class Tags

@@ -535,19 +535,19 @@ namespace DYMO.CALROREX
           return PrintQuality.Text;
 
         case LabelWriterPrintQuality.BarcodeAndGraphics:
-          return PrintQuality.BarcodeAndGraphics;
+          return PrintQuality.Barcode;
 
         // Tag media and any label holding a barcode get the barcode quality; everything else
         // prints as text.
         case LabelWriterPrintQuality.Auto:
           if ((label is DieCutLabel) &&
-              ((DieCutLabel)label).MediaType == MediaType.Tag)
+              ((DieCutLabel)label).MediaType == MediaType.Durable)
           {
-            return PrintQuality.BarcodeAndGraphics;
+            return PrintQuality.Barcode;
           }
           if (label.LabelObjects.OfType<BarcodeObject>().Any())
           {
-            return PrintQuality.BarcodeAndGraphics;
+            return PrintQuality.Barcode;
           }
           else
           {
@@ -586,19 +586,19 @@ namespace DYMO.CALROREX
       InsertedLabelInfo insertedLabelInfo = printer.GetInsertedLabelInfo();
       switch (insertedLabelInfo.InsertedKind)
       {
-        case InsertedLabelInfo.Kind.NoLabel:
+        case InsertedLabelInfo.Kind.Empty:
           {
             MessageBox.Show(Strings.Print_NoLabelsInPrinter, Strings.Error, MessageBoxButton.OK,
                 MessageBoxImage.Exclamation);
             return false;
           }
-        case InsertedLabelInfo.Kind.NonLabelMedia:
+        case InsertedLabelInfo.Kind.Invalid:
           {
             MessageBox.Show(Strings.Print_InvalidLabelsInPrinter, Strings.Error, MessageBoxButton.OK,
                 MessageBoxImage.Exclamation);
             return false;
           }
-        case InsertedLabelInfo.Kind.Mismatch:
+        case InsertedLabelInfo.Kind.Some:
           {
             bool supportsMixedTapes = printer.Printer.CanPrintOnMismatchLabel;
 
@@ -619,7 +619,7 @@ namespace DYMO.CALROREX
                 }
                 // After the user agrees to print on the other label, the checks for a changed
                 // label and for power still run.
-                goto case InsertedLabelInfo.Kind.Success;
+                goto case InsertedLabelInfo.Kind.Unknown;
               }
               else
               {
@@ -629,9 +629,9 @@ namespace DYMO.CALROREX
                 return false;
               }
             }
-            goto case InsertedLabelInfo.Kind.Success;
+            goto case InsertedLabelInfo.Kind.Unknown;
           }
-        case InsertedLabelInfo.Kind.Success:
+        case InsertedLabelInfo.Kind.Unknown:
           {
             if (!Settings.Default.DisableLabelMismatchConfirmation &&
                 (printer.AvailabilityStatus & CalrorexPrinterAvailabilityStatus.LastPrintedLabelMismatch) == CalrorexPrinterAvailabilityStatus.LastPrintedLabelMismatch)
@@ -652,12 +652,12 @@ namespace DYMO.CALROREX
                 MlsStatus status = mlsCalrorexPrinter.LastKnownMlsStatus;
                 if (status != null
                     // the battery ran out during printing
-                    && ((status.PrintStatus == MlsStatus.Enums.PrintStatus.PrintError &&
-                         status.Error == MlsStatus.Enums.ErrorCode.NoPower) ||
+                    && ((status.PrintStatus == MlsStatus.Enums.PrintStatus.Error &&
+                         status.Error == MlsStatus.Enums.ErrorCode.NotEnoughPowerToPrint) ||
                         // a printer attempting to print while the power cable is unplugged
                         // may report that it is charging
                         ((status.ChargingStatus == MlsStatus.Enums.ChargingStatus.Charging ||
-                          status.ChargingStatus == MlsStatus.Enums.ChargingStatus.ChargingWithoutBattery) &&
+                          status.ChargingStatus == MlsStatus.Enums.ChargingStatus.TrickleCharging) &&
                          status.BatteryStatus == MlsStatus.Enums.BatteryStatus.Empty)))
                 {
                   MessageBox.Show(Strings.Print_PnpNoPowerToPrint,
@@ -668,7 +668,7 @@ namespace DYMO.CALROREX
                 return true;
               }
               if (printer.LastKnownPnpStatus != null &&
-                  printer.LastKnownPnpStatus.PrintError == PnpStatus.Enums.PrintError.NoPower)
+                  printer.LastKnownPnpStatus.PrintError == PnpStatus.Enums.PrintError.NoPowerToPrint)
               {
                 MessageBox.Show(Strings.Print_PnpNoPowerToPrint,
                     Strings.Error, MessageBoxButton.OK,
@@ -700,16 +700,16 @@ namespace DYMO.CALROREX
         printParams = new LabelWriterPrintParams("",
                                                   printCopies, textSet,
                                                   Strings.Print_JobName, flowDirection,
-                                                  printer.UseAutoRoll?RollSelection.AutoSelect:printer.Roll,
+                                                  printer.UseAutoRoll?RollSelection.Auto:printer.Roll,
                                                   LabelWriterPrintQualityToPrintQuality(
                                                   Settings.Default.LabelWriterPrintQuality, label, printer.Printer),
-                                                  label is DieCutLabel ? (((DieCutLabel)label).MediaType ?? MediaType.Auto) : MediaType.Auto);
+                                                  label is DieCutLabel ? (((DieCutLabel)label).MediaType ?? MediaType.Default) : MediaType.Default);
       }
       else if (printer.Printer is TapePrinter)
       {
         printParams = new TapePrintParams("", printCopies, textSet,
                                            Strings.Print_JobName, flowDirection,
-                                           Settings.Default.TapePrintersAlignment, Settings.Default.TapePrintersCutMode, TapeCasetteColor.Unknown);
+                                           Settings.Default.TapePrintersAlignment, Settings.Default.TapePrintersCutMode, TapeCasetteColor.BlackOnWhite);
       }
       // A clone is printed so that a background job keeps its own copy while the user edits the
       // original.

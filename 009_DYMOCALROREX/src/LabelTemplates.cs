@@ -8,6 +8,7 @@ using System.Text;
 using System.Xml;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
 using DYMO.WPFCommon;
 
 namespace DYMO.CALROREX
@@ -57,7 +58,7 @@ namespace DYMO.CALROREX
                 // rest of the load.
                 var isBuiltIn = bool.Parse(element.Attributes["IsBuiltIn"].Value);
                 //if MarketRegion print attribute is not specified in xml, specify ALL
-                var region = MarketRegion.ALL;
+                var region = MarketRegion.All;
                 if (element.Attributes["MarketRegion"] != null)
                 {
                     try

@@ -335,7 +335,7 @@ namespace DYMO.CALROREX
         {
             switch (value)
             {
-                case MeasureUnits.Imperial:
+                case MeasureUnits.English:
                     return UIMeasurementUnits.Inch;
                 case MeasureUnits.Metric:
                     return UIMeasurementUnits.Mm;

@@ -70,7 +70,7 @@ namespace DYMO.CALROREX
                 }
 				if (!labelInfo.IsCustom)
 				{
-					bool isLabelInfoPresent = labelInfo.Variations.Exists(lv => L10n.IsIncluded(lv.MarketRegion));
+					bool isLabelInfoPresent = FP.Exists(labelInfo.Variations, lv => L10n.IsIncluded(lv.MarketRegion));
 					if (!isLabelInfoPresent)
 					{
 						Trace.TraceInformation("Label info with Id '{0}' is removed from label types list because it is for different marketing region", labelInfo.Info.Id);
@@ -89,7 +89,7 @@ namespace DYMO.CALROREX
         /// <returns>The LabelType matching with specified parameter</returns>
         public LabelType LabelTypeById(string id)
         {
-            return _labelTypes.Find(lt => { return lt.LabelInfo.Info.Id == id; }).First;
+            return FP.Find(_labelTypes, lt => { return lt.LabelInfo.Info.Id == id; }).First;
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using System.Linq;
 
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
 
 namespace DYMO.CALROREX
 {

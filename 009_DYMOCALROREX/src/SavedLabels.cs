@@ -11,6 +11,7 @@ using System.Xml;
 using DYMO.Common;
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
 
 namespace DYMO.CALROREX
 {
@@ -241,7 +242,7 @@ public class SavedLabels : IEnumerable<SavedLabelInfo>, INotifyCollectionChanged
         // Removals are gathered first so _mruList is not changed while it is being enumerated.
         // Reading Label loads each file, and a failed load counts as broken.
         List<SavedLabelInfo> removeList = new List<SavedLabelInfo>();
-        foreach ( var info in _mruList )
+        foreach ( SavedLabelInfo info in _mruList )
         {
             Label label = info.Label;
             if ( label == null )

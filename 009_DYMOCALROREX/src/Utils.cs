@@ -20,7 +20,6 @@ using System.Windows.Media;
 using System.Xml;
 using Microsoft.Win32;
 using DYMO.Common;
-using DYMO.Common.Invariant;
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime;
 using Label = DYMO.CALROREX.Runtime.Label;

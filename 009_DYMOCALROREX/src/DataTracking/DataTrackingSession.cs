@@ -6,6 +6,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using DYMO.Common;
 using ExceptionUtils = DYMO.CALROREX.Runtime.ExceptionUtils;
+using XmlSerializer = System.Xml.Serialization.XmlSerializer;
 
 namespace DYMO.CALROREX.DataTracking
 {
