@@ -95,7 +95,7 @@ namespace DYMO.CALROREX
         static string GetHelpCulture()
         {
             string selectedCulture = Properties.Settings.Default.CurrentCulture;
-            if (selectedCulture == "en" && DYMO.Common.L10n.MarketRegion == DYMO.Common.MarketRegion.US)
+            if (selectedCulture == "en" && L10n.MarketRegion == DYMO.Common.MarketRegion.US)
             {
                 selectedCulture = "en-US";
             }

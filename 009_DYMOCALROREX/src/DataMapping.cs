@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Text;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX
 {

@@ -12,6 +12,7 @@ namespace DYMO.CALROREX
 	using DYMO.Common; // CsvReader
 	using IO = global::System.IO; // Path
 	using global::System.Data.OleDb;
+	using DYMO.WPFCommon.DataSourceClasses;
 
 	/// <summary>
 	/// Implements primary <see cref="IDataSource"/> class.
@@ -178,7 +179,7 @@ namespace DYMO.CALROREX
 						items.Add(item);
 				}
 			}
-			return new DataMapping(targetFieldName, items);
+			return new DataMapping(targetFieldName, items.Cast<DataMappingItem>());
 		}
 
 		private static IDataMappingItem LoadDataMappingItem(DYMO.CALROREX.Runtime.XmlRetriever retriever)
@@ -325,12 +326,12 @@ namespace DYMO.CALROREX
 
 		private static DYMO.CALROREX.Runtime.ITextRecord ApplyMappings(DYMO.CALROREX.Runtime.ITextRecord sourceRecord, IEnumerable<IDataMapping> dataMappings)
 		{
-			DYMO.CALROREX.Runtime.SimpleTextRecord record = new DYMO.CALROREX.Runtime.SimpleTextRecord();
+			DYMO.CALROREX.Runtime.TextRecord record = new DYMO.CALROREX.Runtime.TextRecord();
 
 			// Each mapping fills exactly one target field. If two mappings share a target name,
 			// the later one overwrites the earlier.
 			foreach (IDataMapping dataMapping in dataMappings)
-				record[dataMapping.TargetFieldName] = dataMapping.Map(sourceRecord);
+				record.Add(dataMapping.TargetFieldName, dataMapping.Map(sourceRecord));
 
 			return record;
 		}
@@ -373,7 +374,7 @@ namespace DYMO.CALROREX
 					{
 						while (reader.Read())
 						{
-							DYMO.CALROREX.Runtime.SimpleTextRecord record = new DYMO.CALROREX.Runtime.SimpleTextRecord();
+							DYMO.CALROREX.Runtime.TextRecord record = new DYMO.CALROREX.Runtime.TextRecord();
 							for (int fieldNr = 0; fieldNr < reader.FieldCount; fieldNr++)
 							{
 								string fieldName = reader.GetName(fieldNr) ?? string.Empty;
@@ -381,7 +382,7 @@ namespace DYMO.CALROREX
 								// Columns with no name are skipped, since they cannot be looked up
 								// as record fields. Null values become the empty string.
 								if (!string.IsNullOrEmpty(fieldName))
-									record[fieldName] = new TextData(fieldValue.ToString());
+									record.Add(fieldName, new TextData(fieldValue.ToString()));
 							}
 							yield return record;
 						}
@@ -394,7 +395,7 @@ namespace DYMO.CALROREX
 		{
 			DataTable sourceData = GetSourceDataTable_OleDbText(hasHeaderLine);
 
-			return new DYMO.CALROREX.Runtime.DataTableTextSet(sourceData.DefaultView);
+			return new DYMO.CALROREX.Runtime.DataTableTextSet(sourceData.DefaultView, null, null);
 		}
 
 		/// <summary>
@@ -499,7 +500,7 @@ namespace DYMO.CALROREX
 
 			List<List<string>> data;
 
-			using (CsvReader reader = new CsvReader(GetOleDbTextFileName()))
+			using (CsvReader reader = new CsvReader(GetOleDbTextFileName(), null, ','))
 				data = reader.Read();
 			// An empty file yields a table with no columns and no rows.
 			if (data.Count == 0)

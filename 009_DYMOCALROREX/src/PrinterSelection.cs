@@ -14,16 +14,16 @@ namespace DYMO.CALROREX {
 
     private readonly IEnumerable<ICalrorexPrinter> _printers;
     private readonly ICalrorexPrinter _currentPrinter;
-    private readonly LabelInfo _labelInfo;
+    private readonly Runtime.LabelInfo _labelInfo;
 
-    public PrinterSelection(IEnumerable<ICalrorexPrinter> printers, ICalrorexPrinter currentPrinter, LabelInfo labelInfo) {
+    public PrinterSelection(IEnumerable<ICalrorexPrinter> printers, ICalrorexPrinter currentPrinter, Runtime.LabelInfo labelInfo) {
       Validate(printers,labelInfo);
       _printers = printers;
       _currentPrinter = currentPrinter;
       _labelInfo = labelInfo;
     }
 
-    private static void Validate(IEnumerable<ICalrorexPrinter> printers, LabelInfo labelInfo)
+    private static void Validate(IEnumerable<ICalrorexPrinter> printers, Runtime.LabelInfo labelInfo)
     {
       if (printers == null)
       {
@@ -63,7 +63,7 @@ namespace DYMO.CALROREX {
       //  Pick the printer that is already insterted and this labelinfo is auto-detected
       readyPrinters = matches.Where(p => {
         var insertedLabelInfo = p.GetInsertedLabelInfo();
-        bool hasLabelInserted = insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.AutoDetected;
+        bool hasLabelInserted = insertedLabelInfo.InsertedKind == InsertedLabelInfo.Kind.Some;
         if (!hasLabelInserted) return false;
 
         bool matchesLabel = insertedLabelInfo.LabelInfo.Id == _labelInfo.Id;

@@ -2,6 +2,7 @@ namespace DYMO.CALROREX.MergePrint
 {
 	using System.Collections.Generic;
     using DYMO.CALROREX.Runtime;
+    using DYMO.WPFCommon.DataSourceClasses;
 
     /// <summary>
     /// Defines extended data source for Merge Print module

@@ -10,6 +10,8 @@ using System.Windows.Media;
 using System.Windows.Resources;
 using System.Windows.Shapes;
 using DYMO.CALROREX.Runtime;
+using DYMO.WPFCommon.DataSourceClasses;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.CALROREX.MergePrint
 {

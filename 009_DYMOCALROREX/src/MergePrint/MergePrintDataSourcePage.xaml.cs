@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MergePrint
 {

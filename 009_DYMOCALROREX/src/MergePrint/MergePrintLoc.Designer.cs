@@ -202,6 +202,24 @@ namespace DYMO.CALROREX.MergePrint {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Recent data sources.
+        /// </summary>
+        internal static string RecentDataSourcesGroup {
+            get {
+                return ResourceManager.GetString("RecentDataSourcesGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New data file.
+        /// </summary>
+        internal static string NewDataFileGroup {
+            get {
+                return ResourceManager.GetString("NewDataFileGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Label &apos;{0}&apos; doesn&apos; t contain an Address or Text or Barcode object..
         /// </summary>
         internal static string InvalidLabel_NoTextAddressBarcodeObject {

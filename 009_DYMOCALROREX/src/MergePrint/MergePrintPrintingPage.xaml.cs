@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Collections;
 using DYMO.CALROREX.Runtime;
 using Label = DYMO.CALROREX.Runtime.Label;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MergePrint
 {

@@ -12,6 +12,9 @@ using System.Linq;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.CALROREX.DataTracking;
+using DYMO.WPFCommon.DataSourceClasses;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
 
 using Properties = DYMO.CALROREX.Properties;
 
@@ -30,7 +33,7 @@ namespace DYMO.CALROREX.MergePrint
         private const string MruSourcesFileName = "MergePrintDataSources.xml";
         private bool _saveDataSourceChecked = true;
 
-        private readonly OleDbSettings _oleDbSettings;
+        private readonly DYMO_OleDbSettings _oleDbSettings;
         private readonly MruList<DataSource> _mruDataSources;
         private DataSource _dataSource;
         private OleDbFileTypeInfo _fileTypeInfo;
@@ -127,7 +130,7 @@ namespace DYMO.CALROREX.MergePrint
             }
         }
 
-        public OleDbSettings OleDbSettings
+        public DYMO_OleDbSettings OleDbSettings
         {
             get { return _oleDbSettings; }
         }
@@ -293,7 +296,7 @@ namespace DYMO.CALROREX.MergePrint
                     else
                     {
                         // possibly clear path characters (e.g. MF_1\0 -> MF_10)
-                        wizardLabelFileName = (wizardLabelLayoutName + ".label").ReplaceChars(Path.GetInvalidFileNameChars(), "");
+                        wizardLabelFileName = Tools.ReplaceChars(wizardLabelLayoutName + ".label", Path.GetInvalidFileNameChars(), "");
                         wizardLabelFileName = Tools.GenerateUniqueFileName(SettingsFolder, wizardLabelFileName);
                     }
                     // The label is written to disk so the new DataSource has a file to refer to.
@@ -324,7 +327,7 @@ namespace DYMO.CALROREX.MergePrint
                                          wizardTableName,
                                          wizardDataMappings);
 
-            _oleDbSettings = OleDbSettings.Default;
+            _oleDbSettings = DYMO_OleDbSettings.Default;
 
             if (DataTrackingSettings.Default.IsDataTrackingEnabled)
                 _dataTrackingSession = new DataTrackingSession("MergePrint");
@@ -384,7 +387,7 @@ namespace DYMO.CALROREX.MergePrint
                 foreach (XmlElement element in xmlDoc.SelectNodes("/DataSources/DataSource"))
                 {
                     // load the dataSource
-                    var ds = new DataSource(new XmlRetriever(element));
+                    var ds = new DataSource(new XmlRetriever(element, null, null));
                     // if the file which data source points to exists add to the list
                     var dbFileName = OleDbUtils.GetFileNameFromConnectionString(
                         ds.ConnectionString, ds.TableName);
@@ -492,7 +495,7 @@ namespace DYMO.CALROREX.MergePrint
                 return;
 
             // now when we have saved "dataSource" we can update "Recent MergePrint Sources" list
-            var dsInList = _mruDataSources.Find(ds => ds.Name == _dataSource.Name);
+            var dsInList = FP.Find(_mruDataSources, ds => ds.Name == _dataSource.Name);
             if (dsInList.First != null)
                 _mruDataSources.Remove(dsInList.First); // and remove if with such name exists
             _mruDataSources.Add(_dataSource);
@@ -513,7 +516,7 @@ namespace DYMO.CALROREX.MergePrint
 
             var root = xmlDoc.CreateElement("DataSources");
             xmlDoc.AppendChild(root);
-            var composer = new XmlComposer("", root);
+            var composer = new XmlComposer("", root, null);
             foreach (var dataSource in dataSources)
             {
                 var dataSourceElement = composer.Add("DataSource");
