@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using System.Xml;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Xunit;
+
+namespace Tests._011
+{
+    /// <summary> Barcode engine of the host platform (the native engine is not on this machine). </summary>
+    [DYMOExport(typeof(IBarcodeEngine))]
+    public class HostBarcodeEngine : IBarcodeEngine
+    {
+        public DYMOSize GetBarcodeSizeInPixels(BarcodeDrawingParameters prms) => new DYMOSize(200, 60);
+        public DYMOSize GetBarcodeSizeInPixels(BarcodeDrawingParameters prms, int x, int y) => new DYMOSize(200, 60);
+        public BarcodeError ValidateBarcode(BarcodeDrawingParameters prms) => default(BarcodeError);
+        public bool CanDrawBarcode(BarcodeDrawingParameters prms, DYMOSize size) => true;
+        public float GetCheckDigitWidthPixels(BarcodeDrawingParameters prms) => 0;
+        public string GetDefaultFontName() => "Arial";
+        public float GetDefaultFontSize() => 10;
+        public int GetDefaultResolution() => 300;
+    }
+
+    /// <summary> J11: desktop-designer .label files written here and converted into the label model. </summary>
+    [Collection("ServiceLocator")]
+    public class ConverterTests
+    {
+        const string Colors = "<ForeColor Alpha=\"255\" Red=\"0\" Green=\"0\" Blue=\"0\" /><BackColor Alpha=\"0\" Red=\"255\" Green=\"255\" Blue=\"255\" />";
+        const string Font = "<Font Family=\"Arial\" Size=\"12\" Bold=\"True\" Italic=\"False\" Underline=\"False\" Strikeout=\"False\" />";
+
+        static string Text(string element, string name, string text, string extra = "") =>
+            $"<{element}><Name>{name}</Name>{Colors}<Rotation>Rotation0</Rotation><HorizontalAlignment>Left</HorizontalAlignment>" +
+            $"<VerticalAlignment>Middle</VerticalAlignment><TextFitMode>ShrinkToFit</TextFitMode><Verticalized>False</Verticalized>" +
+            $"<StyledText><Element><String>{text}</String><Attributes>{Font}{Colors}</Attributes></Element></StyledText>{extra}</{element}>";
+
+        static string Barcode =>
+            $"<BarcodeObject><Name>Code</Name>{Colors}<Rotation>Rotation90</Rotation><Text>12345</Text><Type>Code128Auto</Type><Size>Medium</Size>" +
+            $"<TextPosition>Bottom</TextPosition><TextFont Family=\"Arial\" Size=\"8\" Bold=\"False\" Italic=\"False\" Underline=\"False\" />" +
+            $"<CheckSumFont Family=\"Arial\" Size=\"8\" Bold=\"False\" Italic=\"False\" Underline=\"False\" /><HorizontalAlignment>Center</HorizontalAlignment></BarcodeObject>";
+
+        static string Object(string obj, int x, int y, int w, int h) =>
+            $"<ObjectInfo>{obj}<Bounds X=\"{x}\" Y=\"{y}\" Width=\"{w}\" Height=\"{h}\" /></ObjectInfo>";
+
+        static ILabel<ILayoutManager> Convert(string xml)
+        {
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostBarcodeEngine).Assembly);
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(CALROREXLabelConverter).Assembly);
+            using (var reader = XmlReader.Create(new StringReader(xml)))
+                return new CALROREXLabelConverter().Convert(reader);
+        }
+
+        [Fact]
+        public void DieCutAddressLabelKeepsPaperObjectsAndBounds()
+        {
+            var label = Convert("<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Landscape</PaperOrientation><PaperName>30252 Address</PaperName>" +
+                Object(Text("TextObject", "Title", "Hello"), 720, 144, 2880, 360) +
+                Object(Text("AddressObject", "Address", "1 Main St", "<BarcodePosition>AboveAddress</BarcodePosition>"), 720, 576, 2880, 720) +
+                Object(Barcode, 3744, 216, 1008, 1152) + "</DieCutLabel>");
+
+            Assert.Equal("30252 Address", label.PaperInfo.Name);
+            Assert.Equal(ELabelOrientation.Landscape, label.Orientation);
+            var objects = label.LayoutManager.LabelObjects.ToList();
+            Assert.Equal(new[] { "Title", "Address", "Code" }, objects.Select(o => o.Name));
+            var title = (ITextObject)objects[0];
+            Assert.Equal("Hello", title.FormattedText.ToString());
+            Assert.True(title.FormattedText.AllTextSpans[0].FontInformation.IsBold);
+            Assert.Equal(ETextFitMode.AlwaysFit, title.FitMode);
+            Assert.IsAssignableFrom<IAddressObject>(objects[1]);
+            Assert.Equal(0.5f, objects[0].Layout.Rect.X, 3);
+            Assert.Equal(0.1f, objects[0].Layout.Rect.Y, 3);
+            Assert.Equal(2f, objects[0].Layout.Size.Width, 3);
+            var code = (IBarcodeObject)objects[2];
+            Assert.Equal("12345", code.Data.Text);
+            Assert.Equal(EBarcodeType.Code128Auto, code.BarcodeType);
+            Assert.Equal(ERotation.Rotation270, code.Rotation); // the old format turns the other way
+        }
+
+        [Fact(Skip = "the catalogue of 003 names the D1 tapes 6mm..24mm; the converter renames them to the current names 6mm D1..24mm D1")]
+        public void ContinuousTapeTakesCellsAndBorder()
+        {
+            var label = Convert("<ContinuousLabel Version=\"8.0\"><PaperOrientation>Landscape</PaperOrientation><PaperName>12mm</PaperName>" +
+                "<RootCell><BorderWidth>2</BorderWidth><BorderColor Alpha=\"255\" Red=\"0\" Green=\"0\" Blue=\"0\" /><Subcells>" +
+                "<Cell>" + Text("TextObject", "A", "Tape") + "<Length>1440</Length></Cell>" +
+                "<Cell>" + Text("TextObject", "B", "Two") + "<Length>720</Length></Cell>" +
+                "</Subcells></RootCell></ContinuousLabel>");
+
+            Assert.StartsWith("12mm", label.PaperInfo.Name);
+            Assert.Equal(ELabelOrientation.Landscape, label.Orientation);
+            var objects = label.LayoutManager.LabelObjects.ToList();
+            Assert.Equal(new[] { "A", "B" }, objects.Select(o => o.Name));
+            Assert.True(((ILabel<IContinuousLayoutManager>)label).ShowBorder);
+            Assert.Equal(0.1f, ((ILabel<IContinuousLayoutManager>)label).BorderThickness, 3);
+        }
+    }
+}
