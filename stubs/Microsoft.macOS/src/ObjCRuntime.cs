@@ -7,7 +7,7 @@ namespace ObjCRuntime
     {
         public static readonly NativeHandle Zero = default;
 
-        public NativeHandle(IntPtr handle) { Handle = handle; }
+        public NativeHandle(nint handle) { Handle = handle; }
 
         public IntPtr Handle { get; }
 

@@ -7,36 +7,26 @@ namespace DYMO.LabelAPI.Mac.Helpers
     [DYMOExportAttribute(typeof(IRegionHelper), false, Override = true)]
     public class MacRegionHelper : BaseRegioneHelper
     {
-        public override EDYMO_Region Region
-        {
-            get { return GetData(); }
-        }
-
         /// <summary>
-        /// Every country other than the US or Canada falls into ENAmerica.
+        /// Every country other than the US or Canada falls into EMEA.
         /// </summary>
-        private static EDYMO_Region GetData()
+        protected override EDYMO_Region GetData()
         {
-            var region = EDYMO_Region.ENAmerica;
+            var region = EDYMO_Region.EMEA;
 
             var country = NSLocale.CurrentLocale.CountryCode;
             if (country == "US" || country == "CA")
             {
-                region = EDYMO_Region.ENUSCanada;
+                region = EDYMO_Region.NorthAmerica;
             }
 
             return region;
         }
 
-        public override string GeoName
-        {
-            get { return GetGeoName(); }
-        }
-
         /// <summary>
         /// The country code is read fresh on each access and is not cached.
         /// </summary>
-        private static string GetGeoName()
+        protected override string GetGeoName()
         {
             return NSLocale.CurrentLocale.CountryCode;
         }

@@ -51,7 +51,7 @@ namespace DYMO.LabelAPI.Mac.Printers
 
                     // Stays an empty result when no reply is expected or the reply length is
                     // rejected; RTT and the raw bytes are still filled in below.
-                    var result = EmptyCommandResult<TResult>.New();
+                    ICommandResult<TResult> result = EmptyCommandResult<TResult>.New();
 
                     if (responseLength > 0)
                     {

@@ -67,7 +67,7 @@ namespace DYMO.LabelAPI.Mac.Printers.Usb
          for (byte i = 1; i <= numEndpoints; i++) // Endpoint 0 is not used
          {
             // If several endpoints share a direction, the last one found is used.
-            var (direction, _, _, _)= _usbInterfaceInterface.GetPipeProperties(i);
+            var (direction, _, _, _, _)= _usbInterfaceInterface.GetPipeProperties(i);
 
             switch (direction)
             {
