@@ -11,17 +11,6 @@ using Xunit;
 
 namespace Tests._003
 {
-	/// <summary> Font list of the host platform (the platform assembly is not loaded in these tests). </summary>
-	[DYMOExport(typeof(IFontFamilyProvider))]
-	public class HostFonts : IFontFamilyProvider
-	{
-		public Dictionary<string, DYMOFontFamilyAttributes> FontFamilies { get; } = new Dictionary<string, DYMOFontFamilyAttributes>
-			{ { "Arial", new DYMOFontFamilyAttributes { FamilyName = "Arial", FontAttributes = new List<DYMOFontAttributes>() } } };
-		public string DefaultFontFamilyName => "Arial";
-		public string GetDefaultFontFamily(string cultureName) => "Arial";
-		public bool RequiresSpecialFont(string cultureName) => false;
-	}
-
 	/// <summary> The label model as a host uses it: locator seeded with the library, labels made from the catalogue. </summary>
 	[Collection("ServiceLocator")]
 	public class LabelTests
@@ -29,7 +18,6 @@ namespace Tests._003
 		public LabelTests()
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostFonts).Assembly);
 		}
 
 		internal static ILabel<IDynamicLayoutManager> Label(string name)

@@ -18,7 +18,6 @@ namespace Tests._013
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(SkiaDYMOBitmap).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(Tests._003.HostFonts).Assembly);
 		}
 
 		internal static ILabel<ILayoutManager> MakeLabel()
