@@ -68,6 +68,14 @@ namespace DYMO.WPFCommon.Controls
 		}
 
 		/// <summary>
+		/// The plain text of the content.
+		/// </summary>
+		public string Text
+		{
+			get { return new TextRange(Document.ContentStart, Document.ContentEnd).Text; }
+		}
+
+		/// <summary>
 		/// The content as mapping items, in order: text runs, line breaks and static elements.
 		/// </summary>
 		public IEnumerable<DataMappingItem> MappedItems

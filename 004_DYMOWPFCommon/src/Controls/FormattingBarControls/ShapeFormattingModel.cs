@@ -89,8 +89,8 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
 
         #endregion
         #region ItemsSource
-        private List<ItemDescriptor> thicknessListProperty ;
-        public List<ItemDescriptor> thicknessList
+        private List<ItemDescriptor<ShapeStrokeThickness>> thicknessListProperty ;
+        public List<ItemDescriptor<ShapeStrokeThickness>> thicknessList
         {
             get
             {
