@@ -1,6 +1,5 @@
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
-using DYMO.ImageLibrary.GraphicSources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -279,7 +279,7 @@ namespace DYMO.WPFCommon.Controls
                 CurrentTextObjectProperty.SkipOverFlow = isContinuousLabel;
                 if (CurrentTextObjectProperty != null)
                 {
-                    OverFlowTextBlock = CurrentTextObjectProperty.DymoTextBlock.Clone() as DymoTextBlock;
+                    OverFlowTextBlock = ((ICloneable)CurrentTextObjectProperty.DymoTextBlock).Clone() as DymoTextBlock;
                 }
             }
         }
@@ -2433,7 +2433,7 @@ namespace DYMO.WPFCommon.Controls
             if (OverFlowTextBlock.StyledText.Elements.Count() == 0)
                 return;
 
-            var selection = this.Selection;
+            TextRange selection = this.Selection;
 
             //Bug Fix - 1262
             if (this.ConsistentFormat)

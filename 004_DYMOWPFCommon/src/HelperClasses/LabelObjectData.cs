@@ -11,8 +11,8 @@ using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
-using XmlRetriever = DYMO.Common.XmlRetriever;
-using XmlComposer = DYMO.Common.XmlComposer;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
 
 namespace DYMO.WPFCommon.HelperClasses
 {

@@ -27,6 +27,11 @@ namespace DYMO.WPFCommon.HelperClasses
             return null;
         }
 
+        public static FrameworkElement FindVisualParent(this DependencyObject child, string name)
+        {
+            return FindVisualParent<FrameworkElement>(child, name);
+        }
+
         public static T FindVisualChild<T>(this DependencyObject parent) where T : DependencyObject
         {
             return FindVisualChild<T>(parent, null);

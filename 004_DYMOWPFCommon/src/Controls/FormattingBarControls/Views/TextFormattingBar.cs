@@ -15,7 +15,6 @@ using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using DYMO.Common;
 using DYMO.WPFCommon.MVVM;
 
-using DYMO.CALROREX.Runtime.TS.Common.Color;
 
 
 namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
