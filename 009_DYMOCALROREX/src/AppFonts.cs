@@ -290,7 +290,7 @@ namespace DYMO.CALROREX
                 }
                 catch (Exception e)
                 {
-                    System.Diagnostics.Trace.TraceWarning("Unable to load font {0}: {1}", fontFamily, ExceptionUtils.GetExceptionTraceInfo(e));
+                    System.Diagnostics.Trace.TraceWarning("Unable to load font {0}: {1}", fontFamily, DYMO.CALROREX.Runtime.ExceptionUtils.GetExceptionTraceInfo(e));
                 }
             }
             return fonts;

@@ -23,7 +23,7 @@ namespace DYMO.CALROREX
         public BarcodeValidationErrorInfo(BarcodeObject source)
         {
             _testBarcode = source.Clone() as BarcodeObject;
-            _error = BarcodeError.NoError;
+            _error = BarcodeError.None;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace DYMO.CALROREX
         public void ClearError()
         {
             // Raises the change even when the error was already NoError.
-            _error = BarcodeError.NoError;
+            _error = BarcodeError.None;
             OnPropertyChanged("Error");         
         }
 

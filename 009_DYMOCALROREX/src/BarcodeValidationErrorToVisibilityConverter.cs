@@ -12,7 +12,7 @@ namespace DYMO.CALROREX
         {
             if (value is BarcodeError)
             {
-                if ((BarcodeError) value == BarcodeError.NoError)
+                if ((BarcodeError) value == BarcodeError.None)
                 {
                     // Hidden rather than Collapsed keeps the element's layout space, so
                     // surrounding controls don't move when an error appears.

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
 
 namespace DYMO.CALROREX
 {

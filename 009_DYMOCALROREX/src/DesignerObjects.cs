@@ -6,6 +6,8 @@ using System.Xml;
 
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
 
 namespace DYMO.CALROREX
 {

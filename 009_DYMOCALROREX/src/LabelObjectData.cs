@@ -4,6 +4,8 @@ using System.IO;
 
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
+using XmlRetriever = DYMO.CALROREX.Runtime.XmlRetriever;
 using System.Windows;
 
 namespace DYMO.CALROREX
