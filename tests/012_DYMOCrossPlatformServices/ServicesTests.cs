@@ -19,7 +19,6 @@ namespace Tests._012
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(FileService).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(Tests._003.HostFonts).Assembly);
 		}
 
 		private static T Service<T>() where T : DYMO.CrossPlatform.Common.Interfaces.IDYMOService

@@ -18,7 +18,6 @@ namespace Tests._013
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(SkiaDYMOBitmap).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(Tests._003.HostFonts).Assembly);
 		}
 
 		internal static ILabel<ILayoutManager> MakeLabel()
@@ -41,7 +40,7 @@ namespace Tests._013
 
 		private static SKBitmap Render(ILabel<ILayoutManager> label, bool mirrored)
 		{
-			var factory = (SkiaBitmapFactory)ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>();
+			var factory = new SkiaBitmapFactory();
 			using (var bmp = (SkiaDYMOBitmap)factory.Create(label, new Resolution(300), mirrored, false))
 			using (var png = SKImage.FromBitmap(bmp.SkiaBitmap).Encode(SKEncodedImageFormat.Png, 100))
 				return SKBitmap.Decode(png.ToArray());
