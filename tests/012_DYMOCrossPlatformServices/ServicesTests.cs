@@ -11,6 +11,12 @@ namespace Tests._012
 {
 	public class OrderEvent : DYMOEvent<int> { }
 
+	public class Listener
+	{
+		public List<int> Seen = new List<int>();
+		public void On(int i) => Seen.Add(i);
+	}
+
 	/// <summary> The application services as a host wires them: 003 and 012 added to the locator, undo initialised. </summary>
 	[Collection("ServiceLocator")]
 	public class ServicesTests
@@ -35,7 +41,20 @@ namespace Tests._012
 			ev.Subscribe(pre, EDYMOEventType.Preview);
 			ev.Publish(1);
 			Assert.Equal(new[] { "pre1", "normal1", "post1" }, seen);
+
+			// Subscribers are held weakly: a collected one is dropped, a live one still called.
+			var kept = new Listener();
+			ev.Subscribe(kept.On);
+			SubscribeAndForget(ev);
+			System.GC.Collect();
+			System.GC.WaitForPendingFinalizers();
+			ev.Publish(2);
+			Assert.Equal(new[] { 2 }, kept.Seen);
+			Assert.Equal(4, System.Linq.Enumerable.Count(ev.Subscribers));
 		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static void SubscribeAndForget(OrderEvent ev) => ev.Subscribe(new Listener().On);
 
 		[Fact] // J21: undo/redo over the current label
 		public void UndoRedoCurrentLabel()
@@ -53,6 +72,14 @@ namespace Tests._012
 			undo.Undo(); // snapshots are clones of the label
 			Assert.Equal(3, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
 			undo.Redo();
+			Assert.Equal(4, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
+
+			// A rolled-back transaction restores the label it began with.
+			using (var t = undo.CreateTransaction(true))
+			{
+				labels.CurrentLabel = a;
+				t.Rollback();
+			}
 			Assert.Equal(4, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
 		}
 
