@@ -496,7 +496,7 @@ namespace DYMO.LabelAPI.Skia
 
                     var lineWidth = 0f;
 
-                    // Flow mode uses the single auto-fit size for every span. Other modes use each
+                    // AlwaysFit mode uses the single auto-fit size for every span. Other modes use each
                     // span's own point size, and a line's height is the largest spacing in it.
                     if (formattedText.FitMode == ETextFitMode.AlwaysFit)
                     {
