@@ -43,7 +43,8 @@ namespace DYMO.LabelAPI
         }
 
         public SKBitmap SkiaBitmap { get; private set; }
-        public byte[] Bytes => SkiaBitmap.Bytes;
+        private byte[] _bytes;
+        public byte[] Bytes => _bytes ?? (_bytes = SkiaBitmap.Bytes);
         public int Width => SkiaBitmap.Width;
         public int Height => SkiaBitmap.Height;
         public int BytesPerPixel => SkiaBitmap.BytesPerPixel;
@@ -62,6 +63,7 @@ namespace DYMO.LabelAPI
             }
             SkiaBitmap.Dispose();
             SkiaBitmap = skBmp;
+            _bytes = null;
         }
 
         public void Dispose()

@@ -85,7 +85,8 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
     /// <summary> Values are the bytes per pixel of the image data. </summary>
     public enum EImageFormat { itBW = 1, itRGB = 3, itXRGB = 4 }
 
-    public enum EBitOrder { HighestBitHighestPixel, HighestBitLowestPixel, LowestBitLowestPixel }
+    /// <summary> HighestBitLowestPixel is the newer drivers' name of HighestBitHighestPixel: the first pixel goes to the highest bit. </summary>
+    public enum EBitOrder { HighestBitHighestPixel, HighestBitLowestPixel = HighestBitHighestPixel, LowestBitLowestPixel = 2 }
 
     /// <summary> Values are the printer command characters. </summary>
     public enum EPrintDensity { Light = 'c', Medium = 'd', Normal = 'e', Dark = 'g' }

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Xunit;
+
+namespace Tests._003
+{
+	/// <summary> The bitmap service of the host (the Skia part is not loaded here): the library's own renderer. </summary>
+	[DYMOExport(typeof(IBitmapFactory))]
+	public class HostBitmaps : IBitmapFactory
+	{
+		public IDYMOBitmap CreateTrimmed(ILabel<ILayoutManager> label, IResolution resolution, bool isMirrored, bool antiAlias = false, int? sizeOverride = null)
+			=> BitmapFactory.CreateTrimmed(label, resolution, isMirrored, antiAlias);
+		public IDYMOBitmap CreateWithOffsets(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored, bool antiAlias)
+			=> BitmapFactory.CreateWithOffsets(label, resolution, offsets, isMirrored, antiAlias);
+	}
+
+	[Collection("ServiceLocator")]
+	public class PrintJobTests
+	{
+		public PrintJobTests()
+		{
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostBitmaps).Assembly);
+		}
+
+		internal static ILabel<ILayoutManager> LabelWithShape(string name)
+		{
+			var info = LabelInfoFactory.GetLabelInfoByName(name);
+			ILabel<ILayoutManager> label = LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)info);
+			label.LayoutManager.AddLabelObject<IShapeObject>();
+			return label;
+		}
+
+		private static int IndexOf(byte[] data, params byte[] seq)
+		{
+			for (int i = 0; i + seq.Length <= data.Length; i++)
+				if (seq.Select((b, j) => data[i + j] == b).All(x => x)) return i;
+			return -1;
+		}
+
+		[Fact] // J16: LabelWriter job
+		public async Task LabelWriterJob()
+		{
+			var prms = new PrintParameters { Copies = 2 };
+			var data = await new PRNConverterHelpers().GetPrintData(new[] { LabelWithShape("30252 Address") }, EPrinterModel.LabelWriter, prms, new Resolution(300));
+			Assert.Equal(new byte[] { 0x1B, 0x73 }, data.Take(2));                       // start of job
+			Assert.True(IndexOf(data, 0x1B, (byte)'e') > 0 && IndexOf(data, 0x1B, (byte)'h') > 0); // density, quality
+			Assert.True(IndexOf(data, 0x1B, 0x44) > 0 && data.Skip(IndexOf(data, 0x1B, 0x44) + 8).Any(b => b != 0)); // raster with the shape's dots
+			Assert.Equal(new byte[] { 0x1B, 0x47, 0x1B, 0x45, 0x1B, 0x51 }, data.Skip(data.Length - 6)); // end of page, label, job
+		}
+	}
+}
