@@ -15,7 +15,7 @@ namespace DYMO.LabelAPI
     /// Base for older printer paths: printing and activation are handed to the decorators, while
     /// this class keeps the state, connection flag and the two timers.
     /// </summary>
-    internal abstract class BaseLegacyPrinterCommunication : BasePropertyNotify, IPrinterCommunication
+    internal abstract class BaseLegacyPrinterCommunication : BasePropertyNotify, IPrinterCommunication, IPrint
     {
         #region Private Fields
 
