@@ -43,18 +43,24 @@ namespace Zeroconf
     {
         /// <summary>
         /// Asks for the given service types (e.g. "_pdl-datastream._tcp.local.") and gathers the answers
-        /// for scanTime, once plus retries times; one host per announced instance.
+        /// for scanTime, once plus retries times; one host per announced instance, at its address record
+        /// or else at the address it answered from.
         /// </summary>
         public static async Task<IReadOnlyList<IZeroconfHost>> ResolveAsync(IEnumerable<string> protocols, TimeSpan scanTime = default, int retries = 2,
             int retryDelayMilliseconds = 2000, Action<IZeroconfHost> callback = null, CancellationToken cancellationToken = default)
         {
             var records = new List<ResourceRecord>();
+            var senders = new Dictionary<DomainName, string>();
             using (var mdns = new MulticastService())
             {
                 mdns.AnswerReceived += (s, e) =>
                 {
                     lock (records)
+                    {
                         records.AddRange(e.Message.Answers.Concat(e.Message.AdditionalRecords));
+                        foreach (var srv in e.Message.Answers.Concat(e.Message.AdditionalRecords).OfType<SRVRecord>())
+                            senders[srv.Name] = e.RemoteEndPoint.Address.ToString();
+                    }
                 };
                 mdns.Start();
                 for (int i = 0; i <= retries; i++)
@@ -86,7 +92,7 @@ namespace Zeroconf
                         var host = (ZeroconfHost)hosts.FirstOrDefault(h => h.DisplayName == displayName);
                         if (host == null)
                         {
-                            host = new ZeroconfHost { DisplayName = displayName, IPAddress = address?.Address.ToString() };
+                            host = new ZeroconfHost { DisplayName = displayName, IPAddress = address?.Address.ToString() ?? senders[instance] };
                             hosts.Add(host);
                             callback?.Invoke(host);
                         }
