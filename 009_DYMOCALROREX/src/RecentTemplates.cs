@@ -11,6 +11,7 @@ using System.Linq;
 
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using XmlComposer = DYMO.CALROREX.Runtime.XmlComposer;
 
 namespace DYMO.CALROREX
 {
@@ -85,7 +86,7 @@ namespace DYMO.CALROREX
             }
             catch (IOException e)
             {
-                Trace.TraceWarning("Loading recent templates from '{0}' failed: {1}", fileName, e.GetExceptionTraceInfo());
+                Trace.TraceWarning("Loading recent templates from '{0}' failed: {1}", fileName, ExceptionUtils.GetExceptionTraceInfo(e));
             }
 
             List<TemplateInfo> templates = new List<TemplateInfo>();

@@ -5,7 +5,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM;
 using System.ComponentModel;
-using DYMO.WPFCommon.Resources;
+using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Collections.Generic;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using System.Data;
@@ -284,7 +284,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             {
                 DataMappingTextItem text = (item as DataMappingTextItem);
                 //if item is a text item, the font size must be overridden, since the font size can't be changed
-                FontInfo adjustedFont = new FontInfo("Arial", 12, FontInfo.Style.Normal, true);
+                FontInfo adjustedFont = new FontInfo("Arial", 12, FontInfo.Style.None, true);
                 (item as DataMappingTextItem).Text.StyledText = new StyledText(text.Text.Text, new TextStyle(adjustedFont, Colors.Black));
             }
         }
