@@ -1,8 +1,10 @@
 namespace DYMO.LabelAPI
 {
 	using System;
+	using System.Linq;
 
 	using DYMO.CrossPlatform.Common;
+	using DYMO.CrossPlatform.Common.Attributes;
 	using DYMO.LabelAPI.Interfaces;
 	using DYMO.LabelAPI.Public.Interfaces;
 
@@ -88,6 +90,73 @@ namespace DYMO.LabelAPI
         public bool IsDebugError
         {
             get { return false; }
+        }
+
+        public event EventHandler<bool> IsConnectedChanged;
+        private bool _isConnected;
+        public bool IsConnected
+        {
+            get { return _isConnected; }
+            internal set
+            {
+                if (_isConnected != value)
+                {
+                    _isConnected = value;
+                    IsConnectedChanged?.Invoke(this, _isConnected);
+                    OnPropertyChanged(nameof(IsConnected));
+                }
+            }
+        }
+
+        public event EventHandler<int> BatteryLevelChanged;
+        private int _batteryLevel;
+        public int BatteryLevel
+        {
+            get { return _batteryLevel; }
+            protected set
+            {
+                if (_batteryLevel != value)
+                {
+                    _batteryLevel = value;
+                    BatteryLevelChanged?.Invoke(this, _batteryLevel);
+                    OnPropertyChanged(nameof(BatteryLevel));
+                }
+            }
+        }
+
+        public bool IsCharging { get; protected set; }
+
+        /// <summary>
+        /// The display names of all current printer errors; Error shows the first.
+        /// </summary>
+        private string[] _errors;
+        public string[] Errors
+        {
+            get { return _errors; }
+            protected set
+            {
+                _errors = value;
+                Error = value?.FirstOrDefault();
+                OnPropertyChanged(nameof(Errors));
+            }
+        }
+
+        public ILabelInfo<IPaperInfo> CurrentConsumable { get; protected set; }
+
+        /// <summary>
+        /// The errors become the display name of the status's error (none without a status or error).
+        /// </summary>
+        protected void UpdatePrinterErrors(CommandResultStatus status)
+        {
+            Errors = status == null || status.ErrorID == CommandResultStatus.EErrorID.NotApplicable ? null : new[] { DisplayAttributeHelper.GetDisplayName(status.ErrorID) };
+        }
+
+        /// <summary>
+        /// The consumable becomes the printer's tape label of the inserted width (none when no label of that width exists).
+        /// </summary>
+        protected void UpdateConsumableFromInsertedTapeWidth(string driverName, ETapeWidth tapeWidth)
+        {
+            CurrentConsumable = LabelInfoFactory.GetLabelInfosForPrinter(driverName).FirstOrDefault(li => (li.PaperInfo as IContinuousPaperInfo)?.TapeWidth == tapeWidth);
         }
 	}
 }

@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Tests._003
 {
-	/// <summary> Font list of the host platform (the platform assembly is not loaded in these tests). </summary>
-	[DYMOExport(typeof(IFontFamilyProvider))]
+	/// <summary> Font list of the host (replaces the platform assembly's, whose font calls go to macOS). </summary>
+	[DYMOExport(typeof(IFontFamilyProvider), Override = true)]
 	public class HostFonts : IFontFamilyProvider
 	{
 		public Dictionary<string, DYMOFontFamilyAttributes> FontFamilies { get; } = new Dictionary<string, DYMOFontFamilyAttributes>

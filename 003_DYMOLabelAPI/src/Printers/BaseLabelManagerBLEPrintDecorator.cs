@@ -66,7 +66,7 @@ namespace DYMO.LabelAPI.Printers
             // Only continuous tape is supported; the first label's tape width is used for the
             // whole job.
             var driver = PortablePrinterDriver.PortablePrinterDriver.FromPrinterModel(EPrinterModel.LM640,
-                        new JobProperty((labelArray.First().PaperInfo as DYMO.LabelAPI.Interfaces.IContinuousPaperInfo).TapeWidth, printParam.UseChainMarks ? ECutOption.eCutByChainMark : ECutOption.eCutWithoutChainMark));
+                        new JobProperty((labelArray.First().PaperInfo as DYMO.LabelAPI.Interfaces.IContinuousPaperInfo).TapeWidth, printParam.UseChainMarks ? ECutOption.coChainMarks : ECutOption.coCut));
             try
             {
                 List<byte> data = new List<byte>();
@@ -215,8 +215,8 @@ namespace DYMO.LabelAPI.Printers
             //decipher
             var status = command.GetResult(response).Result;
             // The lock counts as granted only when every status field matches this idle pattern.
-            if (status.PrintJobID == 0 && status.PrintHeadStatus == EPrintHeadStatus.NotHeated && status.PrintStatus == EPrintStatus.NotReady &&
-                status.CutterStatus == ECutterStatus.None && status.ErrorID == (int)EPrinterErrors.NoError && status.MainBayStatus == EBayStatus.REMOVED)
+            if (status.PrintJobID == 0 && status.PrintHeadStatus == EPrintHeadStatus.Ok && status.PrintStatus == EPrintStatus.Idle &&
+                status.CutterStatus == ECutterStatus.NoCutterPresent && status.ErrorID == (int)EPrinterErrors.NoError && status.MainBayStatus == EBayStatus.Unknown)
             {
                 return true;
             }

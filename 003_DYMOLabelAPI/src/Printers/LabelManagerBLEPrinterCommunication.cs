@@ -65,7 +65,7 @@ namespace DYMO.LabelAPI.Printers
 
             // Rebuilds the whole list each time, so an error clears as soon as it stops being
             // reported.
-            this.Errors = errors.Select(e => e.GetDisplayName()).ToArray();
+            this.Errors = errors.Select(e => DisplayAttributeHelper.GetDisplayName(e)).ToArray();
         }
 
         protected void UpdateCurrentConsumable(ETapeWidth tapeWidth)
