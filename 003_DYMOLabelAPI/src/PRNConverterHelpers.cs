@@ -2,12 +2,34 @@ using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.PortablePrinterDriver;
+using System;
 using System.Collections.Generic;
+using DYMO.CrossPlatform.Common.Interfaces;
 using System.Linq;
 using System.Threading.Tasks;
 
-internal class PRNConverterHelpers
+[DYMOExport(typeof(IPRNConverter))]
+internal class PRNConverterHelpers : IPRNConverter
 {
+    /// <summary>
+    /// Sends the bitmap as a raster job of Copies pages; stops adding pages once the printer reports an error.
+    /// </summary>
+    public void PrintBitmap(DYMOBitmap bitmap, ICommunicationsProtocol protocol, PrintParameters printParameters, Func<bool> printerHasErrorAction) {
+        EPrintRoll roll = printParameters.RollSelection == ERollSelection.Auto ? EPrintRoll.Auto : printParameters.RollSelection == ERollSelection.Left ? EPrintRoll.Left : EPrintRoll.Right;
+        IPortablePrinterDriver driver = PortablePrinterDriver.FromPrinterModel(printParameters.PrinterModel,
+            new JobProperty(printParameters.PrintQuality, EMediaType.mtDefault, EPrintSpeed.Normal, roll, printParameters.EnableHighSpeedMode));
+        List<byte> data = new List<byte>(driver.StartDoc());
+        for (int copy = 0; copy < printParameters.Copies && !(printerHasErrorAction?.Invoke() ?? false); copy++) {
+            data.AddRange(driver.StartPage(new PageProperty(bitmap.Width, bitmap.Height, 1)));
+            for (int i = bitmap.Width - 1; i >= 0; i--) {
+                data.AddRange(ProcessLine(bitmap, i, bitmap.Height, driver).Reverse());
+            }
+            data.AddRange(driver.EndPage());
+        }
+        data.AddRange(driver.EndDoc());
+        protocol.Write(data.ToArray(), data.Count, EChannels.PrintJob);
+    }
+
     internal async Task<byte[]> GetPrintData(IEnumerable<ILabel<ILayoutManager>> labels, EPrinterModel printerModel, PrintParameters printParam, IResolution resolution) {
         JobProperty jobProperty = new JobProperty();
         // Only the first label's paper decides the job settings, so every label in the batch is

@@ -53,5 +53,26 @@ namespace Tests._003
 			Assert.True(IndexOf(data, 0x1B, 0x44) > 0 && data.Skip(IndexOf(data, 0x1B, 0x44) + 8).Any(b => b != 0)); // raster with the shape's dots
 			Assert.Equal(new byte[] { 0x1B, 0x47, 0x1B, 0x45, 0x1B, 0x51 }, data.Skip(data.Length - 6)); // end of page, label, job
 		}
+
+		private sealed class RecordingTransport : DYMO.CrossPlatform.Common.Interfaces.ICommunicationsProtocol
+		{
+			public readonly List<byte> Written = new List<byte>();
+			public Task Open(string connectionString) => Task.CompletedTask;
+			public void Close() { }
+			public int Read(byte[] inBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => 0;
+			public void Write(byte[] outBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => Written.AddRange(outBytes.Take(byteCount));
+		}
+
+		[Fact] // J16: the converter the printer communications find in the locator
+		public void ConverterSendsBitmapAsRasterJob()
+		{
+			var transport = new RecordingTransport();
+			var bitmap = BitmapFactory.CreateTrimmed(LabelWithShape("30252 Address"), new Resolution(300), false, false);
+			ServiceLocator.Instance.CreateTypeFromInterface<IPRNConverter>().PrintBitmap(bitmap, transport, new PrintParameters { Copies = 2 }, null);
+			var data = transport.Written.ToArray();
+			Assert.Equal(new byte[] { 0x1B, 0x73 }, data.Take(2));
+			Assert.Equal(2, Enumerable.Range(0, data.Length - 1).Count(i => data[i] == 0x1B && data[i + 1] == 0x44)); // two pages
+			Assert.Equal(new byte[] { 0x1B, 0x51 }, data.Skip(data.Length - 2));
+		}
 	}
 }
