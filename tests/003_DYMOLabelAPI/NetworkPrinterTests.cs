@@ -79,7 +79,7 @@ namespace Tests._003
 		public NetworkPrinterTests()
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostBitmaps).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(DYMO.LabelAPI.Skia.SkiaDYMOBitmap).Assembly);
 		}
 
 		[Fact] // J17: print over TCP to the printer the network discovery creates

@@ -9,23 +9,13 @@ using Xunit;
 
 namespace Tests._003
 {
-	/// <summary> The bitmap service of the host (the Skia part is not loaded here): the library's own renderer. </summary>
-	[DYMOExport(typeof(IBitmapFactory))]
-	public class HostBitmaps : IBitmapFactory
-	{
-		public IDYMOBitmap CreateTrimmed(ILabel<ILayoutManager> label, IResolution resolution, bool isMirrored, bool antiAlias = false, int? sizeOverride = null)
-			=> BitmapFactory.CreateTrimmed(label, resolution, isMirrored, antiAlias);
-		public IDYMOBitmap CreateWithOffsets(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored, bool antiAlias)
-			=> BitmapFactory.CreateWithOffsets(label, resolution, offsets, isMirrored, antiAlias);
-	}
-
 	[Collection("ServiceLocator")]
 	public class PrintJobTests
 	{
 		public PrintJobTests()
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
-			ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostBitmaps).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator(typeof(DYMO.LabelAPI.Skia.SkiaDYMOBitmap).Assembly);
 		}
 
 		internal static ILabel<ILayoutManager> LabelWithShape(string name)
