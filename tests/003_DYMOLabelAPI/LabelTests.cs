@@ -65,6 +65,10 @@ namespace Tests._003
 			doc.LoadXml(sb.ToString());
 			Assert.Equal("30252 Address", doc.SelectSingleNode("/DYMOLabel/LabelName").InnerText);
 			Assert.Equal("Ellipse", doc.SelectSingleNode("//ShapeObject/ShapeType").InnerText);
+			// the document satisfies the label schema the library embeds for opening
+			using (var xsd = typeof(LabelFactory).Assembly.GetManifestResourceStream("DYMO.LabelAPI.Resources.Schemas.SmartMobile.xsd"))
+				doc.Schemas.Add(null, XmlReader.Create(xsd));
+			doc.Validate((o, e) => throw e.Exception);
 		}
 
 		[Fact] // J12
