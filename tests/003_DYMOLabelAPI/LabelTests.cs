@@ -18,6 +18,7 @@ namespace Tests._003
 		public LabelTests()
 		{
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+			ServiceLocator.Instance.AddAssemblyToLocator("DYMO.LabelAPI.PlatformSpecific");
 		}
 
 		internal static ILabel<IDynamicLayoutManager> Label(string name)
