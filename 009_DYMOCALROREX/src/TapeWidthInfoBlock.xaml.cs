@@ -96,12 +96,12 @@ namespace DYMO.CALROREX
             {
                 switch ((TapeWidth)value)
                 {
-                    case TapeWidth.Width6mm: return TapeWidthInfoBlockLoc.Width_6mm;
-                    case TapeWidth.Width9mm: return TapeWidthInfoBlockLoc.Width_9mm;
-                    case TapeWidth.Width12mm: return TapeWidthInfoBlockLoc.Width_12mm;
-                    case TapeWidth.Width19mm: return TapeWidthInfoBlockLoc.Width_19mm;
-                    case TapeWidth.Width24mm: return TapeWidthInfoBlockLoc.Width_24mm;
-                    case TapeWidth.Width9or12mm: return TapeWidthInfoBlockLoc.Width_9or12mm;
+                    case TapeWidth.tw6: return TapeWidthInfoBlockLoc.Width_6mm;
+                    case TapeWidth.tw9: return TapeWidthInfoBlockLoc.Width_9mm;
+                    case TapeWidth.tw12: return TapeWidthInfoBlockLoc.Width_12mm;
+                    case TapeWidth.tw19: return TapeWidthInfoBlockLoc.Width_19mm;
+                    case TapeWidth.tw24: return TapeWidthInfoBlockLoc.Width_24mm;
+                    case TapeWidth.tw9or12: return TapeWidthInfoBlockLoc.Width_9or12mm;
                 }
             }
 
