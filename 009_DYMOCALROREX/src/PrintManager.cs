@@ -4,8 +4,6 @@ using System.Windows;
 using System.Collections;
 using DYMO.Common;
 using System.Collections.Generic;
-using DYMO.Common.Messaging;
-using DYMO.Common.Localization;
 
 namespace DYMO.CALROREX
 {
