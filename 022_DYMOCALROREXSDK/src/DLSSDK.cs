@@ -545,7 +545,7 @@ namespace DYMO.CALROREX.SDK
         public bool SaveAsFile(string fileName)
         {
             this._label.Save(fileName);
-            return false;
+            return true;
         }
 
         public bool RemoveTextDataSource(IDLSLabelObject labelObject)

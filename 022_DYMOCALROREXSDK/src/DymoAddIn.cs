@@ -12,7 +12,7 @@ namespace DYMO.CALROREX.SDK
     /// </summary>
     [
         Guid("09DAFAE2-8EB0-11D2-8E5D-00A02415E90F"),
-        ComVisible(false),
+        ComVisible(true),
         ProgId("Dymo.DymoAddIn")
     ]
     public class DymoAddIn : IDymoAddin6

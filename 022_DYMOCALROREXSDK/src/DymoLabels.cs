@@ -9,7 +9,7 @@ namespace DYMO.CALROREX.SDK
     /// </summary>
     [Guid("3AAD7661-8F83-11D2-8E5D-00A02415E90F"),
      ProgId("Dymo.DymoLabels"),
-     ComVisible(false)]
+     ComVisible(true)]
      // IDymoLabels3 was the most recent version of this interface
      // some legacy clients only known about earliers versions so including this for compatibility
     public class DymoLabels : IDymoLabels3

@@ -10,7 +10,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("09DAFAE1-8EB0-11D2-8E5D-00A02415E90F")
     ]
-    interface IDymoAddIn
+    public interface IDymoAddIn
     {
         /// <summary>
         /// DispIds 1 to 11 belong to the first interface version; later versions add members in
@@ -57,7 +57,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("BCABF570-E1B4-4D4A-B8B8-C46E632CF0B3")
     ]
-    interface IDymoAddIn2 : IDymoAddIn
+    public interface IDymoAddIn2 : IDymoAddIn
     {
         /// <summary>
         /// Version 2 uses ids from 301.
@@ -79,7 +79,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("7E449759-5FB0-4CE6-AD4E-D7CD776A995D")
     ]
-    interface IDymoAddIn3 : IDymoAddIn2
+    public interface IDymoAddIn3 : IDymoAddIn2
     {
         /// <summary>
         /// Version 3 uses ids from 401.
@@ -93,7 +93,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("BAEE49F8-741A-4D5F-B807-CD60F938C427")
     ]
-    interface IDymoAddIn4 : IDymoAddIn3
+    public interface IDymoAddIn4 : IDymoAddIn3
     {
         /// <summary>
         /// Version 4 uses the 200 range; id 204 and 205 are not assigned here.
@@ -111,7 +111,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("A1CD66DC-6A1F-4FD6-A7EF-57D00E28E00A")
     ]
-    interface IDymoAddIn5 : IDymoAddIn4
+    public interface IDymoAddIn5 : IDymoAddIn4
     {
         /// <summary>
         /// Version 5 uses ids from 601.
@@ -133,7 +133,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("0C7AADEF-16FC-400D-A827-3F7A93A94DF7")
     ]
-    interface IDymoAddin6 : IDymoAddIn5
+    public interface IDymoAddin6 : IDymoAddIn5
     {
         /// <summary>
         /// Version 6 uses ids from 701; the proxyBypass parameter here is a string, separate from

@@ -10,7 +10,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("3AAD7660-8F83-11D2-8E5D-00A02415E90F")
     ]
-    interface IDymoLabels
+    public interface IDymoLabels
     {
         [DispId(1)]
         bool SetAddress(long AddrIdx, string Address);
@@ -43,7 +43,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("C07C156E-123D-415A-9DB6-20E7827044F5")
     ]
-    interface IDymoLabels2 : IDymoLabels
+    public interface IDymoLabels2 : IDymoLabels
     {
         [DispId(301)]
         bool PasteImageFromClipboard(string ObjectName);
@@ -55,7 +55,7 @@ namespace DYMO.CALROREX.SDK
     [
         Guid("5852B223-B74A-49E5-AC25-A6E1B1353E41")
     ]
-    interface IDymoLabels3 : IDymoLabels2
+    public interface IDymoLabels3 : IDymoLabels2
     {
         [DispId(401)]
         bool SetImageURL(string ObjectName, string imageURL, string imageTypeStr);

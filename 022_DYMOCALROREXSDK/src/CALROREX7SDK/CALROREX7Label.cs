@@ -134,8 +134,8 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
 		private LabelType GetLabelType(DieCutLabel label)
 		{
-			DYMO.CALROREX.SDK.Printers iPrinters = new DYMO.CALROREX.SDK.Printers();
-			DYMO.CALROREX.SDK.LabelTypes iLabelTypes = new DYMO.CALROREX.SDK.LabelTypes(iPrinters);
+			DYMO.CALROREX.Printers iPrinters = new DYMO.CALROREX.Printers();
+			DYMO.CALROREX.LabelTypes iLabelTypes = new DYMO.CALROREX.LabelTypes(iPrinters);
 			foreach (LabelType iType in iLabelTypes.Types)
 			{
 				// Label types are matched by id; the first match wins.

@@ -3,7 +3,6 @@ using DYMO.CALROREX.Runtime;
 using System.Windows.Media;
 using System.Windows;
 using DYMO.SmartPaste;
-using DYMO.CALROREX.Runtime.Client;
 
 namespace DYMO.CALROREX.SDK.CALROREX7SDK
 {

@@ -24,7 +24,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             _shapeObj = obj;
             // Only rectangle-like shapes may be wrapped; ellipses and lines throw
             // ArgumentException.
-            if (obj.ShapeType == ShapeType.Ellipse || obj.ShapeType == ShapeType.Line)
+            if (obj.ShapeType == ShapeType.Ellipse || obj.ShapeType == ShapeType.HorizontalLine || obj.ShapeType == ShapeType.VerticalLine)
             {
                 throw new ArgumentException("CoRectObj: runtime shape type does not match");
             }
