@@ -305,7 +305,7 @@ namespace DYMO.CALROREX.SDK
         private string _name;
         private string _id;
 
-        public CALROREXLabelType(DYMO.CALROREX.Runtime.LabelType labelType)
+        public CALROREXLabelType(DYMO.CALROREX.LabelType labelType)
         {
             this._name = labelType.UserFriendlyName;
             this._id = labelType.LabelInfo.Info.Id;
@@ -336,11 +336,11 @@ namespace DYMO.CALROREX.SDK
         /// Built once, when the class is first used, and shared by every list and by the static
         /// property.
         /// </summary>
-        private static readonly DYMO.CALROREX.Runtime.LabelTypes _labelTypes = new DYMO.CALROREX.Runtime.LabelTypes(new Printers());
+        private static readonly DYMO.CALROREX.LabelTypes _labelTypes = new DYMO.CALROREX.LabelTypes(new DYMO.CALROREX.Printers());
 
         public CALROREXLabelTypeList()
         {
-            foreach (DYMO.CALROREX.Runtime.LabelType type in _labelTypes.Types)
+            foreach (DYMO.CALROREX.LabelType type in _labelTypes.Types)
             {
                 this._list.Add(new CALROREXLabelType(type));
             }
@@ -354,7 +354,7 @@ namespace DYMO.CALROREX.SDK
             }
         }
 
-        public static DYMO.CALROREX.Runtime.LabelTypes LabelTypes
+        public static DYMO.CALROREX.LabelTypes LabelTypes
         {
             get
             {
@@ -497,15 +497,15 @@ namespace DYMO.CALROREX.SDK
             if (printer is DYMO.CALROREX.Runtime.LabelWriterPrinter)
             {
                 // The job title gets the label id in parentheses, so "Jobs" becomes "Jobs (id)".
-                pp = new DYMO.CALROREX.Runtime.LabelWriterPrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, roll, PrintQuality.Auto, MediaType.Auto);
+                pp = new DYMO.CALROREX.Runtime.LabelWriterPrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, roll, LabelTemplateUtils.LabelWriterPrintQualityToPrintQuality(LabelWriterPrintQuality.Auto, this._label, printer), MediaType.Default);
             }
             else if (printer is DYMO.CALROREX.Runtime.TapePrinter)
             {
-                pp = new DYMO.CALROREX.Runtime.TapePrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, TapeAlignment.Left, TapeCutMode.Stamp, TapeCasetteColor.Auto);
+                pp = new DYMO.CALROREX.Runtime.TapePrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, TapeAlignment.Left, TapeCutMode.AutoCut, TapeCasetteColor.BlackOnWhite);
             }
             else if (printer is DZPrinter)
             {
-                pp = new DYMO.CALROREX.Runtime.DZPrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, TapeAlignment.Left, TapeCutMode.Stamp, TapeCasetteColor.Auto, false, false);
+                pp = new DYMO.CALROREX.Runtime.DZPrintParams("", copies, aset, printJobTitle + " (" + this._label.Info.Id + ")", isRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight, TapeAlignment.Left, TapeCutMode.AutoCut, TapeCasetteColor.BlackOnWhite, false, false);
             }
             if (pp != null)
             {
@@ -848,26 +848,26 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
         }
 
         /// <summary>
-        /// Codes: 0 is Flip at the top, 1 is Flip at the bottom, 2 is Rotate, 3 is RotateCW. Flip
-        /// with any other alignment reads as 0. RotateCW reads as 3 whatever its alignment, and
+        /// Codes: 0 is ArcTextTop at the top, 1 is ArcTextTop at the bottom, 2 is ArcTextBottom, 3 is CircularText. ArcTextTop
+        /// with any other alignment reads as 0. CircularText reads as 3 whatever its alignment, and
         /// every other mode reads as 2.
         /// </summary>
         private int DisplayModeToInt32(DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode mode, DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment alignment)
         {
             switch (mode)
             {
-                case DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.Flip:
-                    if (alignment == DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Top)
+                case DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.ArcTextTop:
+                    if (alignment == DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtTop)
                     {
                         return 0;
                     }
-                    if (alignment == DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Bottom)
+                    if (alignment == DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtBottom)
                     {
                         return 1;
                     }
                     return 0;
 
-                case DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.RotateCW:
+                case DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.CircularText:
                     return 3;
             }
             return 2;
@@ -882,23 +882,23 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             DYMO.CALROREX.Runtime.CircularTextObject rtObject = this._wrapper.RuntimeObject;
             if (FDisplayMode == 0)
             {
-                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.Flip;
-                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Top;
+                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.ArcTextTop;
+                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtTop;
             }
             else if (FDisplayMode == 1)
             {
-                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.Flip;
-                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Bottom;
+                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.ArcTextTop;
+                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtBottom;
             }
             else if (FDisplayMode == 2)
             {
-                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.Rotate;
-                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Top;
+                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.ArcTextBottom;
+                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtTop;
             }
             else if (FDisplayMode == 3)
             {
-                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.RotateCW;
-                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.Bottom;
+                rtObject.Mode = DYMO.CALROREX.Runtime.CircularTextObject.DysplayMode.CircularText;
+                rtObject.CircleAlignment = DYMO.CALROREX.Runtime.CircularTextObject.CircleTextAlignment.CenterAtBottom;
             }
         }
 
@@ -1105,16 +1105,16 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             {
                 switch (this._labelObj.Rotation)
                 {
-                    case WidgetRotation.NoRotation:
+                    case WidgetRotation.Rotation0:
                         return 0;
 
-                    case WidgetRotation.R90:
+                    case WidgetRotation.Rotation90:
                         return 90;
 
-                    case WidgetRotation.R180:
+                    case WidgetRotation.Rotation180:
                         return 180;
 
-                    case WidgetRotation.R270:
+                    case WidgetRotation.Rotation270:
                         return 270;
                 }
                 return 0;
@@ -1124,19 +1124,19 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             {
                 if (value == 0)
                 {
-                    this._labelObj.Rotation = WidgetRotation.NoRotation;
+                    this._labelObj.Rotation = WidgetRotation.Rotation0;
                 }
                 else if (value == 90)
                 {
-                    this._labelObj.Rotation = WidgetRotation.R90;
+                    this._labelObj.Rotation = WidgetRotation.Rotation90;
                 }
                 else if (value == 180)
                 {
-                    this._labelObj.Rotation = WidgetRotation.R180;
+                    this._labelObj.Rotation = WidgetRotation.Rotation180;
                 }
                 else if (value == 270)
                 {
-                    this._labelObj.Rotation = WidgetRotation.R270;
+                    this._labelObj.Rotation = WidgetRotation.Rotation270;
                 }
             }
         }

@@ -3,12 +3,13 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
 using DYMO.CALROREX.Runtime;
+using DYMO.CALROREX.SDK.CALROREX7SDK;
 
 namespace DYMO.CALROREX.SDK
 {
     /// <summary>
-    /// COM-facing class for the add-in interface chain; only Open, Save, SaveAs and Print touch
-    /// label state, every other member logs its name and returns a fixed default.
+    /// COM-facing class for the add-in interface chain; every member logs its name and hands on
+    /// to the high-level SDK engine.
     /// </summary>
     [
         Guid("09DAFAE2-8EB0-11D2-8E5D-00A02415E90F"),
@@ -19,15 +20,9 @@ namespace DYMO.CALROREX.SDK
     {
         #region private data and constructor
         /// <summary>
-        /// Null until Open succeeds; Open sets it back to null when the load returns nothing, so
-        /// Print and SaveAs then report false.
+        /// The high-level SDK engine, shared with DymoLabels: both work on its current label.
         /// </summary>
-        private DYMO.CALROREX.Runtime.Label _currentLabel = null;
-        /// <summary>
-        /// Kept in step with _currentLabel by Open and SaveAs; an empty name makes Save return
-        /// false even when a label is loaded.
-        /// </summary>
-        private string _currentLabelFileName = String.Empty;
+        private readonly ISDKDymoAddin _addin = new DymoHighLevelSDK().DymoAddin;
 
         public DymoAddIn()
         {
@@ -59,34 +54,8 @@ namespace DYMO.CALROREX.SDK
         /// </summary>
         public bool Open(string FileName)
         {
-            // open label from file
             Trace.TraceInformation("method: Open()");
-            bool bRet = true;
-
-            try
-            {
-                // A failed load replaces any previously open label, so the earlier label is lost
-                // even when this call returns false.
-                this._currentLabel = DYMO.CALROREX.Runtime.Label.Load(FileName);
-                if (this._currentLabel != null)
-                {
-                    this._currentLabelFileName = FileName;
-                }
-                else 
-                {
-                    // Cleared together with the label so FileName never names a file that is not
-                    // loaded.
-                    _currentLabelFileName = string.Empty;
-                    bRet = false;
-                }
-            }
-            catch (Exception Ex)
-            {
-                Trace.TraceError(string.Format("Error: {0}, Error Source: {1}",Ex.Message,Ex.Source));
-                bRet = false;
-            }
-
-            return bRet;
+            return _addin.Open(FileName);
         }
 
         /// <summary>
@@ -96,26 +65,7 @@ namespace DYMO.CALROREX.SDK
         public bool Save()
         {
             Trace.TraceInformation("method: Save()");
-            bool bRet = true;
-
-            try
-            {
-                if ((!string.IsNullOrEmpty(this._currentLabelFileName)) && (this._currentLabel != null) )
-                {
-                    this._currentLabel.Save(this._currentLabelFileName);
-                }
-                else 
-                {
-                    bRet = false;
-                }
-            }
-            catch (Exception Ex)
-            {
-                Trace.TraceError(string.Format("Error: {0}, Error Source: {1}", Ex.Message, Ex.Source));
-                bRet = false;
-            }
-
-            return bRet;
+            return _addin.Save();
         }
 
         /// <summary>
@@ -125,52 +75,16 @@ namespace DYMO.CALROREX.SDK
         public bool SaveAs(string FileName)
         {
             Trace.TraceInformation("method: SaveAs()");
-            bool bRet = true;
-
-            try
-            {
-                if ((this._currentLabel != null))
-                {
-                    this._currentLabel.Save(FileName);
-                    this._currentLabelFileName = FileName;
-                }
-                else
-                {
-                    bRet = false;
-                }
-            }
-            catch (Exception Ex)
-            {
-                Trace.TraceError(string.Format("Error: {0}, Error Source: {1}", Ex.Message, Ex.Source));
-                bRet = false;
-            }
-
-            return bRet;
+            return _addin.SaveAs(FileName);
         }
 
         /// <summary>
-        /// Prints nothing; the result only tells the caller whether a label is loaded. Copies and
-        /// bShowDialog are ignored.
+        /// Prints the current label on the current printer; false when no label is loaded.
         /// </summary>
         public bool Print(long Copies, bool bShowDialog)
         {
             Trace.TraceInformation("method: Print()");
-            bool bRet = true;
-
-            try
-            {
-                if (this._currentLabel == null)
-                {
-                    bRet = false;
-                }
-            }
-            catch (Exception Ex)
-            {
-                Trace.TraceError(string.Format("Error: {0}, Error Source: {1}", Ex.Message, Ex.Source));
-                bRet = false;
-            }
-
-            return bRet;
+            return _addin.Print((int)Copies, bShowDialog);
         }
 
         // deprecated
@@ -204,145 +118,126 @@ namespace DYMO.CALROREX.SDK
         {
             get 
             {
-                return this._currentLabelFileName;
+                return _addin.CurrentFileName;
             }
             
         }
 
         /// <summary>
-        /// This and the following members are logged stubs; callers always get true, an empty
-        /// string, zero or null regardless of arguments.
+        /// The COM long arguments are passed on as int.
         /// </summary>
         public bool SelectPrinter(string Printer)
         {
             Trace.TraceInformation("method: SelectPrinter()");
-            bool bRet = true;
-            return bRet;
+            return _addin.SelectPrinter(Printer);
         }
 
         public string GetDymoPrinters()
         {
             Trace.TraceInformation("method: GetDymoPrinters()");
-            string strRet = String.Empty;
-            return strRet;
+            return _addin.GetDymoPrinters();
         }
 
         public string GetMRULabelFiles()
         {
             Trace.TraceInformation("method: GetMRULabelFiles()");
-            string strRet = String.Empty;
-            return strRet;
+            return _addin.GetMRULabelFiles();
         }
 
         public bool Open2(string FileName)
         {
             Trace.TraceInformation("method: Open2()");
-            bool bRet = true;
-            return bRet;
+            return _addin.Open2(FileName);
         }
 
         public long GetMRULabelFileCount()
         {
             Trace.TraceInformation("method: GetMRULabelFileCount()");
-            long lRet = 0;
-            return lRet;
+            return _addin.GetMRULabelFileCount();
         }
 
         public string GetMRULabelFileName(long Index)
         {
             Trace.TraceInformation("method: GetMRULabelFileName()");
-            string strRet = String.Empty;
-            return strRet;
+            return _addin.GetMRULabelFileName((int)Index);
         }
 
         public bool OpenMRULabelFile(long Index)
         {
             Trace.TraceInformation("method: OpenMRULabelFile()");
-            bool bRet = true;
-            return bRet;
+            return _addin.OpenMRULabelFile((int)Index);
         }
 
         public bool OpenMRULabelFileByName(string FileName)
         {
             Trace.TraceInformation("method: OpenMRULabelFileByName()");
-            bool bRet = true;
-            return bRet;
+            return _addin.OpenMRULabelFileByName(FileName);
         }
 
         public bool Print2(long Copies, bool bShowDlg, long Tray)
         {
             Trace.TraceInformation("method: Print2()");
-            bool bRet = true;
-            return bRet;
+            return _addin.Print2((int)Copies, bShowDlg, (int)Tray);
         }
 
         public long GetCurrentPaperTray()
         {
             Trace.TraceInformation("method: GetCurrentPaperTray()");
-            long lRet = 0;
-            return lRet;
+            return _addin.GetCurrentPaperTray();
         }
 
         public void StartPrintJob()
         {
             Trace.TraceInformation("method: StartPrintJob()");
+            _addin.StartPrintJob();
         }
 
         public void EndPrintJob()
         {
             Trace.TraceInformation("method: EndPrintJob()");
+            _addin.EndPrintJob();
         }
 
-        /// <summary>
-        /// Always reports true for any printer name.
-        /// </summary>
         public bool IsTwinTurboPrinter(string PrinterName)
         {
             Trace.TraceInformation("method: IsTwinTurboPrinter()");
-            bool bRet = true;
-            return bRet;
+            return _addin.IsTwinTurboPrinter(PrinterName);
         }
 
         public string GetCurrentPrinterName()
         {
             Trace.TraceInformation("method: GetCurrentPrinterName()");
-            string strRet = String.Empty;
-            return strRet;
+            return _addin.GetCurrentPrinterName();
         }
 
         public bool SmartPasteFromClipboard()
         {
             Trace.TraceInformation("method: SmartPasteFromClipboard()");
-            bool bRet = true;
-            return bRet;
+            return _addin.SmartPasteFromClipboard();
         }
 
         public bool SmartPasteFromFile(string FileName)
         {
             Trace.TraceInformation("method: SmartPasteFromFile()");
-            bool bRet = true;
-            return bRet;
+            return _addin.SmartPasteFromFile(FileName);
         }
 
         public bool SmartPasteFromString(string StrBuf)
         {
             Trace.TraceInformation("method: SmartPasteFromString()");
-            bool bRet = true;
-            return bRet;
+            return _addin.SmartPasteFromString(StrBuf);
         }
 
         public bool OpenURL(string URLFileName)
         {
             Trace.TraceInformation("method: OpenURL()");
-            bool bRet = true;
-            return bRet;
+            return _addin.OpenURL(URLFileName);
         }
 
         public bool OpenStream(object Buffer)
         {
             Trace.TraceInformation("method: OpenStream()");
-            bool bRet = true;
-            return bRet;
+            return _addin.OpenStream(Buffer);
         }
 
         /// <summary>
@@ -351,47 +246,43 @@ namespace DYMO.CALROREX.SDK
         public object SaveStream()
         {
             Trace.TraceInformation("method: SaveStream()");
-            object objRet = null;
-            return objRet;
+            return _addin.SaveStream();
         }
 
         public void SetupProxySettings(string protocol, string serverName, long Port, string proxyBypass, string userName, string password)
         {
             Trace.TraceInformation("method: SetupProxySettings()");
+            _addin.SetupProxySettings(protocol, serverName, (int)Port, proxyBypass, userName, password);
         }
 
         public void ClearProxySettings()
         {
             Trace.TraceInformation("method: ClearProxySettings()");
+            _addin.ClearProxySettings();
         }
 
-        /// <summary>
-        /// Setter discards the value, so reading back always gives false.
-        /// </summary>
         public bool proxyBypass
         {
             get
             {
-                return false;
+                return _addin.ProxyBypass;
             }
             set
             {
+                _addin.ProxyBypass = value;
             }
         }
 
-        /// <summary>
-        /// Always reports online, whatever name is passed.
-        /// </summary>
         public bool IsPrinterOnline(string PrinterName)
         {
             Trace.TraceInformation("method: IsPrinterOnline()");
-            bool bRet = true;
-            return bRet;
+            return _addin.IsPrinterOnline(PrinterName);
         }
 
         public void SetGraphicsAndBarcodePrintMode(bool isModeOn)
         {
             Trace.TraceInformation("method: SetGraphicsAndBarcodePrintMode()");
+            _addin.SetGraphicsAndBarcodePrintMode(isModeOn);
         }
         #endregion
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using DYMO.CALROREX.SDK.CALROREX7SDK;
 
 namespace DYMO.CALROREX.SDK
 {
@@ -15,83 +16,74 @@ namespace DYMO.CALROREX.SDK
     public class DymoLabels : IDymoLabels3
     {
         /// <summary>
-        /// Every member here logs its name and returns a fixed value: true for setters, an empty
-        /// string for text queries, zero for counts.
+        /// The high-level SDK engine, shared with DymoAddIn: the fields set here are those of the
+        /// label DymoAddIn opened. Every member logs its name and hands on to it.
         /// </summary>
+        private readonly ISDKDymoLabels _labels = new DymoHighLevelSDK().DymoLabels;
+
         public bool SetAddress(long AddrIdx, string Address)
         {
             System.Diagnostics.Trace.TraceInformation("method: SetAddress()");
-            bool bRet = true;
-            return bRet;
+            return _labels.SetAddress((int)AddrIdx, Address);
         }
 
         public bool SetField(string Field, string Text)
         {
             System.Diagnostics.Trace.TraceInformation("method: SetField()");
-            bool bRet = true;
-            return bRet;
+            return _labels.SetField(Field, Text);
         }
 
         public void PostNet(long Index, string Position)
         {
             System.Diagnostics.Trace.TraceInformation("method: PostNet()");
+            _labels.PostNet((int)Index, Position);
         }
 
-        /// <summary>
-        /// Returns an empty string for any field name, including unknown or null names.
-        /// </summary>
         public string GetText(string Field)
         {
             System.Diagnostics.Trace.TraceInformation("method: GetText()");
-            string strRet = "";
-            return strRet;
+            return _labels.GetText(Field);
         }
 
         public string GetObjectNames(bool bVariableOnly)
         {
             System.Diagnostics.Trace.TraceInformation("method: GetObjectNames()");
-            string strRet = "";
-            return strRet;
+            return _labels.GetObjectNames(bVariableOnly);
         }
 
         /// <summary>
-        /// Always zero and not logged, unlike the other members.
+        /// Not logged, unlike the other members.
         /// </summary>
         public long AddressFieldCount
         {
             get 
             {
-                long lRet = 0;
-                return lRet;
+                return _labels.AddressFieldCount;
             }
         }
 
         public bool PasteFromClipboard(string ObjectName)
         {
             System.Diagnostics.Trace.TraceInformation("method: PasteFromClipboard()");
-            bool bRet = true;
-            return bRet;
+            return _labels.PasteFromClipboard(ObjectName);
         }
 
         public bool SetImageFile(string ObjectName, string FileName)
         {
             System.Diagnostics.Trace.TraceInformation("method: SetImageFile()");
-            bool bRet = true;
-            return bRet;
+            return _labels.SetImageFile(ObjectName, FileName);
         }
 
         public bool PasteImageFromClipboard(string ObjectName)
         {
             System.Diagnostics.Trace.TraceInformation("method: PasteImageFromClipboard()");
-            bool bRet = true;
-            return bRet;
+            return _labels.PasteImageFromClipboard(ObjectName);
         }
 
         public bool SetImageURL(string ObjectName, string imageURL, string imageTypeStr)
         {
             System.Diagnostics.Trace.TraceInformation("method: SetImageURL()");
-            bool bRet = true;
-            return bRet;
+            return _labels.SetImageURL(ObjectName, imageURL, imageTypeStr);
         }
     }
 }

@@ -13,10 +13,9 @@ using Microsoft.Win32;
 using System.Runtime.InteropServices;
 
 using DYMO.CALROREX.Runtime;
-using DYMO.CALROREX.Runtime.Utils;
+using DYMO.Common;
 using DYMO.CALROREX.Legacy;
 using Utils = DYMO.CALROREX.Runtime.Utils;
-using Mappings = DYMO.CALROREX.Legacy.Calrorex7Mappings;
 using PrinterSettings = DYMO.CALROREX.Runtime.PrinterSettings;
 using FP = DYMO.Common.FP;
 using DYMO.CALROREX.Firstrun;
@@ -210,9 +209,9 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             // The printer list is rebuilt from scratch. Entries are matched on both name and roll,
             // so one printer can appear once per roll. The stored inserted label id is copied back
             // onto the matching entry.
-            foreach (PrinterSettings.PrinterInfo printerInfo in new PrinterSettings().Infos)
+            foreach (PrinterPersistInfo printerInfo in new PrinterSettings().Infos)
             {
-                PrinterSettings.PrinterInfo info = printerInfo;
+                PrinterPersistInfo info = printerInfo;
                 CalrorexPrinter calrorexPrinter = FP.Find(_calrorexPrinters,
                     p => p.Name == info.PrinterName && p.Roll == info.Roll
                     ).First;
@@ -917,19 +916,19 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                             {
                                 BarcodeObject barcode = obj as BarcodeObject;
                                 if (!string.IsNullOrEmpty(barcode.BarcodeText) &&
-                                    barcode.BarcodeType != BarcodeType.PostNetA &&
+                                    barcode.BarcodeType != BarcodeType.Postnet &&
                                     barcode.BarcodeSize != BarcodeSize.Truncated)
                                 {
                                     // If we find at least 1 barcode that uses graphics to print 
                                     // then we use the graphics, also barcode test has to be valid...
-                                    print_quality = PrintQuality.Graphics;
+                                    print_quality = PrintQuality.Barcode;
                                     break;
                                 }
                             }
                         break;
 
                     case LabelWriterPrintQuality.BarcodeAndGraphics :
-                        print_quality = PrintQuality.Graphics;
+                        print_quality = PrintQuality.Barcode;
                         break;
 
                     case LabelWriterPrintQuality.Text :
@@ -953,7 +952,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                     LabelWriterPrintParams printParams = new LabelWriterPrintParams("", copies, null, "DYMO Label SDK Application", _flowDirection,
                         roll,
                         GetPrintQuality(_currentPrinter.Printer, _currentLabel.Label),
-                        MediaType.Auto
+                        MediaType.Default
                     );
 
                     // While a job is open, the label is only queued. Printer settings and the
@@ -1226,8 +1225,8 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 // auto. Any other value also means auto.
                 switch (Tray)
                 {
-                    case 0: roll = RollSelection.Continuous; break;   // Continuous
-                    case 1: roll = RollSelection.DieCut; break;       // Die Cut
+                    case 0: roll = RollSelection.Left; break;   // Continuous
+                    case 1: roll = RollSelection.Right; break;       // Die Cut
                     case 2: roll = RollSelection.Auto; break;         // Auto Select
                     default: roll = RollSelection.Auto; break;
                 }
@@ -1255,8 +1254,8 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 // -1.
                 switch (roll)
                 {
-                    case RollSelection.Continuous: paperTray = 0; break;
-                    case RollSelection.DieCut: paperTray = 1; break;
+                    case RollSelection.Left: paperTray = 0; break;
+                    case RollSelection.Right: paperTray = 1; break;
                     case RollSelection.Auto: paperTray = 2; break;
                     default: paperTray = -1; break;
                 }
@@ -1825,11 +1824,11 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                     if (ao != null)
                     {
                         if (Position.ToLower() == "none")
-                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.None;
+                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.Suppress;
                         else if (Position.ToLower() == "top")
-                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.Top;
+                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.AboveAddress;
                         else if (Position.ToLower() == "bottom")
-                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.Bottom;
+                            ao.BarcodePosition = AddressObject.PostnetBarcodePosition.BelowAddress;
                     }
                 }
             }
