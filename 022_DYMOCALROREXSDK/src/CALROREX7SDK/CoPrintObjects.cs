@@ -275,7 +275,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
                 case LabelObjectType.Barcode:
                     // A barcode starts as Code128 with sample data so it has content to show.
-                    return new BarcodeObject(Name, Common.BarcodeType.Code128, "1234");
+                    return new BarcodeObject(Name, Common.BarcodeType.Code128Auto, "1234");
 
                 case LabelObjectType.Counter:
                     return new CounterObject(Name);
@@ -284,7 +284,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                     return new DateTimeObject(Name);
 
                 case LabelObjectType.CircularText:
-                    return new CircularTextObject(Name, "", new FontInfo("Arial", 12, FontInfo.Style.NormalFont));
+                    return new CircularTextObject(Name, "", new FontInfo("Arial", 12, FontInfo.Style.None));
 
             }
 

@@ -1,7 +1,5 @@
 using System.Linq;
 using DYMO.CALROREX.Runtime;
-using DYMO.CALROREX.Runtime.SmartPaste;
-using DYMO.CALROREX.Runtime.Utility;
 using DYMO.CALROREX.Legacy;
 
 

@@ -909,15 +909,14 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
                     case LabelWriterPrintQuality.Auto :
                         print_quality = PrintQuality.Text;
-                        // Auto chooses Graphics as soon as one barcode has text and is neither
-                        // PostNetA nor truncated. Otherwise it stays Text.
+                        // Auto chooses Barcode as soon as one barcode has text and is not
+                        // Postnet (018's BarcodeSize has no truncated size). Otherwise it stays Text.
                         foreach (LabelObject obj in label.LabelObjects)
                             if (obj is BarcodeObject)
                             {
                                 BarcodeObject barcode = obj as BarcodeObject;
                                 if (!string.IsNullOrEmpty(barcode.BarcodeText) &&
-                                    barcode.BarcodeType != BarcodeType.Postnet &&
-                                    barcode.BarcodeSize != BarcodeSize.Truncated)
+                                    barcode.BarcodeType != BarcodeType.Postnet)
                                 {
                                     // If we find at least 1 barcode that uses graphics to print 
                                     // then we use the graphics, also barcode test has to be valid...

@@ -194,7 +194,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
                 if (newLabelInfo != null)
                 {
-                    this._highLevelSDKImpl._currentLabel = new DYMO.CALROREX.SDK.CALROREX7SDK.CALROREX7Label(new DieCutLabel(orientation, newLabelInfo));
+                    this._highLevelSDKImpl._currentLabel = new DYMO.CALROREX.SDK.CALROREX7SDK.CALROREX7Label(new DieCutLabel(orientation, newLabelInfo, null, DYMO.Common.MediaType.Default, false));
                     // Cleared so the new label is not tied to a previously opened file.
                     this._highLevelSDKImpl._currentLabelFileName = string.Empty;
                 }
@@ -483,13 +483,13 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                         barcodeType = BarcodeType.Ean13;
                         break;
                     case 8:
-                        barcodeType = BarcodeType.Ean128;
+                        barcodeType = BarcodeType.Code128Ean;
                         break;
                     case 9:
                         barcodeType = BarcodeType.Itf14;
                         break;
                     case 10:
-                        barcodeType = BarcodeType.Msi;
+                        barcodeType = BarcodeType.Unknown;
                         break;
                     case 11:
                         barcodeType = BarcodeType.Pdf417;
@@ -504,16 +504,16 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                         barcodeType = BarcodeType.UpcA;
                         break;
                     case 15:
-                        barcodeType = BarcodeType.UpcEWithTwoDigitExtension;
+                        barcodeType = BarcodeType.Unknown;
                         break;
                     case 16:
-                        barcodeType = BarcodeType.UpcAWithTwoDigitExtension;
+                        barcodeType = BarcodeType.Unknown;
                         break;
                     case 17:
-                        barcodeType = BarcodeType.UpcEWithFiveDigitExtension;
+                        barcodeType = BarcodeType.Unknown;
                         break;
                     case 18:
-                        barcodeType = BarcodeType.UpcAWithFiveDigitExtension;
+                        barcodeType = BarcodeType.Unknown;
                         break;
                     case 19:
                         barcodeType = BarcodeType.Code2of5;
@@ -531,59 +531,45 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
                     switch (error)
 			        {
-			            case BarcodeError.NoError:
+			            case BarcodeError.None:
 			                value = (int)ErrorType.NoError;
 			                break;
 
-			            case BarcodeError.InvalidCharacter:
+			            case BarcodeError.InvalidChar:
+			            case BarcodeError.HasControl:
+			            case BarcodeError.HasLowerCase:
+			            case BarcodeError.HasHighChars:
 			                value = (int)ErrorType.InvalidCharacter;
 			                break;
 
-			            case BarcodeError.TextTooLong:
+			            case BarcodeError.TooLong:
 			                value = (int)ErrorType.TextTooLong;
 			                break;
 
-			            case BarcodeError.TextTooShort:
+			            case BarcodeError.NoText:
 			                value = (int)ErrorType.TextTooShort;
 			                break;
 
-			            case BarcodeError.MissingMandatoryCharacter:
-			                value = (int)ErrorType.MissingMandatoryCharacter;
-			                break;
-
-			            case BarcodeError.InvalidPropertyValue:
+			            case BarcodeError.ECLevel:
 			                value = (int)ErrorType.InvalidPropertyValue;
 			                break;
 
-			            case BarcodeError.InvalidChecksum:
-			                value = (int)ErrorType.InvalidChecksum;
-			                break;
-
-			            case BarcodeError.InvalidStartCharacter:
+			            case BarcodeError.InvalidStartStop:
 			                value = (int)ErrorType.InvalidStartCharacter;
 			                break;
 
-			            case BarcodeError.InvalidStopCharacter:
-			                value = (int)ErrorType.InvalidStopCharacter;
-			                break;
-
-			            case BarcodeError.InvalidExtension:
-			                value = (int)ErrorType.InvalidExtension;
-			                break;
-
-			            case BarcodeError.InvalidLength:
+			            case BarcodeError.OddCount:
+			            case BarcodeError.PostnetLength:
+			            case BarcodeError.LibLength:
+			            case BarcodeError.PlanetLength:
 			                value = (int)ErrorType.InvalidLength;
 			                break;
 
-			            case BarcodeError.InvalidDataMode:
+			            case BarcodeError.NumericOnly:
 			                value = (int)ErrorType.InvalidDataMode;
 			                break;
 
-			            case BarcodeError.InvalidSize:
-			                value = (int)ErrorType.InvalidSize;
-			                break;
-
-			            case BarcodeError.ErrorNA:
+			            case BarcodeError.Unsupported:
 			                value = (int)ErrorType.ErrorNA;
 			                break;
 

@@ -47,7 +47,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 if ((value & (1 << 31)) != 0)
                     _runtimeObj.FitMode = TextFitMode.ShrinkToFit;
                 else
-                    _runtimeObj.FitMode = TextFitMode.WrapFit;
+                    _runtimeObj.FitMode = TextFitMode.None;
             }
         }
 
@@ -132,7 +132,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
         private static Pair<FontInfo, FontInfo> GetFirstRestLineFontInfoFromStyledText(StyledText styledText)
         {
-            IEnumerable<Pair<IAttributedString<TextStyle>, TextStyle>> lines = styledText.SeparateToLines();
+            IEnumerable<Pair<IAttributedString<TextStyle>, TextStyle>> lines = AttributedStringUtils.SeparateToLines(styledText);
             Common.Pair<IAttributedString<TextStyle>, TextStyle> firstLine = lines.FirstOrDefault();
             Common.Pair<IAttributedString<TextStyle>, TextStyle> restLine = lines.Skip(1).FirstOrDefault();
             
