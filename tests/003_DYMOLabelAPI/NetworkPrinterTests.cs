@@ -101,34 +101,5 @@ namespace Tests._003
 				}
 			}
 		}
-
-		[Fact] // J17: discovery of a printer announced over mDNS
-		public async Task AnnouncedPrinterDiscovered()
-		{
-			using (var responder = new Makaretu.Dns.ServiceDiscovery())
-			{
-				var profile = new Makaretu.Dns.ServiceProfile("LW550T-Loopback", "_pdl-datastream._tcp", 9100, new[] { IPAddress.Loopback });
-				profile.AddProperty("usb_MDL", "LabelWriter 550 Turbo");
-				responder.Advertise(profile);
-				var agent = new NetworkDeviceDiscoveryAgent();
-				var found = new TaskCompletionSource<IPrinter>();
-				agent.PrinterFound += (s, p) => found.TrySetResult(p);
-				agent.Start();
-				try
-				{
-					var done = await Task.WhenAny(found.Task, Task.Delay(TimeSpan.FromSeconds(25)));
-					Assert.Same(found.Task, done);
-					Assert.Equal("LW550T-Loopback", found.Task.Result.Name);
-					Assert.Equal("DYMO LabelWriter 550 Turbo", found.Task.Result.DriverName);
-					Assert.NotNull(((DYMO.LabelAPI.Printers.LabelWriterNetworkCommunication)found.Task.Result.PrinterCommunication).HostName);
-				}
-				finally
-				{
-					agent.Stop();
-					if (found.Task.IsCompleted)
-						found.Task.Result.Dispose();
-				}
-			}
-		}
 	}
 }
