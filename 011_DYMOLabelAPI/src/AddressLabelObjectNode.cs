@@ -42,7 +42,7 @@ namespace DYMO.LabelAPI
 
             if (barcodePosition == @"BelowAddress")
             {
-                BarcodePosition = EIMBBarcodePosition.None;
+                BarcodePosition = EIMBBarcodePosition.Bottom;
                 return;
             }
 

@@ -77,7 +77,7 @@ namespace Tests._011
             Assert.Equal(ERotation.Rotation270, code.Rotation); // the old format turns the other way
         }
 
-        [Fact(Skip = "the catalogue of 003 names the D1 tapes 6mm..24mm; the converter renames them to the current names 6mm D1..24mm D1")]
+        [Fact]
         public void ContinuousTapeTakesCellsAndBorder()
         {
             var label = Convert("<ContinuousLabel Version=\"8.0\"><PaperOrientation>Landscape</PaperOrientation><PaperName>12mm</PaperName>" +

@@ -43,7 +43,7 @@ namespace DYMO.LabelAPI
 
     public enum ETimeFormat { Date, Time, DateAndTime }
 
-    public enum EIMBBarcodePosition { None, Top }
+    public enum EIMBBarcodePosition { None, Top, Bottom }
 
     /// <summary> Tape width in millimetres, as the printer reports it. </summary>
     public enum ETapeWidth { twAuto = 0, tw6mm = 6, tw9mm = 9, tw12mm = 12, tw19mm = 19, tw24mm = 24, tw36mm = 36, Empty = 254, NoCassette = 255, Unknown = -1 }
@@ -75,7 +75,7 @@ namespace DYMO.LabelAPI.Interfaces
 
 namespace DYMO.LabelAPI.Public.Interfaces
 {
-    public enum EPrinterFamily { LabelWriter, LabelManager }
+    public enum EPrinterFamily { LabelWriter, LabelManager, LWXXL, LW450 }
 
     public enum ERollValidity { Valid, Invalid, NotPresent, ConsumableValid }
 }

@@ -75,7 +75,7 @@ namespace DYMO.LabelAPI.Interfaces
         EBarcodeType BarcodeType { get; set; }
         EBarcodeSize BarcodeSize { get; set; }
         IResolution ResolutionHint { get; set; }
-        DataString Data { get; }
+        DataString Data { get; set; }
         EHorizAlignment HorizontalAlignment { get; set; }
         EVertAlignment VerticalAlignment { get; set; }
     }

@@ -1,0 +1,33 @@
+using System.IO;
+using System.Linq;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.LabelAPI;
+using DYMO.LabelAPI.Interfaces;
+using Xunit;
+
+namespace Tests._011
+{
+    /// <summary> J10: a label saved by the model and opened again by the platform helper (upgrade chain, schema check). </summary>
+    [Collection("ServiceLocator")]
+    public class LabelHelperTests
+    {
+        [Fact]
+        public void SavedLabelOpensAgain()
+        {
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelHelper).Assembly);
+            var label = LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)LabelInfoFactory.GetLabelInfoByName("30252 Address"));
+            label.LayoutManager.AddLabelObject<IShapeObject>().ShapeType = EShapeType.Ellipse;
+            var file = Path.Combine(Path.GetTempPath(), "j10.dlabel");
+            Assert.True(label.Save(file));
+            var opened = new LabelHelper().OpenLabel(file);
+            File.Delete(file);
+            Assert.Equal("30252 Address", opened.LabelInfo.Name);
+            Assert.Equal(EShapeType.Ellipse, ((IShapeObject)opened.LayoutManager.LabelObjects.Single()).ShapeType);
+            var bad = Path.Combine(Path.GetTempPath(), "j10bad.dlabel");
+            File.WriteAllText(bad, "<DYMOLabel><LabelName>30252 Address</LabelName></DYMOLabel>");
+            Assert.Throws<DYMO.CrossPlatform.Common.DYMOSerializationException>(() => new LabelHelper().OpenLabel(bad));
+            File.Delete(bad);
+        }
+    }
+}
