@@ -18,7 +18,7 @@ namespace DYMO.LabelAPI
     [CrossPlatform.Common.ServiceLocator.DYMOExport(typeof(IRegionHelper), false)]
     public class BaseRegioneHelper : IRegionHelper
     {
-        public EDYMO_Region Region => GetData();
+        public virtual EDYMO_Region Region => GetData();
 
         /// <summary>
         /// this api is refactored from measurement system to be compliant with the above interface
@@ -39,7 +39,7 @@ namespace DYMO.LabelAPI
         /// </summary>
         public bool IsRegionUS => System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "en";
 
-        public string GeoName => GetGeoName();
+        public virtual string GeoName => GetGeoName();
 
         protected virtual string GetGeoName()
         {

@@ -1,12 +1,11 @@
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI.Interfaces;
-using DYMO.LabelAPI.Windows.Skia;
 using System;
 using System.Runtime.CompilerServices;
 
 namespace DYMO.LabelAPI.Windows
 {
-    [DYMOExport(typeof(IScreenResolutionFactory), true)]
+    [DYMOExport(typeof(IScreenResolutionFactory), true, Override = true)]
     public class WindowsScreenResolutionFactory : IScreenResolutionFactory
     {
         /// <summary>

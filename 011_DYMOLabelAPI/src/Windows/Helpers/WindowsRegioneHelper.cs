@@ -52,7 +52,7 @@ namespace DYMO.LabelAPI.Windows.Helpers
 
         /// <summary>
         /// Reads the friendly name of the user's home location and classifies it. If GetGeoInfo
-        /// fails the buffer stays empty, nothing matches and the result is Rest_Of_World.
+        /// fails the buffer stays empty, nothing matches and the result is EMEA.
         /// </summary>
         private static EDYMO_Region GetData()
         {
@@ -66,7 +66,7 @@ namespace DYMO.LabelAPI.Windows.Helpers
 
             bool inNorthAmerica = _northAmericaRegionList.Any(r => homeLocation.Contains(r)); //homeLocation not equals those i.e.spanish US has Estados Unidos as the homeLocation -then could not use Equal statement here.
 
-            return inNorthAmerica ? EDYMO_Region.North_America : EDYMO_Region.Rest_Of_World;
+            return inNorthAmerica ? EDYMO_Region.NorthAmerica : EDYMO_Region.EMEA;
         }
 
         /// <summary>
