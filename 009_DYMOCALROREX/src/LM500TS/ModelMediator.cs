@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using DYMO.CALROREX.Neptune;
 
 namespace DYMO.CALROREX.LM500TS
 {
@@ -9,6 +10,7 @@ namespace DYMO.CALROREX.LM500TS
     {
         private static readonly ModelMediator _instance = new ModelMediator();
         private CalrorexPrinter _printer;
+        private NeptuneDevice _neptuneDevice;
 
         public static ModelMediator Instance
         {
@@ -37,11 +39,27 @@ namespace DYMO.CALROREX.LM500TS
         }
 
         /// <summary>
+        /// The device of the current printer, opened on first use.
+        /// </summary>
+        public INeptuneDevice NeptuneDevice
+        {
+            get
+            {
+                if (_neptuneDevice == null && Printer != null)
+                    _neptuneDevice = new NeptuneDevice(Printer.PrinterName);
+                return _neptuneDevice;
+            }
+        }
+
+        /// <summary>
         /// Starts a new session: the state of the previous one is dropped.
         /// </summary>
         public void Refresh()
         {
             Printer = null;
+            if (_neptuneDevice != null)
+                _neptuneDevice.Dispose();
+            _neptuneDevice = null;
         }
     }
 }
