@@ -27,6 +27,11 @@ namespace DYMO.CALROREX.Runtime.TS
             _imageFilename = imageFilename;
         }
 
+        public BitmapSource ImageSource
+        {
+            get { return _image; }
+        }
+
         public bool IsSymbol
         {
             get { return _symbolUnicode != null; }

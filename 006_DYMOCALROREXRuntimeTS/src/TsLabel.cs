@@ -7,7 +7,7 @@ namespace DYMO.CALROREX.Runtime.TS
     /// A LabelManager 500TS template label. The static members convert between the template's
     /// own names (as written in the TS template XML) and the runtime's barcode settings.
     /// </summary>
-    public class TsLabel
+    public partial class TsLabel
     {
         #region Barcode conversions
 
