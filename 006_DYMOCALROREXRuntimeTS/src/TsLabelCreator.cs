@@ -5,19 +5,15 @@ namespace DYMO.CALROREX.Runtime.TS
 {
     /// <summary>
     /// Makes one 500TS label per data row from the label designed in the wizard and the mappings of
-    /// its text, barcode and file name to the data fields. A mapping's target is the name of what it
-    /// fills.
+    /// its text and barcode (by object name) and of the file name to the data fields.
     /// </summary>
     public class TsLabelCreator
     {
-        public const string FileNameMappingName = "FileName";
-
-        /// <summary>The mappings the file names come from: the last ones labels were made with.</summary>
-        public DataMappingListCollection DataMappings { get; set; }
+        /// <summary>The data source's mapping of the label file names.</summary>
+        public DataMapping FileNameDataMapping { get; set; }
 
         public TsLabel CreateLabelFromMappings(TsLabel label, DataMappingListCollection mappings, DataRow row)
         {
-            DataMappings = mappings;
             TsLabel result = label.DeepCopy();
             DataMapping text = mappings.Mapping(TsLabel.TextObjectName);
             if (text != null)
@@ -35,8 +31,7 @@ namespace DYMO.CALROREX.Runtime.TS
 
         public string FileNameFromMapping(DataRow row)
         {
-            DataMapping fileName = DataMappings == null ? null : DataMappings.Mapping(FileNameMappingName);
-            return fileName == null ? string.Empty : fileName.Map(row).Text;
+            return FileNameDataMapping == null ? string.Empty : FileNameDataMapping.Map(row).Text;
         }
 
         /// <summary>True when another row of rows gets the same file name as row.</summary>

@@ -18,8 +18,8 @@ namespace Tests._006
             table.Columns.Add("Code");
             foreach (var name in new[] { "Box", "Tin", "Box" })
                 table.Rows.Add(name, name + "1");
-            var mappings = new DataMappingListCollection(new[] { Field(TsLabel.TextObjectName, "Code"), Field(TsLabelCreator.FileNameMappingName, "Name") });
-            var creator = new TsLabelCreator();
+            var mappings = new DataMappingListCollection(new[] { Field(TsLabel.TextObjectName, "Code") });
+            var creator = new TsLabelCreator { FileNameDataMapping = Field("", "Name") };
             var design = new TsLabel();
 
             TsLabel label = creator.CreateLabelFromMappings(design, mappings, table.Rows[1]);
