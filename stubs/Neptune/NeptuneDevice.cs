@@ -49,6 +49,8 @@ namespace DYMO.CALROREX.Neptune
         void DeletePath(string path);
         void CopyFile(string source, string destinationFolder);
         string GetPublicDownloadFolder();
+        string GetClipartFolder();
+        void DownloadFile(string path, byte[] data);
         int GetFreeDiskSpace();
         void DownloadLabel(string path, string labelXml);
         byte[] ReadFile(string path);
@@ -65,7 +67,7 @@ namespace DYMO.CALROREX.Neptune
         public NeptuneDevice(string printerName)
         {
             _printerName = printerName;
-            foreach (string folder in new[] { "/Labels", "/Labels/Saved", "/Labels/Printed", GetPublicDownloadFolder(), "/Clipart" })
+            foreach (string folder in new[] { "/Labels", "/Labels/Saved", "/Labels/Printed", GetPublicDownloadFolder(), GetClipartFolder() })
                 CreateFolder(folder);
         }
 
@@ -121,6 +123,10 @@ namespace DYMO.CALROREX.Neptune
         }
 
         public string GetPublicDownloadFolder() { return "/Labels/Downloads"; }
+
+        public string GetClipartFolder() { return "/Clipart"; }
+
+        public void DownloadFile(string path, byte[] data) { WriteFile(path, data); }
 
         public int GetFreeDiskSpace() { return DiskSize - _files.Values.Sum(f => f.Length); }
 

@@ -37,7 +37,7 @@ namespace DYMO.CALROREX.Neptune
 
         public TsFolderItem GetClipartFolder()
         {
-            TsFolderItem root = TsFolderItem.CreateRoot(this, _device.GetPathInfo("/Clipart"), TsFolderItemType.TsFolderClipart);
+            TsFolderItem root = TsFolderItem.CreateRoot(this, _device.GetPathInfo(_device.GetClipartFolder()), TsFolderItemType.TsFolderClipart);
             Load(root);
             return root;
         }
