@@ -23,7 +23,7 @@ namespace DYMO.CALROREX
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    public partial class MainWindow : Window, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+    public partial class MainWindow : Window, INotifyPropertyChanged, IComponentConnector
     {
         #region Member variables
 

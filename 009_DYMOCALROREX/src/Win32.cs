@@ -8,7 +8,7 @@ namespace DYMO.CALROREX
     /// Skips the runtime's unmanaged-code permission stack walk on each call.
     /// </summary>
     [SuppressUnmanagedCodeSecurity]
-    internal class Win32
+    public class Win32
     {
         [DllImport("User32.dll", CharSet = CharSet.Auto)]
         public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
