@@ -123,7 +123,8 @@ namespace DYMO.Common
         [AssociatedValue(186), LocalizedDescription(typeof(DYMOCommonResources), "C4_4VG")]
         C4_4VG,
         [AssociatedValue(189.002), LocalizedDescription(typeof(DYMOCommonResources), "C5_5VG")]
-        C5_5VG
+        C5_5VG,
+        Ruler
     };
 
     /// <summary>
@@ -313,6 +314,7 @@ namespace DYMO.Common
         Pdf417, //!< Barcode Pdf417
         QRCode, //!< Barcode QRCode
         IMail, //!< Barcode IMail
+        MaxiCodeMode2, //!< Barcode MaxiCode mode 2
     };
 
     public enum BarcodeSize
@@ -500,7 +502,8 @@ namespace DYMO.Common
         [LocalizedDescription(typeof(DYMOCommonResources), "QRCode_VCard")]
         vCard,
         [LocalizedDescription(typeof(DYMOCommonResources), "QRCode_WebPage")]
-        WebPage
+        WebPage,
+        None
     }
 
     public enum HumanReadablePosition

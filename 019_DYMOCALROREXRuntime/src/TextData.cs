@@ -9,7 +9,7 @@ namespace DYMO.CALROREX.Runtime
     public class TextData : IText
     {
         private readonly string _text;
-        private readonly StyledText _styledText;
+        private StyledText _styledText;
 
         public TextData(string text)
         {
@@ -30,6 +30,7 @@ namespace DYMO.CALROREX.Runtime
         public StyledText StyledText
         {
             get { return _styledText; }
+            set { _styledText = value; }
         }
 
         private const string RootTag = "TextData";

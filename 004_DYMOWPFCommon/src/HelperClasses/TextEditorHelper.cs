@@ -1034,8 +1034,8 @@ namespace DYMO.WPFCommon.HelperClasses
                 case TextAlignment.Center:
                     paragraph.TextAlignment = System.Windows.TextAlignment.Center;
                     break;
-                // WPF has justify, but label Justified is shown left-aligned in the editor.
-                case TextAlignment.Justified:
+                // WPF has justify, but label CenterBlock is shown left-aligned in the editor.
+                case TextAlignment.CenterBlock:
                     paragraph.TextAlignment = System.Windows.TextAlignment.Left;
                     break;
             }
@@ -1305,7 +1305,7 @@ namespace DYMO.WPFCommon.HelperClasses
                 case TextAlignment.Center:
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Center;
                     break;
-                case TextAlignment.Justified:
+                case TextAlignment.CenterBlock:
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Left;
                     break;
             }
@@ -1397,7 +1397,7 @@ namespace DYMO.WPFCommon.HelperClasses
                 case TextAlignment.Center:
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Center;
                     break;
-                case TextAlignment.Justified:
+                case TextAlignment.CenterBlock:
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Left;
                     break;
             }
@@ -2038,7 +2038,7 @@ switch (widge)
             switch (txtAlignment)
             {
                 case TextAlignment.Left:
-                case TextAlignment.Justified:
+                case TextAlignment.CenterBlock:
                     txtTextAlignment = System.Windows.TextAlignment.Left;
                     break;
                 case TextAlignment.Right:
