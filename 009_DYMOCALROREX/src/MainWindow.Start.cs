@@ -62,6 +62,8 @@ namespace DYMO.CALROREX
             App.SetupLogging();
             _printers = new Printers();
             _labelTypes = new LabelTypes(_printers);
+            CurrentLabel.Printers = _printers;
+            CurrentLabel.LabelTypes = _labelTypes;
             _labelTemplateManager = new LabelTemplateManager();
             _labelTemplateManager.Load();
             _savedLabels = new SavedLabels();
