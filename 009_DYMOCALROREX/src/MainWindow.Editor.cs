@@ -48,6 +48,28 @@ namespace DYMO.CALROREX
         private TextFitMode _currentFitMode;
         private bool _isMixedFitMode;
 
+        private LabelEditUndoStack _objEditorUndoStack = new LabelEditUndoStack();
+
+        private void ObjectEditor_UndoCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = _objEditorUndoStack.CanUndo;
+        }
+
+        private void ObjectEditor_UndoCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            _objEditorUndoStack.Undo();
+        }
+
+        private void ObjectEditor_RedoCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = _objEditorUndoStack.CanRedo;
+        }
+
+        private void ObjectEditor_RedoCommand_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            _objEditorUndoStack.Redo();
+        }
+
         private ContextMenu _objectEditModeCM;
         private ContextMenu _inplaceEditModeCM;
         private MenuItem _cmCut, _cmCopy, _cmPaste, _cmDelete, _cmBringToFront, _cmSendToBack, _cmSelAll, _cmDeselAll,

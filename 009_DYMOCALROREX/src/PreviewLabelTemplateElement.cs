@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using DYMO.CALROREX;
 using DYMO.CALROREX.Runtime;
+using DYMO.Common;
 using Label = DYMO.CALROREX.Runtime.Label;
 using Printers = DYMO.CALROREX.Printers;
 
@@ -50,6 +51,16 @@ namespace DYMO.WPFCommon
         {
             InvalidateMeasure();
             InvalidateVisual();
+        }
+
+        /// <summary>Sets how a continuous label gets its length.</summary>
+        public void SetContinuousLabelMode(LabelLengthMode labelLengthMode)
+        {
+            ContinuousLabel continuousLabel = _labelTemplate as ContinuousLabel;
+            if (continuousLabel == null)
+                return;
+            continuousLabel.ContinuousLabelMode = labelLengthMode;
+            UpdatePreview();
         }
 
         /// <summary>Sizes change with the printer or measure units: measure and draw again.</summary>
