@@ -48,6 +48,23 @@ namespace DYMO.CALROREX
         private TextFitMode _currentFitMode;
         private bool _isMixedFitMode;
 
+        /// <summary>
+        /// Draws the label again. While a frame is dragged the frames follow the mouse; otherwise
+        /// the frames of the selected objects are put on the objects' new bounds.
+        /// </summary>
+        private void ObjectEditor_RefreshPreview(bool isDragging)
+        {
+            CurrentLabel.UpdatePreview();
+            if (isDragging)
+                return;
+            foreach (ObjInfo oi in _selectedObjs.ToArray())
+            {
+                LayoutInfo layoutInfo = CurrentLabel.GetLayoutInfo(oi.LabelObject);
+                if (layoutInfo != null)
+                    ObjectEditor_Select(oi.LabelObject, layoutInfo.ContainerBounds, false);
+            }
+        }
+
         private LabelEditUndoStack _objEditorUndoStack = new LabelEditUndoStack();
 
         private void ObjectEditor_UndoCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)

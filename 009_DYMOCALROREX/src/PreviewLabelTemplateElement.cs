@@ -101,10 +101,7 @@ namespace DYMO.WPFCommon
         {
             DieCutLabel dieCut = _labelTemplate as DieCutLabel;
             if (dieCut != null)
-            {
-                Rect area = PrintableArea;
-                return dieCut.ObjectInfos.Select(oi => new LayoutInfo(oi.LabelObject, oi.Bounds, area)).ToList();
-            }
+                return dieCut.ObjectInfos.Select(oi => new LayoutInfo(oi.LabelObject, oi.Bounds, oi.Bounds)).ToList();
             if (!(_labelTemplate is ContinuousLabel) || Printer == null)
                 return new List<LayoutInfo>();
             return WithRenderParams(rp => ((ContinuousLabel)_labelTemplate).Layout(rp).ToList());
