@@ -65,6 +65,19 @@ namespace DYMO.CALROREX
             }
         }
 
+        public static readonly DependencyProperty BorderStylesProperty =
+            DependencyProperty.Register("BorderStyles", typeof(BorderStyleCollection), typeof(MainWindow));
+
+        /// <summary>Renews the border lists of the menus from the border of the current label.</summary>
+        private void UpdateUiBorderStyles()
+        {
+            ContinuousLabel label = CurrentLabel.LabelTemplate as ContinuousLabel;
+            CellLayoutManager.Cell rootCell = label == null ? null : label.RootCell;
+            BorderStyles = rootCell == null
+                ? new BorderStyleCollection(BorderUIStyle.None, 0)
+                : new BorderStyleCollection(ConvertRuntimeDashStyle(rootCell.BorderStyle, rootCell.BorderWidth), rootCell.BorderWidth);
+        }
+
         private LabelEditUndoStack _objEditorUndoStack = new LabelEditUndoStack();
 
         private void ObjectEditor_UndoCommand_CanExecute(object sender, CanExecuteRoutedEventArgs e)
