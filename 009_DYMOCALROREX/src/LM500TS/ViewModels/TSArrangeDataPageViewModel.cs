@@ -151,12 +151,12 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             _objectsWithMapping = 0;
             // A fixed 24 mm render setting is passed only to look up whether each object exists.
             // The actual tape width is not needed for this.
-            if (_model.CurrentLabel.GetBarcodeObject(new TsLabel.RenderParams(null, TapeWidth.WIDTH24MM)) != null)
+            if (_model.CurrentLabel.GetBarcodeObject(new TsLabel.RenderParams(null, TapeWidth.tw24)) != null)
             {
                 _objectsWithMapping++;
 
             }
-            if (_model.CurrentLabel.GetTextObject(new TsLabel.RenderParams(null, TapeWidth.WIDTH24MM)) != null)
+            if (_model.CurrentLabel.GetTextObject(new TsLabel.RenderParams(null, TapeWidth.tw24)) != null)
             {
                 _objectsWithMapping++;
             }

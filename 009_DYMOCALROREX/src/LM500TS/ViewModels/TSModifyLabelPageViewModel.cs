@@ -597,8 +597,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                 }
                 else if(_isFirstLoad)
                 {
-                    BarcodeType = TsBarcodeType.Code39Extended;
-                    BarcodeSize = TsBarcodeSize.Medium;
+                    BarcodeType = TsBarcodeType.CODE128B;
+                    BarcodeSize = TsBarcodeSize.medium;
                     HRP = HumanReadablePosition.BelowBarcode;
                     BarcodePosition = TsBarcodePosition.Above;
                     BarcodeData = "12345";
@@ -646,16 +646,16 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
 
             switch (type)
             {
-                case TsBarcodeType.JAN8:
+                case TsBarcodeType.UPCA:
                     data = "12345654321";
                     break;
 
-                case TsBarcodeType.EAN8:
+                case TsBarcodeType.UPCE:
                     data = "123456";
                     break;
 
-                case TsBarcodeType.Code39:
-                case TsBarcodeType.Code39Extended:
+                case TsBarcodeType.CODE39:
+                case TsBarcodeType.CODE128B:
                     data = "12345";
                     break;
 
@@ -663,7 +663,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                     data = "123456765432";
                     break;
 
-                case TsBarcodeType.UPCA:
+                case TsBarcodeType.EAN8:
                     data = "1234567";
                     break;
             }
@@ -681,7 +681,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             {
                 Description = (TSModifyLabelPageLoc.LayoutDirHorizontal),
                 ImageSource = "../../Resources/TextHorizontal.png",
-                Value = TsLayoutDirection.Horizontal
+                Value = TsLayoutDirection.LeftToRight
             });
             LayoutDirections.Add(new PopupListItemWrapper()
             {
@@ -693,7 +693,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             {
                 Description = (TSModifyLabelPageLoc.LayoutDirMirror),
                 ImageSource = "../../Resources/TextMirror.png",
-                Value = TsLayoutDirection.UpsideDown
+                Value = TsLayoutDirection.Mirrored
             });
 
             Alignments.Add(new PopupListItemWrapper()
@@ -824,13 +824,13 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                 switch(p.ToString())
                 {
                     case "smallBarcode":
-                        BarcodeSize = TsBarcodeSize.Small;
+                        BarcodeSize = TsBarcodeSize.small;
                         break;
                     case "mediumBarcode":
-                        BarcodeSize = TsBarcodeSize.Medium;
+                        BarcodeSize = TsBarcodeSize.medium;
                         break;
                     case "largeBarcode":
-                        BarcodeSize = TsBarcodeSize.Large;
+                        BarcodeSize = TsBarcodeSize.large;
                         break;        
                 }    
             }

@@ -35,13 +35,13 @@ namespace DYMO.CALROREX.LM500TS.Views
         {
             switch (size)
             {
-                case TsBarcodeSize.Small:
+                case TsBarcodeSize.small:
                     smallBarcode.IsChecked = true;
                     break;
-                case TsBarcodeSize.Medium:
+                case TsBarcodeSize.medium:
                     mediumBarcode.IsChecked = true;
                     break;
-                    case TsBarcodeSize.Large:
+                    case TsBarcodeSize.large:
                         largeBarcode.IsChecked = true;
                         break;
 
