@@ -1,7 +1,5 @@
-using DYMO.Common.Utils;
 using System.Windows;
 using System.Windows.Controls;
-using DYMO.WPFCommon.Utils;
 
 
 namespace DYMO.CALROREX.LM500TS.Views
