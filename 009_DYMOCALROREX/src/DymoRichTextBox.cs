@@ -11,12 +11,14 @@ using System.Windows.Input;
 using DYMO.CALROREX.Runtime;
 using DYMO.Common;
 using TextAlignment = DYMO.CALROREX.Runtime.TextAlignment;
+using Thickness = System.Windows.Thickness;
 
 
 namespace DYMO.CALROREX
 {
     public class DymoRichTextBox : RichTextBox
     {
+        public const string NLSEPARATOR = "\r\n";
         /// <summary>
         /// Null means a paste keeps its own formatting. Non-null means each pasted line is restyled
         /// from these styles.
@@ -91,7 +93,7 @@ namespace DYMO.CALROREX
                         style |= FontInfo.Style.Underline;
 
                     if (decoration == TextDecorations.Strikethrough[0])
-                        style |= FontInfo.Style.Strikethrough;
+                        style |= FontInfo.Style.Strikeout;
                 }
             }
 
@@ -222,7 +224,7 @@ namespace DYMO.CALROREX
                         if (decoration == TextDecorations.Underline[0])
                             fontStyle |= FontInfo.Style.Underline;
                         else if (decoration == TextDecorations.Strikethrough[0])
-                            fontStyle |= FontInfo.Style.Strikethrough;
+                            fontStyle |= FontInfo.Style.Strikeout;
                     }
                 }
 
@@ -518,7 +520,7 @@ namespace DYMO.CALROREX
                     break;
                 // Offset has no WPF equivalent. It is laid out as left-aligned, and
                 // AlignAndFitText shifts it using left page padding.
-                case TextAlignment.Offset:  // Horizontal offset
+                case TextAlignment.CenterBlock:  // Horizontal offset
                     paragraph.TextAlignment = System.Windows.TextAlignment.Left;
                     break;
             }
@@ -582,7 +584,7 @@ namespace DYMO.CALROREX
                 case TextAlignment.Center:  // Horizontal center
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Center;
                     break;
-                case TextAlignment.Offset:  // Horizontal offset
+                case TextAlignment.CenterBlock:  // Horizontal offset
                     flowDocument.TextAlignment = System.Windows.TextAlignment.Left;
                     break;
             }
@@ -959,7 +961,7 @@ namespace DYMO.CALROREX
                         break;
 
                     // Horizontal offset
-                    case TextAlignment.Offset:
+                    case TextAlignment.CenterBlock:
                         Document.TextAlignment = System.Windows.TextAlignment.Left;
                         // For an offset alignment, the align transform's X becomes left page
                         // padding, and a negative X is clamped to 0. The text is left-aligned, so
@@ -982,11 +984,11 @@ namespace DYMO.CALROREX
                     double lineSpacing = Document.FontSize * Document.FontFamily.LineSpacing * scaleTransform.ScaleY;
                     switch (_textBlock.VerticalAlignment)
                     {
-                        case TextVerticalAlignment.Center:
+                        case TextVerticalAlignment.Middle:
                             alignTransform.Y -= lineSpacing / 2;
                             break;
 
-                        case TextVerticalAlignment.Far:
+                        case TextVerticalAlignment.Bottom:
                             alignTransform.Y -= lineSpacing;
                             break;
 

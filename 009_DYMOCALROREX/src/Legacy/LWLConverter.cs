@@ -129,7 +129,7 @@ namespace DYMO.CALROREX.Legacy {
             {
                 _calrorex7LabelNameConverter = new CALROREX7LabelNameConverter("Resources/CALROREX7LabelNamesMap.xml");
             }
-            var infos = new LabelInfos();
+            var infos = new Runtime.LabelInfos();
 
             // first try to find calrorex8 label name by searching renamed labels
             string calrorex8LabelName = _calrorex7LabelNameConverter.ConvertRenamed(calrorex7LabelName);
@@ -160,7 +160,7 @@ namespace DYMO.CALROREX.Legacy {
         public CALROREX7LabelMappingResult FindLabelInfo(LWLReader reader) {
             string pantName = reader.PaperName;
             string labelName = reader.LabelName;
-            LabelInfos infos = new LabelInfos();
+            Runtime.LabelInfos infos = new Runtime.LabelInfos();
             
             //backward incompatible change of Large Lever Arch uid -> hack it
             if (pantName == "99019 Large Lever Arch")
@@ -233,7 +233,7 @@ namespace DYMO.CALROREX.Legacy {
                 reader.PaperOrientation,
                 labelInfo,
                 infos,
-                MediaType.Auto,
+                MediaType.Default,
                 false);
 
             TemplateInfo.FixEmptyObjectTexts(result);
@@ -709,7 +709,7 @@ namespace DYMO.CALROREX.Legacy {
             textObject.VerticalAlignment = LWLReader.PascalJustifyVertEnumToTextVerticalAlignment(textBlock.FJustifyVert);
             textObject.Verticalized = textBlock.FVerticalText == 1;
             textObject.IsVariable = (BVariable == 1);
-            textObject.FitMode = textBlock.FShrinkToFit == 1 ? TextFitMode.AllText : TextFitMode.NoFit;
+            textObject.FitMode = textBlock.FShrinkToFit == 1 ? TextFitMode.ShrinkToFit : TextFitMode.None;
             return textObject;
         }
     }
@@ -788,7 +788,7 @@ namespace DYMO.CALROREX.Legacy {
             }
             addressObject.BackgroundColor = textBlock.BackgroundColor;
             addressObject.BarcodePosition = LWLReader.PascalPostnetBarcodePosToCommonType(this.BarCodePos);
-            addressObject.FitMode = TextFitMode.Expand;
+            addressObject.FitMode = TextFitMode.AlwaysFit;
             addressObject.ForegroundColor = textBlock.TextColor;
             addressObject.IsMirrored = (textBlock.FMirrored == 1);
             addressObject.IsVariable = true;
@@ -796,7 +796,7 @@ namespace DYMO.CALROREX.Legacy {
             addressObject.HorizontalAlignment = LWLReader.PascalJustifyEnumToTextAlignment(textBlock.FJustify);
             addressObject.VerticalAlignment = LWLReader.PascalJustifyVertEnumToTextVerticalAlignment(textBlock.FJustifyVert);
             addressObject.Rotation = LWLReader.PascalRotationEnumToRotation(printObj.FRotation);
-            addressObject.FitMode = textBlock.FShrinkToFit == 1 ? TextFitMode.AllText : TextFitMode.NoFit;
+            addressObject.FitMode = textBlock.FShrinkToFit == 1 ? TextFitMode.ShrinkToFit : TextFitMode.None;
             addressObject.LinesFontInfoCollection = FontCollection;        
             return addressObject;
         }
@@ -838,7 +838,7 @@ namespace DYMO.CALROREX.Legacy {
             image.BorderWidth = LWLReader.PascalTBorderToBorderWidth(Border);
             image.IsMirrored = false;
             image.IsVariable = false;
-            image.Rotation = WidgetRotation.Normal;
+            image.Rotation = WidgetRotation.Rotation0;
             return image;
         }
     }

@@ -504,7 +504,7 @@ namespace DYMO.CALROREX.Legacy
         /// </summary>
         private static FontInfo.Style ParseStyles(string styles)
         {
-            FontInfo.Style resStyles = FontInfo.Style.Normal;
+            FontInfo.Style resStyles = FontInfo.Style.None;
             string[] substrings = styles.Split(new char[] { ' ', '|' }, StringSplitOptions.RemoveEmptyEntries);
 
             List<string> listStyles = new List<string>(substrings);
@@ -522,7 +522,7 @@ namespace DYMO.CALROREX.Legacy
             }
             if (FindStyle(listStyles, "STRIKEOUT"))
             {
-                resStyles |= FontInfo.Style.StrikeOut;
+                resStyles |= FontInfo.Style.Strikeout;
             }
             return resStyles;
         }
@@ -536,7 +536,7 @@ namespace DYMO.CALROREX.Legacy
         {
             string fontFamily = "Arial";
             double sizeInPoints = 8.0;
-            FontInfo.Style compositStyle = FontInfo.Style.Normal;
+            FontInfo.Style compositStyle = FontInfo.Style.None;
             int styleIndex = 2;
 
             string [] substrings = description.Split(new char [] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -605,7 +605,7 @@ namespace DYMO.CALROREX.Legacy
             {
                 res = AppendCommaSeparatedString(res, "Underline");
             }
-            if ((style & FontInfo.Style.StrikeOut) == FontInfo.Style.StrikeOut)
+            if ((style & FontInfo.Style.Strikeout) == FontInfo.Style.Strikeout)
             {
                 res = AppendCommaSeparatedString(res, "Strikeout");
             }
@@ -620,7 +620,7 @@ namespace DYMO.CALROREX.Legacy
         static public string FontInfoToString(FontInfo info)
         {
             StringBuilder res = new StringBuilder();
-            if (info.CompositStyle == FontInfo.Style.Normal)
+            if (info.CompositStyle == FontInfo.Style.None)
             {
                 res.AppendFormat("{0}, {1}", info.FontFamily, info.SizeInPoints);
             }
@@ -881,17 +881,17 @@ namespace DYMO.CALROREX.Legacy
             switch (value)
             {
                 case 0: // rotateNone
-                    return WidgetRotation.IconRotate0;
+                    return WidgetRotation.Rotation0;
                 case 1: // rotate90
-                    return WidgetRotation.IconRotate90;
+                    return WidgetRotation.Rotation90;
                 case 2: // rorate180
-                    return WidgetRotation.IconRotate180;
+                    return WidgetRotation.Rotation180;
                 case 3: // rotate270
-                    return WidgetRotation.IconRotate270;
+                    return WidgetRotation.Rotation270;
                 default:
                     break;
             }
-            return WidgetRotation.IconRotate0;
+            return WidgetRotation.Rotation0;
         }
 
         public static DYMO.CALROREX.Runtime.TextAlignment PascalJustifyEnumToTextAlignment(byte value)
@@ -903,7 +903,7 @@ namespace DYMO.CALROREX.Legacy
 				case 1:	//jtCenter
 					return DYMO.CALROREX.Runtime.TextAlignment.Center;
 				case 2:	//jtFull
-					return DYMO.CALROREX.Runtime.TextAlignment.Justified;
+					return DYMO.CALROREX.Runtime.TextAlignment.CenterBlock;
 				case 3:	//jtRight
 					return DYMO.CALROREX.Runtime.TextAlignment.Right;
                 default:
@@ -920,10 +920,10 @@ namespace DYMO.CALROREX.Legacy
 					return 0;
 				case DYMO.CALROREX.Runtime.TextAlignment.Center: //jtCenter
 					return 1;					
-				case DYMO.CALROREX.Runtime.TextAlignment.Justified: //jtFull
-					return 3;
-				case DYMO.CALROREX.Runtime.TextAlignment.Right: //jtRight
+				case DYMO.CALROREX.Runtime.TextAlignment.CenterBlock: //jtFull
 					return 2;
+				case DYMO.CALROREX.Runtime.TextAlignment.Right: //jtRight
+					return 3;
 				default:
 					break;
 			}
@@ -1011,49 +1011,49 @@ namespace DYMO.CALROREX.Legacy
 			switch (value)
 			{
 			case 0:   //bt2of5
-				return BarcodeType.TwoOfFiveRegular;
+				return BarcodeType.Code2of5;
 			case 1:	//iata2of5ctype
-				return BarcodeType.Ttof;
+				return BarcodeType.Code2of5;
             case 2: //itf14ctype
                 return BarcodeType.Itf14;
 			case 3: //matrix2of5ctype
-                return BarcodeType.Matrix2of5;
+                return BarcodeType.Code2of5;
 			case 4:	//interleaved2of5ctype
-                return BarcodeType.Interleaved2of5;
+                return BarcodeType.Code2of5;
 			case 5:	//codabarctype
 				return BarcodeType.Codabar;
 			case 6:	// code39ctype
 				return BarcodeType.Code39;
 			case 7:	// code39extctype
-				return BarcodeType.Code39Extended;
+				return BarcodeType.Code39;
 			case 8:	// code128_a_ctype
-				return BarcodeType.Code128a;
+				return BarcodeType.Code128A;
 			case 9:	// code128_b_ctype
-				return BarcodeType.Code128b;
+				return BarcodeType.Code128B;
 			case 10:	// code128_c_ctype
-				return BarcodeType.Code128c;
+				return BarcodeType.Code128C;
 			case 11:	// code128_auto_ctype
 				return BarcodeType.Code128Auto;
 			case 12:	// iata25ctype
-				return BarcodeType.Iata25;
+				return BarcodeType.Code2of5;
 			case 13:	// upcectype
 				return BarcodeType.UpcE;
 			case 14:	// upcactype
 				return BarcodeType.UpcA;
 			case 15:	// upcesctype
-				return BarcodeType.UpcESupplemental2;
+				return BarcodeType.UpcE;
 			case 16:	// upcasctype
-				return BarcodeType.UpcASupplemental2;
+				return BarcodeType.UpcA;
 			case 17:	// ean8type
 				return BarcodeType.Ean8;
 			case 18:	// ean13type
 				return BarcodeType.Ean13;
 			case 19:	// ean128type
-				return BarcodeType.Code128GS1;
+				return BarcodeType.Code128Ean;
 			default:
 				break;
 			}
-			return BarcodeType.None;
+			return BarcodeType.Unknown;
 		}
 		
 		/// <summary>
@@ -1064,45 +1064,31 @@ namespace DYMO.CALROREX.Legacy
 		{
 			switch (type)
 			{
-                case BarcodeType.TwoOfFiveRegular:
+                case BarcodeType.Code2of5:
                     return 0;
-                case BarcodeType.Ttof:
-                    return 1;
                 case BarcodeType.Itf14:
                     return 2;
-                case BarcodeType.Matrix2of5:
-                    return 3;
-                case BarcodeType.Interleaved2of5:
-                    return 4;
                 case BarcodeType.Codabar:
                     return 5;
                 case BarcodeType.Code39:
                     return 6;
-                case BarcodeType.Code39Extended:
-                    return 7;
-                case BarcodeType.Code128a:
+                case BarcodeType.Code128A:
                     return 8;
-                case BarcodeType.Code128b:
+                case BarcodeType.Code128B:
                     return 9;
-                case BarcodeType.Code128c:
+                case BarcodeType.Code128C:
                     return 10;
                 case BarcodeType.Code128Auto:
                     return 11;
-                case BarcodeType.Iata25:
-                    return 12;
                 case BarcodeType.UpcE:
                     return 13;
                 case BarcodeType.UpcA:
                     return 14;
-                case BarcodeType.UpcESupplemental2:
-                    return 15;
-                case BarcodeType.UpcASupplemental2:
-                    return 16;
                 case BarcodeType.Ean8:
                     return 17;
                 case BarcodeType.Ean13:
                     return 18;
-                case BarcodeType.Code128GS1:
+                case BarcodeType.Code128Ean:
                     return 19;
 				default:
 					break;
@@ -1153,26 +1139,26 @@ namespace DYMO.CALROREX.Legacy
 				switch (value)
 				{
 					case 0:  //hrpNone
-					return HumanReadablePosition.HRTNone;
+					return HumanReadablePosition.None;
 				case 1:  //hrpTop
-					return HumanReadablePosition.HRTAbove;
+					return HumanReadablePosition.Top;
 				case 2:  //hrpBottom
-					return HumanReadablePosition.HRTBelow;
+					return HumanReadablePosition.Bottom;
 				default:
 						break;
 				}
-			return HumanReadablePosition.HRTNone;
+			return HumanReadablePosition.None;
 			}
 			
         public static int BarcodeHRTPositionToInt32(HumanReadablePosition pos)
 			{
 				switch (pos)
 				{
-				case HumanReadablePosition.HRTNone:
+				case HumanReadablePosition.None:
 						return 0;
-				case HumanReadablePosition.HRTAbove:
+				case HumanReadablePosition.Top:
 						return 1;
-				case HumanReadablePosition.HRTBelow:
+				case HumanReadablePosition.Bottom:
 						return 2;
 				default:
 						break;
@@ -1188,26 +1174,24 @@ namespace DYMO.CALROREX.Legacy
 					switch (value)
 					{
 				case 0: // postnetBottom
-					return AddressObject.PostnetBarcodePosition.Bottom;
+					return AddressObject.PostnetBarcodePosition.BelowAddress;
 				case 1: // postnetAbove
-					return AddressObject.PostnetBarcodePosition.Above;
+					return AddressObject.PostnetBarcodePosition.AboveAddress;
 				case 2: // postnetBelow
-					return AddressObject.PostnetBarcodePosition.Below;
+					return AddressObject.PostnetBarcodePosition.BelowAddress;
 						default:
 							break;
 					}
-                return AddressObject.PostnetBarcodePosition.Bottom;
+                return AddressObject.PostnetBarcodePosition.BelowAddress;
 				}
 				
         public static int PostnetBarcodePositionToInt32(AddressObject.PostnetBarcodePosition value)
 				{
 					switch (value)
 					{
-                    case AddressObject.PostnetBarcodePosition.Bottom:
-							return 0;
-                    case AddressObject.PostnetBarcodePosition.Above:
+                    case AddressObject.PostnetBarcodePosition.AboveAddress:
                         return 1;
-                    case AddressObject.PostnetBarcodePosition.Below:
+                    case AddressObject.PostnetBarcodePosition.BelowAddress:
 							return 2;
 						default:
 							break;
@@ -1224,83 +1208,65 @@ namespace DYMO.CALROREX.Legacy
 			switch (index)
 			{
 				case 0: // dtMMMMddyyyy;
-					return DateFormat.MonthMonthMonthDayDayYearYearYear;
+					return DateFormat.LongMonthDayLongYear;
 				case 1: // dtMMddyyyy;
-					return DateFormat.MonthMonthDayDayYearYearYear;
+					return DateFormat.MonthDayLongYear;
 				case 2: // dtDDMMMMyyyy;
-					return DateFormat.DayDayMonthMonthMonthYearYearYear;
+					return DateFormat.DayLongMonthLongYear;
 				case 3: // dtddmmmmyyyy;
-					return DateFormat.DayDayMonthMonthYearYearYear;
+					return DateFormat.DayMonthLongYear;
 				case 4: // dtmmddyyyy;
-					return DateFormat.MonthDayDayYearYear;
+					return DateFormat.MonthDayYear;
 				case 5: //dtMddyyyy;
-					return DateFormat.MonthDayDayYearYearYear;
+					return DateFormat.MonthDayLongYear;
 				case 6: // dtMdyyyy;
-					return DateFormat.MonthDayYearYearYear;
+					return DateFormat.MonthDayLongYear;
 				case 7: // dtmddyyyy;
-					return DateFormat.MonthDayYearYear;
+					return DateFormat.MonthDayYear;
 				case 8: // dtMddyyyy;
-					return DateFormat.MonthDay;
+					return DateFormat.AbbrMonthDayYear;
 				case 9: // dtMdyy;
-					return DateFormat.MonthDayYearYear;
+					return DateFormat.MonthDayYear;
 				case 10: // dtMD;
-					return DateFormat.MonthDay;
+					return DateFormat.AbbrMonthDayYear;
 				case 11: // dtmmddyy;
-					return DateFormat.DayDayMonthMonthYearYearYear;
+					return DateFormat.DayMonthLongYear;
 				case 12: // dtMddyy;
-					return DateFormat.MonthDayDayYearYear;
+					return DateFormat.MonthDayYear;
 				case 13: // dtHHmm;
-					return DateFormat.HoursHoursMinutesMinutes;
+					return DateFormat.ShortSystemDate;
 				case 14: // dtHmm;
-					return DateFormat.ShortDateHoursMinutes;
+					return DateFormat.ShortSystemDate;
 				default:
 					break;
 			}
-			return DateFormat.MonthMonthMonthDayDayYearYearYear;
+			return DateFormat.LongMonthDayLongYear;
 		}
 
 		/// <summary>
 		/// Many formats share a code, and formats without a legacy equivalent take the nearest
-		/// code. For example, code 9 read and written back becomes 7. Unknown formats give 0.
+		/// code. For example, code 9 read and written back becomes 4. Unknown formats give 0.
 		/// </summary>
 		public static int DateTimeToInt32(DateFormat format)
 		{
             switch (format)
 			{
-                case DateFormat.MonthMonthMonthDayDayYearYearYear:
+                case DateFormat.LongMonthDayLongYear:
 					return 0;
-                case DateFormat.LongDate:
+                case DateFormat.LongSystemDate:
 					return 1;
-                case DateFormat.ShortDate:
-					return 5;
-                case DateFormat.MonthMonthDayDayYearYearYear:
-					return 1;
-				case DateFormat.DayDayMonthMonthMonthYearYearYear:
+				case DateFormat.DayLongMonthLongYear:
 					return 2;
-                case DateFormat.LongDateHoursMinutes:
-					return 1;
-                case DateFormat.MediumDateHoursMinutes:
-					return 2;
-				case DateFormat.DayDayMonthMonthYearYearYear:
+				case DateFormat.DayMonthLongYear:
 					return 3;				
-                case DateFormat.MonthDayDayYearYear:
+                case DateFormat.MonthDayYear:
 					return 4;
-                case DateFormat.MonthDayDayYearYearYear:
-					return 5;
-                case DateFormat.MonthDayYearYearYear:
-					return 6;
-                case DateFormat.MonthDayYearYear:
-					return 7;
-                case DateFormat.MonthDay:
+                case DateFormat.MonthDayLongYear:
+					return 1;
+                case DateFormat.AbbrMonthDayYear:
 					return 8;
-				case DateFormat.ShortDateHoursMinutes:
+                case DateFormat.ShortSystemDate:
 					return 14;
-                case DateFormat.ShortDateHoursHoursMinutesMinutes:
-					return 14;
-                case DateFormat.HoursMinutes:
-					return 13;
-                case DateFormat.HoursHoursMinutesMinutes:
-					return 13;
 				default:
 					break;
 			}

@@ -114,7 +114,7 @@ namespace DYMO.CALROREX.Legacy
             // that is build into the central part of the HRT
             if (IsUpsEanBarcode(barcode.BarcodeType))
             {
-                barcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.HRTEMbeddedOnlyForCheckSum;
+                barcode.HRTEmbedding = BarcodeRenderer.HRTEmbedding.Half;
                 barcode.BarcodeHRTFontCheckSum = Font;
             }
 
@@ -123,7 +123,7 @@ namespace DYMO.CALROREX.Legacy
 
         private bool IsUpsEanBarcode(BarcodeType type)
         {
-            if (type == BarcodeType.BARCODE_UPCA || type == BarcodeType.BARCODE_UPCE || type == BarcodeType.BARCODE_EAN8 || type == BarcodeType.BARCODE_EAN13)
+            if (type == BarcodeType.UpcA || type == BarcodeType.UpcE || type == BarcodeType.Ean8 || type == BarcodeType.Ean13)
                 return true;
 
             return false;
@@ -291,34 +291,34 @@ namespace DYMO.CALROREX.Legacy
 
             if (textBlock.FDisplayMode == (int)TDisplayMode.dmFIX360)
             {
-                circ.Mode = CircularTextObject.DysplayMode.FixedAngle;
-                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.Outside;
+                circ.Mode = CircularTextObject.DysplayMode.ArcTextTop;
+                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.CenterAtTop;
             }
             else if (textBlock.FDisplayMode == (int)TDisplayMode.dmFIX360_REV)
             {
-                circ.Mode = CircularTextObject.DysplayMode.FixedAngle;
-                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.Inside;
+                circ.Mode = CircularTextObject.DysplayMode.ArcTextTop;
+                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.CenterAtBottom;
             }
             else if (textBlock.FDisplayMode == (int)TDisplayMode.dmFIT360)
             {
-                circ.Mode = CircularTextObject.DysplayMode.TextFitsCircle;
-                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.Outside;
+                circ.Mode = CircularTextObject.DysplayMode.CircularText;
+                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.CenterAtTop;
             }
             else if (textBlock.FDisplayMode == (int)TDisplayMode.dmFIT360_REV)
             {
-                circ.Mode = CircularTextObject.DysplayMode.TextFitsCircleReversed;
-                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.Inside;
+                circ.Mode = CircularTextObject.DysplayMode.ArcTextBottom;
+                circ.CircleAlignment = CircularTextObject.CircleTextAlignment.CenterAtBottom;
             }
 
             if(textBlock.FCenteredOnLabel == 1)
             {
                 circ.TextAlignment = TextAlignment.Center;
-                circ.VerticalAlignment = TextVerticalAlignment.Center;
+                circ.VerticalAlignment = TextVerticalAlignment.Middle;
             }
             else
             {
                 circ.TextAlignment = TextAlignment.Left;
-                circ.VerticalAlignment = TextVerticalAlignment.Center;
+                circ.VerticalAlignment = TextVerticalAlignment.Middle;
             }
             
             return circ;
