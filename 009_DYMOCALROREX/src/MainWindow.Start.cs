@@ -101,6 +101,7 @@ namespace DYMO.CALROREX
             horizontalRuler.MeasureUnits = verticalRuler.MeasureUnits = Settings.Default.MeasurementUnits;
             if (!Settings.Default.ShowRulers)
                 HideRulers();
+            RestoreZoom();
 
             new CALROREXFirstrun().Run(this);
             InitObjectEditor();
@@ -111,6 +112,8 @@ namespace DYMO.CALROREX
 
         private void mainWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
+            if (ZoomToFitButton.IsChecked == true)
+                ZoomToFit();
             if (WindowState == WindowState.Normal)
             {
                 Settings.Default.MainWindowWidth = ActualWidth;
@@ -124,6 +127,8 @@ namespace DYMO.CALROREX
                 return;
             Settings s = Settings.Default;
             s.MainWindowState = WindowState;
+            if (ZoomToFitButton.IsChecked != true)
+                s.DesignZoom = DesignZoomSlider.Value;
             if (WindowState == WindowState.Normal)
             {
                 s.MainWindowLeft = Left;
