@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using DYMO.CALROREX.Properties;
+using DYMO.CALROREX.Runtime;
 using DYMO.Common;
 
 namespace DYMO.CALROREX
@@ -34,6 +35,63 @@ namespace DYMO.CALROREX
         private void LandscapeOrientationMI_Click(object sender, RoutedEventArgs e)
         {
             ObjectEditor_SetLabelOrientation(PaperOrientation.Landscape);
+        }
+
+        private bool _isWorkspaceLabelTape, _isWorkspaceLabelLabelWriter, _isWorkspaceLabelContinuous, _isWorkspaceLabelBuiltIn;
+
+        public bool IsWorkspaceLabelTape
+        {
+            get { return _isWorkspaceLabelTape; }
+            set { _isWorkspaceLabelTape = value; OnPropertyChanged("IsWorkspaceLabelTape"); }
+        }
+
+        public bool IsWorkspaceLabelLabelWriter
+        {
+            get { return _isWorkspaceLabelLabelWriter; }
+            set { _isWorkspaceLabelLabelWriter = value; OnPropertyChanged("IsWorkspaceLabelLabelWriter"); }
+        }
+
+        public bool IsWorkspaceLabelContinuous
+        {
+            get { return _isWorkspaceLabelContinuous; }
+            set { _isWorkspaceLabelContinuous = value; OnPropertyChanged("IsWorkspaceLabelContinuous"); }
+        }
+
+        public bool IsWorkspaceLabelBuiltIn
+        {
+            get { return _isWorkspaceLabelBuiltIn; }
+            set { _isWorkspaceLabelBuiltIn = value; OnPropertyChanged("IsWorkspaceLabelBuiltIn"); }
+        }
+
+        private void OnPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>The media type buttons follow the die-cut label's media type; other labels have none.</summary>
+        private void UpdateMediaTypeControls()
+        {
+            DieCutLabel label = CurrentLabel.LabelTemplate as DieCutLabel;
+            bool hasMediaType = label != null && label.MediaType.HasValue;
+            mediaTypeDefault.IsEnabled = mediaTypeDurable.IsEnabled = hasMediaType;
+            mediaTypeDefault.IsChecked = hasMediaType && label.MediaType == MediaType.Default;
+            mediaTypeDurable.IsChecked = hasMediaType && label.MediaType == MediaType.Durable;
+        }
+
+        private void MediaType_Checked(object sender, RoutedEventArgs e)
+        {
+            DieCutLabel label = CurrentLabel == null ? null : CurrentLabel.LabelTemplate as DieCutLabel;
+            if (label == null || !label.MediaType.HasValue)
+                return;
+            MediaType mediaType = sender == mediaTypeDurable ? MediaType.Durable : MediaType.Default;
+            if (label.MediaType == mediaType)
+                return;
+            LabelEditAction.ExecuteLabelEditAction(CurrentLabel, _objEditorUndoStack, delegate
+            {
+                label.MediaType = mediaType;
+            });
+            ObjectEditor_RefreshPreview(false);
         }
 
         private double GetDesignZoomValue()
