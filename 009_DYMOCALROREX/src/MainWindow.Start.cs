@@ -150,6 +150,15 @@ namespace DYMO.CALROREX
             _savedLabels.Save(App.SavedLabelsMruFileName);
         }
 
+        /// <summary>Delete removes the selected saved label from the list, Enter opens it.</summary>
+        private void SavedLabelsListBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Delete)
+                DeleteSelectedSavedLabel();
+            else if (e.Key == Key.Enter)
+                SavedLabelsListBox_MouseDoubleClick(sender, null);
+        }
+
         private void ExitMenuItem_Click(object sender, RoutedEventArgs e)
         {
             Close();
