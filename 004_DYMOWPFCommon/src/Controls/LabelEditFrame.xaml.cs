@@ -37,6 +37,12 @@ namespace DYMO.WPFCommon.Controls
         public double CurrentPrinterTrailer { get; set; }
 
         /// <summary>
+        /// Foreground and background of the current label stock; new objects and the selection
+        /// areas take their colors from it.
+        /// </summary>
+        public LabelColors LabelColors { get; set; }
+
+        /// <summary>
         /// After a zoom change the layout is brought up to date first, so the current or selected
         /// frame is scrolled into view at its new place.
         /// </summary>
