@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using System.Windows.Input;
 
 namespace DYMO.CALROREX
 {
@@ -7,5 +9,15 @@ namespace DYMO.CALROREX
     /// </summary>
     public class CalrorexDialog : Window
     {
+        // F1 (ApplicationCommands.Help) reaches the dialog's OnHelp override.
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Help, (s, a) => OnHelp(EventArgs.Empty)));
+        }
+
+        protected virtual void OnHelp(EventArgs e)
+        {
+        }
     }
 }
