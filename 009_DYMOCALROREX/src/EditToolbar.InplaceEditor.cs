@@ -1,4 +1,4 @@
-using FontFamilyInfo = DYMO.WPFCommon.FontFamilyInfo;
+using FontFamilyInfo = DYMO.CALROREX.FontFamilyInfo;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using System;

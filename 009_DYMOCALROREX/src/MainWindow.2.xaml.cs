@@ -11,10 +11,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
 using DYMO.CALROREX.Runtime;
-using DYMO.CALROREX.Runtime.Printing;
 
-using DYMO.CALROREX.LabelLib;
-using DYMO.CALROREX.Runtime.TS.Labels;
 using System.ComponentModel;
 using DYMO.Common;
 using System.Security.Cryptography;
@@ -23,14 +20,9 @@ using System.Windows.Resources;
 using System.Windows.Interop;
 using DYMO.AddressFixer;
 using System.Net.NetworkInformation;
-using Dmo.Licensing;
 using System.Windows.Markup;
-using DYMO.CALROREX.Runtime.Properties;
-using DYMO.CALROREX.Runtime.Rendering;
-using DYMO.CALROREX.Runtime.Extractors;
 using System.Security.Principal;
 using Microsoft.Win32;
-using DYMO.CALROREX.Common;
 using TextAlignment = DYMO.CALROREX.Runtime.TextAlignment;
 
 namespace DYMO.CALROREX
