@@ -2,6 +2,7 @@ using System.Windows.Media;
 using DYMO.CALROREX.Neptune;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.MVVM.Models;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.Models
 {

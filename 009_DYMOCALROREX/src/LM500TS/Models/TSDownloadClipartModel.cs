@@ -12,6 +12,7 @@ using DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.Runtime;
 using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon.MVVM.Models;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.Models
 {

@@ -10,6 +10,7 @@ using DYMO.CALROREX.Neptune;
 using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.Models;
+using BaseModel = DYMO.CrossPlatform.Common.MVVM.BaseModel;
 
 namespace DYMO.CALROREX.LM500TS.Models
 {

@@ -6,6 +6,7 @@ using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.ViewModels;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

@@ -16,6 +16,7 @@ using DYMO.CALROREX.Properties;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DYMO.CALROREX.LM500TS.Controls;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

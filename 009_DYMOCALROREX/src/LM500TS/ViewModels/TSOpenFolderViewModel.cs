@@ -10,6 +10,7 @@ using DYMO.CALROREX.LM500TS.Resources;
 using System.Collections.ObjectModel;
 using DYMO.CALROREX.Neptune;
 using System.Linq;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

@@ -10,6 +10,7 @@ using DYMO.CALROREX.Properties;
 using Settings = DYMO.CALROREX.Properties.Settings;
 using DYMO.CALROREX.LM500TS.Views;
 using DYMO.CALROREX.LM500TS.Models;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

@@ -1,6 +1,7 @@
 using DYMO.WPFCommon.MVVM.ViewModels;
 using DYMO.WPFCommon.MVVM;
 using DYMO.CALROREX.LM500TS.Resources;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

@@ -9,6 +9,7 @@ using DYMO.CALROREX.LM500TS.Resources;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Input;
+using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {
