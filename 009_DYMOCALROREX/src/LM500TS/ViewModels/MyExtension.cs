@@ -1,5 +1,6 @@
 using System;
 using DYMO.CALROREX.LM500TS.Resources;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

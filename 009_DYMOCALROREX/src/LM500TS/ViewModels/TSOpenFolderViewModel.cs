@@ -7,6 +7,7 @@ using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.ViewModels;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Resources;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using System.Collections.ObjectModel;
 using DYMO.CALROREX.Neptune;
 using System.Linq;
