@@ -424,7 +424,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                     bReturn = false;
                     return bReturn;
                 }
-                foreach (DataMapping dm in this.DataMappings.Mappings)
+                foreach (DYMO.WPFCommon.DataSourceClasses.DataMapping dm in this.DataMappings.Mappings)
                 {
                     if (dm.Items.Count == 0)
                     {
