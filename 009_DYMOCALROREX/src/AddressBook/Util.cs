@@ -9,6 +9,7 @@ using System.Security.Principal;
 using System.Security.AccessControl;
 
 using Microsoft.Win32;
+using DYMO.CALROREX.Desktop.OE;
 
 namespace DYMO.CALROREX.AddressBook
 {
