@@ -53,7 +53,7 @@ namespace DYMO.CALROREX
 
         public class Settings
         {
-            private AddressStandardization _standardization = AddressStandardization.USPS;
+            private AddressStandardization _standardization = AddressStandardization.UpperCase;
             private bool _leaveOutPunctuation = false;
             private SerializableDictionary<string, string> _mixCaseDict = new SerializableDictionary<string, string>();
 

@@ -37,7 +37,7 @@ namespace DYMO.CALROREX
 
         protected override void OnHelp(EventArgs e)
         {
-            CalrorexHelp.Show(CalrorexHelpTopics.Dialog_Create_Address_Book);
+            CalrorexHelp.Show(CalrorexHelp.NewAddressBookDialog);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

@@ -4,6 +4,13 @@ using DYMO.CALROREX.Properties;
 
 namespace DYMO.CALROREX.AddressBook
 {
+  public enum KeywordType
+  {
+    CompanyIdentifiers,
+    Salutation,
+    Honoraries
+  }
+
   public class KeywordTypeInfo
   {
     public KeywordTypeInfo(KeywordType type, String keywordTypeName)

@@ -155,7 +155,7 @@ namespace DYMO.CALROREX.AddressBook
         suffix = Settings.Default.CurrentCulture;
       }
 
-      string name = String.Format("/{0};component/Resources/{1}", Assembly.GetExecutingAssembly(),  "NameIdentifiers.XML");
+      string name = String.Format("/{0};component/Resources/{1}", Assembly.GetExecutingAssembly().GetName().Name,  "NameIdentifiers.XML");
       if (! String.IsNullOrEmpty(suffix))
         name = Path.ChangeExtension(name, String.Format("{0}.xml", suffix));
       
