@@ -23,7 +23,7 @@ namespace DYMO.CALROREX.AddressBook
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            DYMO.Common.UiUtils.SetWindowIcons(this, false, false, false, false);
+            UiUtils.SetWindowIcons(this, false, false, false, false);
         }
 
         public bool IsCanceled

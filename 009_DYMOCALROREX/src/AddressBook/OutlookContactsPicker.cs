@@ -649,7 +649,7 @@ namespace DYMO.CALROREX.AddressBook
             XmlElement rootElement = document.CreateElement("OutlookFolders"); 
 
             document.AppendChild(rootElement);
-            XmlComposer composer = new XmlComposer(document.DocumentElement.NamespaceURI, document.DocumentElement);
+            XmlComposer composer = new XmlComposer(document.DocumentElement.NamespaceURI, document.DocumentElement, null);
             foreach (OutlookFolder folder in _list)
             {
                 XmlElement elem = composer.Add("Folder");
@@ -664,7 +664,7 @@ namespace DYMO.CALROREX.AddressBook
         /// </summary>
         public void LoadContent(XmlDocument document)
         {
-            XmlRetriever retriever = new XmlRetriever(document.DocumentElement);
+            XmlRetriever retriever = new XmlRetriever(document.DocumentElement, null, null);
             if (retriever.Root == null)
             {
                 return;

@@ -8,9 +8,19 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Xml;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MappingControls
 {
+    /// <summary>
+    /// What the static elements show: their field names or the values of the current record.
+    /// </summary>
+    public enum DisplayMode
+    {
+        Fields,
+        Values
+    }
+
     /// <summary>
     /// Single-paragraph editor for a merge layout. Fields and spaces live as StaticElement children
     /// of InlineUIContainer inlines, free text as Run and new lines as LineBreak, all in the first
@@ -145,7 +155,7 @@ namespace DYMO.CALROREX.MappingControls
             }
         }
 
-        public IEnumerable<IDataMappingItem> MappedItems
+        public IEnumerable<DataMappingItem> MappedItems
         {
             // Reading is lossy. Each space element becomes its own single-space text item, so "a
             // b" reads back as three text items: "a", " ", "b".
@@ -156,7 +166,7 @@ namespace DYMO.CALROREX.MappingControls
                 // FirstParagraph never returns null, so the null result below is not reached.
                 if (parag != null)
                 {
-                    List<IDataMappingItem> items = new List<IDataMappingItem>();
+                    List<DataMappingItem> items = new List<DataMappingItem>();
                     foreach(Inline inline in parag.Inlines)
                     {
                         if (inline is InlineUIContainer)
@@ -395,7 +405,7 @@ namespace DYMO.CALROREX.MappingControls
         {
             // Every element with this field name is updated, so a field used twice shows the same
             // content in both places.
-            List<IMapElement> list = Elements.FindAll(elm => (elm.ElementType == ElementType.Static) && ((elm as StaticElement).FieldName == fieldName));
+            List<IMapElement> list = Elements.FindAll(elm => (elm.ElementType == MapElementType.StaticElement) && ((elm as StaticElement).FieldName == fieldName));
             foreach (IMapElement item in list)
             {
                 (item as StaticElement).UpdateContent(content);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MappingControls
 {

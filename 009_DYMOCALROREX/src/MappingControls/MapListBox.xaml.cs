@@ -8,6 +8,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using DYMO.CALROREX.Runtime;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MappingControls
 {
@@ -110,7 +111,7 @@ namespace DYMO.CALROREX.MappingControls
                 // TextStyle instance, 11pt Arial in black.
                 if (_textStyle == null)
                 {
-                    FontInfo fi = new FontInfo("Arial", 11, FontInfo.Style.Normal, false);
+                    FontInfo fi = new FontInfo("Arial", 11, FontInfo.Style.None, false);
                     _textStyle = new TextStyle(fi, System.Windows.Media.Colors.Black);
                 }
                 return _textStyle;
@@ -155,7 +156,7 @@ namespace DYMO.CALROREX.MappingControls
 			{
 				// Only static elements are matched; if more than one has the same field name, only
 				// the first found is updated, and an unknown name is silently ignored.
-				return elm.ElementType == MapElementType.Static && ((StaticElement)elm).FieldName == fieldName;
+				return elm.ElementType == MapElementType.StaticElement && ((StaticElement)elm).FieldName == fieldName;
 			});
 			if (el != null)
 			{

@@ -5,6 +5,8 @@ using System.Windows.Media;
 using System.ComponentModel;
 
 using DYMO.CALROREX.Runtime;
+using Thickness = System.Windows.Thickness;
+using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.MappingControls
 {
@@ -37,7 +39,7 @@ namespace DYMO.CALROREX.MappingControls
         /// <summary>
         /// Each read returns a new new-line item, so callers never share one instance.
         /// </summary>
-        public IDataMappingItem MappingItem
+        public DataMappingItem MappingItem
         {
             get
             {
@@ -206,7 +208,7 @@ namespace DYMO.CALROREX.MappingControls
        
         #region IMapElement Members
 
-        public IDataMappingItem MappingItem
+        public DataMappingItem MappingItem
         {
             get
             {

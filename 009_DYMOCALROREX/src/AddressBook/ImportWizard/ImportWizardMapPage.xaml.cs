@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using DYMO.CALROREX.MappingControls;
+using DataMapping = DYMO.WPFCommon.DataSourceClasses.DataMapping;
 
 namespace DYMO.CALROREX.AddressBook.ImportWizard
 {

@@ -5,6 +5,8 @@ using System.Data;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using DYMO.WPFCommon.DataSourceClasses;
+using OleDbSettings = DYMO.WPFCommon.DataSourceClasses.DYMO_OleDbSettings;
 using System.Windows.Data;
 using Microsoft.Win32;
 using System.IO;

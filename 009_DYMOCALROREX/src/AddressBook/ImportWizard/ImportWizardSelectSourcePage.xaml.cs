@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using DYMO.WPFCommon.DataSourceClasses;
+using OleDbSettings = DYMO.WPFCommon.DataSourceClasses.DYMO_OleDbSettings;
 
 namespace DYMO.CALROREX.AddressBook.ImportWizard
 {
