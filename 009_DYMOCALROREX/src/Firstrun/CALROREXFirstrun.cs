@@ -5,14 +5,11 @@ using System.Linq;
 using System.Diagnostics;
 using System.Reflection;
 using DYMO.CALROREX.Runtime;
-using DYMO.CALROREX.Localization;
 using System.Windows;
 using DYMO.Common;
 using Label = DYMO.CALROREX.Runtime.Label;
-using DYMO.CALROREX.GoogleUsageStats;
 using DYMO.CALROREX.DataTracking;
 using DYMO.CALROREX.AddressBook;
-using MessageBox = DYMO.WPFCommon.Message.MessageBox;
 
 using Microsoft.Win32;
 
@@ -127,12 +124,14 @@ namespace DYMO.CALROREX.Firstrun
 
             _wizardFrm.AddWizardPage(new FirstrunWelcomePage());
 
+#if MAINWINDOW_IN_BUILD // FirstrunImportPage needs MainWindow, which is not in the build yet
             FirstrunImportPage importPage = null;
             if (promptImport)
             {
                 importPage = new FirstrunImportPage();
                 _wizardFrm.AddWizardPage(importPage);
             }
+#endif
 
             FirstrunLocationPage locationPage = new FirstrunLocationPage();
             List<LocationInfo> locations = new List<LocationInfo>(Locations.Default.GetSortedLocations(Properties.Settings.Default.Culture));
@@ -313,7 +312,7 @@ namespace DYMO.CALROREX.Firstrun
                     try
                     {
                         TemplateInfo builtInTemplate =
-                            templates.Find(ti => ti.IsBuiltIn && ti.FileName == mruFileName).First;
+                            FP.Find(templates, ti => ti.IsBuiltIn && ti.FileName == mruFileName).First;
                         if (builtInTemplate != null)
                         {
                             Label labelMru = builtInTemplate.LabelTemplate;
@@ -336,7 +335,7 @@ namespace DYMO.CALROREX.Firstrun
 
             // The USA set includes the postnet and barcode shipping layouts; other regions get a
             // logo shipping label and an address label without postnet.
-            if (L10n.MarketRegion == MarketRegion.USA)
+            if (L10n.MarketRegion == MarketRegion.US)
             {
                 addTemplat2MRU("LabelTemplates/24mm-Text.label");
                 addTemplat2MRU("LabelTemplates/19mm-BigText.label");
@@ -472,7 +471,9 @@ namespace DYMO.CALROREX.Firstrun
         public bool Run(Window owner)
         {
             // The cast throws if the owner is not a MainWindow.
+#if MAINWINDOW_IN_BUILD // MainWindow is not in the build yet
             MainWindow mainWindow = (MainWindow)owner;
+#endif
             if (!Properties.Settings.Default.FirstRunWizardAllowed)
                 return false;
 
@@ -513,13 +514,15 @@ namespace DYMO.CALROREX.Firstrun
                         wizardFrm.Owner = owner;
                         isCompleted = wizardFrm.ShowDialog();
 
+#if MAINWINDOW_IN_BUILD // FirstrunImportPage needs MainWindow, which is not in the build yet
                         FirstrunImportPage importPage = wizardFrm.Pages.FirstOrDefault(p => p is FirstrunImportPage) as FirstrunImportPage;
                         // The region default for units is applied only when no import was chosen.
                         // This keeps CALROREX7's "Metric Units" value when the user imported.
                         if (importPage == null || !importPage.importChk.IsChecked.Value)
+#endif
                         {
-                            Properties.Settings.Default.MeasurementUnits = L10n.MarketRegion == MarketRegion.USA
-                                                                               ? MeasureUnits.US
+                            Properties.Settings.Default.MeasurementUnits = L10n.MarketRegion == MarketRegion.US
+                                                                               ? MeasureUnits.English
                                                                                : MeasureUnits.Metric;
                         }
                     }

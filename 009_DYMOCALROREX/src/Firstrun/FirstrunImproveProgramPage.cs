@@ -44,7 +44,7 @@ namespace DYMO.CALROREX.Firstrun
             }
             // Only the North America region starts opted in; every other region, including one
             // that cannot be resolved, starts opted out.
-            bool enableDataCollection = L10n.GetMarketRegionForLocation(location) == DYMO.Common.MarketRegion.NorthAmerica;
+            bool enableDataCollection = L10n.GetMarketRegionForLocation(location) == DYMO.Common.MarketRegion.America;
 
             optinCkb.IsChecked = enableDataCollection;
 

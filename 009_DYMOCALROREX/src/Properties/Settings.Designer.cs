@@ -1064,6 +1064,30 @@ namespace DYMO.CALROREX.Properties {
         }
         
         /// <summary>
+        /// Specifies the URL of the product registration web page
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ProductRegistrationUrl {
+            get {
+                return ((string)(this["ProductRegistrationUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the page about the product improvement program
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ProductImprovementUrl {
+            get {
+                return ((string)(this["ProductImprovementUrl"]));
+            }
+        }
+        
+        /// <summary>
         /// Specify whether or not connections to the Web are to be blocked
         /// </summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using DYMO.Common;
-using DYMO.Common.Utilities;
 using DYMO.CALROREX.Firstrun;
 using DYMO.CALROREX.Properties;
 
