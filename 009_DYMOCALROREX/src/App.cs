@@ -23,10 +23,9 @@ namespace DYMO.CALROREX
 		 public static Stopwatch StartupWatch = new Stopwatch();
 
 		/// <summary>
-		/// Pack URI prefix built from the assembly's full display name, for example "/&lt;full
-		/// name&gt;;component/".
+		/// Pack URI prefix built from the assembly's short name, for example "/DYMO.CALROREX;component/".
 		/// </summary>
-		private static readonly string _resourcePrefix = string.Format("/{0};component/", Assembly.GetAssembly(typeof(App)).FullName);
+		private static readonly string _resourcePrefix = string.Format("/{0};component/", Assembly.GetAssembly(typeof(App)).GetName().Name);
 		internal static string ResourcePrefix
 		{
 			get

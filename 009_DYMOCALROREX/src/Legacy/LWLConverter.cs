@@ -338,10 +338,10 @@ namespace DYMO.CALROREX.Legacy {
                 XmlDocument doc = new XmlDocument();
                 // With no resolver, external references in the map file are not fetched.
                 doc.XmlResolver = null;
-                // Builds a relative WPF pack URI from the assembly's full name and the resource
+                // Builds a relative WPF pack URI from the assembly's short name and the resource
                 // path.
                 string sourceUri = string.Format("/{0};component/{1}",
-                    Assembly.GetExecutingAssembly(), resourceName);
+                    Assembly.GetExecutingAssembly().GetName().Name, resourceName);
                 StreamResourceInfo info = Application.GetResourceStream(new Uri(sourceUri, UriKind.Relative));
                 doc.Load(info.Stream);
 
