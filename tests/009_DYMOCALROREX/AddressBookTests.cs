@@ -93,6 +93,23 @@ namespace Tests._009
             Assert.Equal("John Smith" + Environment.NewLine + "Rome", book.Addresses[0].Value);
         }
 
+        // J44: the address fixer settings file keeps the standardization and the mixed-case words.
+        [Fact]
+        public void AddressFixerSettingsRoundTrip()
+        {
+            var settings = new DYMO.CALROREX.AddressFixerSettings.Settings { Standardization = DYMO.AddressFixer.AddressStandardization.MixedCase };
+            settings.MixCaseDict["Mcdonald"] = "McDonald";
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(DYMO.CALROREX.AddressFixerSettings.Settings));
+            var text = new StringWriter();
+            serializer.Serialize(text, settings);
+
+            var read = (DYMO.CALROREX.AddressFixerSettings.Settings)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Equal(DYMO.AddressFixer.AddressStandardization.MixedCase, read.Standardization);
+            Assert.Equal("McDonald", read.MixCaseDict["Mcdonald"]);
+            Assert.Equal("IBM", read.MixCaseDict["Ibm"]);
+        }
+
         // A file that is not an address book is refused and leaves the panel empty.
         [Fact]
         public void OtherXmlIsNotOpened()
