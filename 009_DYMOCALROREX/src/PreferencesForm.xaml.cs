@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using DYMO.Common;
+using DYMO.AddressFixer;
 using DYMO.CALROREX.AddressBook;
 using DYMO.CALROREX.Runtime;
 using Microsoft.Win32;
@@ -94,7 +95,7 @@ namespace DYMO.CALROREX {
 
     private int _defaultPrintCopies = 1;
     private string _defaultLogoFileName;
-    private FontInfo _defaultObjectFontInfo = new FontInfo("Arial", 12, FontInfo.Style.Regular, true);
+    private FontInfo _defaultObjectFontInfo = new FontInfo("Arial", 12, FontInfo.Style.None, true);
 
     #endregion
 
@@ -123,8 +124,8 @@ namespace DYMO.CALROREX {
     private static bool HasLabelWriterPrinters(Printers printers) {
       var result = FP.Find<CalrorexPrinter>(printers, p => p.Printer is LabelWriterPrinter);
 
-      // Second reports whether any printer matched the predicate.
-      if (result.Second) {
+      // Second is the index of the first match, -1 when no printer matched the predicate.
+      if (result.Second >= 0) {
         return true;
       } else {
         return false;
@@ -134,7 +135,7 @@ namespace DYMO.CALROREX {
     // method checks if Preferences will be started with the list of printers we are showing to user, and returns True in case any tape printers within that list
     private static bool HasTapePrinters(Printers printers) {
       var result = FP.Find<CalrorexPrinter>(printers, p => p.Printer is TapePrinter);
-      if (result.Second) {
+      if (result.Second >= 0) {
         return true;
       } else {
         return false;
@@ -145,7 +146,7 @@ namespace DYMO.CALROREX {
     private static bool HasTapePrintersWithAutoCut(Printers printers) {
       var result = FP.Find<CalrorexPrinter>(printers, p => p.Printer is TapePrinter && (p.Printer as TapePrinter).IsAutoCutSupported);
 
-      if (result.Second) {
+      if (result.Second >= 0) {
         return true;
       } else {
         return false;
@@ -190,8 +191,8 @@ namespace DYMO.CALROREX {
       DefaultReturnAddressTextBox.Text = settings.DefaultReturnAddress;
 
       // Measurement Units
-      MeasurementUnitsInches.IsChecked = (settings.MeasurementUnits == MeasureUnits.Inches);
-      MeasurementUnitsMM.IsChecked = (settings.MeasurementUnits == MeasureUnits.Millimeters);
+      MeasurementUnitsInches.IsChecked = (settings.MeasurementUnits == MeasureUnits.English);
+      MeasurementUnitsMM.IsChecked = (settings.MeasurementUnits == MeasureUnits.Metric);
 
       SuppressCheckLabelSizeCheckBox.IsChecked = settings.DisableLabelMismatchConfirmation;
 
@@ -247,12 +248,12 @@ namespace DYMO.CALROREX {
 
       // Cut Method
       CutLabelChainMarksRadioButton.IsChecked = (settings.TapePrintersCutMode == TapeCutMode.ChainMarks);
-      CutLabelCutRadioButton.IsChecked = (settings.TapePrintersCutMode == TapeCutMode.Full);
+      CutLabelCutRadioButton.IsChecked = (settings.TapePrintersCutMode == TapeCutMode.AutoCut);
 
       // Address fixer settings
       AddressFixerSettings af = AddressFixerSettings.Default;
-      AddressStandartizationUpperRadioButton.IsChecked = (af.Standardization == AddressStandardization.Uppercase);
-      AddressStandartizationLowerRadioButton.IsChecked = (af.Standardization == AddressStandardization.Lowercase);
+      AddressStandartizationUpperRadioButton.IsChecked = (af.Standardization == AddressStandardization.UpperCase);
+      AddressStandartizationLowerRadioButton.IsChecked = (af.Standardization == AddressStandardization.LowerCase);
       AddressStandartizationMixedRadioButton.IsChecked = (af.Standardization == AddressStandardization.MixedCase);
       // Initial state only. The shared Click handler of the three capitalization radio buttons
       // keeps this in sync afterwards.
@@ -379,7 +380,7 @@ namespace DYMO.CALROREX {
       settings.DefaultReturnAddress = DefaultReturnAddressTextBox.Text;
 
       // Measurement Units
-      settings.MeasurementUnits = MeasurementUnitsInches.IsChecked.Value ? MeasureUnits.Inches : MeasureUnits.Millimeters;
+      settings.MeasurementUnits = MeasurementUnitsInches.IsChecked.Value ? MeasureUnits.English : MeasureUnits.Metric;
 
       settings.DisableLabelMismatchConfirmation = SuppressCheckLabelSizeCheckBox.IsChecked.Value;
 
@@ -446,14 +447,14 @@ namespace DYMO.CALROREX {
       }
 
       // Cut Method
-      settings.TapePrintersCutMode = CutLabelCutRadioButton.IsChecked.Value ? TapeCutMode.Full : TapeCutMode.ChainMarks;
+      settings.TapePrintersCutMode = CutLabelCutRadioButton.IsChecked.Value ? TapeCutMode.AutoCut : TapeCutMode.ChainMarks;
 
       // Address fixer settings
       AddressFixerSettings af = AddressFixerSettings.Default;
       if (AddressStandartizationUpperRadioButton.IsChecked.Value) {
-        af.Standardization = AddressStandardization.Uppercase;
+        af.Standardization = AddressStandardization.UpperCase;
       } else if (AddressStandartizationLowerRadioButton.IsChecked.Value) {
-        af.Standardization = AddressStandardization.Lowercase;
+        af.Standardization = AddressStandardization.LowerCase;
       } else {
         af.Standardization = AddressStandardization.MixedCase;
       }
