@@ -19,5 +19,25 @@ namespace DYMO.CALROREX
         {
             get { return Properties.Settings.Default.ProductImprovementUrl; }
         }
+
+        public static string BuyLabelsUrl
+        {
+            get { return Properties.Settings.Default.BuyLabelsUrl; }
+        }
+
+        public static string TechnicalSupportUrl
+        {
+            get { return Properties.Settings.Default.TechnicalSupportUrl; }
+        }
+
+        public static string DymoStampsUrl
+        {
+            get { return Properties.Settings.Default.DymoStampsUrl; }
+        }
+
+        public static string RssNewsFeedUrl
+        {
+            get { return Properties.Settings.Default.RssNewsFeedUrl; }
+        }
     }
 }

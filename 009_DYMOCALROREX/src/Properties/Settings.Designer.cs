@@ -1088,6 +1088,54 @@ namespace DYMO.CALROREX.Properties {
         }
         
         /// <summary>
+        /// Specifies the URL of the online labels store
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string BuyLabelsUrl {
+            get {
+                return ((string)(this["BuyLabelsUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the technical support web page
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string TechnicalSupportUrl {
+            get {
+                return ((string)(this["TechnicalSupportUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the DYMO Stamps web application
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string DymoStampsUrl {
+            get {
+                return ((string)(this["DymoStampsUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the RSS news feed
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RssNewsFeedUrl {
+            get {
+                return ((string)(this["RssNewsFeedUrl"]));
+            }
+        }
+        
+        /// <summary>
         /// Specify whether or not connections to the Web are to be blocked
         /// </summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
