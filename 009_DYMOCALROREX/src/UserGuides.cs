@@ -32,7 +32,7 @@ namespace DYMO.CALROREX
     /// </summary>
     public class UserGuidesCollection : ObservableCollection<UserGuide>
     {
-        public UserGuidesCollection(Printers printers)
+        public UserGuidesCollection(Runtime.Printers printers)
         {
             Add(new UserGuide(MainWindowLoc.HelpSoftwareUserGuideMenuItem_Header, "SoftwareUserGuide.pdf", true));
             AddIf(printers, "LabelWriter 4XL", MainWindowLoc.HelpLW4XLUserGuideMenuItem_Header, "LW4XLUserGuide.pdf");
@@ -52,7 +52,7 @@ namespace DYMO.CALROREX
         /// <summary>
         /// Adds the guide when an installed printer's name contains the model name.
         /// </summary>
-        private void AddIf(Printers printers, string modelName, string title, string fileName)
+        private void AddIf(Runtime.Printers printers, string modelName, string title, string fileName)
         {
             if (printers.Any(p => p.Name.Contains(modelName)))
                 Add(new UserGuide(title, fileName, false));

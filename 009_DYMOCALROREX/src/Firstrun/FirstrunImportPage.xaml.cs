@@ -2,8 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
-using DYMO.CALROREX.Localization;
 using DYMO.CALROREX.Runtime;
+using DYMO.Common;
 using Microsoft.Win32;
 using System.IO;
 using System.Threading;
@@ -98,7 +98,7 @@ namespace DYMO.CALROREX.Firstrun
             {
                 string fontName = string.Empty;
                 double fontSize = 0;
-                FontInfo.Style fontStyle = FontInfo.Style.Normal;
+                FontInfo.Style fontStyle = FontInfo.Style.None;
 
                 string[] strArg = value.Split(',');
 
@@ -351,7 +351,7 @@ namespace DYMO.CALROREX.Firstrun
                             // Only "0" selects US units; any other non-empty value selects metric.
                             if (val.Trim().ToLower() == "0")
                             {
-                                Properties.Settings.Default.MeasurementUnits = MeasureUnits.US;
+                                Properties.Settings.Default.MeasurementUnits = MeasureUnits.English;
                             }
                             else
                                 Properties.Settings.Default.MeasurementUnits = MeasureUnits.Metric;
