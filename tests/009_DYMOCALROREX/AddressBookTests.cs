@@ -60,6 +60,24 @@ namespace Tests._009
             Assert.Equal(new[] { "12 Apples" }, new AddressBookEntry("12 Apples\r\nred", false).NamePermutations);
         }
 
+        // J43: editing an address: a file-as choice from the list is a permutation, typed text is custom, cancel reverts.
+        [Fact]
+        public void EditedAddressTracksFileAsChoice()
+        {
+            var entry = new AddressBookEntry("John Smith\r\nRome", true);
+            var edited = new EditedAddress(entry, false);
+
+            edited.AddressFileAs = "Smith, John";
+            Assert.True(edited.IsDefaultPermutation);
+            Assert.Equal(1, edited.PermutationIndex);
+            edited.AddressFileAs = "Johnny";
+            Assert.False(edited.IsDefaultPermutation);
+            Assert.True(edited.IsModified);
+            edited.ClearModifiedFlag();
+            Assert.Equal("John Smith", edited.AddressFileAs);
+            Assert.False(edited.IsModified);
+        }
+
         // J43: the search box keeps the entries holding all (or any) of the words.
         [Fact]
         public void SearchMatchesAllOrAnyWord()
