@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using DYMO.CALROREX.Runtime;
+using DYMO.ArtPortfolio.ViewModels;
 using System.IO;
 using System.Windows.Resources;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Runtime.TS.LocalizationResources;
 using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.LM500TS.Models

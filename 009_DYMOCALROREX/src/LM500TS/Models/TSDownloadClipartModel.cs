@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Threading;
 using DYMO.ArtPortfolio.ViewModels;
 using DYMO.CALROREX.LM500TS.Resources;
-using DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.Runtime;
 using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon.MVVM.Models;

@@ -1,6 +1,5 @@
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Runtime.TS.LocalizationResources;
 
 namespace DYMO.CALROREX.LM500TS.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Runtime.TS.LocalizationResources;
 
 namespace DYMO.CALROREX.LM500TS.Models
 {

@@ -6,9 +6,9 @@ using System.Linq;
 using System.Windows;
 using DYMO.Common;
 using DYMO.CALROREX.LM500TS.Resources;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Runtime.TS.LocalizationResources;
 using DYMO.WPFCommon.DataSourceClasses;
 
 namespace DYMO.CALROREX.LM500TS.Models

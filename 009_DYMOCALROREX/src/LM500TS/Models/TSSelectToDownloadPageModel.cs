@@ -5,7 +5,6 @@ using System.Linq;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Runtime.TS.LocalizationResources;
 using DYMO.WPFCommon.DataSourceClasses;
 
 

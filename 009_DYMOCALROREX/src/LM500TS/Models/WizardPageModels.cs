@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml;
-using DYMO.CALROREX.LM500TS.Helpers;
+using DYMO.ArtPortfolio.ViewModels;
 using DYMO.CALROREX.Neptune;
 using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon.MVVM;
