@@ -33,4 +33,26 @@ namespace DYMO.CALROREX.LM500TS.Models
 
         public TsFolderCategoryType Type { get; private set; }
     }
+
+    /// <summary>The items copied or cut in the file manager, with the folder they came from.</summary>
+    public class CopiedItemsList
+    {
+        public CopiedItemsList(System.Collections.Generic.List<TsFolderItem> items, TsFolderItem itemsParentFolder, bool isCut)
+        {
+            Items = items;
+            ItemsParentFolder = itemsParentFolder;
+            IsCut = isCut;
+        }
+
+        public System.Collections.Generic.List<TsFolderItem> Items { get; private set; }
+
+        public TsFolderItem ItemsParentFolder { get; private set; }
+
+        public bool IsCut { get; private set; }
+
+        public int Count
+        {
+            get { return Items.Count; }
+        }
+    }
 }

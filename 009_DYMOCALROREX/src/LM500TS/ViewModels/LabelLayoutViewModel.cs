@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using DYMO.CALROREX.GUI;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.Runtime.TS;
 using DYMO.WPFCommon;

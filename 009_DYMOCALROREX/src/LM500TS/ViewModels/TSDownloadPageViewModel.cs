@@ -8,6 +8,7 @@ using DYMO.WPFCommon.MVVM.ViewModels;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Views;
 using DYMO.CALROREX.LM500TS.Resources;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using System.ComponentModel;
 using System.Globalization;
 using DYMO.CALROREX.Neptune;

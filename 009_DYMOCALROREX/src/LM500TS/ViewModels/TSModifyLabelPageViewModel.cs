@@ -2,9 +2,7 @@ using DYMO.Common;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.LM500TS.Views;
-using DYMO.CALROREX.Localization_Resources;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Util;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.AttachedProperties;
 using DYMO.WPFCommon.MVVM.ViewModels;
@@ -15,7 +13,7 @@ using System.Windows.Input;
 using DYMO.CALROREX.Properties;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using DYMO.CALROREX.LM500TS.Controls;
+using DYMO.ArtPortfolio.ViewModels;
 using DYMO.CrossPlatform.Common.MVVM;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
@@ -600,7 +598,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                 {
                     BarcodeType = TsBarcodeType.CODE128B;
                     BarcodeSize = TsBarcodeSize.medium;
-                    HRP = HumanReadablePosition.BelowBarcode;
+                    HRP = HumanReadablePosition.Bottom;
                     BarcodePosition = TsBarcodePosition.Above;
                     BarcodeData = "12345";
                 }
@@ -719,7 +717,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             BorderStyles.Add(new PopupListItemWrapper()
             {
                 Description = (TSModifyLabelPageLoc.BorderStyleNone),
-                Value = TsBorderType.None
+                Value = TsBorderType.none
             });
             BorderStyles.Add(new PopupListItemWrapper()
             {

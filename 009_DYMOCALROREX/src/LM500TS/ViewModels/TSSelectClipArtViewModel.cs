@@ -11,6 +11,7 @@ using Settings = DYMO.CALROREX.Properties.Settings;
 using DYMO.CALROREX.LM500TS.Views;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CrossPlatform.Common.MVVM;
+using DYMO.ArtPortfolio.ViewModels;
 
 namespace DYMO.CALROREX.LM500TS.ViewModels
 {

@@ -1,7 +1,6 @@
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Views;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.Util.TS;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.MVVM;
 using System;
@@ -14,8 +13,6 @@ using System.IO;
 using DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.Properties;
 using System.ComponentModel;
-using DYMO.CALROREX.LM500TS.Util;
-using DYMO.WPFCommon.Tagging;
 using DYMO.SmartPaste;
 using System.Linq;
 

@@ -10,9 +10,7 @@ using System.Xml;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using DYMO.CALROREX.Neptune;
-using DYMO.CALROREX.Runtime.General;
 using DYMO.CALROREX.Runtime.TS;
-using DYMO.CALROREX.TS.ViewModels;
 using DYMO.WPFCommon.Forms;
 using DYMO.WPFCommon.MVVM;
 
@@ -490,7 +488,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
         {
             // This expects the active window to be the WizardForm while the page loads. The save
             // on close is attached to that window.
-            WizardForm wf = Application.Current.Windows.Cast<Window>().Where(w => w.IsActive).First() as WizardForm;
+            DYMO.WPFCommon.Forms.WizardForm wf = Application.Current.Windows.Cast<Window>().Where(w => w.IsActive).First() as DYMO.WPFCommon.Forms.WizardForm;
             wf.Closing += new CancelEventHandler(wf_Closing);
         }
 

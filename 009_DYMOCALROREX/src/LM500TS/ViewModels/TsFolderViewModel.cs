@@ -6,6 +6,8 @@ using System.Diagnostics;
 using DYMO.WPFCommon.MVVM;
 using DYMO.CALROREX.LM500TS.Models;
 using DYMO.CALROREX.LM500TS.Resources;
+using DYMO.CALROREX.Neptune;
+using Localization_Resources = DYMO.CALROREX.LM500TS.Resources.Localization_Resources;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Input;

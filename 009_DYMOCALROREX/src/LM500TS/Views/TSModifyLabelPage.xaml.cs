@@ -1,7 +1,5 @@
-using DYMO.Common.Utils;
 using System.Windows;
 using System.Windows.Controls;
-using DYMO.WPFCommon.Utils;
 
 using DYMO.WPFCommon.Controls;
 
@@ -9,7 +7,6 @@ using DYMO.CALROREX.LM500TS.ViewModels;
 
 using DYMO.CALROREX.Runtime.TS;
 
-using DYMO.CALROREX.Runtime.Utils;
 
 namespace DYMO.CALROREX.LM500TS.Views
 {

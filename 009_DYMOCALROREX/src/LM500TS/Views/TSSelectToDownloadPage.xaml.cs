@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using DYMO.CALROREX.LM500TS.ViewModels;
 
 
 namespace DYMO.CALROREX.LM500TS.Views
@@ -13,6 +14,9 @@ namespace DYMO.CALROREX.LM500TS.Views
         {
             // Loads the XAML; the page has no logic of its own here.
             InitializeComponent();
+            var viewModel = (TSSelectToDownloadViewModel)DataContext;
+            Loaded += (s, e) => viewModel.LoadedCommand.Execute(RowsGrid);
+            Unloaded += (s, e) => viewModel.UnloadedCommand.Execute(null);
         }
     }
 }
