@@ -22,7 +22,7 @@ namespace DYMO.CALROREX.LM500TS
         private CalrorexPrinter _printer;
         private NeptuneDevice _neptuneDevice;
         private TsLabel _currentLabel = new TsLabel();
-        private DymoOleDataSource _dymoDataSource = NewDataSource();
+        private DymoOleDataSource _dymoDataSource;
         private List<int> _rowIndicesToDownload = new List<int>();
 
         public static ModelMediator Instance
@@ -91,9 +91,17 @@ namespace DYMO.CALROREX.LM500TS
             }
         }
 
+        /// <summary>
+        /// The data source of the session; a new, empty one until the wizard sets one.
+        /// </summary>
         public DymoOleDataSource DymoDataSource
         {
-            get { return _dymoDataSource; }
+            get
+            {
+                if (_dymoDataSource == null)
+                    _dymoDataSource = NewDataSource();
+                return _dymoDataSource;
+            }
             set
             {
                 _dymoDataSource = value;
@@ -161,7 +169,7 @@ namespace DYMO.CALROREX.LM500TS
             Printer = null;
             ReleaseNeptuneDevice();
             CurrentLabel = new TsLabel();
-            DymoDataSource = NewDataSource();
+            DymoDataSource = null;
             RowIndicesToDownload = new List<int>();
         }
     }

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 
 using DYMO.Common;
 using DYMO.WPFCommon.MVVM;
-using DYMO.WPFCommon.HelperClasses.LM500TSHelpers;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.Controls;
 using DYMO.CALROREX.Runtime.TS;
@@ -49,11 +48,9 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             // These are the tape widths that have a matching default font size.
             // SetFontSizeBasedOnWidth looks the current width up here.
             _hashFontSizes = new Hashtable();
-            _hashFontSizes.Add(TapeWidth.WIDTH12MM, "12");
-            _hashFontSizes.Add(TapeWidth.WIDTH18MM, "18");
-            _hashFontSizes.Add(TapeWidth.WIDTH24MM, "24");
-            _hashFontSizes.Add(TapeWidth.WIDTH36MM, "36");
-            _hashFontSizes.Add(TapeWidth.WIDTH48MM, "48");
+            _hashFontSizes.Add(TapeWidth.tw12, "12");
+            _hashFontSizes.Add(TapeWidth.tw19, "18");
+            _hashFontSizes.Add(TapeWidth.tw24, "24");
 
             _model.PropertyChanged += (sender, e) =>
             {
