@@ -333,7 +333,7 @@ namespace DYMO.CALROREX
                 
                 // The combo box works in points, while the text element stores DIPs, so the size
                 // is converted before it is set.
-                SetSelectionProperty(InplaceEditor.Selection, TextElement.FontSizeProperty, size.PointsToDip());
+                SetSelectionProperty(InplaceEditor.Selection, TextElement.FontSizeProperty, Utils.PointsToDip(size));
             }
         }
         
@@ -486,12 +486,12 @@ namespace DYMO.CALROREX
             // property value; mixed sizes need the rebuild below, because GetPropertyValue does
             // not give one size when the selection holds several. The value is read in DIPs and
             // converted to points so changeFunc works in the same unit as FontSizeInPoints.
-            if (selection.IsEmpty || selStyledText.IsUniformFontSize())
+            if (selection.IsEmpty || StyledTextUtils.IsUniformFontSize(selStyledText))
             {
                 // only one font size
-                double size = ((double) selection.GetPropertyValue(TextElement.FontSizeProperty)).DipToPoints();
+                double size = Utils.DipToPoints((double) selection.GetPropertyValue(TextElement.FontSizeProperty));
                 var newSize = changeFunc.Invoke(size);
-                SetSelectionProperty(selection, TextElement.FontSizeProperty, newSize.PointsToDip());
+                SetSelectionProperty(selection, TextElement.FontSizeProperty, Utils.PointsToDip(newSize));
                 return;
             }
 

@@ -34,5 +34,29 @@ namespace DYMO.CALROREX
         /// wherever it is used.
         /// </summary>
         public static FontSizes Default = new FontSizes();
+
+        /// <summary>The next size of the list above the point size (the largest stays).</summary>
+        public static double Increase(double size)
+        {
+            foreach (string s in Default)
+            {
+                double value = double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+                if (value > size)
+                    return value;
+            }
+            return size;
+        }
+
+        /// <summary>The next size of the list below the point size (the smallest stays).</summary>
+        public static double Decrease(double size)
+        {
+            for (int i = Default.Count - 1; i >= 0; i--)
+            {
+                double value = double.Parse(Default[i], System.Globalization.CultureInfo.InvariantCulture);
+                if (value < size)
+                    return value;
+            }
+            return size;
+        }
     }
 }

@@ -111,7 +111,7 @@ namespace DYMO.CALROREX
             }
             else if (sender == HorizAlignCenterBlockButton)
             {
-                halign = TextAlignment.Justify;
+                halign = TextAlignment.CenterBlock;
             }
             InplaceEditor.TextHorizontalAlignment = halign;
             // Closes the drop-down once a choice is made.
@@ -287,7 +287,7 @@ namespace DYMO.CALROREX
                     case TextAlignment.Right:
                         HorizAlignRightButton.IsChecked = true;
                         break;
-                    case TextAlignment.Justify:
+                    case TextAlignment.CenterBlock:
                         HorizAlignCenterBlockButton.IsChecked = true;
                         break;
                     default:
@@ -614,7 +614,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void Rotate270_Click(object sender, RoutedEventArgs e) {
             foreach (ObjInfo o in _selectedObjs) {
-                o.LabelObject.Rotation = WidgetRotation.Rotate270;
+                o.LabelObject.Rotation = WidgetRotation.Rotation270;
             }
             if (_selectedObjs.Count > 0) {
                 Rotate0.IsChecked = Rotate90.IsChecked = Rotate180.IsChecked = false;
@@ -629,7 +629,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void Rotate180_Click(object sender, RoutedEventArgs e) {
             foreach (ObjInfo o in _selectedObjs) {
-                o.LabelObject.Rotation = WidgetRotation.Rotate180;
+                o.LabelObject.Rotation = WidgetRotation.Rotation180;
             }
             if (_selectedObjs.Count > 0) {
                 Rotate0.IsChecked = Rotate90.IsChecked = Rotate270.IsChecked = false;
@@ -643,7 +643,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void Rotate90_Click(object sender, RoutedEventArgs e) {
             foreach (ObjInfo o in _selectedObjs) {
-                o.LabelObject.Rotation = WidgetRotation.Rotate90;
+                o.LabelObject.Rotation = WidgetRotation.Rotation90;
             }
             if (_selectedObjs.Count > 0) {
                 Rotate0.IsChecked = Rotate180.IsChecked = Rotate270.IsChecked = false;
@@ -657,7 +657,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void Rotate0_Click(object sender, RoutedEventArgs e) {
             foreach (ObjInfo o in _selectedObjs) {
-                o.LabelObject.Rotation = WidgetRotation.Rotate0;
+                o.LabelObject.Rotation = WidgetRotation.Rotation0;
             }
             if (_selectedObjs.Count > 0) {
                 Rotate90.IsChecked = Rotate180.IsChecked = Rotate270.IsChecked = false;

@@ -280,10 +280,10 @@ namespace DYMO.CALROREX
                     ObjInfo oi = _selectedObjs[_selectedObjs.Count - 1];
                     switch (oi.LabelObject.Rotation)
                     {
-                        case WidgetRotation.None: Rotate0.IsChecked = true; break;
-                        case WidgetRotation.Rotate90: Rotate90.IsChecked = true; break;
-                        case WidgetRotation.Rotate180: Rotate180.IsChecked = true; break;
-                        case WidgetRotation.Rotate270: Rotate270.IsChecked = true; break;
+                        case WidgetRotation.Rotation0: Rotate0.IsChecked = true; break;
+                        case WidgetRotation.Rotation90: Rotate90.IsChecked = true; break;
+                        case WidgetRotation.Rotation180: Rotate180.IsChecked = true; break;
+                        case WidgetRotation.Rotation270: Rotate270.IsChecked = true; break;
                     }
                 }
 
@@ -328,9 +328,9 @@ namespace DYMO.CALROREX
             }
 
             // The fields are reset so that an empty or text-free selection shows an empty size, an
-            // empty font name, unchecked styles and the ShrinkAndWrap fit mode.
+            // empty font name, unchecked styles and the ShrinkToFit fit mode.
             _isMixedFitMode = false;
-            _currentFitMode = TextFitMode.ShrinkAndWrap;
+            _currentFitMode = TextFitMode.ShrinkToFit;
             double fontSize = 0;
             string fontName = "";
             TextAlignment horzAlignment = TextAlignment.Left;

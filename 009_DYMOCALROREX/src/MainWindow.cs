@@ -112,7 +112,7 @@ namespace DYMO.CALROREX
                     if (currentLabel == null)
                     {
                         // try use PI first
-                        List<LabelInfo> availableLabels = connectedPrnsAndInsInfos.Where(pi => pi.Second.InsertedKind == InsertedLabelInfo.Kind.Detected).Select(pi => pi.Second.LabelInfo).ToList();
+                        List<Runtime.LabelInfo> availableLabels = connectedPrnsAndInsInfos.Where(pi => pi.Second.InsertedKind == InsertedLabelInfo.Kind.Some).Select(pi => pi.Second.LabelInfo).ToList();
                         if (availableLabels.Count > 0)
                         {
                             recentTemplates = new RecentTemplates();
@@ -144,7 +144,7 @@ namespace DYMO.CALROREX
                                 recentTemplates.Load(App.RecentTemplatesXmlPath);
                             }
 
-                            TemplateInfo bestTpl = GetBestTemplate(new List<LabelInfo> { currentLabelType.LabelInfo.Info }, recentTemplates, _labelTemplateManager.Templates);
+                            TemplateInfo bestTpl = GetBestTemplate(new List<Runtime.LabelInfo> { currentLabelType.LabelInfo.Info }, recentTemplates, _labelTemplateManager.Templates);
                             if (bestTpl != null)
                             {
                                 currentLabel = bestTpl.LabelTemplate.Clone();
@@ -157,7 +157,7 @@ namespace DYMO.CALROREX
                     {
                         // The Address template is preferred, but only if it belongs to an included
                         // market region and some installed printer supports its label type.
-                        TemplateInfo defaultTpl = LabelTemplateManager.Templates
+                        TemplateInfo defaultTpl = _labelTemplateManager.Templates
                             .FirstOrDefault(ti => L10n.IsIncluded(ti.MarketRegion) && ti.LabelTemplate != null && ti.LabelTemplate.Info.Id == "Address" && Printers.IsLabelTypeSupported(ti.LabelTemplate.Info));
                         if (defaultTpl != null)
                         {
@@ -168,7 +168,7 @@ namespace DYMO.CALROREX
 
                     if (currentLabel == null)
                     {
-                        TemplateInfo defaultTpl = LabelTemplateManager.Templates
+                        TemplateInfo defaultTpl = _labelTemplateManager.Templates
                             .FirstOrDefault(ti => L10n.IsIncluded(ti.MarketRegion) && ti.LabelTemplate != null && ti.LabelTemplate.Info.Id == "Tape19mm" && Printers.IsLabelTypeSupported(ti.LabelTemplate.Info));
                         if (defaultTpl != null)
                         {
@@ -284,7 +284,7 @@ namespace DYMO.CALROREX
                     }
 
                     // Legacy files older than version 6.0 are rejected.
-                    if (version < new VersionNumber(6, 0))
+                    if (version < new VersionNumber(6, 0, 0, 0))
                     {
                         MessageBox.Show(string.Format(Strings.MainWindow_InvalidLWLVersion, version.Major, version.Minor), "DYMO Label", MessageBoxButton.OK, MessageBoxImage.Error);
                         return null;

@@ -18,6 +18,7 @@ using System.Web.Services.Protocols;
 using System.Web.Services;
 using DYMO.CALROREX.Properties;
 using System.ComponentModel;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.CALROREX
 {

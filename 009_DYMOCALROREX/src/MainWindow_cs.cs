@@ -399,7 +399,7 @@ namespace DYMO.CALROREX
                     ShapeObject shapeObj = objInfo.LabelObject as ShapeObject;
                     if (shapeObj != null)
                     {
-                        if (shapeObj.ShapeType == ShapeType.RoundedRectangle)
+                        if (shapeObj.ShapeType == ShapeType.RectangleRounded)
                             selectedCornerable = true;
                         else if (shapeObj.ShapeType == ShapeType.Ellipse)
                             selectedRound = true;

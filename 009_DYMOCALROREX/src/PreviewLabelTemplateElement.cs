@@ -17,7 +17,7 @@ namespace DYMO.WPFCommon
     /// Die-cut label objects are placed freely inside the printable area; continuous label objects
     /// are placed by the label's cell layout.
     /// </summary>
-    public class PreviewLabelTemplateElement : FrameworkElement
+    public partial class PreviewLabelTemplateElement : FrameworkElement
     {
         private Label _labelTemplate;
 
@@ -60,6 +60,22 @@ namespace DYMO.WPFCommon
             if (continuousLabel == null)
                 return;
             continuousLabel.ContinuousLabelMode = labelLengthMode;
+            UpdatePreview();
+        }
+
+        /// <summary>The address kept from the address book (GlobalAddressBuffer) goes into the label's address objects.</summary>
+        public void PasteFromAddressBook()
+        {
+            if (_labelTemplate == null || string.IsNullOrEmpty(GlobalAddressBuffer))
+                return;
+            foreach (AddressObject addressObject in _labelTemplate.LabelObjects.OfType<AddressObject>())
+                addressObject.Data = new TextData(GlobalAddressBuffer);
+            UpdatePreview();
+        }
+
+        /// <summary>The culture changed: the label's names and texts are drawn again.</summary>
+        public void UpdateTemplateName()
+        {
             UpdatePreview();
         }
 
