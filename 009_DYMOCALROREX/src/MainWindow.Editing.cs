@@ -464,7 +464,7 @@ namespace DYMO.CALROREX
             {
                 ContinuousLabelLengthModeComboBox.SelectedIndex = (int)continuousLabel.ContinuousLabelMode;
                 LabelLengthTB.IsEnabled = continuousLabel.ContinuousLabelMode == LabelLengthMode.Fixed;
-                UpdateLabelLengthTB(continuousLabel.ContinuousLabelLength);
+                UpdateLabelLengthTB(0.0);
             }
             ObjectEditor_UpdateMenuAndToolbarState();
         }
@@ -483,23 +483,14 @@ namespace DYMO.CALROREX
             CurrentLabel.UpdatePreview();
         }
 
-        /// <summary>Shows a continuous label's length in the user's units.</summary>
-        private void UpdateLabelLengthTB(double length)
-        {
-            ContinuousLabel continuousLabel = CurrentLabel.LabelTemplate as ContinuousLabel;
-            if (continuousLabel != null && length <= 0)
-                length = continuousLabel.ContinuousLabelLength;
-            LabelLengthTB.Text = LengthConverters.FromDIPS(length, Settings.Default.MeasurementUnits).ToString("0.##");
-        }
-
-        /// <summary>Takes the length typed in the box (user's units) as the fixed length of the continuous label.</summary>
+        /// <summary>Takes the length in the box (inches, or cm for metric units, as UpdateLabelLengthTB shows it) as the continuous label's length.</summary>
         private void ObjectEditor_UpdateLabelLength()
         {
             ContinuousLabel continuousLabel = CurrentLabel.LabelTemplate as ContinuousLabel;
             double value;
-            if (continuousLabel == null || !double.TryParse(LabelLengthTB.Text, out value) || value <= 0)
+            if (continuousLabel == null || !double.TryParse(LabelLengthTB.Text.TrimEnd(' ', '"', 'c', 'm'), System.Globalization.NumberStyles.Number, null, out value) || value <= 0)
                 return;
-            double length = LengthConverters.ToDIPS(value, Settings.Default.MeasurementUnits);
+            double length = Settings.Default.MeasurementUnits == MeasureUnits.Metric ? value * 96 / 2.54 : value * 96;
             if (Math.Abs(length - continuousLabel.ContinuousLabelLength) < 0.01)
                 return;
             LabelEditAction.ExecuteLabelEditAction(CurrentLabel, _objEditorUndoStack, delegate
