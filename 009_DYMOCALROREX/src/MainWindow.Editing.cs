@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DYMO.CALROREX.Properties;
+using DYMO.ArtPortfolio.ViewModels;
 using DYMO.CALROREX.Runtime;
 using DYMO.Common;
 using DYMO.SmartPaste;

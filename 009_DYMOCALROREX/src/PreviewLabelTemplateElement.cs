@@ -17,7 +17,7 @@ namespace DYMO.WPFCommon
     /// Die-cut label objects are placed freely inside the printable area; continuous label objects
     /// are placed by the label's cell layout.
     /// </summary>
-    public partial class PreviewLabelTemplateElement : FrameworkElement
+    public class PreviewLabelTemplateElement : FrameworkElement
     {
         private Label _labelTemplate;
 
