@@ -121,7 +121,9 @@ namespace DYMO.CALROREX
 
         private void RecentTemplatesComboBox_DropDownOpened(object sender, EventArgs e)
         {
-            RecentTemplatesComboBox.ItemsSource = _labelTemplateManager.Templates.Where(ti => L10n.IsIncluded(ti.MarketRegion)).ToList();
+            // The recent layouts (read again from their file) first, then the saved and built-in layouts.
+            _recentTemplates = null;
+            RecentTemplatesComboBox.ItemsSource = RecentTemplatesList.Concat(_labelTemplateManager.Templates.Where(ti => L10n.IsIncluded(ti.MarketRegion))).ToList();
             RecentTemplatesComboBox.SelectedIndex = -1;
         }
 
