@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -9,24 +10,35 @@ namespace DymoAddinUI
     {
         /// <summary>
         /// Prints through the desktop designer's SDK: opens the most recently used label, puts each
-        /// address on it and prints one copy per address in one print job.
+        /// address on it and prints one copy per address in one print job. The SDK does not start
+        /// without the label software and a printer: that is traced, and shown when the add-in asks.
         /// </summary>
         partial void PrintLabels(IList<string> addresses, bool quickPrint, ref bool printed)
         {
-            var addIn = new DymoAddIn();
-            var labels = new DymoLabels();
-            if (addIn.GetMRULabelFileCount() == 0 || !addIn.OpenMRULabelFile(0))
+            try
             {
-                Trace.TraceWarning("DymoAddinUI: no label to print on");
-                if (_initParams.showNoPrinterError)
-                    MessageBox.Show("No label file is open in the label software.", _addinName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                return;
+                var addIn = new DymoAddIn();
+                var labels = new DymoLabels();
+                if (addIn.GetMRULabelFileCount() == 0 || !addIn.OpenMRULabelFile(0))
+                {
+                    Trace.TraceWarning("DymoAddinUI: no label to print on");
+                    if (_initParams.showNoPrinterError)
+                        MessageBox.Show("No label file is open in the label software.", _addinName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return;
+                }
+                printed = true;
+                addIn.StartPrintJob();
+                foreach (string address in addresses)
+                    printed &= labels.SetAddress(1, address) && addIn.Print(1, false);
+                addIn.EndPrintJob();
             }
-            printed = true;
-            addIn.StartPrintJob();
-            foreach (string address in addresses)
-                printed &= labels.SetAddress(1, address) && addIn.Print(1, false);
-            addIn.EndPrintJob();
+            catch (Exception err)
+            {
+                Trace.TraceError("DymoAddinUI: the label software cannot print: {0}", err.Message);
+                printed = false;
+                if (_initParams.showNoPrinterError)
+                    MessageBox.Show("The label software cannot print: " + err.Message, _addinName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            }
         }
     }
 }
