@@ -34,6 +34,8 @@ namespace DYMO.WPFCommon.Controls
 
     void SetFocus();
 
+    void Relocate(Rect newRect);
+
     void UpdateHandles(bool isVisible);
 
     Control GetFormattingControl();

@@ -1,4 +1,3 @@
-using ImageLibrary;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.ImageLibrary;

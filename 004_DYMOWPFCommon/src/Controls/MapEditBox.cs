@@ -20,11 +20,11 @@ namespace DYMO.WPFCommon.Controls
 			DependencyProperty.Register("CurrentFontInfo", typeof(FontInfo), typeof(MapEditBox));
 
 		public static readonly DependencyProperty ContainsDataProperty =
-			DependencyProperty.Register("ContainsData", typeof(bool), typeof(MapEditBox),
+			DependencyProperty.Register("ContainsData", typeof(bool?), typeof(MapEditBox),
 				new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		public static readonly DependencyProperty ContainsFieldDataProperty =
-			DependencyProperty.Register("ContainsFieldData", typeof(bool), typeof(MapEditBox),
+			DependencyProperty.Register("ContainsFieldData", typeof(bool?), typeof(MapEditBox),
 				new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		public MapEditBox()
@@ -38,15 +38,15 @@ namespace DYMO.WPFCommon.Controls
 			set { SetValue(CurrentFontInfoProperty, value); }
 		}
 
-		public bool ContainsData
+		public bool? ContainsData
 		{
-			get { return (bool)GetValue(ContainsDataProperty); }
+			get { return (bool?)GetValue(ContainsDataProperty); }
 			set { SetValue(ContainsDataProperty, value); }
 		}
 
-		public bool ContainsFieldData
+		public bool? ContainsFieldData
 		{
-			get { return (bool)GetValue(ContainsFieldDataProperty); }
+			get { return (bool?)GetValue(ContainsFieldDataProperty); }
 			set { SetValue(ContainsFieldDataProperty, value); }
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
@@ -48,6 +49,21 @@ namespace DYMO.WPFCommon.HelperClasses
                 if (found != null && (name == null || (found as FrameworkElement)?.Name == name))
                     return found;
                 found = FindVisualChild<T>(child, name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>The first descendant of the given type (or a type derived from it).</summary>
+        public static DependencyObject FindVisualChild(this DependencyObject parent, Type type)
+        {
+            if (parent == null)
+                return null;
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                DependencyObject found = type.IsInstanceOfType(child) ? child : FindVisualChild(child, type);
                 if (found != null)
                     return found;
             }
