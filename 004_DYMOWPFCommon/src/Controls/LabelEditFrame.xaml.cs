@@ -10,6 +10,7 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.HelperClasses;
+using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using DYMO.WPFCommon.MVVM;
 using Label = DYMO.CALROREX.Runtime.Label;
 
@@ -18,9 +19,10 @@ namespace DYMO.WPFCommon.Controls
     /// <summary>
     /// The label editing surface: the frames of the current label's objects in editobjectFramlist,
     /// and EditorCanvas above them for in-place editors and selection areas. A loaded frame
-    /// registers with LabelEditFrameMediator, and a click in it makes it the active one.
+    /// registers with LabelEditFrameMediator, and a click in it makes it the active one. Objects
+    /// dragged from the ToolBox are dropped onto it.
     /// </summary>
-    public partial class LabelEditFrame : UserControl
+    public partial class LabelEditFrame : UserControl, IUseDragData<LabelObject>, IDragPositionable
     {
         public static readonly Resolution DEFAULT_PRINTER_RESOLUTION = new Resolution(300, 300);
 
@@ -31,6 +33,7 @@ namespace DYMO.WPFCommon.Controls
             DependencyProperty.Register("SortedLabelObjects", typeof(List<IObjectEditFrame<LabelObject>>), typeof(LabelEditFrame));
 
         private readonly UndoStack<Label> _undoStack = new UndoStack<Label>();
+        private Point _dropPoint;
 
         public LabelEditFrame()
         {
@@ -41,6 +44,9 @@ namespace DYMO.WPFCommon.Controls
             MeasureUnit = MeasureUnits.English;
             Increment = Constants.INCREMENT_ENGLISH_DIPS;
             AllowObjectManipulation = true;
+            CurrentDataMaplist = new DataMappingListCollection();
+            ToolboxDragDropProperties.SetAllowDrop(this, true);
+            ToolboxDragDropProperties.SetDropHandler(this, this);
             SelectNextLabelObjectCommand = new DelegateCommand<LabelObject>(SelectLabelObject);
             SelectPreviousLabelObjectCommand = new DelegateCommand<LabelObject>(SelectLabelObject);
             editobjectFramlist.PropertyChanged += (s, e) => SortedLabelObjects = editobjectFramlist.SortedObjectEditFrameList;
@@ -235,6 +241,21 @@ namespace DYMO.WPFCommon.Controls
                 editobjectFramlist.SetSelectedObject(labelObject.Name, frame.ObjectBounds);
                 AddSelectedObjectInList();
             }
+        }
+
+        public void UpdateDragPosition(UIElement target, Point p)
+        {
+            _dropPoint = p;
+        }
+
+        /// <summary>A toolbox object dropped on the label is added where it was dropped.</summary>
+        public void UseDragData(UIElement target, IDragDropData<LabelObject> dragData)
+        {
+            if (CurrentLabel == null || dragData.Data == null)
+                return;
+            UndoBeginInvoke("LEF");
+            LabelObjectHelpers.AddObjectsToLabel(dragData.Data, CurrentLabel, CurrentDataMaplist, CurrentlabelBounds, _dropPoint, true, IsDieCut);
+            UndoEndInvoke("LEF");
         }
 
         /// <summary>A click makes this frame the active one of the loaded frames.</summary>
