@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
@@ -34,6 +35,7 @@ namespace DYMO.WPFCommon.Controls
 
         private readonly UndoStack<Label> _undoStack = new UndoStack<Label>();
         private Point _dropPoint;
+        private Point? _selectionStart;
 
         public LabelEditFrame()
         {
@@ -264,6 +266,46 @@ namespace DYMO.WPFCommon.Controls
             base.OnPreviewMouseDown(e);
             IsActivatedLef = true;
             LabelEditFrameMediator.Instance.DeActivateOtherLEF(this);
+        }
+
+        /// <summary>A drag from outside the objects selects the objects it encloses.</summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            if (FrameOf(e.OriginalSource) != null)
+                return;
+            _selectionStart = PointToScreen(e.GetPosition(this));
+            CaptureMouse();
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (_selectionStart == null)
+                return;
+            ReleaseMouseCapture();
+            Rect bounds = new Rect(_selectionStart.Value, PointToScreen(e.GetPosition(this)));
+            _selectionStart = null;
+            LabelEditFrameMediator.Instance.HandleDragSelection(this, bounds);
+        }
+
+        /// <summary>A right click on an object opens the manipulation panel of the selection.</summary>
+        protected override void OnMouseRightButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseRightButtonUp(e);
+            IObjectEditFrame<LabelObject> frame = FrameOf(e.OriginalSource);
+            if (frame == null)
+                return;
+            LabelEditFrameMediator.Instance.OpenManipulationControl(frame, editobjectFramlist);
+            e.Handled = true;
+        }
+
+        private static IObjectEditFrame<LabelObject> FrameOf(object source)
+        {
+            DependencyObject element = source as DependencyObject;
+            while (element != null && !(element is IObjectEditFrame<LabelObject>))
+                element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+            return element as IObjectEditFrame<LabelObject>;
         }
 
         /// <summary>
