@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
+using DYMO.WPFCommon.Commands;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
@@ -54,6 +55,9 @@ namespace DYMO.WPFCommon.Controls
             editobjectFramlist.PropertyChanged += (s, e) => SortedLabelObjects = editobjectFramlist.SortedObjectEditFrameList;
             AddHandler(ObjectEditFrameBase.ObjectFrameChangedEvent, new ObjectEditEventHandler(OnObjectFrameChanged));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Undo, (s, e) => PutBack(_undoStack.Undo()), (s, e) => e.CanExecute = _undoStack.CanUndo));
+            CommandBindings.Add(new CommandBinding(AppCommands.OpenSerializationCommand,
+                (s, e) => LabelEditFrameMediator.Instance.OpenSerializationWindowsFromFirstCell(CurrentDataColumnFieldName),
+                (s, e) => e.CanExecute = LabelEditFrameMediator.Instance.IsSerializable()));
             CommandBindings.Add(new CommandBinding(ApplicationCommands.Redo, (s, e) => PutBack(_undoStack.Redo()), (s, e) => e.CanExecute = _undoStack.CanRedo));
             Loaded += (s, e) => LabelEditFrameMediator.Instance.AddLoadedLabelEditFrame(this);
             Unloaded += (s, e) => LabelEditFrameMediator.Instance.RemoveLoadedLabelEditFrame(this);
