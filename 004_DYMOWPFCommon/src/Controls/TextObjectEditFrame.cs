@@ -118,8 +118,7 @@ namespace DYMO.WPFCommon.Controls
             bool isContinuous = lef.CurrentLabel is ContinuousLabel;
             DieCutLabel dieCut = lef.CurrentLabel as DieCutLabel;
             bool isLinked = dieCut != null && dieCut.FindObjectsLinkedTo(LabelObject.Name).Any();
-            Point mouse = new Point(ObjectBounds.X + clickpoint.X, ObjectBounds.Y + clickpoint.Y);
-            OverFlowMapEditBox editor = new OverFlowMapEditBox(LabelObject, _formattingModel.textStyle, _formattingModel.fColor ?? LabelObject.ForegroundColor, ObjectBounds, mouse, mouse, false, isContinuous, isLinked);
+            OverFlowMapEditBox editor = new OverFlowMapEditBox(LabelObject, _formattingModel.textStyle, _formattingModel.fColor ?? LabelObject.ForegroundColor, ObjectBounds, clickpoint, clickpoint, false, isContinuous, isLinked);
             editor.OverFlowDataRow = lef.CurrentDataRow;
             editor.CurrentDataMaplist = lef.CurrentDataMaplist;
             editor.ConsistentFormat = lef.ConsistentFormat;
