@@ -614,14 +614,12 @@ namespace DYMO.CALROREX
         {
             try
             {
-                var recentTemplates = new RecentTemplates();
-                recentTemplates.Load(App.RecentTemplatesXmlPath);
                 if (dataSource == null)
                     MergePrintWizard.ShowForNewDataSource(this, Strings.Mainwindow_MergePrintTitle, CurrentLabel.LabelTemplate, _labelFileState.CurrentLayoutName,
-                        _printers, _labelTypes, _savedLabels, recentTemplates, _labelTemplateManager);
+                        _printers, _labelTypes, _savedLabels, RecentTemplatesList, _labelTemplateManager);
                 else
                     MergePrintWizard.ShowForExistedDataSource(this, Strings.Mainwindow_MergePrintTitle, dataSource, CurrentLabel.LabelTemplate, _labelFileState.CurrentLayoutName,
-                        _printers, _labelTypes, _savedLabels, recentTemplates, _labelTemplateManager);
+                        _printers, _labelTypes, _savedLabels, RecentTemplatesList, _labelTemplateManager);
             }
             catch (CalrorexException ex)
             {
