@@ -425,7 +425,14 @@ namespace DYMO.CALROREX
                     MessageBoxButton.OKCancel, MessageBoxImage.Warning) != MessageBoxResult.OK)
                 return;
 
-            string fileAs = _editedAddress.IsDefaultPermutation ? null : _editedAddress.AddressFileAs;
+            // A file-as picked from the list follows the edited text: the same permutation of it.
+            string fileAs = _editedAddress.AddressFileAs;
+            if (_editedAddress.IsDefaultPermutation)
+            {
+                List<string> permutations = EditedAddress.GetNamePermutationList(_editedAddress.AddressData, _addressBook.IsDataList);
+                int index = _editedAddress.PermutationIndex;
+                fileAs = index >= 0 && index < permutations.Count ? permutations[index] : null;
+            }
             AddressBookEntry entry = _editedAddress.AddressEntry;
             if (entry == null)
                 entry = _addressBook.AddEntry(_editedAddress.AddressData, fileAs);
