@@ -9,7 +9,7 @@ namespace DYMO.LabelAPI.Helpers {
         /// Only continuous labels need matching size, offset and orientation; a null, empty or
         /// non-continuous first label always groups.
         /// </summary>
-        public static bool CanGroup(IEnumerable<ILabel<ILayoutManager>> labels) {
+        public static bool CanGroup(this IEnumerable<ILabel<ILayoutManager>> labels) {
             if (!(labels?.FirstOrDefault()?.LabelInfo is ContinuousLabelInfo)) {
                 return true;
             }
@@ -22,14 +22,14 @@ namespace DYMO.LabelAPI.Helpers {
         /// <summary>
         /// Portrait swaps width and height, so a 100x30 layout bound becomes a 30x100 paper size.
         /// </summary>
-        public static DYMOSize GetCustomPaperSize(ILabel<ILayoutManager> label) {
+        public static DYMOSize GetCustomPaperSize(this ILabel<ILayoutManager> label) {
             var size = label.LayoutBounds.Size;
             if (label.Orientation == ELabelOrientation.Portrait) {
                 size = new DYMOSize(size.Height, size.Width);
             }
             return size;
         }
-        public static DYMOPoint GetCustomOffsets(ILabel<ILayoutManager> label) {
+        public static DYMOPoint GetCustomOffsets(this ILabel<ILayoutManager> label) {
             var result = new DYMOPoint();
             // Non-die-cut labels get a zero offset; die-cut labels take the offset from their
             // paper info.

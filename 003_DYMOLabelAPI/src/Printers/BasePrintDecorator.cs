@@ -25,7 +25,11 @@ namespace DYMO.LabelAPI.Printers
 
         public abstract Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<LabelAPI.Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
 
-        public abstract Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<LabelAPI.Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution);
+        /// <summary>
+        /// Decorators that do not send the labels as one job of their own print them as Print does.
+        /// </summary>
+        public virtual Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<LabelAPI.Interfaces.ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+            => Print(communication, labels, printParam, resolution);
 
         public virtual async Task<IDYMOBitmap> GetLabelBitmap(ILabel<LabelAPI.Interfaces.ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {

@@ -30,6 +30,7 @@ namespace DYMO.LabelAPI.Interfaces
         public bool PerformSpeedTest { get; set; }
         public ILabel<ILayoutManager> LabelForUpdate { get; set; }
         public DYMOPrintAnalytics PrintAnalytics { get; set; } = new DYMOPrintAnalytics();
+        public IDYMOBitmap DymoBitmap { get; set; }
     }
 
     public interface IDeviceDiscoveryAgent
@@ -57,6 +58,13 @@ namespace DYMO.LabelAPI
         string GetPortName(string printerName);
         string GetHostName(BaseLegacyPrinterCommunication communication, bool excludeLocal = false);
         CommandProcessor GetCommandProcessor(BaseLegacyPrinterCommunication communication);
+    }
+
+    /// <summary> A communication decorator that knows how its printer is connected. </summary>
+    internal interface IPrinterConnectionType
+    {
+        ConnectionType ConnectionType { get; }
+        void UpdateConnectionType(BaseLegacyPrinterCommunication communication);
     }
 
     internal interface IPrintDecorator

@@ -9,7 +9,7 @@ using DYMO.LabelAPI.Mac.Printers.Decorators;
 using DYMO.LabelAPI.Papers;
 using DYMO.LabelAPI.Printers;
 using DYMO.LabelAPI.Public.Interfaces;
-using Resolution = DYMO.LabelAPI.Helpers.Resolution;
+using Resolution = DYMO.LabelAPI.Resolution;
 
 namespace DYMO.LabelAPI.Mac
 {
@@ -30,19 +30,19 @@ namespace DYMO.LabelAPI.Mac
             new LabelOffsetsHelper().GetFlippedLabelOffsets(label, out custom);
 
         // Our MacOS driver does not support paper with different label orientation inside the same roll, we need to pass a trimmed version of bitmap.
-        public override IDYMOBitmap GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
+        public override async Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
             // A die-cut label on paper the driver does not know is sent trimmed, ignoring the
             // offsets, because the driver takes a single orientation per roll.
             if (label.LabelInfo is IDieCutLabelInfo && !PrintingSupportGateway.IsDriverPaperName(_printer, label.PaperInfo.Name))
                 return DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored);
-            return base.GetLabelBitmap(label, resolution, offsets, isMirrored);
+            return await base.GetLabelBitmap(label, resolution, offsets, isMirrored);
         }
 
         public override Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution) {
             var bitmaps = new List<IDYMOBitmap>();
             foreach (var label in labels)
-                bitmaps.Add(GetLabelBitmap(label, resolution, GetLabelOffsets(label, out _).ToPixelFromInches(resolution), printParam.Mirror));
+                bitmaps.Add(GetLabelBitmap(label, resolution, GetLabelOffsets(label, out _).ToPixelFromInches(resolution), printParam.Mirror).Result);
             // With no labels nothing is sent and printParam is left unchanged.
             if (bitmaps.Count == 0) return Task.CompletedTask;
 
@@ -51,12 +51,12 @@ namespace DYMO.LabelAPI.Mac
             // printParam is changed in place, so the caller sees these changes.
             if (!(communication is IRollStatus) && firstLabel.LabelInfo.Material == "Durable") {
                 printParam.IsDurable = true;
-                printParam.PrintQuality = EPrintQuality.Text;
+                printParam.PrintQuality = EPrintQuality.pqText;
             }
 
             // Sizes and offsets go to the driver in points: at 72 per inch a 2.5 in wide label
             // becomes 180.
-            var macResolution = new Helpers.Resolution(72);
+            var macResolution = new Resolution(72);
 
             if (labels.CanGroup()) {
                 // When not collating, each bitmap is repeated Copies times in one job and the

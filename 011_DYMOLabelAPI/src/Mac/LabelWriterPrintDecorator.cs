@@ -10,7 +10,7 @@ using DYMO.LabelAPI.Papers;
 using DYMO.LabelAPI.Printers;
 using DYMO.LabelAPI.Printers.Interfaces;
 using DYMO.LabelAPI.Public.Interfaces;
-using Resolution = DYMO.LabelAPI.Helpers.Resolution;
+using Resolution = DYMO.LabelAPI.Resolution;
 
 namespace DYMO.LabelAPI.Mac
 {
@@ -32,18 +32,18 @@ namespace DYMO.LabelAPI.Mac
             new LabelOffsetsHelper().GetFlippedLabelOffsets(label, out custom);
 
         // Our MacOS driver does not support paper with different label orientation inside the same roll, we need to pass a trimmed version of bitmap.
-        public override IDYMOBitmap GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
+        public override async Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
             // The trimmed bitmap skips the offsets; the untrimmed path uses them.
             if (label.LabelInfo is IDieCutLabelInfo && !PrintingSupportGateway.IsDriverPaperName(_printer, label.PaperInfo.Name))
                 return DYMO.CrossPlatform.Common.ServiceLocator.ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored);
-            return base.GetLabelBitmap(label, resolution, offsets, isMirrored);
+            return await base.GetLabelBitmap(label, resolution, offsets, isMirrored);
         }
 
         public override Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution) {
             var bitmaps = new List<IDYMOBitmap>();
             foreach (var label in labels)
-                bitmaps.Add(GetLabelBitmap(label, resolution, GetLabelOffsets(label, out _).ToPixelFromInches(resolution), printParam.Mirror));
+                bitmaps.Add(GetLabelBitmap(label, resolution, GetLabelOffsets(label, out _).ToPixelFromInches(resolution), printParam.Mirror).Result);
             if (bitmaps.Count == 0) return Task.CompletedTask;
 
             var firstLabel = labels.First();
@@ -51,7 +51,7 @@ namespace DYMO.LabelAPI.Mac
             // label's material for the whole batch.
             if (!(communication is IRollStatus) && firstLabel.LabelInfo.Material == "Durable") {
                 printParam.IsDurable = true;
-                printParam.PrintQuality = EPrintQuality.Text;
+                printParam.PrintQuality = EPrintQuality.pqText;
             }
 
             var macResolution = new Resolution(72);

@@ -147,8 +147,8 @@ namespace DYMO.LabelAPI.Mac
                 // to its communication, which can only be set after the communication exists.
                 var rollADecorator = new TwinTurboPrintDecorator(printer);
                 var rollBDecorator = new TwinTurboPrintDecorator(printer);
-                var printRollA = new DYMO.LabelAPI.Printers.TwinTurboLegacyPrinterCommunication(printer.printerName, communicationDecorator, rollADecorator, ERollSelection.Auto | ERollSelection.RollAActive);
-                var printRollB = new DYMO.LabelAPI.Printers.TwinTurboLegacyPrinterCommunication(printer.printerName, communicationDecorator, rollBDecorator, ERollSelection.Auto | ERollSelection.RollBActive);
+                var printRollA = new DYMO.LabelAPI.Printers.TwinTurboLegacyPrinterCommunication(printer.printerName, communicationDecorator, rollADecorator, ERollSelection.AutoLeft);
+                var printRollB = new DYMO.LabelAPI.Printers.TwinTurboLegacyPrinterCommunication(printer.printerName, communicationDecorator, rollBDecorator, ERollSelection.AutoRight);
                 rollADecorator.PrinterCommunication = printRollA;
                 rollBDecorator.PrinterCommunication = printRollB;
                 // Both roll objects use the same printer name, so FoundPrinters may hold two
@@ -187,7 +187,7 @@ namespace DYMO.LabelAPI.Mac
                 // and it is created with roll B and B-status flags.
                 var rollDecorator = new LabelWriter550TwinTurboPrintDecorator(printer);
                 var communication = new LabelWriter550TwinTurboMacPrinterCommunication(printer, communicationDecorator,
-                    rollDecorator, ERollSelection.RollBActive | ERollSelection.BStatus);
+                    rollDecorator, ERollSelection.Right);
                 rollDecorator.PrinterCommunication = communication;
                 printers.Add(PrinterFactory.CreatePrinter(
                     printer.printerName, printer.modelName,

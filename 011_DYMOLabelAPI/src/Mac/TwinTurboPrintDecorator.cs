@@ -13,7 +13,7 @@ namespace DYMO.LabelAPI.Mac
     internal class TwinTurboPrintDecorator : LabelWriterPrintDecorator
     {
         /// <summary>
-        /// Must be set before Print is called with a roll other than None, because Print reads
+        /// Must be set before Print is called with a roll other than Auto, because Print reads
         /// RollSelection from it.
         /// </summary>
         internal IRollSelection PrinterCommunication { get; set; }
@@ -24,12 +24,12 @@ namespace DYMO.LabelAPI.Mac
         }
 
         /// <summary>
-        /// A request for None stays None; any other request is replaced by the roll held by the
+        /// A request for Auto stays Auto; any other request is replaced by the roll held by the
         /// printer communication.
         /// </summary>
         public override Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
-            printParam.RollSelection = printParam.RollSelection == ERollSelection.None ? ERollSelection.None : PrinterCommunication.RollSelection;
+            printParam.RollSelection = printParam.RollSelection == ERollSelection.Auto ? ERollSelection.Auto : PrinterCommunication.RollSelection;
 
             return base.Print(communication, labels, printParam, resolution);
         }

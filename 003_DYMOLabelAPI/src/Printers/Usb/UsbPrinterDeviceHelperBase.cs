@@ -13,7 +13,7 @@ public abstract class UsbPrinterDeviceHelperBase : IUsbPrinterDeviceHelper
 
     protected static bool IsSupportedModel(VID vid, PID pid)
     {
-        if (vid != VID.Vid_0922)
+        if (vid != VID.DYMO)
         {
             return false;
         }

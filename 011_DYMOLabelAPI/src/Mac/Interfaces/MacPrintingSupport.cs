@@ -84,7 +84,9 @@ namespace DYMO.LabelAPI.Mac.Printers
         public int printStatus;
         public int batteryStatus;
         public int batteryChargedPercentage;
+        public int batteryChargeDetail;
         public int batteryChargeError;
+        public int tapeWidth;
     }
 }
 

@@ -100,7 +100,7 @@ namespace DYMO.LabelAPI.Mac.PrinterDiscovery
                 if (manufacturerBytes.Length == 5)
                 {
                     // Skips the first two bytes and keeps the remaining three.
-                    data = manufacturerBytes[2..];
+                    data = manufacturerBytes.Skip(2).ToArray(); // netstandard2.0 has no array ranges
                 }
             }
 

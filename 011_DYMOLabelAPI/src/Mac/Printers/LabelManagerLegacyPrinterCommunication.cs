@@ -88,12 +88,14 @@ namespace DYMO.LabelAPI.Mac.Printers
                 status.SetLabelManagerStatus(printerStatus.printStatus,
                     printerStatus.batteryStatus,
                     printerStatus.batteryChargedPercentage,
-                    printerStatus.batteryChargeError);
+                    printerStatus.batteryChargeDetail,
+                    printerStatus.batteryChargeError,
+                    printerStatus.tapeWidth);
 
                 Status = status;
 
                 BatteryLevel = Status.BatteryLevel;
-                IsCharging = Status.ChargingStatus == EChargingStatus.Charging;
+                IsCharging = Status.ChargingStatus == CommandResultStatus.EChargingStatus.Charging;
                 // A tape code with no matching label info gives a null consumable.
                 CurrentConsumable = GetLabelInfo(printerStatus.tapeWidth);
             }

@@ -81,7 +81,7 @@ namespace DYMO.LabelAPI.Mac.Printers
         /// <summary>
         /// Any connection type other than USB counts as network.
         /// </summary>
-        public override bool IsNetworkPrinter => Printer.connectionType != MacConnectionType.Usb;
+        public bool IsNetworkPrinter => Printer.connectionType != MacConnectionType.Usb;
 
         private void OnConnectionChanged(object sender, bool connected)
         {

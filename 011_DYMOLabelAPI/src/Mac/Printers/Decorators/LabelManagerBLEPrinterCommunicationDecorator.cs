@@ -68,7 +68,7 @@ namespace DYMO.LabelAPI.Mac.Printers.Decorators
             return Task.CompletedTask;
         }
 
-        public ConnectionType ConnectionType => ConnectionType.kBluetooth;
+        public ConnectionType ConnectionType => ConnectionType.Bluetooth;
 
         /// <summary>
         /// The connection type is fixed to Bluetooth, so there is nothing to update.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DYMO.CrossPlatform.Common.Printing;
 using DYMO.LabelAPI.Public.Interfaces;
 using DYMO.LabelAPI.Interfaces;
 

@@ -71,7 +71,7 @@ namespace DYMO.LabelAPI.Windows.Printers.Decorators
             await communication.UpdatePrinterStatus();
         }
 
-        public ConnectionType ConnectionType => ConnectionType.Ble;
+        public ConnectionType ConnectionType => ConnectionType.Bluetooth;
 
         public void UpdateConnectionType(BaseLegacyPrinterCommunication communication)
         {
