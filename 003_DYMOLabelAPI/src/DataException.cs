@@ -25,6 +25,10 @@ namespace DYMO.LabelAPI
             /// Invalid credentials or not allowed to export table to token
             /// </summary>
             Permissions,
+            /// <summary>
+            /// The data provider (driver) the file needs is not installed
+            /// </summary>
+            MissingDriver,
         }
         #endregion
 

@@ -46,7 +46,7 @@ namespace DYMO.LabelAPI
     public enum EIMBBarcodePosition { None, Top, Bottom }
 
     /// <summary> Tape width in millimetres, as the printer reports it. </summary>
-    public enum ETapeWidth { twAuto = 0, tw6mm = 6, tw9mm = 9, tw12mm = 12, tw19mm = 19, tw24mm = 24, tw36mm = 36, Empty = 254, NoCassette = 255, Unknown = -1 }
+    public enum ETapeWidth { twAuto = 0, tw6mm = 6, tw9mm = 9, tw12mm = 12, tw19mm = 19, tw24mm = 24, tw25mm = 25, tw36mm = 36, tw38mm = 38, tw50mm = 50, Empty = 254, NoCassette = 255, Unknown = -1 }
 
     public enum EPrinterModel { LabelWriter, LabelWriterTwin, LabelWriterWireless, MobileLabeler, LM640, PnPDemo }
 

@@ -9,12 +9,13 @@ namespace DYMO.LabelAPI.Windows
 	using System.IO;
 	using System.Linq;
 
-	using DYMO.Common;
 	using DYMO.LabelAPI;
-	using DYMO.LabelAPI.Labeling;
 	using DYMO.LabelAPI.Resources.Localization;
 
 	using Trace = System.Diagnostics.Trace;
+	using DataColumn = System.Data.DataColumn;
+	using DataRow = System.Data.DataRow;
+	using DataTable = System.Data.DataTable;
 
 	/// <summary>
 	/// This class represent the actual data source

@@ -2,7 +2,6 @@ using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.NativeLibraries.Common;
 using DYMO.LabelAPI.Printers;
 using DYMO.LabelAPI.Windows.Printers;
-using DYMO.LabelAPI.Windows.Skia;
 using System;
 using System.Collections.Generic;
 using System.Printing;
@@ -23,12 +22,12 @@ namespace DYMO.LabelAPI.Windows
             return new DYMOPoint();
         }
 
-        public override DYMOBitmap GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
+        public override async Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
             return BitmapFactory.CreateTrimmed(label, resolution, isMirrored, false);
         }
 
-        public override void Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public override async Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
             // EndPrintJob runs even if a label fails, so a partly built job is always closed.
             try
@@ -37,7 +36,7 @@ namespace DYMO.LabelAPI.Windows
                 {
                     bool isCustomOffset = false;
                     DYMOPoint offsets = ResolutionHelper.ToPixelFromInches(GetLabelOffsets(label, out isCustomOffset), resolution);
-                    using (var labelImage = GetLabelBitmap(label, resolution, offsets, printParam.Mirror))
+                    using (var labelImage = await GetLabelBitmap(label, resolution, offsets, printParam.Mirror))
                     using (var labelBitmap = labelImage.ToBitmap())
                     {
                         // Set printing parameters specific for this label
@@ -88,7 +87,7 @@ namespace DYMO.LabelAPI.Windows
         /// Same flow as Print, but offsets and bitmaps come from the communication object, and its
         /// offset fix is subtracted before the conversion to 96 dpi.
         /// </summary>
-        public override void PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public override async Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
             var offsets = new DYMOPoint();
             bool isCustomOffset;
@@ -120,7 +119,7 @@ namespace DYMO.LabelAPI.Windows
                             else
                             {
                                 // The bitmap was made in 96 dpi, correct the offset before printing
-                                offsets = ResolutionHelper.ToPixelFromInches(ResolutionHelper.ToInchFromPixel(offsets - communication.GetOffsetFix(label), resolution), new Resolution(96));
+                                offsets = ResolutionHelper.ToPixelFromInches(ResolutionHelper.ToInchFromPixel(offsets - GetOffsetFix(label), resolution), new Resolution(96));
                             }
 
                             DYMOPrinting.AddLabelToPrintJob(communication.PrinterName, hBmpGraph, doc.OuterXml, offsets.X, offsets.Y);
@@ -159,7 +158,7 @@ namespace DYMO.LabelAPI.Windows
 
             if (prms.UseChainMarks)
             {
-                printTicket.CutOption = ECutOption.coChainMarks;
+                printTicket.CutOption = NativeLibraries.Common.ECutOption.coChainMarks;
             }
 
             return printTicket;

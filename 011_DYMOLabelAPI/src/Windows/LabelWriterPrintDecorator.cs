@@ -3,7 +3,6 @@ using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.NativeLibraries.Common;
 using DYMO.LabelAPI.Printers;
 using DYMO.LabelAPI.Windows.Printers;
-using DYMO.LabelAPI.Windows.Skia;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +36,7 @@ namespace DYMO.LabelAPI.Windows
             return point;
         }
 
-        public override void Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public override async Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
             // When the labels can share one job, uncollated copies are expanded into repeated
             // labels. For example, A and B with 3 copies become AAABBB with Copies reset to 1, so
@@ -52,7 +51,7 @@ namespace DYMO.LabelAPI.Windows
                     printParam.Copies = 1;
                 }
 
-                PrintAsOneJob(communication, labels, printParam, resolution);
+                await PrintAsOneJob(communication, labels, printParam, resolution);
             }
             else
             {
@@ -66,7 +65,7 @@ namespace DYMO.LabelAPI.Windows
                     {
                         foreach (var label in labels)
                         {
-                            PrintAsOneJob(communication, new List<ILabel<ILayoutManager>>() { label }, printParam, resolution);
+                            await PrintAsOneJob(communication, new List<ILabel<ILayoutManager>>() { label }, printParam, resolution);
                         }
                     }
                 }
@@ -76,13 +75,13 @@ namespace DYMO.LabelAPI.Windows
                     {
                         // When not collated, each label is printed once in its own job and the
                         // driver handles Copies through the ticket.
-                        PrintAsOneJob(communication, new List<ILabel<ILayoutManager>>() { label }, printParam, resolution);
+                        await PrintAsOneJob(communication, new List<ILabel<ILayoutManager>>() { label }, printParam, resolution);
                     }
                 }
             }
         }
 
-        public override void PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+        public override async Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
         {
             // EndPrintJob runs even if a label fails, so a partly built job is always closed.
             try
@@ -91,7 +90,7 @@ namespace DYMO.LabelAPI.Windows
                 {
                     bool isCustomOffset;
                     DYMOPoint offsets = ResolutionHelper.ToPixelFromInches(GetLabelOffsets(label, out isCustomOffset), resolution);
-                    using (var labelImage = GetLabelBitmap(label, resolution, offsets, printParam.Mirror))
+                    using (var labelImage = await GetLabelBitmap(label, resolution, offsets, printParam.Mirror))
                     using (var labelBitmap = labelImage.ToBitmap())
                     {
                         // Set printing parameters specific for this label

@@ -111,18 +111,18 @@ namespace DYMO.LabelAPI.Windows
                 printError = Enums.PrintError.NoPowerToPrint;
             }
 
-            var tapeWidth = ETapeWidth.None;
-            // An unknown width byte is only traced and leaves the width at None rather than
+            var tapeWidth = ETapeWidth.Unknown;
+            // An unknown width byte is only traced and leaves the width at Unknown rather than
             // throwing.
             switch (statusBuf[1])
             {
-                case 0x00: tapeWidth = ETapeWidth.None; break;
-                case 0x01: tapeWidth = ETapeWidth.Width_12; break;
-                case 0x02: tapeWidth = ETapeWidth.Width_19; break;
-                case 0x03: tapeWidth = ETapeWidth.Width_25; break;
-                case 0x04: tapeWidth = ETapeWidth.Width_38; break;
-                case 0x05: tapeWidth = ETapeWidth.Width_50; break;
-                case 0x06: tapeWidth = ETapeWidth.Width_9; break;
+                case 0x00: tapeWidth = ETapeWidth.Unknown; break;
+                case 0x01: tapeWidth = ETapeWidth.tw12mm; break;
+                case 0x02: tapeWidth = ETapeWidth.tw19mm; break;
+                case 0x03: tapeWidth = ETapeWidth.tw25mm; break;
+                case 0x04: tapeWidth = ETapeWidth.tw38mm; break;
+                case 0x05: tapeWidth = ETapeWidth.tw50mm; break;
+                case 0x06: tapeWidth = ETapeWidth.tw9mm; break;
                 default:
                     Trace.TraceWarning("PnpStatus.Parse(): unknown tape width byte '{0}'", statusBuf[1]);
                     break;

@@ -7,10 +7,8 @@ namespace DYMO.LabelAPI.Windows
     using System.Printing;
     using System.Threading.Tasks;
     using CrossPlatform.Common;
-    using CrossPlatform.Common.PlatformSpecific;
     using Helpers;
     using Windows;
-    using Prints;
     using PrinterCommands;
     using System.Windows.Threading;
     using DYMO.LabelAPI.Windows.Printers;
@@ -325,7 +323,7 @@ namespace DYMO.LabelAPI.Windows
                         lm.IsConnected = status;
                         break;
                     }
-                case MLPrinterCommunication ml:
+                case BaseMLPrinterCommunication ml:
                     {
                         ml.IsConnected = status;
                         break;
@@ -348,16 +346,16 @@ namespace DYMO.LabelAPI.Windows
                     ConnectionType = ConnectionType.Ethernet;
                     break;
                 case CommandProcessorTCP tcp when tcp.IsWifiHost:
-                    ConnectionType = ConnectionType.WiFi;
+                    ConnectionType = ConnectionType.Wifi;
                     break;
                 case CommandProcessorTCP tcp:
-                    ConnectionType = ConnectionType.Network;
+                    ConnectionType = ConnectionType.Tcp;
                     break;
                 case CommandProcessorUSB _:
-                    ConnectionType = ConnectionType.USB;
+                    ConnectionType = ConnectionType.Usb;
                     break;
                 default:
-                    ConnectionType = ConnectionType.None;
+                    ConnectionType = ConnectionType.Unknown;
                     break;
             }
         }

@@ -4,8 +4,7 @@ namespace DYMO.LabelAPI.Windows
 
     using DYMO.LabelAPI.Public.Interfaces;
     using Interfaces;
-    using Printing;
-    using Printers = DYMO.LabelAPI.Windows.Printers;
+    using DYMO.LabelAPI.Interfaces;
 
     #endregion
 
@@ -46,7 +45,7 @@ namespace DYMO.LabelAPI.Windows
             // Roll Selection in provided print parameters as a last chance
             // to control roll selection if UserPrinterSettings does not provide
             // for this print job
-            ticket.RollSelection = (prms.RollSelection == ERollSelection.RollAuto) ? (ERollSelection)ERollSelection.RollAuto : this.RollSelection.RollSelection;
+            ticket.RollSelection = (prms.RollSelection == ERollSelection.Auto) ? ERollSelection.Auto : this.RollSelection.RollSelection;
             return ticket;
         }
     }

@@ -4,8 +4,7 @@ namespace DYMO.LabelAPI.Windows
 
     using DYMO.LabelAPI.Public.Interfaces;
     using Interfaces;
-    using Printing;
-    using Printers = DYMO.LabelAPI.Windows.Printers;
+    using DYMO.LabelAPI.Interfaces;
 
     #endregion
 
@@ -41,7 +40,7 @@ namespace DYMO.LabelAPI.Windows
             return new Printers.LabelWriterPrintTicket(printQueue, label)
             {
                 // Media type, either normal or durable
-                MediaType = (prms.IsDurable) ? EMediaType.Durable : EMediaType.Normal,
+                MediaType = (prms.IsDurable) ? EMediaType.DURABLE : EMediaType.LABEL,
 
                 // Print quality
                 PrintQuality = prms.PrintQuality,
@@ -54,7 +53,7 @@ namespace DYMO.LabelAPI.Windows
                 // automatically detect the correct roll based on the label size. However the UserPrinterSettings
                 // are generally the source for roll selection and can be explicitly set by the user through their
                 // applications
-                RollSelection = (prms.RollSelection == ERollSelection.RollAuto) ? (ERollSelection)ERollSelection.RollAuto : this.RollSelection.RollSelection,
+                RollSelection = (prms.RollSelection == ERollSelection.Auto) ? ERollSelection.Auto : this.RollSelection.RollSelection,
 
                 // Print Density
                 PrintDensity = prms.PrintDensity,

@@ -1,3 +1,4 @@
+using DYMO.LabelAPI.Windows.Printers;
 using DYMO.PrinterCommands.Throttlers;
 using System;
 using System.Diagnostics;

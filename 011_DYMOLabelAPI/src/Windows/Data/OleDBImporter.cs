@@ -111,7 +111,7 @@ namespace DYMO.LabelAPI.Windows.Data
             {
                 DYMOLog.Error(e);
                 // if it's the wrong file type, construct an informative exception
-                var errType = e.ErrorCode == unchecked((int)0x80040E4D) ? DataException.EDataErrorType.MissingDriver : DataException.EDataErrorType.GenericError;
+                var errType = e.ErrorCode == unchecked((int)0x80040E4D) ? DataException.EDataErrorType.MissingDriver : DataException.EDataErrorType.Invalid;
                 throw new DataException(e.Message, errType);
             }
             catch (InvalidOperationException)
@@ -162,18 +162,18 @@ namespace DYMO.LabelAPI.Windows.Data
                 DYMOLog.Error(e);
                 // Wrapped as a GenericError DataException so callers handle a single exception
                 // type.
-                throw new DataException(e.Message, DataException.EDataErrorType.GenericError);  // try renaming a column to empty string ""
+                throw new DataException(e.Message, DataException.EDataErrorType.Invalid);  // try renaming a column to empty string ""
             }
             catch (OleDbException e) // due to .csv file extension not being recognized
             {
                 DYMOLog.Error(e);
                 // if it's the wrong file type, construct an informative exception
-                throw new DataException(e.Message, DataException.EDataErrorType.GenericError);
+                throw new DataException(e.Message, DataException.EDataErrorType.Invalid);
             }
             catch (IOException e)
             {
                 DYMOLog.Error(e);
-                throw new DataException(e.Message, DataException.EDataErrorType.GenericError);
+                throw new DataException(e.Message, DataException.EDataErrorType.Invalid);
             }
 
             return result;

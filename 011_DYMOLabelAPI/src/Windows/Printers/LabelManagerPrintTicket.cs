@@ -20,7 +20,7 @@ namespace DYMO.LabelAPI.Windows.Printers
         private const string WIDTH_OPTION_9Mm = "ns0000:Option9mm";
         private const string WIDTH_OPTION_12MM = "ns0000:Option12mm";
         /// <summary>
-        /// ETapeWidth.Width19mm maps to the "Option18mm" option name in both directions, so this
+        /// ETapeWidth.tw19mm maps to the "Option18mm" option name in both directions, so this
         /// constant and the 19mm enum value must be changed together.
         /// </summary>
         private const string WIDTH_OPTION_19MM = "ns0000:Option18mm";
@@ -93,7 +93,7 @@ namespace DYMO.LabelAPI.Windows.Printers
         /// </summary>
         private ETapeWidth GetTapeWidth()
         {
-            ETapeWidth tapeWitdh = ETapeWidth.Width19mm;
+            ETapeWidth tapeWitdh = ETapeWidth.tw19mm;
 
             System.Xml.XmlNode node = PrintTicketXml.SelectSingleNode("psf:PrintTicket/psf:Feature[@name='ns0000:DocumentLabelWidth']/psf:Option", PrintTicketNamespaceManager);
             if (node != null)
@@ -128,17 +128,17 @@ namespace DYMO.LabelAPI.Windows.Printers
         /// </summary>
         private ETapeWidth XmlOptionToTapeWidth(string value)
         {
-            ETapeWidth piTapeWidth = ETapeWidth.Width19mm;
+            ETapeWidth piTapeWidth = ETapeWidth.tw19mm;
             if (value == WIDTH_OPTION_6MM)
-                piTapeWidth = ETapeWidth.Width6mm;
+                piTapeWidth = ETapeWidth.tw6mm;
             else if (value == WIDTH_OPTION_9Mm)
-                piTapeWidth = ETapeWidth.Width9mm;
+                piTapeWidth = ETapeWidth.tw9mm;
             else if (value == WIDTH_OPTION_12MM)
-                piTapeWidth = ETapeWidth.Width12mm;
+                piTapeWidth = ETapeWidth.tw12mm;
             else if (value == WIDTH_OPTION_19MM)
-                piTapeWidth = ETapeWidth.Width19mm;
+                piTapeWidth = ETapeWidth.tw19mm;
             else if (value == WIDTH_OPTION_24MM)
-                piTapeWidth = ETapeWidth.Width24mm;
+                piTapeWidth = ETapeWidth.tw24mm;
             else
                 CrossPlatform.Common.DYMOLog.Info($"XmlOptionToTapeWidth(): unknown value: '{value}'");
 
@@ -149,15 +149,15 @@ namespace DYMO.LabelAPI.Windows.Printers
         {
             switch (value)
             {
-                case ETapeWidth.Width6mm:
+                case ETapeWidth.tw6mm:
                     return WIDTH_OPTION_6MM;
-                case ETapeWidth.Width9mm:
+                case ETapeWidth.tw9mm:
                     return WIDTH_OPTION_9Mm;
-                case ETapeWidth.Width12mm:
+                case ETapeWidth.tw12mm:
                     return WIDTH_OPTION_12MM;
-                case ETapeWidth.Width19mm:
+                case ETapeWidth.tw19mm:
                     return WIDTH_OPTION_19MM;
-                case ETapeWidth.Width24mm:
+                case ETapeWidth.tw24mm:
                     return WIDTH_OPTION_24MM;
                 default:
                     return string.Empty;
@@ -565,15 +565,15 @@ namespace DYMO.LabelAPI.Windows.Printers
         {
             switch (tapeWidth)
             {
-                case ETapeWidth.Width6mm:
+                case ETapeWidth.tw6mm:
                     return "ns0000:_6mmLabel";
-                case ETapeWidth.Width9mm:
+                case ETapeWidth.tw9mm:
                     return "ns0000:_9mmLabel";
-                case ETapeWidth.Width12mm:
+                case ETapeWidth.tw12mm:
                     return "ns0000:_12mmLabel";
-                case ETapeWidth.Width19mm:
+                case ETapeWidth.tw19mm:
                     return "ns0000:_18mmLabel";
-                case ETapeWidth.Width24mm:
+                case ETapeWidth.tw24mm:
                     return "ns0000:_24mmLabel";
 
                 default:

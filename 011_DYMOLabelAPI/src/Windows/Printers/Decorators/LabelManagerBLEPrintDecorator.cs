@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using DYMO.CrossPlatform.Common;
-using DYMO.CrossPlatform.Common.PlatformSpecific;
-using DYMO.CrossPlatform.Common.PlatformSpecific.Bluetooth;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printers;
 using Microsoft.Win32;
@@ -35,9 +33,9 @@ namespace DYMO.LabelAPI.Windows.Printers.Decorators
             _deviceId = deviceId;
         }
 
-        public override IDYMOBitmap GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
+        public override async Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored)
         {
-            var labelBmp = base.GetLabelBitmap(label, resolution, offsets, isMirrored);
+            var labelBmp = await base.GetLabelBitmap(label, resolution, offsets, isMirrored);
 
             labelBmp.DbgSaveBitmap(0);
 
