@@ -4,6 +4,7 @@ using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printing.PrintingSupport;
 using DYMO.LabelAPI.Public;
 using DYMO.LabelAPI.Public.FriendlyObjects;
+using DYMO.CrossPlatform.Common.Windows.Extensions;
 
 namespace DYMO.LabelAPI.Windows.Printers
 {

@@ -1,4 +1,5 @@
 using DYMO.CrossPlatform.Common;
+using DYMO.CrossPlatform.Common.Windows.Extensions;
 using DYMO.LabelAPI.Helpers;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printing.PrintingSupport;

@@ -1,5 +1,6 @@
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.Helpers;
+using DYMO.CrossPlatform.Common.Windows.Extensions;
 using DYMO.LabelAPI.Helpers;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Printing.PrintingSupport;
