@@ -17,7 +17,7 @@ namespace Windows.Win32
     /// CONFIGRET and GetPrinterDataEx through its return value instead.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("Microsoft.Windows.CsWin32", "0.3.183+73e6125f79.RR")]
-    internal static class PInvoke
+    internal static partial class PInvoke
     {
         internal const uint PRINTER_ENUM_LOCAL = 2;
         internal const uint PRINTER_ATTRIBUTE_LOCAL = 64;

@@ -8,7 +8,6 @@ using Windows.Win32.Foundation;
 using Windows.Win32.Graphics.Printing;
 using Windows.Win32.Storage.FileSystem;
 using Windows.Win32.Devices.DeviceAndDriverInstallation;
-using DYMO.Common;
 
 namespace Windows.Win32
 {
