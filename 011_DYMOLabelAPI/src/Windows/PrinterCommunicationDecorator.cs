@@ -264,7 +264,7 @@ namespace DYMO.LabelAPI.Windows
 
             if (_usbProcessor == null || !_usbProcessor.TryGetTarget(out var usbProcessor))
             {
-                usbProcessor = new CommandProcessorUSB(communication.PrinterName);
+                usbProcessor = new CommandProcessorUSB(communication.PrinterName, _usbCommandThrottler.Value);
                 _usbProcessor = new WeakReference<CommandProcessorUSB>(usbProcessor);
             }
             return usbProcessor;
