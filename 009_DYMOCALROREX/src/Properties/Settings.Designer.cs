@@ -1064,6 +1064,78 @@ namespace DYMO.CALROREX.Properties {
         }
         
         /// <summary>
+        /// Specifies the URL of the product registration web page
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ProductRegistrationUrl {
+            get {
+                return ((string)(this["ProductRegistrationUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the page about the product improvement program
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string ProductImprovementUrl {
+            get {
+                return ((string)(this["ProductImprovementUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the online labels store
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string BuyLabelsUrl {
+            get {
+                return ((string)(this["BuyLabelsUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the technical support web page
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string TechnicalSupportUrl {
+            get {
+                return ((string)(this["TechnicalSupportUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the DYMO Stamps web application
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string DymoStampsUrl {
+            get {
+                return ((string)(this["DymoStampsUrl"]));
+            }
+        }
+        
+        /// <summary>
+        /// Specifies the URL of the RSS news feed
+        /// </summary>
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string RssNewsFeedUrl {
+            get {
+                return ((string)(this["RssNewsFeedUrl"]));
+            }
+        }
+        
+        /// <summary>
         /// Specify whether or not connections to the Web are to be blocked
         /// </summary>
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
