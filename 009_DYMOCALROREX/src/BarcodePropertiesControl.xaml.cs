@@ -6,8 +6,6 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using BarcodeRenderer = DYMO.CALROREX.Runtime.BarcodeRenderer;
 using Label = DYMO.CALROREX.Runtime.Label;
-using DYMO.CODA.CALROREX.Customisation;
-using DYMO.CALROREX.Visuals;
 
 namespace DYMO.CALROREX
 {
@@ -32,7 +30,7 @@ namespace DYMO.CALROREX
         /// them.
         /// </summary>
         private BarcodeSize _size = BarcodeSize.Medium;
-        private HumanReadablePosition _textPosition = HumanReadablePosition.Bellow;
+        private HumanReadablePosition _textPosition = HumanReadablePosition.Bottom;
         private IBarcodePropertyPageData _barcodeData;
         private IObjectPropertyEditDlg _propertyEditDialog;
         private Label _labelTemplate;
@@ -147,7 +145,7 @@ namespace DYMO.CALROREX
                     // follows the HR font; every other type gets no embedding.
                     if (IsUpsEanBarcode(obj.BarcodeType))
                     {
-                        obj.HRTEmbedding = BarcodeRenderer.HRTEmbedding.Inside;
+                        obj.HRTEmbedding = BarcodeRenderer.HRTEmbedding.Full;
                         obj.BarcodeHRTFontCheckSum = GetFontForCheckSum(_hrFontInfo);
                     }
                     else
@@ -177,9 +175,9 @@ namespace DYMO.CALROREX
 
         private bool IsUpsEanBarcode(BarcodeType type)
         {
-            if ((type == BarcodeType.EAN13) ||
-                (type == BarcodeType.EAN8) ||
-                (type == BarcodeType.UPCA) || (type == BarcodeType.UPCE))
+            if ((type == BarcodeType.Ean13) ||
+                (type == BarcodeType.Ean8) ||
+                (type == BarcodeType.UpcA) || (type == BarcodeType.UpcE))
             {
                 return true;
             }
@@ -327,14 +325,14 @@ namespace DYMO.CALROREX
 
         private void HRTAboveRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            _textPosition = HumanReadablePosition.Above;
+            _textPosition = HumanReadablePosition.Top;
             // notify bindings that IsHRTFontEnabled is changed
             OnPropertyChanged("IsHRTFontEnabled");
         }
 
         private void HRTBelowRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            _textPosition = HumanReadablePosition.Bellow;
+            _textPosition = HumanReadablePosition.Bottom;
             // notify bindings that IsHRTFontEnabled is changed
             OnPropertyChanged("IsHRTFontEnabled");
         }
@@ -393,11 +391,11 @@ namespace DYMO.CALROREX
             {
                 HRTNoneRadioButton.IsChecked = true;
             }
-            if (_textPosition == HumanReadablePosition.Above)
+            if (_textPosition == HumanReadablePosition.Top)
             {
                 HRTAboveRadioButton.IsChecked = true;
             }
-            if (_textPosition == HumanReadablePosition.Bellow)
+            if (_textPosition == HumanReadablePosition.Bottom)
             {
                 HRTBelowRadioButton.IsChecked = true;
             }

@@ -43,7 +43,7 @@ namespace DYMO.CALROREX
             {
                 try
                 {
-                    if (_errorInfo.Validate(DataTextBox.Text, SelectedBarcodeType) != BarcodeError.NoError)
+                    if (_errorInfo.Validate(DataTextBox.Text, SelectedBarcodeType) != BarcodeError.None)
                         return false;
                 }
                 catch(Exception)
@@ -139,7 +139,7 @@ namespace DYMO.CALROREX
 
             var okBtn = (_parent != null) ? _parent.GetOKButton() : null;
             if (okBtn != null)
-                okBtn.IsEnabled = (_errorInfo.Error == BarcodeError.NoError);
+                okBtn.IsEnabled = (_errorInfo.Error == BarcodeError.None);
         }
 
 

@@ -38,7 +38,7 @@ namespace DYMO.CALROREX
             {
                 // Validates the text box text but stores the bound Data; both follow the box
                 // through the PropertyChanged binding.
-                if (_errorInfo.Validate(DataTextBox.Text, SelectedBarcodeType) != BarcodeError.NoError)
+                if (_errorInfo.Validate(DataTextBox.Text, SelectedBarcodeType) != BarcodeError.None)
                     return false;
             }
             catch (Exception)
@@ -79,7 +79,7 @@ namespace DYMO.CALROREX
 
             var okBtn = (_parent != null) ? _parent.GetOKButton() : null;
             if (okBtn != null)
-                okBtn.IsEnabled = (_errorInfo.Error == BarcodeError.NoError);
+                okBtn.IsEnabled = (_errorInfo.Error == BarcodeError.None);
         }
 
         #endregion

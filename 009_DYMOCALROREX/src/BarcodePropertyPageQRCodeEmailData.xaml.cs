@@ -114,7 +114,7 @@ namespace DYMO.CALROREX
         {
             get
             {
-                return _emailErrorInfo.Error != BarcodeError.NoError || _subjectErrorInfo.Error != BarcodeError.NoError;
+                return _emailErrorInfo.Error != BarcodeError.None || _subjectErrorInfo.Error != BarcodeError.None;
             }
         }
 
@@ -154,7 +154,7 @@ namespace DYMO.CALROREX
             }
 
             ValidateText(EmailTextData, _emailErrorInfo);
-            if (_emailErrorInfo.Error != BarcodeError.NoError)
+            if (_emailErrorInfo.Error != BarcodeError.None)
                 return;
             ChangeErrorInfoToNone(_emailErrorInfo);
         }
@@ -162,7 +162,7 @@ namespace DYMO.CALROREX
 
         private void RaiseInvalidSyntaxError(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.EmailInvalid;
+            error.Error = BarcodeError.InvalidSyntax;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -175,7 +175,7 @@ namespace DYMO.CALROREX
             ValidateText(EmailSubjectLineData, _subjectErrorInfo);
             // A missing subject is allowed, so DataNone is turned into no error like a valid
             // subject.
-            if (_subjectErrorInfo.Error != BarcodeError.NoError && _subjectErrorInfo.Error != BarcodeError.DataNone)
+            if (_subjectErrorInfo.Error != BarcodeError.None && _subjectErrorInfo.Error != BarcodeError.NoText)
                 return;
 
             ChangeErrorInfoToNone(_subjectErrorInfo);
@@ -186,7 +186,7 @@ namespace DYMO.CALROREX
         {
             // Both fields are checked with the SMS QR code rules, whatever barcode type the page
             // holds.
-            error.Error = error.Validate(textToValidate, BarcodeType.SMS_QRCode);
+            error.Error = error.Validate(textToValidate, BarcodeType.QRCode);
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -239,7 +239,7 @@ namespace DYMO.CALROREX
 
         private void ChangeErrorInfoToNone(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.NoError;
+            error.Error = BarcodeError.None;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -249,7 +249,7 @@ namespace DYMO.CALROREX
 
         private void RaiseDataNoneError(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.DataNone;
+            error.Error = BarcodeError.NoText;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;

@@ -266,7 +266,7 @@ namespace DYMO.CALROREX
             ValidateText(TextData, _textErrorInfo);
             // A no-text result from validation is turned into no error because the SMS message
             // body may be empty.
-            if ((_textErrorInfo.Error != DYMO.Common.BarcodeError.None) && (_textErrorInfo.Error != DYMO.Common.BarcodeError.BarcodeNoText))
+            if ((_textErrorInfo.Error != DYMO.Common.BarcodeError.None) && (_textErrorInfo.Error != DYMO.Common.BarcodeError.NoText))
                 return;
 
             ChangeErrorInfoToNone(_textErrorInfo);
@@ -279,7 +279,7 @@ namespace DYMO.CALROREX
         /// <param name="error">Error Info class</param>
         private void ValidateText(string textToValidate, BarcodeValidationErrorInfo error)
         {
-            error.Error = error.Validate(textToValidate, DYMO.Common.BarcodeType.QR);
+            error.Error = error.Validate(textToValidate, DYMO.Common.BarcodeType.QRCode);
             error.RaiseErrorPropertyChangedEvent();
             // Points the shared label and help link at this field's error info, so they show the
             // error of the field validated last.
@@ -294,7 +294,7 @@ namespace DYMO.CALROREX
         /// <param name="error">Error Info class</param>
         private void RaiseInvalidCharacterError(BarcodeValidationErrorInfo error)
         {
-            error.Error = DYMO.Common.BarcodeError.BarcodeInvalidChar;
+            error.Error = DYMO.Common.BarcodeError.InvalidChar;
             error.RaiseErrorPropertyChangedEvent();
             this.ErrorLabel.DataContext = error;
             this.ErrorHelpLink.DataContext = error;
@@ -378,7 +378,7 @@ namespace DYMO.CALROREX
         /// <param name="error">Error Info class</param>
         private void RaiseDataNoneError(BarcodeValidationErrorInfo error)
         {
-            error.Error = DYMO.Common.BarcodeError.BarcodeNoText;
+            error.Error = DYMO.Common.BarcodeError.NoText;
             error.RaiseErrorPropertyChangedEvent();
             this.ErrorLabel.DataContext = error;
             this.ErrorHelpLink.DataContext = error;

@@ -72,7 +72,7 @@ namespace DYMO.CALROREX
             {
                 // Validates again on commit so that invalid content is never written to the
                 // barcode object; a throw from validation also counts as failure.
-                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR) != DYMO.Common.BarcodeError.None)
+                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode) != DYMO.Common.BarcodeError.None)
                 {
                     return false;
                 }
@@ -136,7 +136,7 @@ namespace DYMO.CALROREX
                 CreateData();
                 // The returned error is not read; the OK button uses _errorInfo.Error, which the
                 // validation is relied on to update.
-                _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR);
+                _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode);
 
                 ChangeEnableStateOfOkButton();
             }
@@ -214,7 +214,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void RaiseBarcodeNoTextError()
         {
-            _errorInfo.Error = DYMO.Common.BarcodeError.BarcodeNoText;
+            _errorInfo.Error = DYMO.Common.BarcodeError.NoText;
             _errorInfo.RaiseErrorPropertyChangedEvent();
             ChangeEnableStateOfOkButton();
         }
@@ -224,7 +224,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void RaiseBarcodeInvalidCharError()
         {
-            _errorInfo.Error = DYMO.Common.BarcodeError.BarcodeInvalidChar;
+            _errorInfo.Error = DYMO.Common.BarcodeError.InvalidChar;
             _errorInfo.RaiseErrorPropertyChangedEvent();
             ChangeEnableStateOfOkButton();
         }

@@ -57,7 +57,7 @@ namespace DYMO.CALROREX
         {
             // The result is not read here; the OK button uses _errorInfo.Error, which the
             // validation is relied on to update.
-            _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR);
+            _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode);
 
             ChangeEnableStateOfOkButton();
         }
@@ -73,7 +73,7 @@ namespace DYMO.CALROREX
             {
                 // Validates again on commit so that text that fails is never written to the
                 // barcode object; a thrown exception also rejects it.
-                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR) != DYMO.Common.BarcodeError.None)
+                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode) != DYMO.Common.BarcodeError.None)
                 {
                     return false;
                 }

@@ -63,7 +63,7 @@ namespace DYMO.CALROREX
             {
                 // Validates again on commit so that failing content is never written; a throw from
                 // validation also returns false.
-                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR) != DYMO.Common.BarcodeError.None)
+                if (_errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode) != DYMO.Common.BarcodeError.None)
                 {
                     return false;
                 }
@@ -124,7 +124,7 @@ namespace DYMO.CALROREX
                 CreateData();
                 // The returned error is ignored; the OK button reads _errorInfo.Error, which the
                 // validation is relied on to update.
-                _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QR);
+                _errorInfo.Validate(Data, DYMO.Common.BarcodeType.QRCode);
 
                 ChangeEnableStateOfOkButton();
             }
@@ -203,7 +203,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void RaiseBarcodeNoTextError()
         {
-            _errorInfo.Error = DYMO.Common.BarcodeError.BarcodeNoText;
+            _errorInfo.Error = DYMO.Common.BarcodeError.NoText;
             _errorInfo.RaiseErrorPropertyChangedEvent();
             ChangeEnableStateOfOkButton();
         }

@@ -227,7 +227,7 @@ namespace DYMO.CALROREX
 
             ValidateText(LastNameData, _lastnameErrorInfo);
 
-            if (_lastnameErrorInfo.Error != BarcodeError.None && _lastnameErrorInfo.Error != BarcodeError.DataNone)
+            if (_lastnameErrorInfo.Error != BarcodeError.None && _lastnameErrorInfo.Error != BarcodeError.NoText)
                 return;
 
             ChangeErrorInfoToNone(_lastnameErrorInfo);
@@ -249,7 +249,7 @@ namespace DYMO.CALROREX
 
             ValidateText(EmailData, _emailErrorInfo);
 
-            if (_emailErrorInfo.Error != BarcodeError.None && _emailErrorInfo.Error != BarcodeError.DataNone)
+            if (_emailErrorInfo.Error != BarcodeError.None && _emailErrorInfo.Error != BarcodeError.NoText)
                 return;
 
             ChangeErrorInfoToNone(_emailErrorInfo);
@@ -263,7 +263,7 @@ namespace DYMO.CALROREX
         {
             ValidateText(data, errorInfo);
 
-            if (errorInfo.Error != BarcodeError.None && errorInfo.Error != BarcodeError.DataNone)
+            if (errorInfo.Error != BarcodeError.None && errorInfo.Error != BarcodeError.NoText)
                 return;
 
             ChangeErrorInfoToNone(errorInfo);
@@ -319,7 +319,7 @@ namespace DYMO.CALROREX
         /// </summary>
         private void ValidateText(string textToValidate, BarcodeValidationErrorInfo error)
         {
-            error.Error = error.Validate(textToValidate, BarcodeType.VCard);
+            error.Error = error.Validate(textToValidate, BarcodeType.QRCode);
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -328,7 +328,7 @@ namespace DYMO.CALROREX
 
         private void RaiseDataNoneError(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.DataNone;
+            error.Error = BarcodeError.NoText;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -337,7 +337,7 @@ namespace DYMO.CALROREX
 
         private void RaiseInvalidSyntaxError(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.EmailSyntaxInvalid;
+            error.Error = BarcodeError.InvalidSyntax;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;
@@ -346,7 +346,7 @@ namespace DYMO.CALROREX
 
         private void RaiseInvalidCharacterError(BarcodeValidationErrorInfo error)
         {
-            error.Error = BarcodeError.InvalidCharacterInText;
+            error.Error = BarcodeError.InvalidChar;
             error.RaiseErrorPropertyChangedEvent();
             ErrorLabel.DataContext = error;
             ErrorHelpLink.DataContext = error;

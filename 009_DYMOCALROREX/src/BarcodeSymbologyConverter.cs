@@ -19,11 +19,11 @@ namespace DYMO.CALROREX
             {
                 switch ((BarcodeType) value)
                 {
-                    case BarcodeType.Codabar_Normal:
+                    case BarcodeType.Codabar:
                         return "Codabar";
-                    case BarcodeType.Codabar_LR:
+                    case BarcodeType.CodabarLibL:
                         return "Codabar Library, L-R";
-                    case BarcodeType.Codabar_RL:
+                    case BarcodeType.CodabarLibR:
                         return "Codabar Library, R-L";
                     case BarcodeType.Code128A:
                         return "Code 128-A";
@@ -33,23 +33,23 @@ namespace DYMO.CALROREX
                         return "Code 128-B";
                     case BarcodeType.Code128C:
                         return "Code 128-C";
-                    case BarcodeType.Code128_UCC:
+                    case BarcodeType.Code128Ean:
                         return "UCC/EAN 128";
-                    case BarcodeType.Interleaved2of5:
+                    case BarcodeType.Code2of5:
                         return "Interleaved 2 of 5";
-                    case BarcodeType.Code3of9:
+                    case BarcodeType.Code39:
                         return "Code 39 (Code 3 of 9)";
-                    case BarcodeType.Code3of9_Checksum:
+                    case BarcodeType.Code39CS:
                         return "Code 39 w/Mod 43 Checksum";
-                    case BarcodeType.Code3of9_LR:
+                    case BarcodeType.Code39LibL:
                         return "Code 39 Library, L-R";
-                    case BarcodeType.Code3of9_RL:
+                    case BarcodeType.Code39LibR:
                         return "Code 39 Library, R-L";
-                    case BarcodeType.EAN13:
+                    case BarcodeType.Ean13:
                         return "EAN 13";
-                    case BarcodeType.EAN8:
+                    case BarcodeType.Ean8:
                         return "EAN 8";
-                    case BarcodeType.ITF14:
+                    case BarcodeType.Itf14:
                         return "ITF-14";
                     case BarcodeType.Pdf417:
                         return "PDF 417";
@@ -59,11 +59,11 @@ namespace DYMO.CALROREX
                         return "POSTNET";
                     case BarcodeType.QRCode:
                         return "QR Code";
-                    case BarcodeType.UPCA:
+                    case BarcodeType.UpcA:
                         return "UPC A";
-                    case BarcodeType.UPCE:
+                    case BarcodeType.UpcE:
                         return "UPC E";
-                    case BarcodeType.IMb:
+                    case BarcodeType.IMail:
                         return "Intelligent Mail Barcode";
                 }
                 // A type with no case above shows as an empty string.

@@ -19,5 +19,12 @@ namespace DYMO.CALROREX
         protected virtual void OnHelp(EventArgs e)
         {
         }
+
+        // The dialog opens centred on its owner and reads in the owner's direction.
+        public void SetupLayout(Window owner)
+        {
+            FlowDirection = owner.FlowDirection;
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+        }
     }
 }

@@ -250,9 +250,9 @@ namespace DYMO.CALROREX
             {
                 if (_format == DateFormat.None)
                     return CALROREX.Properties.Resources.DateTimePropertiesDialogDateFormatNone;
-                else if (_format == DateFormat.SystemLongDate)
+                else if (_format == DateFormat.LongSystemDate)
                     return CALROREX.Properties.Resources.DateTimePropertiesDialogDateFormatLongSystem;
-                else if (_format == DateFormat.SystemShortDate)
+                else if (_format == DateFormat.ShortSystemDate)
                     return CALROREX.Properties.Resources.DateTimePropertiesDialogDateFormatShortSystem;
 
                 return CALROREX.Runtime.DateTimeObject.DateToString(

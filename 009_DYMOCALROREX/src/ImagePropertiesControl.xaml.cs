@@ -126,7 +126,7 @@ namespace DYMO.CALROREX
                 _horizAlignment = _targetObject.HorizontalAlignment;
                 _vertAlignment = _targetObject.VerticalAlignment;
 
-                if (_horizAlignment == Alignment.Far)
+                if (_horizAlignment == Alignment.Right)
                 {
                     this.HorizAlignRightRadioButton.IsChecked = true;
                 }
@@ -138,7 +138,7 @@ namespace DYMO.CALROREX
                 {
                     this.HorizAlignLeftRadioButton.IsChecked = true;
                 }
-                if (_vertAlignment == VertAlignment.Far)
+                if (_vertAlignment == VertAlignment.Bottom)
                 {
                     this.VertAlignBottomRadioButton.IsChecked = true;
                 }
@@ -372,7 +372,7 @@ namespace DYMO.CALROREX
         {
             if (_sourceSelector == GraphicsSourceSelection.File)
             {
-                Option<string> selectedSource = CalrorexDialogs.ShowOpenImageDialog();
+                Option<string> selectedSource = CalrorexDialogs.ShowOpenImageDialog(Window.GetWindow(this));
 
                 // Cancelling keeps the current image and any error text.
                 if (!selectedSource.HasValue)
@@ -581,7 +581,7 @@ namespace DYMO.CALROREX
         }
         private void HorizAlignRightRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            this._horizAlignment = Alignment.Far;
+            this._horizAlignment = Alignment.Right;
         }
         private void VertAlignTopRadioButton_Checked(object sender, RoutedEventArgs e)
         {
@@ -593,7 +593,7 @@ namespace DYMO.CALROREX
         }
         private void VertAlignBottomRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            this._vertAlignment = VertAlignment.Far;
+            this._vertAlignment = VertAlignment.Bottom;
         }
 
         /// <summary>

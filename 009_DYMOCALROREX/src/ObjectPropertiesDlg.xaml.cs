@@ -5,7 +5,8 @@ using System.ComponentModel;
 
 using DYMO.CALROREX.Runtime;
 using DYMO.Common;
-using DYMO.CALROREX.Runtime.CellLayoutManager;
+using static DYMO.CALROREX.Runtime.CellLayoutManager;
+using DYMO.WPFCommon;
 using MessageBox = System.Windows.MessageBox;
 using TextAlignment = DYMO.CALROREX.Runtime.TextAlignment;
 using Thickness = DYMO.CALROREX.Runtime.Thickness;
@@ -205,7 +206,7 @@ namespace DYMO.CALROREX
                     case TextAlignment.Right:
                         HorzAlignRightRB.IsChecked = true;
                         break;
-                    case TextAlignment.CenterBlocked:
+                    case TextAlignment.CenterBlock:
                         HorzAlignCenterBlockRB.IsChecked = true;
                         break;
                 }
@@ -256,16 +257,16 @@ namespace DYMO.CALROREX
                 // Rotation
                 switch( obj.Rotation )
                 {
-                    case WidgetRotation.Rotate0:
+                    case WidgetRotation.Rotation0:
                         RotationNoneRB.IsChecked = true;
                         break;
-                    case WidgetRotation.Rotate90:
+                    case WidgetRotation.Rotation90:
                         Rotation90RB.IsChecked = true;
                         break;
-                    case WidgetRotation.Rotate180:
+                    case WidgetRotation.Rotation180:
                         Rotation180RB.IsChecked = true;
                         break;
-                    case WidgetRotation.Rotate270:
+                    case WidgetRotation.Rotation270:
                         Rotation270RB.IsChecked = true;
                         break;
                 }
@@ -321,7 +322,7 @@ namespace DYMO.CALROREX
                     // continuous label mode is enabled, and it defaults to Auto when the template
                     // is not a ContinuousLabel. Fixed stays selectable in both cases.
                     AutoCellModeRB.IsEnabled = continuousLabelMode == LabelLengthMode.Auto;
-                    StarCellModeRB.IsEnabled = continuousLabelMode == LabelLengthMode.Star;
+                    StarCellModeRB.IsEnabled = continuousLabelMode == LabelLengthMode.Fixed;
 
                     // Both Auto and Star cells show whichever of Auto or Stretch the label mode
                     // allows, so the checked button is always an enabled one.
@@ -444,7 +445,7 @@ namespace DYMO.CALROREX
                 }
                 else if (HorzAlignCenterBlockRB.IsChecked.Equals( true ))
                 {
-                    obj.HorizontalAlignment = TextAlignment.CenterBlocked;
+                    obj.HorizontalAlignment = TextAlignment.CenterBlock;
                 }
 
                 if (VertAlignTopRB.IsChecked.Equals( true ))
@@ -590,19 +591,19 @@ namespace DYMO.CALROREX
                 // Rotation
                 if( RotationNoneRB.IsChecked.Equals( true ) )
                 {
-                    obj.Rotation = WidgetRotation.Rotate0;
+                    obj.Rotation = WidgetRotation.Rotation0;
                 }
                 else if( Rotation90RB.IsChecked.Equals( true ) )
                 {
-                    obj.Rotation = WidgetRotation.Rotate90;
+                    obj.Rotation = WidgetRotation.Rotation90;
                 }
                 else if( Rotation180RB.IsChecked.Equals( true ) )
                 {
-                    obj.Rotation = WidgetRotation.Rotate180;
+                    obj.Rotation = WidgetRotation.Rotation180;
                 }
                 else if( Rotation270RB.IsChecked.Equals( true ) )
                 {
-                    obj.Rotation = WidgetRotation.Rotate270;
+                    obj.Rotation = WidgetRotation.Rotation270;
                 }                
 
                 // Left, Top, Width, Height

@@ -36,10 +36,10 @@ namespace DYMO.CALROREX
         /// </summary>
         private static bool IsBarcodeTypeSupported(BarcodeType barcodeType)
         {
-            return barcodeType != BarcodeType.Invalid &&
+            return barcodeType != BarcodeType.Unknown &&
                    barcodeType != BarcodeType.Postnet &&
                    barcodeType != BarcodeType.Planet &&
-                   barcodeType != BarcodeType.IMb;
+                   barcodeType != BarcodeType.IMail;
         }
     }
 }

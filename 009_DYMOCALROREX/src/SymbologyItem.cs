@@ -26,9 +26,9 @@ namespace DYMO.CALROREX
 
             switch (barcodeType)
             {                
-                case BarcodeType.Codabar_Normal:
-                case BarcodeType.Codabar_LR:
-                case BarcodeType.Codabar_RL:
+                case BarcodeType.Codabar:
+                case BarcodeType.CodabarLibL:
+                case BarcodeType.CodabarLibR:
                     SupportedCharacters(true, false, true);
                     break;
                 case BarcodeType.Code128A:
@@ -41,25 +41,25 @@ namespace DYMO.CALROREX
                 case BarcodeType.Code128C:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.Code128_UCC:
+                case BarcodeType.Code128Ean:
                     SupportedCharacters(false, false, true);
                     break;
-                case BarcodeType.Interleaved2of5:
+                case BarcodeType.Code2of5:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.Code3of9:
-                case BarcodeType.Code3of9_Checksum:
+                case BarcodeType.Code39:
+                case BarcodeType.Code39CS:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.Code3of9_LR:
-                case BarcodeType.Code3of9_RL:
+                case BarcodeType.Code39LibL:
+                case BarcodeType.Code39LibR:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.EAN13:
-                case BarcodeType.EAN8:
+                case BarcodeType.Ean13:
+                case BarcodeType.Ean8:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.ITF14:
+                case BarcodeType.Itf14:
                     SupportedCharacters(true, false, true);
                     break;
                 case BarcodeType.Pdf417:
@@ -74,8 +74,8 @@ namespace DYMO.CALROREX
                 case BarcodeType.QRCode:
                     SupportedCharacters(true, false, true);
                     break;
-                case BarcodeType.UPCA:
-                case BarcodeType.UPCE:
+                case BarcodeType.UpcA:
+                case BarcodeType.UpcE:
                     SupportedCharacters(true, false, true);
                     break;
             }
