@@ -169,6 +169,44 @@ namespace DYMO.WPFCommon
             return layoutInfo == null ? Rect.Empty : layoutInfo.ObjectBounds;
         }
 
+        /// <summary>Shows the properties dialog of the object; true when the user changed it (OK).</summary>
+        public bool EditObjectProperties(Window owner, LabelObject labelObject)
+        {
+            LayoutInfo layoutInfo = GetLayoutInfo(labelObject);
+            return layoutInfo != null && EditObjectProperties(owner, layoutInfo, owner.FlowDirection);
+        }
+
+        /// <summary>A continuous label's object is edited with its layout cell; the new bounds of a die-cut object are applied.</summary>
+        public bool EditObjectProperties(Window owner, LayoutInfo layoutInfo, FlowDirection flowDirection)
+        {
+            CellLayoutManager.Cell parentCell = null;
+            ContinuousLabel continuousLabel = _labelTemplate as ContinuousLabel;
+            CellLayoutManager.Cell cell = continuousLabel == null ? null : FindCell(continuousLabel.RootCell, layoutInfo.LabelObject, ref parentCell);
+            ObjectPropertiesDlg dlg = new ObjectPropertiesDlg(owner, this, layoutInfo.LabelObject, layoutInfo.ObjectBounds, cell, parentCell) { FlowDirection = flowDirection };
+            if (dlg.ShowDialog() != true)
+                return false;
+            ResizeLabelObject(layoutInfo.LabelObject, dlg.ObjectBounds);
+            return true;
+        }
+
+        private static CellLayoutManager.Cell FindCell(CellLayoutManager.Cell cell, LabelObject labelObject, ref CellLayoutManager.Cell parentCell)
+        {
+            if (cell == null || cell.LabelObject == labelObject)
+                return cell;
+            foreach (CellLayoutManager.Cell subcell in cell.Subcells ?? Enumerable.Empty<CellLayoutManager.Cell>())
+            {
+                if (subcell.LabelObject == labelObject)
+                {
+                    parentCell = cell;
+                    return subcell;
+                }
+                CellLayoutManager.Cell found = FindCell(subcell, labelObject, ref parentCell);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
         /// <summary>Moves the bounds into the printable area, or cuts them to it when resizing.</summary>
         private Rect KeepInside(Rect bounds, bool cut)
         {
