@@ -1,0 +1,37 @@
+using System;
+using DYMO.CALROREX;
+using DYMO.Common;
+using Xunit;
+
+namespace Tests._009
+{
+    public class ObjectPropertiesTests
+    {
+        // J38: the QR code page picks its content page (text, phone, e-mail, SMS, vCard, web page) from the
+        // barcode text; a vCard holding e-mail and URL lines stays a vCard.
+        [Fact]
+        public void QrCodeTextKindIsToldByItsPrefix()
+        {
+            string nl = Environment.NewLine;
+            string vCard = QrBarcodeDataType.VCardPrefix + "N:Ann;Lee" + nl + "EMAIL:a@b.cc" + nl + QrBarcodeDataType.UrlPrefix + "x.com" + nl + QrBarcodeDataType.VCardSuffix;
+
+            Assert.True(QrBarcodeDataType.IsVCardText(vCard));
+            Assert.False(QrBarcodeDataType.IsEmailText(vCard) || QrBarcodeDataType.IsUrlText(vCard) || QrBarcodeDataType.IsQrCodeDataText(vCard));
+            Assert.True(QrBarcodeDataType.IsEmailText(QrBarcodeDataType.EmailPrefix + "TO:a@b.cc;SUB:hi;;"));
+            Assert.True(QrBarcodeDataType.IsSmsText(QrBarcodeDataType.SmsDataPrefix.ToLower() + "555:hi"));
+            Assert.True(QrBarcodeDataType.IsTelephoneText(QrBarcodeDataType.TelephoneNumberPrefix + "555"));
+            Assert.True(QrBarcodeDataType.IsQrCodeDataText("hello"));
+            Assert.True(QrBarcodeDataType.IsTelephoneContentValid("+1 (555) 123-4567"));
+            Assert.False(QrBarcodeDataType.IsTelephoneContentValid("555-CALL"));
+        }
+
+        // The error link under a barcode's data opens the help topic of the validation error, none for no error.
+        [Fact]
+        public void BarcodeErrorOpensItsHelpTopic()
+        {
+            Assert.Equal(CalrorexHelp.BC_InvalidChar, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.InvalidChar));
+            Assert.Equal(CalrorexHelp.BC_UpperCaseOnly, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.HasLowerCase));
+            Assert.Equal(-1, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.None));
+        }
+    }
+}
