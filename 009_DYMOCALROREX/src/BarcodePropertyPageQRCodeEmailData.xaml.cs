@@ -173,7 +173,7 @@ namespace DYMO.CALROREX
         private void RaiseErrorForInvalidTextData()
         {
             ValidateText(EmailSubjectLineData, _subjectErrorInfo);
-            // A missing subject is allowed, so DataNone is turned into no error like a valid
+            // A missing subject is allowed, so NoText is turned into no error like a valid
             // subject.
             if (_subjectErrorInfo.Error != BarcodeError.None && _subjectErrorInfo.Error != BarcodeError.NoText)
                 return;

@@ -32,14 +32,15 @@ namespace DYMO.CALROREX
 
         /// <summary>
         /// Postnet, Planet and IMb are never offered in the combo, though a label object may still
-        /// carry one of them.
+        /// carry one of them; nor is MaxiCode, which the combo never had.
         /// </summary>
         private static bool IsBarcodeTypeSupported(BarcodeType barcodeType)
         {
             return barcodeType != BarcodeType.Unknown &&
                    barcodeType != BarcodeType.Postnet &&
                    barcodeType != BarcodeType.Planet &&
-                   barcodeType != BarcodeType.IMail;
+                   barcodeType != BarcodeType.IMail &&
+                   barcodeType != BarcodeType.MaxiCodeMode2;
         }
     }
 }
