@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 using DYMO.CALROREX.AddressBook;
 using DYMO.CALROREX.Properties;
 using DYMO.CALROREX.Runtime;
@@ -25,6 +27,10 @@ namespace DYMO.CALROREX
 
         internal PrintManager PrintManager { get { return _printManager; } }
 
+        // Printer status (battery, network and Bluetooth printers' connection) is read off the UI thread.
+        private readonly DispatcherTimer _printersStatusTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(5) };
+        private Task _printersStatusUpdate = Task.FromResult(0);
+
         // The print panel follows the print manager and the printers list made in mainWindow_Initialized.
         protected override void OnInitialized(EventArgs e)
         {
@@ -43,6 +49,15 @@ namespace DYMO.CALROREX
             SelectPrinterComboBox.SetBinding(Selector.SelectedItemProperty, new Binding("CurrentPrinter") { Source = _printers, Mode = BindingMode.TwoWay });
             UseAutoRollCheckBox.SetBinding(ToggleButton.IsCheckedProperty, new Binding("CurrentPrinter.UseAutoRoll") { Source = _printers, Mode = BindingMode.TwoWay });
             _printers.CurrentPrinterChanged += Printers_CurrentPrinterChanged;
+            _printersStatusTimer.Tick += delegate
+            {
+                if (_printersStatusUpdate.IsCompleted)
+                {
+                    List<CalrorexPrinter> printers = _printers.ToList();
+                    _printersStatusUpdate = Task.Run(() => printers.ForEach(p => p.UpdatePrinterStatus()));
+                }
+            };
+            _printersStatusTimer.Start();
             CurrentLabel.UpdateTemplate += delegate
             {
                 _printManager.VariableWidgetNames = CurrentLabel.LabelTemplate == null ? null
