@@ -24,7 +24,7 @@ namespace DYMO.CALROREX
     public partial class MainWindow
     {
         /// <summary>
-        /// Reloads the clip-art panel after the 500TS clip-art dialog changed the library.
+        /// Reloads the clip-art panel after the 500TS clip-art dialog (of the wizard) changed the library.
         /// </summary>
         public static Action ReloadClipArt;
 
@@ -75,6 +75,7 @@ namespace DYMO.CALROREX
             foreach (BaseViewModel viewModel in pages.Select(p => p.DataContext).OfType<BaseViewModel>())
                 viewModel.ParentWindow = wizard;
             wizard.Owner = this;
+            ReloadClipArt = UpdateClipartGroupping;
             wizard.ShowDialog();
             ModelMediator.Instance.ReleaseNeptuneDevice();
         }
