@@ -69,7 +69,7 @@ namespace DYMO.CALROREX
 
         private void ShowTSWizard()
         {
-            var pages = new Page[] { new TSGettingStartedPage(), new TSSelectDataFilePage(), new TSModifyLabelPage(), new TSSelectToDownloadPage(), new TSDownloadPage() }
+            var pages = new Page[] { new TSGettingStartedPage(), new TSSelectDataFilePage(), new TSArrangeDataPage(), new TSModifyLabelPage(), new TSSelectToDownloadPage(), new TSDownloadPage() }
                 .Where(p => !(p is TSGettingStartedPage) || !TSGettingStartedPageModel.DontShowThisPage).ToList();
             var wizard = DYMO.WPFCommon.Forms.WizardForm.FactoryCreate(new LocText("TSWizardForm_Title") { ResourceManager = Properties.Resources.ResourceManager }, new WizardFormModel(pages));
             foreach (BaseViewModel viewModel in pages.Select(p => p.DataContext).OfType<BaseViewModel>())
