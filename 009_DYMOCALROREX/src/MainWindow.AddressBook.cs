@@ -425,7 +425,14 @@ namespace DYMO.CALROREX
                     MessageBoxButton.OKCancel, MessageBoxImage.Warning) != MessageBoxResult.OK)
                 return;
 
-            string fileAs = _editedAddress.IsDefaultPermutation ? null : _editedAddress.AddressFileAs;
+            // A file-as picked from the list follows the edited text: the same permutation of it.
+            string fileAs = _editedAddress.AddressFileAs;
+            if (_editedAddress.IsDefaultPermutation)
+            {
+                List<string> permutations = EditedAddress.GetNamePermutationList(_editedAddress.AddressData, _addressBook.IsDataList);
+                int index = _editedAddress.PermutationIndex;
+                fileAs = index >= 0 && index < permutations.Count ? permutations[index] : null;
+            }
             AddressBookEntry entry = _editedAddress.AddressEntry;
             if (entry == null)
                 entry = _addressBook.AddEntry(_editedAddress.AddressData, fileAs);
@@ -614,14 +621,12 @@ namespace DYMO.CALROREX
         {
             try
             {
-                var recentTemplates = new RecentTemplates();
-                recentTemplates.Load(App.RecentTemplatesXmlPath);
                 if (dataSource == null)
                     MergePrintWizard.ShowForNewDataSource(this, Strings.Mainwindow_MergePrintTitle, CurrentLabel.LabelTemplate, _labelFileState.CurrentLayoutName,
-                        _printers, _labelTypes, _savedLabels, recentTemplates, _labelTemplateManager);
+                        _printers, _labelTypes, _savedLabels, RecentTemplatesList, _labelTemplateManager);
                 else
                     MergePrintWizard.ShowForExistedDataSource(this, Strings.Mainwindow_MergePrintTitle, dataSource, CurrentLabel.LabelTemplate, _labelFileState.CurrentLayoutName,
-                        _printers, _labelTypes, _savedLabels, recentTemplates, _labelTemplateManager);
+                        _printers, _labelTypes, _savedLabels, RecentTemplatesList, _labelTemplateManager);
             }
             catch (CalrorexException ex)
             {
