@@ -24,7 +24,7 @@ namespace DYMO.CALROREX
     public partial class MainWindow
     {
         /// <summary>
-        /// Reloads the clip-art panel after the 500TS clip-art dialog changed the library.
+        /// Reloads the clip-art panel after the 500TS clip-art dialog (of the wizard) changed the library.
         /// </summary>
         public static Action ReloadClipArt;
 
@@ -69,12 +69,13 @@ namespace DYMO.CALROREX
 
         private void ShowTSWizard()
         {
-            var pages = new Page[] { new TSGettingStartedPage(), new TSSelectDataFilePage(), new TSModifyLabelPage(), new TSSelectToDownloadPage(), new TSDownloadPage() }
+            var pages = new Page[] { new TSGettingStartedPage(), new TSSelectDataFilePage(), new TSArrangeDataPage(), new TSModifyLabelPage(), new TSSelectToDownloadPage(), new TSDownloadPage() }
                 .Where(p => !(p is TSGettingStartedPage) || !TSGettingStartedPageModel.DontShowThisPage).ToList();
             var wizard = DYMO.WPFCommon.Forms.WizardForm.FactoryCreate(new LocText("TSWizardForm_Title") { ResourceManager = Properties.Resources.ResourceManager }, new WizardFormModel(pages));
             foreach (BaseViewModel viewModel in pages.Select(p => p.DataContext).OfType<BaseViewModel>())
                 viewModel.ParentWindow = wizard;
             wizard.Owner = this;
+            ReloadClipArt = UpdateClipartGroupping;
             wizard.ShowDialog();
             ModelMediator.Instance.ReleaseNeptuneDevice();
         }
