@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using DYMO.WPFCommon.Localization;
+using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.MVVM.Models;
 using DYMO.WPFCommon.MVVM.ViewModels;
 using System.Windows.Navigation;
@@ -34,10 +35,29 @@ namespace DYMO.WPFCommon.Forms
 		public WizardForm()
 		{
 			InitializeComponent();
+			// Re-queried by the command manager, which is when the pages' NextCanExecute is read.
+			btnBack.Command = new DelegateCommand(() => ((WizardFormViewModel)DataContext).ActiveBreadCrumb--, () => CurrentPageNumber > 1);
+			btnNext.Command = new DelegateCommand(GoForward, () => !(CurrentPage.DataContext is IWizardViewModel page) || page.NextCanExecute);
 		}
 			
 		static void OnPageNumberChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
+			WizardForm form = (WizardForm)sender;
+			form.btnNext.Content = (int)e.NewValue == form.NumberOfPages ? form.FinalPageButtonText : "Next";
+		}
+
+		/// <summary>
+		/// The page's view model may keep the wizard where it is; on the last page the wizard is
+		/// completed and closes once the completion succeeds.
+		/// </summary>
+		private void GoForward()
+		{
+			if (CurrentPage.DataContext is IWizardViewModel page && page.CancelGoForward())
+				return;
+			if (CurrentPageNumber < NumberOfPages)
+				((WizardFormViewModel)DataContext).ActiveBreadCrumb++;
+			else if (!(CurrentPage.DataContext is IWizardCompletion completion) || completion.Complete())
+				Close();
 		}
 
 		static void OnPageChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
