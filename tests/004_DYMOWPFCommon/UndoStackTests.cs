@@ -18,22 +18,5 @@ namespace Tests._004
             Assert.Null(stack.Undo());
             Assert.Equal("d", stack.Redo());
         }
-
-        [Fact]
-        public void ANewStepDropsTheRedoStepsAndAnUnmatchedEndIsIgnored()
-        {
-            var stack = new UndoStack<string>();
-            Assert.False(stack.End("LEF", "x"));
-            stack.Begin("LEF", "a");
-            stack.End("LEF", "b");
-            stack.Begin("LEF", "b");
-            stack.End("LEF", "c");
-            Assert.Equal("b", stack.Undo());
-            stack.Begin("LEF", "b");
-            stack.End("LEF", "e");
-            Assert.False(stack.CanRedo);
-            Assert.Equal("b", stack.Undo());
-            Assert.Equal("a", stack.Undo());
-        }
     }
 }

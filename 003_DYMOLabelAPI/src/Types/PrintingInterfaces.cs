@@ -63,8 +63,6 @@ namespace DYMO.LabelAPI
     /// <summary> A communication decorator that knows how its printer is connected. </summary>
     internal interface IPrinterConnectionType
     {
-        ConnectionType ConnectionType { get; }
-        void UpdateConnectionType(BaseLegacyPrinterCommunication communication);
     }
 
     internal interface IPrintDecorator
