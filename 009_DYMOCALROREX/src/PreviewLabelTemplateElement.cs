@@ -63,6 +63,22 @@ namespace DYMO.WPFCommon
             UpdatePreview();
         }
 
+        /// <summary>The address kept from the address book (GlobalAddressBuffer) goes into the label's address objects.</summary>
+        public void PasteFromAddressBook()
+        {
+            if (_labelTemplate == null || string.IsNullOrEmpty(GlobalAddressBuffer))
+                return;
+            foreach (AddressObject addressObject in _labelTemplate.LabelObjects.OfType<AddressObject>())
+                addressObject.Data = new TextData(GlobalAddressBuffer);
+            UpdatePreview();
+        }
+
+        /// <summary>The culture changed: the label's names and texts are drawn again.</summary>
+        public void UpdateTemplateName()
+        {
+            UpdatePreview();
+        }
+
         /// <summary>Sizes change with the printer or measure units: measure and draw again.</summary>
         public void UpdateTemplateDimensions()
         {
