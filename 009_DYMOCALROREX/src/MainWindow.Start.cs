@@ -105,6 +105,7 @@ namespace DYMO.CALROREX
 
             new CALROREXFirstrun().Run(this);
             InitObjectEditor();
+            InitAddressBook();
             InitCurrentLabel();
             new ProductRegistration().Run(this);
             App.BackgroundInitialization();
