@@ -654,7 +654,7 @@ namespace DYMO.CALROREX
         #endregion
 
         #region Tabs, label types, view
-        /// <summary>Frames are active on the Insert tab; the Insert tab loads its objects on first show; the address book tab pastes the selected address.</summary>
+        /// <summary>Frames are active on the Insert tab; the Insert tab loads its objects and clip art on first show; the address book tab pastes the selected address.</summary>
         private void ContentTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.Source != ContentTabControl)
@@ -663,6 +663,8 @@ namespace DYMO.CALROREX
                 o.EditFrame.IsActive = InsertElementsTab.IsSelected;
             if (InsertElementsTab.IsSelected && LabelObjectsItemsControl.ItemsSource == null)
                 LoadDesignerLabelObjects();
+            if (InsertElementsTab.IsSelected && _clipartViewModel == null)
+                UpdateClipartGroupping();
             if (ContentTabControl.SelectedItem == AddressBookTab && CurrentLabel.LabelTemplate != null)
                 CurrentLabel.PasteFromAddressBook();
         }
