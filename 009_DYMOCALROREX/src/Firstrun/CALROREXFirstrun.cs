@@ -124,14 +124,12 @@ namespace DYMO.CALROREX.Firstrun
 
             _wizardFrm.AddWizardPage(new FirstrunWelcomePage());
 
-#if MAINWINDOW_IN_BUILD // FirstrunImportPage needs MainWindow, which is not in the build yet
             FirstrunImportPage importPage = null;
             if (promptImport)
             {
                 importPage = new FirstrunImportPage();
                 _wizardFrm.AddWizardPage(importPage);
             }
-#endif
 
             FirstrunLocationPage locationPage = new FirstrunLocationPage();
             List<LocationInfo> locations = new List<LocationInfo>(Locations.Default.GetSortedLocations(Properties.Settings.Default.Culture));
@@ -471,9 +469,7 @@ namespace DYMO.CALROREX.Firstrun
         public bool Run(Window owner)
         {
             // The cast throws if the owner is not a MainWindow.
-#if MAINWINDOW_IN_BUILD // MainWindow is not in the build yet
             MainWindow mainWindow = (MainWindow)owner;
-#endif
             if (!Properties.Settings.Default.FirstRunWizardAllowed)
                 return false;
 
@@ -514,12 +510,10 @@ namespace DYMO.CALROREX.Firstrun
                         wizardFrm.Owner = owner;
                         isCompleted = wizardFrm.ShowDialog();
 
-#if MAINWINDOW_IN_BUILD // FirstrunImportPage needs MainWindow, which is not in the build yet
                         FirstrunImportPage importPage = wizardFrm.Pages.FirstOrDefault(p => p is FirstrunImportPage) as FirstrunImportPage;
                         // The region default for units is applied only when no import was chosen.
                         // This keeps CALROREX7's "Metric Units" value when the user imported.
                         if (importPage == null || !importPage.importChk.IsChecked.Value)
-#endif
                         {
                             Properties.Settings.Default.MeasurementUnits = L10n.MarketRegion == MarketRegion.US
                                                                                ? MeasureUnits.English
