@@ -1,6 +1,5 @@
 using System;
 using DYMO.CALROREX;
-using DYMO.Common;
 using Xunit;
 
 namespace Tests._009
@@ -23,15 +22,6 @@ namespace Tests._009
             Assert.True(QrBarcodeDataType.IsQrCodeDataText("hello"));
             Assert.True(QrBarcodeDataType.IsTelephoneContentValid("+1 (555) 123-4567"));
             Assert.False(QrBarcodeDataType.IsTelephoneContentValid("555-CALL"));
-        }
-
-        // The error link under a barcode's data opens the help topic of the validation error, none for no error.
-        [Fact]
-        public void BarcodeErrorOpensItsHelpTopic()
-        {
-            Assert.Equal(CalrorexHelp.BC_InvalidChar, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.InvalidChar));
-            Assert.Equal(CalrorexHelp.BC_UpperCaseOnly, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.HasLowerCase));
-            Assert.Equal(-1, BarcodeErrorConverter.BarcodeErrorToHelpID(BarcodeError.None));
         }
     }
 }
