@@ -23,6 +23,7 @@ using ModifierKeys = System.Windows.Input.ModifierKeys;
 using System.IO;
 using EventWaitHandle = System.Threading.EventWaitHandle;
 using Label = DYMO.CALROREX.Runtime.Label;
+using Thickness = System.Windows.Thickness;
 
 namespace DYMO.CALROREX
 {
@@ -512,8 +513,8 @@ namespace DYMO.CALROREX
                 if (_inplaceEditor == null)
                 {
                     _inplaceEditor = new DymoRichTextBox();
-                    _inplaceEditor.BorderThickness = new System.Windows.Thickness(0);
-                    _inplaceEditor.Padding = new System.Windows.Thickness(0);
+                    _inplaceEditor.BorderThickness = new Thickness(0);
+                    _inplaceEditor.Padding = new Thickness(0);
                     _inplaceEditor.Resources.Add("paragraphStyle", (Style)FindResource("DymoRichEditStyle"));
                     _inplaceEditor.Visibility = Visibility.Collapsed;
                     _inplaceEditor.LostKeyboardFocus += InplaceEditor_LostKeyboardFocus;
