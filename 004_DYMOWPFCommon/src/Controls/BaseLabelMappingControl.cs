@@ -42,7 +42,7 @@ namespace DYMO.WPFCommon.Controls
             "DataMappings",
             typeof(DataMappingListCollection),
             typeof(BaseLabelMappingControl),
-            new PropertyMetadata(new DataMappingListCollection(), DataMappingsChanged));
+            new FrameworkPropertyMetadata(new DataMappingListCollection(), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, DataMappingsChanged));
 
         public static readonly DependencyProperty CurrentFontInfoProperty = DependencyProperty.Register(
             "CurrentFontInfo",
