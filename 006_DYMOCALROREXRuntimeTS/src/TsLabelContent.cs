@@ -118,8 +118,9 @@ namespace DYMO.CALROREX.Runtime.TS
             Add(label, Consts.LabelAutofitTag, TextAutoFit.ToString());
             Add(label, Consts.LabelLengthTag, LabelLengthMode == LabelLengthMode.Fixed ? FixedLength.ToString(System.Globalization.CultureInfo.InvariantCulture) : "0");
             XmlElement text = Add(label, Consts.TextTag, null);
-            text.SetAttribute(Consts.TextAttributeFaceTag, DefaultFontName);
-            text.SetAttribute(Consts.TextAttributeSizeTag, DefaultFontSize.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            FontInfo font = Text.StyledText == null || Text.StyledText.IsEmpty ? null : Text.StyledText.FontInfo;
+            text.SetAttribute(Consts.TextAttributeFaceTag, font == null ? DefaultFontName : font.Name);
+            text.SetAttribute(Consts.TextAttributeSizeTag, (font == null ? DefaultFontSize : font.Size).ToString(System.Globalization.CultureInfo.InvariantCulture));
             foreach (char c in Text.Text)
                 Add(Add(text, Consts.TextCharacterTag, null), Consts.TextCodeTag, ((int)c).ToString());
             if (Barcode != null)
