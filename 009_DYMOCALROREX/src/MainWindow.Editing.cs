@@ -733,6 +733,13 @@ namespace DYMO.CALROREX
             ZoomToFitButton.IsChecked = false;
             DesignZoomSlider.Value = 1.0;
         }
+
+        /// <summary>Zoom to fit menu: as the zoom to fit button.</summary>
+        private void EditZoomToFitMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            ZoomToFitButton.IsChecked = true;
+            ZoomToFit();
+        }
         #endregion
 
         #region Clip art
