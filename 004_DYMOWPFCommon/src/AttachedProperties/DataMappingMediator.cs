@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.WeakEvent.Managers;
 using System.Windows.Controls;
 

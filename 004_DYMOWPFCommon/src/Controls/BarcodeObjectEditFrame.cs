@@ -5,6 +5,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.Controls.FormattingBarControls;
 using DYMO.WPFCommon.Controls.FormattingBarControls.Views;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.HelperClasses;
 
 namespace DYMO.WPFCommon.Controls

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using System.Linq;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using DYMO.WPFCommon.WeakEvent.Managers;
@@ -153,7 +154,7 @@ namespace DYMO.WPFCommon.Controls
                     // First throws when no edit box has the mapping's target name; that mapping is
                     // then skipped.
                     MapEditBox box = _editBoxes.First(b => b.Name == map.TargetFieldName);
-                    box.ApplyMapping(map);
+                    box.MappedItems = map.Items;
                 }
                 // no matching edit box, ignore it
                 catch (InvalidOperationException)

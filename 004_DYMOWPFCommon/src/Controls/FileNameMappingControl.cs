@@ -1,5 +1,6 @@
 using System.Windows;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls
 {
@@ -40,7 +41,7 @@ namespace DYMO.WPFCommon.Controls
             if (control._applying || e.NewValue == null)
                 return;
             control._applying = true;
-            control.ApplyMapping((DataMapping)e.NewValue);
+            control.MappedItems = ((DataMapping)e.NewValue).Items;
             control._applying = false;
         }
     }

@@ -9,6 +9,7 @@ using DYMO.WPFCommon.Controls.FormattingBarControls;
 using DYMO.WPFCommon.Controls.FormattingBarControls.Views;
 using DYMO.WPFCommon.DataSerialization;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.HelperClasses.ClipboardHelpers;
 using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;

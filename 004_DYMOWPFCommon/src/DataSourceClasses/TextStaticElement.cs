@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using DYMO.CALROREX.Runtime;
+using DYMO.CALROREX.MappingControls;
 using System.Windows.Controls.Primitives;
 
 namespace DYMO.WPFCommon.DataSourceClasses

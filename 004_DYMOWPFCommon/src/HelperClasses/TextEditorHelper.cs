@@ -9,6 +9,7 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.Controls;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;

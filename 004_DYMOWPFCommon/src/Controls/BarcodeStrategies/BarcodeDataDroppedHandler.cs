@@ -1,4 +1,5 @@
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {

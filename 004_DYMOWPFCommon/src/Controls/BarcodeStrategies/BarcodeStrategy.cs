@@ -3,6 +3,7 @@ using System.Windows;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.MVVM;
 using System.ComponentModel;
 using LocalizationResources = DYMO.WPFCommon.Resources.LocalizationResources;

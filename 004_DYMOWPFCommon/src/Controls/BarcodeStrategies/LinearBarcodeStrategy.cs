@@ -5,6 +5,7 @@ using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using System.Windows;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using System.Linq;
@@ -247,7 +248,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             element.FieldName = dragData.Data;
             element.Data = dragData.Data;
             
-            meb.AddStaticElement(element);
+            meb.InsertStaticElement(element);
             meb.Focus();
 
             this.FireBarcodeDataDropped(element);

@@ -1,3 +1,5 @@
+using DYMO.CALROREX.MappingControls;
+
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {
 	#region MappingsLoadedHandler

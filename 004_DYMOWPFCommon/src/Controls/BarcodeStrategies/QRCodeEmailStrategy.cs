@@ -4,6 +4,7 @@ using System.Linq;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {

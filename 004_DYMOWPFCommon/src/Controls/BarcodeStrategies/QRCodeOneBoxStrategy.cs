@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using DYMO.Common;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {

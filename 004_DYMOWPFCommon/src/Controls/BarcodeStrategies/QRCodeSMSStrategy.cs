@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DYMO.Common;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.Controls.BarcodeStrategies
 {

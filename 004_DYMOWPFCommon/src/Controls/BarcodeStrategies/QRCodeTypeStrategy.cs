@@ -5,6 +5,7 @@ using System.Windows.Input;
 using DYMO.Common;
 using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.HelperClasses.DragDropHelpers;
 using DYMO.WPFCommon.MVVM;
@@ -128,7 +129,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             element.FieldName = dragData.Data;
             element.Data = dragData.Data;
 
-            meb.AddStaticElement(element);
+            meb.InsertStaticElement(element);
             // Focus returns to the box so editing can continue at the drop point.
             meb.Focus();
 

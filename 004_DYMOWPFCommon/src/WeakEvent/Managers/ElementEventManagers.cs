@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using DYMO.WPFCommon.Controls;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.WPFCommon.WeakEvent.Managers
 {

@@ -10,6 +10,7 @@ using DYMO.Common;
 using DYMO.WPFCommon.MVVM;
 using DYMO.WPFCommon.DataSourceClasses;
 using DYMO.WPFCommon.Controls;
+using DYMO.CALROREX.MappingControls;
 using DYMO.CALROREX.Runtime.TS;
 
 
@@ -339,7 +340,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             newElement.FieldName = dragData.Data;
             newElement.Data = dragData.Data;
 
-            meb.AddStaticElement(newElement);
+            meb.InsertStaticElement(newElement);
             // Focus is moved away and then back, which makes the box take its focus again after
             // the drop.
             meb.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
@@ -648,7 +649,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                 StaticElement columnHeaderText = new StaticElement();
                 columnHeaderText.FieldName = columnHeader;
                 columnHeaderText.Data = columnHeader;
-                this.LastFocusedMEB.AddStaticElement(columnHeaderText);
+                this.LastFocusedMEB.InsertStaticElement(columnHeaderText);
 
             }
 

@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using DYMO.CALROREX.LM500TS.ViewModels;
-using DYMO.WPFCommon.Controls;
+using DYMO.CALROREX.MappingControls;
 
 namespace DYMO.CALROREX.LM500TS.Views
 {

@@ -3,6 +3,7 @@ using DYMO.CALROREX.Runtime;
 using DYMO.WPFCommon.AttachedProperties;
 using DYMO.WPFCommon.Controls.BarcodeStrategies;
 using DYMO.WPFCommon.DataSourceClasses;
+using DYMO.CALROREX.MappingControls;
 using DYMO.WPFCommon.HelperClasses;
 using DYMO.WPFCommon.KeyboardShortcuts;
 using System;

@@ -35,6 +35,19 @@ namespace DYMO.CALROREX.MappingControls
             "DisplayedRecord", typeof(IEnumerable<KeyValuePair<string, string>>), typeof(MapEditBox),
             new PropertyMetadata(new List<KeyValuePair<string, string>>(), DisplayedRecordChanged));
 
+        // The label mapping controls of DYMO.WPFCommon bind these: the font of the label object
+        // the box maps, and whether the box holds any item / any data field.
+        public static readonly DependencyProperty CurrentFontInfoProperty = DependencyProperty.Register(
+            "CurrentFontInfo", typeof(DYMO.CALROREX.Runtime.FontInfo), typeof(MapEditBox));
+
+        public static readonly DependencyProperty ContainsDataProperty = DependencyProperty.Register(
+            "ContainsData", typeof(bool?), typeof(MapEditBox),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public static readonly DependencyProperty ContainsFieldDataProperty = DependencyProperty.Register(
+            "ContainsFieldData", typeof(bool?), typeof(MapEditBox),
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
         private List<SelectedStaticInline> _selectedElements = new List<SelectedStaticInline>();
         private string _copiedXaml;
 
@@ -56,6 +69,51 @@ namespace DYMO.CALROREX.MappingControls
             // RichTextBox handles them.
             AddHandler(DataObject.PastingEvent, new DataObjectPastingEventHandler(OnPaste), true);
             AddHandler(DataObject.CopyingEvent, new DataObjectCopyingEventHandler(OnCopy), true);
+            TextChanged += (s, e) => RefreshText();
+        }
+
+        public DYMO.CALROREX.Runtime.FontInfo CurrentFontInfo
+        {
+            get { return (DYMO.CALROREX.Runtime.FontInfo)GetValue(CurrentFontInfoProperty); }
+            set { SetValue(CurrentFontInfoProperty, value); }
+        }
+
+        public bool? ContainsData
+        {
+            get { return (bool?)GetValue(ContainsDataProperty); }
+            set { SetValue(ContainsDataProperty, value); }
+        }
+
+        public bool? ContainsFieldData
+        {
+            get { return (bool?)GetValue(ContainsFieldDataProperty); }
+            set { SetValue(ContainsFieldDataProperty, value); }
+        }
+
+        /// <summary>
+        /// The plain text of the content.
+        /// </summary>
+        public string Text
+        {
+            get { return new TextRange(Document.ContentStart, Document.ContentEnd).Text; }
+        }
+
+        /// <summary>
+        /// Updates ContainsData and ContainsFieldData from the content.
+        /// </summary>
+        public void RefreshText()
+        {
+            List<DataMappingItem> items = new List<DataMappingItem>(MappedItems);
+            ContainsData = items.Count > 0;
+            ContainsFieldData = items.Exists(i => i is DataMappingFieldItem);
+        }
+
+        /// <summary>
+        /// Lets go of the bindings before the box is removed, so they no longer write back.
+        /// </summary>
+        public void PrepareForDeletion()
+        {
+            System.Windows.Data.BindingOperations.ClearAllBindings(this);
         }
 
         public DisplayMode DisplayMode
@@ -158,7 +216,8 @@ namespace DYMO.CALROREX.MappingControls
         public IEnumerable<DataMappingItem> MappedItems
         {
             // Reading is lossy. Each space element becomes its own single-space text item, so "a
-            // b" reads back as three text items: "a", " ", "b".
+            // b" reads back as three text items: "a", " ", "b". An empty Run (as in an empty box)
+            // gives no item, so an empty box reads as no items.
             get
             {
                 Paragraph parag = FirstParagraph;
@@ -190,7 +249,7 @@ namespace DYMO.CALROREX.MappingControls
                             items.Add(new DataMappingNewLineItem());
                         }
                         else
-                        if (inline is Run)
+                        if (inline is Run && (inline as Run).Text.Length > 0)
                         {
                             Run textRun = inline as Run;
                             DYMO.CALROREX.Runtime.TextData textData = new DYMO.CALROREX.Runtime.TextData(textRun.Text);

@@ -67,7 +67,7 @@ namespace DYMO.CALROREX.MappingControls
         #region members
 
         protected TextBlock _staticBlock;
-        private string _fieldname;
+        protected string _fieldname;
         private string _content;
         private string _fontFamilyName;
 
@@ -208,7 +208,7 @@ namespace DYMO.CALROREX.MappingControls
        
         #region IMapElement Members
 
-        public DataMappingItem MappingItem
+        public virtual DataMappingItem MappingItem
         {
             get
             {
