@@ -10,7 +10,8 @@ namespace DymoAddinUI
     {
         /// <summary>
         /// Prints through the desktop designer's SDK: opens the most recently used label, puts each
-        /// address on it and prints one copy per address in one print job. The SDK does not start
+        /// address on it and prints one copy per address. Each label prints as it is sent, outside a
+        /// print job, so the SDK's Print tells whether it was printed. The SDK does not start
         /// without the label software and a printer: that is traced, and shown when the add-in asks.
         /// </summary>
         partial void PrintLabels(IList<string> addresses, bool quickPrint, ref bool printed)
@@ -27,10 +28,8 @@ namespace DymoAddinUI
                     return;
                 }
                 printed = true;
-                addIn.StartPrintJob();
                 foreach (string address in addresses)
                     printed &= labels.SetAddress(1, address) && addIn.Print(1, false);
-                addIn.EndPrintJob();
             }
             catch (Exception err)
             {

@@ -47,7 +47,7 @@ namespace DymoAddinUI
         {
             _list.Items.Clear();
             for (int i = 0; i < _ui.GetAddressEntryCount(); i++)
-                _list.Items.Add(_ui.GetAddressEntry(i).Replace("\r", "").Replace("\n", " | "));
+                _list.Items.Add(_ui.GetAddressEntry(i).Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", " | "));
         }
 
         /// <summary>Pasted text is split into addresses by SmartPaste.</summary>

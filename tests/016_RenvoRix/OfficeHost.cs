@@ -3,12 +3,18 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Act.Framework.Contacts;
+using Act.UI;
+using Act.UI.Core;
 using Microsoft.Office.Tools;
 using Microsoft.Office.Tools.Ribbon;
 
 namespace Tests._016
 {
-    /// <summary>Does the host's part for the add-in tests: loads an add-in, and answers its modal windows.</summary>
+    /// <summary>
+    /// Does the hosts' part for the add-in tests and the add-in example: loads an Office add-in or
+    /// the ACT! plug-in, and answers their modal windows.
+    /// </summary>
     public static class OfficeHost
     {
         /// <summary>The add-in tests share the process's open windows, so they run one after another.</summary>
@@ -26,6 +32,30 @@ namespace Tests._016
         {
             var addIn = (AddInBase)Activator.CreateInstance(addInType, new Factory(), new Services(application));
             return addIn.Load().ToArray();
+        }
+
+        /// <summary>ACT!'s contact list view with its selected contacts.</summary>
+        public class ActContactListView : IContactListView, IProvideSelectedContacts
+        {
+            public ContactList Selected;
+            public ContactList GetSelectedContacts() { return Selected; }
+        }
+
+        /// <summary>
+        /// Does ACT!'s part for a plug-in: gives it the tools menu and the contact fields
+        /// ("name:display name"), loads it and logs on.
+        /// </summary>
+        public static ActApplication LogOnAct(IPlugin plugin, params string[] fields)
+        {
+            var act = new ActApplication();
+            foreach (var f in fields)
+                act.ActFramework.Contacts.Fields.Add(new ContactFieldDescriptor("Contact." + f.Split(':')[0], f.Split(':')[1]));
+            var bar = new CommandBar();
+            bar.ControlCollection["act-ui://com.act/application/menu/tools"] = new CommandBarControl("act-ui://com.act/application/menu/tools") { Bar = bar };
+            act.Explorer.CommandBarCollection["Connected Menus"] = bar;
+            plugin.OnLoad(act);
+            act.Logon();
+            return act;
         }
 
         public static T Field<T>(object o, string name)

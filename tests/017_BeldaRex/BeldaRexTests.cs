@@ -52,6 +52,20 @@ namespace Tests._017
         }
 
         [Fact]
+        public void PrintDialogListsTheLinesOfASelectedWordAddressApart()
+        {
+            var word = new Word.Application();
+            word.Documents.Add(new Word.Document("Ken Ito\r8 Oak Ave\rTroy NY 12180\r"));
+            word.Selection.Type = Word.WdSelectionType.wdSelectionNormal;
+            word.Selection.Text = "Ken Ito\r8 Oak Ave\rTroy NY 12180";
+            var ribbon = Load(word);
+
+            var shown = OfficeHost.RunAnswering(() => ribbon.FindButton("PrintLabelBtn").PerformClick());
+
+            Assert.Contains("Ken Ito | 8 Oak Ave | Troy NY 12180", Assert.Single(shown));
+        }
+
+        [Fact]
         public void NoAddressFoundOrNoTextToFixShowsItsMessage()
         {
             var word = new Word.Application();

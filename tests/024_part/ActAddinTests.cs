@@ -13,12 +13,6 @@ namespace Tests._024
     {
         const string Urn = "act-ui://com.act/application/menu/tools/PrintLabel";
 
-        class ContactListView : IContactListView, IProvideSelectedContacts
-        {
-            public ContactList Selected;
-            public ContactList GetSelectedContacts() { return Selected; }
-        }
-
         static Contact NewContact(string name, string street, string city)
         {
             var c = new Contact();
@@ -29,29 +23,16 @@ namespace Tests._024
             return c;
         }
 
-        static ActApplication LoggedOnAct()
-        {
-            var act = new ActApplication();
-            foreach (var f in new[] { "Name:Contact", "Street:Address 1", "City:City", "Visits:Visits" })
-                act.ActFramework.Contacts.Fields.Add(new ContactFieldDescriptor("Contact." + f.Split(':')[0], f.Split(':')[1]));
-            var bar = new CommandBar();
-            bar.ControlCollection["act-ui://com.act/application/menu/tools"] = new CommandBarControl("act-ui://com.act/application/menu/tools") { Bar = bar };
-            act.Explorer.CommandBarCollection["Connected Menus"] = bar;
-            new LabelWriterAddin().OnLoad(act);
-            act.Logon();
-            return act;
-        }
-
         [Fact]
         public void PrintMenuShowsTheSelectedContactsAndCancelWritesNoHistory()
         {
-            var act = LoggedOnAct();
+            var act = OfficeHost.LogOnAct(new LabelWriterAddin(), "Name:Contact", "Street:Address 1", "City:City", "Visits:Visits");
             var tools = act.Explorer.CommandBarCollection["Connected Menus"].ControlCollection["act-ui://com.act/application/menu/tools"];
             Assert.Equal(Urn, tools.SubItems.Single().Urn);
 
             var ann = NewContact("Ann Lee", "1 Main St", "Springfield");
             var bob = NewContact("Bob Roe", "2 Oak Ave", "Ogden");
-            act.CurrentView = new ContactListView { Selected = new ContactList(ann, bob) };
+            act.CurrentView = new OfficeHost.ActContactListView { Selected = new ContactList(ann, bob) };
 
             var shown = OfficeHost.RunAnswering(() => Assert.True(act.ExecuteCommand(Urn)), f => ((Form)f).CancelButton.PerformClick());
 
