@@ -68,7 +68,7 @@ namespace DYMO.LabelAPI
         /// <summary>
         /// version of the file.
         /// </summary>
-        public const int FILE_VERSION = 3;
+        public const int FILE_VERSION = 4;
 
         /// <summary>
         /// backing member variable for the LayoutManager property.

@@ -24,9 +24,13 @@ namespace DYMO.LabelAPI
         private const string FORMAT = "Format";
         private const string USE_24_TIME = "Use24HourTime";
         private const string TIME_FORMAT = "TimeFormat";
+        private const string IS_STATIC = "IsStatic";
+        private const string STATIC_DATE_TIME = "StaticDateTime";
         private EDateFormat _format;
         private ETimeFormat _timeFormat;
         private bool _use24HourTime;
+        private bool _isStatic;
+        private DateTime _staticDateTime;
 
         #region IDateTimeObject
 
@@ -109,9 +113,9 @@ namespace DYMO.LabelAPI
 
         protected override string GetText()
         {
-            // The text is taken from DateTime.Now and the current UI culture, so the same object
-            // renders differently over time and across locales.
-            return DateUtility.GetDateString(DateTime.Now, Format, CultureInfo.CurrentUICulture, TimeFormat, Use24HourTime);
+            // The text is taken from DateTime.Now (or the fixed date of a static object) and the
+            // current UI culture, so the same object renders differently over time and across locales.
+            return DateUtility.GetDateString(_isStatic ? _staticDateTime : DateTime.Now, Format, CultureInfo.CurrentUICulture, TimeFormat, Use24HourTime);
         }
 
         #endregion BaseTextObject overrides
@@ -145,6 +149,8 @@ namespace DYMO.LabelAPI
             oldObj.Format = Format;
             oldObj.TimeFormat = TimeFormat;
             oldObj.Use24HourTime = Use24HourTime;
+            oldObj._isStatic = _isStatic;
+            oldObj._staticDateTime = _staticDateTime;
             // The formatted text is copied last, after the format setters have each regenerated
             // the clone's text, so the clone ends up with this object's exact formatted text.
             var clone = FormattedText.Clone();
@@ -189,8 +195,8 @@ namespace DYMO.LabelAPI
         #region IDYMOXMLSerializable
 
         /// <summary>
-        /// The element order written here, Format, then Use24HourTime, then TimeFormat, must match
-        /// the order read back in ReadProperties.
+        /// The element order written here, Format, Use24HourTime, TimeFormat, IsStatic, then
+        /// StaticDateTime, must match the order read back in ReadProperties.
         /// </summary>
         protected override void WriteProperties(XmlWriter writer)
         {
@@ -198,12 +204,14 @@ namespace DYMO.LabelAPI
             writer.WriteElementString(FORMAT, Format.ToString());
             writer.WriteElementString(USE_24_TIME, Use24HourTime.ToString());
             writer.WriteElementString(TIME_FORMAT, TimeFormat.ToString());
+            writer.WriteElementString(IS_STATIC, _isStatic.ToString());
+            writer.WriteElementString(STATIC_DATE_TIME, _staticDateTime.ToString("o"));
         }
 
         protected override void ReadProperties(XmlReader reader)
         {
             // InSerialization stays set while the properties are restored. The text is rebuilt
-            // once at the end, after all three values are in place.
+            // once at the end, after all the values are in place.
             InSerialization = true;
             base.ReadProperties(reader);
             // Enum.Parse throws on a name it does not recognise, and bool.Parse throws on anything
@@ -213,6 +221,8 @@ namespace DYMO.LabelAPI
             Use24HourTime = bool.Parse(reader.ReadElementContentAsString());
             var timeFormat = (ETimeFormat)Enum.Parse(typeof(ETimeFormat), reader.ReadElementContentAsString());
             TimeFormat = timeFormat;
+            _isStatic = bool.Parse(reader.ReadElementContentAsString());
+            _staticDateTime = DateTime.Parse(reader.ReadElementContentAsString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             InSerialization = false;
             UpdateText();
         }
