@@ -4,10 +4,13 @@ using DYMO.LabelAPI.Interfaces;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.MVVM;
 using DYMO.CrossPlatform.Common.Globalization;
+using DYMO.CrossPlatform.Common.ServiceLocator;
+using DYMO.LabelAPI.Resources.Localization;
 
 
 namespace DYMO.LabelAPI
 {
+    [DYMOLabelObjectExport(typeof(ILabelObject), "CircularTextObject", typeof(ICircularTextObject), typeof(LabelObjectNameLoc), "CircularText", "circular-text", ESortOrder.sortorderCircularTextObject)]
     public class CircularTextObject : TextObject, ICircularTextObject
     {
         private const string CURVE_TYPE = "CurveType";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests._011
 {
-    /// <summary> J10: a label saved by the model and opened again by the platform helper (upgrade chain, schema check). </summary>
+    /// <summary> J10: a label saved by the model and opened again by the platform helper (upgrade chain, schema check), date and circular text included. </summary>
     [Collection("ServiceLocator")]
     public class LabelHelperTests
     {
@@ -18,12 +18,17 @@ namespace Tests._011
             ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelHelper).Assembly);
             var label = LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)LabelInfoFactory.GetLabelInfoByName("30252 Address"));
             label.LayoutManager.AddLabelObject<IShapeObject>().ShapeType = EShapeType.Ellipse;
+            label.LayoutManager.AddLabelObject<IDateTimeObject>().Format = EDateFormat.DayMonthLongYear;
+            label.LayoutManager.AddLabelObject<ICircularTextObject>().CurveType = ECurvedTextType.BottomArc;
             var file = Path.Combine(Path.GetTempPath(), "j10.dlabel");
             Assert.True(label.Save(file));
             var opened = new LabelHelper().OpenLabel(file);
             File.Delete(file);
             Assert.Equal("30252 Address", opened.LabelInfo.Name);
-            Assert.Equal(EShapeType.Ellipse, ((IShapeObject)opened.LayoutManager.LabelObjects.Single()).ShapeType);
+            var objects = opened.LayoutManager.LabelObjects.ToList();
+            Assert.Equal(EShapeType.Ellipse, ((IShapeObject)objects[0]).ShapeType);
+            Assert.Equal(EDateFormat.DayMonthLongYear, ((IDateTimeObject)objects[1]).Format);
+            Assert.Equal(ECurvedTextType.BottomArc, ((ICircularTextObject)objects[2]).CurveType);
             var bad = Path.Combine(Path.GetTempPath(), "j10bad.dlabel");
             File.WriteAllText(bad, "<DYMOLabel><LabelName>30252 Address</LabelName></DYMOLabel>");
             Assert.Throws<DYMO.CrossPlatform.Common.DYMOSerializationException>(() => new LabelHelper().OpenLabel(bad));

@@ -125,5 +125,6 @@ namespace DYMO.CrossPlatform.Common.Globalization
     public static class ESortOrder
     {
         public const int sortorderCounterObject = 90;
+        public const int sortorderCircularTextObject = 100;
     }
 }

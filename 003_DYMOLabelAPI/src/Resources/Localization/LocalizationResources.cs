@@ -123,6 +123,7 @@ namespace DYMO.LabelAPI.Resources.Localization
         public static string QRCode => ResourceManager.GetString("QRCode", Culture);
         public static string DateTime => ResourceManager.GetString("DateTime", Culture);
         public static string Counter => ResourceManager.GetString("Counter", Culture);
+        public static string CircularText => ResourceManager.GetString("CircularText", Culture);
     }
 
     public class CustomLabelLoc
