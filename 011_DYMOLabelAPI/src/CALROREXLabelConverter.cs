@@ -128,9 +128,7 @@ namespace DYMO.LabelAPI
 
         private ILabel<ILayoutManager> ReadDocument(XmlDocument document)
         {
-            // FirstChild must be the root element itself; a leading XML declaration or comment
-            // would be read as the element name instead.
-            string elementName = document.FirstChild.Name;
+            string elementName = document.DocumentElement.Name;
 
             if (elementName.Equals(CONTINUOUSLABEL))
             {

@@ -93,5 +93,19 @@ namespace Tests._011
             Assert.True(((ILabel<IContinuousLayoutManager>)label).ShowBorder);
             Assert.Equal(0.1f, ((ILabel<IContinuousLayoutManager>)label).BorderThickness, 3);
         }
+
+        [Fact]
+        public void DesignerFileWithDeclarationConverts()
+        {
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(CALROREXLabelConverter).Assembly);
+            var file = Path.Combine(Path.GetTempPath(), "j11.label");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Portrait</PaperOrientation>" +
+                "<PaperName>30252 Address</PaperName>" + Object(Text("TextObject", "Title", "Hello"), 720, 144, 2880, 360) + "</DieCutLabel>");
+            var label = ServiceLocator.Instance.CreateTypeFromInterface<IDLSLabelConverter>().Convert(file);
+            File.Delete(file);
+            Assert.Equal("30252 Address", label.PaperInfo.Name);
+            Assert.Equal("Title", label.LayoutManager.LabelObjects.Single().Name);
+        }
     }
 }
