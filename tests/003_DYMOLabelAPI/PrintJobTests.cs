@@ -44,6 +44,18 @@ namespace Tests._003
 			Assert.Equal(new byte[] { 0x1B, 0x47, 0x1B, 0x45, 0x1B, 0x51 }, data.Skip(data.Length - 6)); // end of page, label, job
 		}
 
+		[Fact] // J16: LabelManager tape job (12 mm, centred on the tape by default)
+		public async Task TapeJob()
+		{
+			var info = LabelInfoFactory.GetAllLabelInfos().First(i => i.PaperInfo.Name.StartsWith("12mm"));
+			ILabel<ILayoutManager> label = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)info, 1f);
+			label.LayoutManager.AddLabelObject<IShapeObject>();
+			var data = await new PRNConverterHelpers().GetPrintData(new[] { label }, EPrinterModel.LM640, new PrintParameters(), new Resolution(180));
+			int raster = IndexOf(data, 0x1B, 0x44) + 12;
+			Assert.True(raster > 12 && data.Skip(raster).Take(data.Length - raster - 5).Any(b => b != 0)); // raster lines with the shape's dots
+			Assert.Equal(new byte[] { 0x1B, 0x51 }, data.Skip(data.Length - 2));
+		}
+
 		private sealed class RecordingTransport : DYMO.CrossPlatform.Common.Interfaces.ICommunicationsProtocol
 		{
 			public readonly List<byte> Written = new List<byte>();

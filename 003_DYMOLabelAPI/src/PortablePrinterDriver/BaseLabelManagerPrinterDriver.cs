@@ -368,7 +368,7 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
         public int MinLeader { get; set; }
         public int AlignedLeader { get; set; }
         public bool PrintChainMarksAtDocEnd { get; set; }
-        public ETapeAlignment Alignment { get; set; }
+        public ETapeAlignment Alignment { get; set; } = ETapeAlignment.Center;
         public ETapeWidth TapeWidth { get; private set; }
         
         public BaseLabelManagerPrinterDriver(JobProperty jobProperty)
