@@ -1,10 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml;
+using DYMO.CrossPlatform.Common.Enums;
+using DYMO.CrossPlatform.Common.Helpers;
 using DYMO.CrossPlatform.Common.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Services.ServiceImplementations;
+using DYMO.CrossPlatform.Services.Wrappers;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
 using DYMO.LabelAPI.Skia;
@@ -22,7 +29,43 @@ namespace CrossPlatformExample
         public string GetMappedLabelObjectName(DataTable dataTable) => null;
     }
 
-    /// <summary> Makes a label through the application services, saves, opens and renders it, and fills it from a CSV. </summary>
+    /// <summary> The host's preferences: values kept by key for the run; serializable values kept as their XML. </summary>
+    [DYMOExport(typeof(IApplicationPreferenceHelper), true)]
+    public class HostPreferences : IApplicationPreferenceHelper
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public bool AddOrUpdateValue<T>(string key, T value)
+        {
+            _values[key] = value;
+            return true;
+        }
+
+        public T GetValueOrDefault<T>(string key, T defaultValue = default) => _values.TryGetValue(key, out var value) ? (T)value : defaultValue;
+
+        public bool AddOrUpdateSerializableValue(string key, IDYMOXMLSerializable serializable)
+        {
+            var xml = new StringBuilder();
+            using (var writer = XmlWriter.Create(xml))
+                SerializationHelper.Serialize(writer, serializable);
+            return AddOrUpdateValue(key, xml.ToString());
+        }
+
+        public T GetSerializableValueOrDefault<T>(string key, T defaultValue = default) where T : IDYMOXMLSerializable, new()
+        {
+            if (!_values.TryGetValue(key, out var xml))
+                return defaultValue;
+            using (var reader = XmlReader.Create(new StringReader((string)xml)))
+                return SerializationHelper.Deserialize<T>(reader);
+        }
+
+        public void ClearPreferences() => _values.Clear();
+
+        /// <summary> Nothing to store: this host keeps its preferences for the run only. </summary>
+        public Task SaveLocal() => Task.CompletedTask;
+    }
+
+    /// <summary> Makes a label through the application services, saves, opens and renders it, keeps preferences and zoom, and fills it from a CSV. </summary>
     public static class Program
     {
         static T Service<T>() where T : IDYMOService => ServiceLocator.Instance.CreateServiceFromInterface<T>().Value;
@@ -62,6 +105,19 @@ namespace CrossPlatformExample
             files.SaveFile(file, (IDYMOXMLSerializable)labels.CurrentLabel).GetAwaiter().GetResult();
             ILabel<ILayoutManager> opened = files.OpenFile<DYMOLabel<ILayoutManager>>(file);
             Console.WriteLine($"saved and opened {file}: {opened.LayoutManager.LabelObjects.Count} objects");
+
+            // Preferences through the preference service: the unit of measurement and the recent label list, read back.
+            var preferences = Service<IPreferenceService>();
+            preferences.CurrentMeasurementType = EMeasurementType.English;
+            preferences.AddLabelToRecent(new FavoriteLabelWrapper { Item = file });
+            Console.WriteLine($"preferences: units {preferences.CurrentMeasurementType}, recent labels: {string.Join(", ", preferences.RecentlySavedFiles.Select(p => Path.GetFileName(p.Item)))}");
+
+            // One step of zoom in, kept in the preferences and loaded from them again.
+            var zoom = Service<IZoomService>();
+            var zoomBefore = zoom.ZoomLevel;
+            zoom.IncrementZoom(EZoomDirection.In);
+            zoom.LoadZoomLevelFromPreference();
+            Console.WriteLine($"zoom: {zoomBefore} -> {zoom.ZoomLevel}");
 
             // Render the opened label at 300 dpi and write it as PNG.
             var png = Path.Combine(outDir, "example.png");
