@@ -95,6 +95,9 @@ internal class BarcodeLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNode
     protected override void SetProperties(ILabelObject labelObject)
     {
         base.SetProperties(labelObject);
+        // A QR code object is no IBarcodeObject: QRCodeLabelObjectNode sets what it has.
+        if (!(labelObject is IBarcodeObject))
+            return;
 
         (labelObject as IBarcodeObject).Data.Text = Data;
         (labelObject as IBarcodeObject).TextPosition = HRTPosition;

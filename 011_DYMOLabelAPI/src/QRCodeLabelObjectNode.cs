@@ -24,6 +24,19 @@ internal class QRCodeLabelObjectNode : BarcodeLabelObjectNode
         HorizAlignment = GetHorizontalAlignment(CALROREXNode);
     }
 
+    /// <summary>
+    /// The text goes into the QR code's data holder (a text holder, as the factory makes it), which
+    /// is what the QR code draws.
+    /// </summary>
+    protected override void SetProperties(ILabelObject labelObject)
+    {
+        base.SetProperties(labelObject);
+        var qrCodeObject = (IQRCodeObject)labelObject;
+        ((TextDataHolder)qrCodeObject.DataHolder).Value = Data;
+        qrCodeObject.BarcodeSize = BarcodeSize;
+        qrCodeObject.HorizontalAlignment = HorizAlignment;
+    }
+
     public override ILabelObject CreateLabelObject()
     {
         var labelObject = LayoutManager.CreateLabelObject<IQRCodeObject>(Name);

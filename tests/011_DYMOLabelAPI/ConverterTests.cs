@@ -8,20 +8,6 @@ using Xunit;
 
 namespace Tests._011
 {
-    /// <summary> Barcode engine of the host platform (the native engine is not on this machine). </summary>
-    [DYMOExport(typeof(IBarcodeEngine))]
-    public class HostBarcodeEngine : IBarcodeEngine
-    {
-        public DYMOSize GetBarcodeSizeInPixels(BarcodeDrawingParameters prms) => new DYMOSize(200, 60);
-        public DYMOSize GetBarcodeSizeInPixels(BarcodeDrawingParameters prms, int x, int y) => new DYMOSize(200, 60);
-        public BarcodeError ValidateBarcode(BarcodeDrawingParameters prms) => default(BarcodeError);
-        public bool CanDrawBarcode(BarcodeDrawingParameters prms, DYMOSize size) => true;
-        public float GetCheckDigitWidthPixels(BarcodeDrawingParameters prms) => 0;
-        public string GetDefaultFontName() => "Arial";
-        public float GetDefaultFontSize() => 10;
-        public int GetDefaultResolution() => 300;
-    }
-
     /// <summary> J11: desktop-designer .label files written here and converted into the label model. </summary>
     [Collection("ServiceLocator")]
     public class ConverterTests
@@ -45,7 +31,6 @@ namespace Tests._011
         static ILabel<ILayoutManager> Convert(string xml)
         {
             ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
-            ServiceLocator.Instance.AddAssemblyToLocator(typeof(HostBarcodeEngine).Assembly);
             ServiceLocator.Instance.AddAssemblyToLocator(typeof(CALROREXLabelConverter).Assembly);
             using (var reader = XmlReader.Create(new StringReader(xml)))
                 return new CALROREXLabelConverter().Convert(reader);
@@ -57,12 +42,13 @@ namespace Tests._011
             var label = Convert("<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Landscape</PaperOrientation><PaperName>30252 Address</PaperName>" +
                 Object(Text("TextObject", "Title", "Hello"), 720, 144, 2880, 360) +
                 Object(Text("AddressObject", "Address", "1 Main St", "<BarcodePosition>AboveAddress</BarcodePosition>"), 720, 576, 2880, 720) +
-                Object(Barcode, 3744, 216, 1008, 1152) + "</DieCutLabel>");
+                Object(Barcode, 3744, 216, 1008, 1152) +
+                Object(Barcode.Replace("<Name>Code</Name>", "<Name>QR</Name>").Replace("Code128Auto", "QRCode"), 72, 144, 576, 576) + "</DieCutLabel>");
 
             Assert.Equal("30252 Address", label.PaperInfo.Name);
             Assert.Equal(ELabelOrientation.Landscape, label.Orientation);
             var objects = label.LayoutManager.LabelObjects.ToList();
-            Assert.Equal(new[] { "Title", "Address", "Code" }, objects.Select(o => o.Name));
+            Assert.Equal(new[] { "Title", "Address", "Code", "QR" }, objects.Select(o => o.Name));
             var title = (ITextObject)objects[0];
             Assert.Equal("Hello", title.FormattedText.ToString());
             Assert.True(title.FormattedText.AllTextSpans[0].FontInformation.IsBold);
@@ -75,6 +61,7 @@ namespace Tests._011
             Assert.Equal("12345", code.Data.Text);
             Assert.Equal(EBarcodeType.Code128Auto, code.BarcodeType);
             Assert.Equal(ERotation.Rotation270, code.Rotation); // the old format turns the other way
+            Assert.Equal("12345", ((IQRCodeObject)objects[3]).Data.Text);
         }
 
         [Fact]

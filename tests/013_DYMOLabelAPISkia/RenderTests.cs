@@ -61,15 +61,11 @@ namespace Tests._013
 					if (plain.GetPixel(x, y).Red < 100) dark++;
 			Assert.True(dark > 200, "dark pixels in the text box: " + dark);
 
-			// A QR label object needs IBarcodeEngine (only 011's native Windows engine): the QR is drawn through 013's context.
-			plain = new SKBitmap(600, 600);
-			using (var canvas = new SKCanvas(plain))
-			{
-				canvas.Clear(SKColors.White);
-				var dc = SkiaDrawingContextFactory.CreateDrawingContext(canvas, new Resolution(300), false);
-				dc.DrawBarcode(new BarcodeDrawingParameters(new DYMOSize(500, 500), EHorizAlignment.Center, EVertAlignment.Middle, EBarcodeType.QRCode,
-					EBarcodeSize.Medium, EHRTPosition.None, "https://example.org/013", null, new DYMOSolidColorBrush(DYMOColor.Black), new DYMOSolidColorBrush(DYMOColor.White), dc, new Resolution(300)));
-			}
+			var qr = label.LayoutManager.AddLabelObject<IQRCodeObject>();
+			((TextDataHolder)qr.DataHolder).Value = "https://example.org/013";
+			((IDynamicLayoutManager)label.LayoutManager).ReSize(qr, new DYMOSize(0.9f, 0.9f));
+			((IDynamicLayoutManager)label.LayoutManager).Move(qr, new DYMOPoint(2.5f, label.LayoutBounds.Top));
+			plain = Render(label, false);
 			var pixels = plain.Pixels.Select(p => (byte)(p.Red < 128 ? 0 : 255)).ToArray();
 			var result = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(
 				new ZXing.RGBLuminanceSource(pixels, plain.Width, plain.Height, ZXing.RGBLuminanceSource.BitmapFormat.Gray8))));

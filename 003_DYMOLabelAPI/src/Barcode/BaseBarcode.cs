@@ -184,7 +184,7 @@ namespace DYMO.LabelAPI.Barcode
                 // first.
                 hrText.UpdateAutoFitFontSize(z);
 
-                TextDrawingParameters tdp = new TextDrawingParameters(hrText, rectBackground.Size);
+                TextDrawingParameters tdp = new TextDrawingParameters(hrText, rectBackground.Size, prms.SpaceBrush);
                 await prms.DrawingContext.DrawText(tdp);
             }
             finally
