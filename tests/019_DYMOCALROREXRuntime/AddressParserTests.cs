@@ -25,6 +25,8 @@ namespace Tests._019
         public void StreetWithoutNumberGivesDefaultDeliveryPoint()
         {
             Assert.Equal("78701000199", new AddressParser("Jane Roe\nMain Street\nAustin TX 78701-0001", true).Zip);
+            // R suffixes (Rd, Road, Rte, Rue) are street types too: the line is the street line, not a box number.
+            Assert.Equal("78701000199", new AddressParser("PO Box 45\nCounty Rd\nAustin TX 78701-0001", true).Zip);
         }
 
         [Fact]
