@@ -20,11 +20,12 @@ namespace Tests._001
             Assert.Equal(Address, Fixer(AddressStandardization.UpperCase).StandardizeAddress(Address.ToLower()));
         }
 
-        // Mixed case: capitalised words, then the built-in dictionary (Ne -> NE), then the caller's (Ibm -> IBM); O' names.
+        // Mixed case: capitalised words, then the built-in dictionary (Ne -> NE, Il -> IL), then the caller's (Ibm -> IBM); O' names.
         [Fact]
         public void MixedCaseUsesBothDictionaries()
         {
             Assert.Equal("123 NE Main St., Apt 5" + NL + "IBM  Corp O'Brien", Fixer(AddressStandardization.MixedCase).StandardizeAddress(Address));
+            Assert.Equal("Springfield IL 62704", Fixer(AddressStandardization.MixedCase).StandardizeAddress("SPRINGFIELD IL 62704"));
         }
 
         [Fact]
