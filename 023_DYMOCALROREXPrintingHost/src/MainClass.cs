@@ -136,7 +136,7 @@ namespace DYMO.CALROREX.Printing.Host
                 Logger.LogException("Service start failed", ex);
                 
                 Utils.ShowMessage(StringsMac.LocalizedString("AppTitle"),
-                    StringsMac.LocalizedString("ErrorServiceStart") + ex.Message);
+                    String.Format(StringsMac.LocalizedString("ErrorServiceStart"), ex.Message));
 
                 return false;
             }

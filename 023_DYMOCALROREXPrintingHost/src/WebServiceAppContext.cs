@@ -104,7 +104,7 @@ namespace DYMO.CALROREX.Printing.Host
 				}
 
 				Logger.LogException("Service start failed", ex);
-				MessageBox.Show(Strings.ErrorServiceStart + ex.Message, Strings.AppTitle,
+				MessageBox.Show(String.Format(Strings.ErrorServiceStart, ex.Message), Strings.AppTitle,
 					MessageBoxButton.OK, MessageBoxImage.Hand);
 				return false;
 			}
