@@ -19,10 +19,26 @@ namespace Tests._023
         // "/i" once: generating the two RSA-4096 keys takes long
         public static readonly Lazy<string> SetUpHome = new Lazy<string>(() =>
         {
-            var home = NewHome();
-            Assert.True(Run(home, "/i").WaitForExit(300000));
+            string home;
+            do
+            {
+                home = NewHome();
+                Assert.True(Run(home, "/i").WaitForExit(300000));
+            } while (!MonoTlsTakesKey(home));
             return home;
         });
+
+        /// <summary>
+        /// Mono's TLS on Linux refuses a private key whose D, DP, DQ or InverseQ starts with a zero byte (a few keys in
+        /// a hundred; seen as connections reset): such a set-up is made again. The PVK blob holds, little-endian after
+        /// its 44-byte headers, the modulus, P, Q, DP, DQ, InverseQ (half length each) and D.
+        /// </summary>
+        static bool MonoTlsTakesKey(string home)
+        {
+            var pvk = File.ReadAllBytes(Path.Combine(CertDir(home), "41951.pvk"));
+            int n = BitConverter.ToInt32(pvk, 36) / 8, half = n / 2, end = 44 + n + 2 * half;
+            return new[] { half, half, half, n }.All(len => pvk[(end += len) - 1] != 0);
+        }
 
         public static string NewHome()
         {
