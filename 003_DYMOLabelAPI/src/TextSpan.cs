@@ -197,7 +197,11 @@ namespace DYMO.LabelAPI
 
         protected virtual void WriteProperties(System.Xml.XmlWriter writer)
         {
-            writer.WriteElementString(TEXT, Text);
+            // xml:space keeps a span of only spaces when a reader ignores whitespace.
+            writer.WriteStartElement(TEXT);
+            writer.WriteAttributeString("xml", "space", null, "preserve");
+            writer.WriteString(Text);
+            writer.WriteEndElement();
             this.FontInformation.Serialize(writer);
         }
 
