@@ -81,6 +81,18 @@ namespace Tests._012
 				t.Rollback();
 			}
 			Assert.Equal(4, labels.CurrentLabel.LayoutManager.LabelObjects.Count);
+
+			// A transaction that changes nothing records no step; one that changes the label does.
+			int steps = undo.Count;
+			using (var t = undo.CreateTransaction(true))
+				t.Commit();
+			Assert.Equal(steps, undo.Count);
+			using (var t = undo.CreateTransaction(true))
+			{
+				labels.CurrentLabel.LayoutManager.AddLabelObject<IShapeObject>();
+				t.Commit();
+			}
+			Assert.Equal(steps + 1, undo.Count);
 		}
 
 		[Fact] // J21: file names

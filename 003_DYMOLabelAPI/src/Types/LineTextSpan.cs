@@ -111,6 +111,18 @@ namespace DYMO.LabelAPI
             LineTextSpanChanged?.Invoke(this, args);
         }
 
+        /// <summary> Equal when both lines hold equal spans in the same order. </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as LineTextSpan;
+            return other != null && TextSpans.Equals(other.TextSpans);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
         public object Clone()
         {
             var line = new LineTextSpan(FitMode);

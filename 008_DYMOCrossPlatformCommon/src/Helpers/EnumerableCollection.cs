@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using DYMO.CrossPlatform.Common.Interfaces;
 
 namespace DYMO.CrossPlatform.Common
@@ -24,6 +25,18 @@ namespace DYMO.CrossPlatform.Common
 			{
 				Add(item);
 			}
+		}
+
+		/// <summary> Equal when the other collection holds equal items in the same order. </summary>
+		public override bool Equals(object obj)
+		{
+			var other = obj as EnumerableCollection<T>;
+			return other != null && this.SequenceEqual(other);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
 		}
 	}
 }
