@@ -52,6 +52,9 @@ namespace Tests._003
 			Assert.Equal(label.LayoutBounds.Left, shape.Layout.Rect.Left, 2);
 			lm.AlignToLabelHorizontal(new ILabelObject[] { shape }, EHorizAlignment.Right);
 			Assert.Equal(label.LayoutBounds.Right, shape.Layout.Rect.Right, 2);
+			// Rotating the label does what its layout manager's rotation behaviour says: clears the objects.
+			label.Orientation = ELabelOrientation.Portrait;
+			Assert.Empty(lm.LabelObjects);
 		}
 
 		[Fact] // J10

@@ -27,7 +27,7 @@ namespace DYMO.LabelAPI
 
     public enum ELabelLengthBehavior { FixedLength, VariableLength }
 
-    public enum ELabelRotationBehavior { ClearObjects, Clear, RotateObjects, DoNothing }
+    public enum ELabelRotationBehavior { ClearObjects, Clear = ClearObjects, RotateObjects, DoNothing }
 
     public enum EScaleMode { None, Uniform }
 
