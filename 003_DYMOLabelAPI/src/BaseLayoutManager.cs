@@ -352,11 +352,11 @@ namespace DYMO.LabelAPI
                 h = LabelObjects.Max(lo => lo.Layout.Rect.Bottom) - LayoutBounds.Location.Y;
             }
 
-            // The dimension across the tape follows the label: height in portrait, width
+            // The dimension across the tape follows the label: height in landscape, width
             // otherwise; only the other one grows with content.
             if (ignoreParentSize == false)
             {
-                if (Parent.Orientation == ELabelOrientation.Portrait)
+                if (Parent.Orientation == ELabelOrientation.Landscape)
                 {
                     h = Parent.LayoutBounds.Size.Height;
                 }

@@ -425,9 +425,9 @@ namespace DYMO.LabelAPI
             {
                 //The margins are based on the default orientation, so, if we are rotated, 
                 //we have to switch them around
-                if (Orientation == ELabelOrientation.Portrait)
+                if (Orientation == ELabelOrientation.Landscape)
                 {
-                    // Portrait adds leader and trailer to the width. For example, width 100 with
+                    // Landscape adds leader and trailer to the width. For example, width 100 with
                     // leader 2 and trailer 3 gives 105; header and footer are added to the height.
                     return new DYMOSize(LayoutBounds.Size.Width + PaperInfo.Margins.Leader + PaperInfo.Margins.Trailer, LayoutBounds.Size.Height + PaperInfo.Margins.Header + PaperInfo.Margins.Footer);
                 }
@@ -484,7 +484,7 @@ namespace DYMO.LabelAPI
                     // the software must ensure that all objects on a label are no longer than the initial length of the label.
                     if (LayoutManager.LengthBehavior == ELabelLengthBehavior.VariableLength)
                     {
-                        if (Orientation == ELabelOrientation.Portrait)
+                        if (Orientation == ELabelOrientation.Landscape)
                         {
                             //here we have to ensure that the resulting size + the margins is not less than our initial length
                             var margin = PaperInfo.Margins.Leader + PaperInfo.Margins.Trailer;

@@ -91,33 +91,9 @@ internal class PRNConverterHelpers : IPRNConverter
     }
 
     private async Task<IDYMOBitmap> GetLabelBitmap(ILabel<ILayoutManager> label, IResolution resolution, DYMOPoint offsets, bool isMirrored) {
-        int? verticalOffset = null;
-        if (label.PaperInfo is IContinuousPaperInfo tapeInfo) {
-            ETapeWidth tapeWidth = tapeInfo.TapeWidth;
-            verticalOffset = GetVerticalOffset(tapeWidth);
-        }
-        // The vertical offset is null for non-tape media, so only tape labels get shifted.
-        return ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored, false, verticalOffset);
-    }
-
-    /// <summary>
-    /// Narrower tapes get a larger offset; unknown widths fall back to no offset.
-    /// </summary>
-    private int GetVerticalOffset(ETapeWidth tapeWidth) {
-        switch (tapeWidth) {
-            case ETapeWidth.tw24mm:
-                return 0;
-            case ETapeWidth.tw19mm:
-                return 8;
-            case ETapeWidth.tw12mm:
-                return 35;
-            case ETapeWidth.tw9mm:
-                return 39;
-            case ETapeWidth.tw6mm:
-                return 45;
-            default:
-                return 0;
-        }
+        // A tape label is rendered at its own size: the driver places it across the print head
+        // (GetTotalAlignOffset), and the bitmap's width is the number of raster lines.
+        return ServiceLocator.Instance.CreateTypeFromInterface<IBitmapFactory>().CreateTrimmed(label, resolution, isMirrored, false);
     }
 
     private byte[] ProcessLine(IDYMOBitmap bitmap, int lineIndex, int maxLineSize, IPortablePrinterDriver driver) {

@@ -309,11 +309,11 @@ namespace DYMO.LabelAPI.Skia
             int height = (int)Math.Round(ResolutionHelper.ToPixelFromInches(label.LayoutBounds.Size.Height, resolution));
             int actualWidth = width;
             int actualHeight = height;
-            // The override replaces only the length along the feed direction: height in portrait,
-            // width otherwise.
+            // The override replaces only the size across the tape: height in landscape, width
+            // otherwise.
             if (sizeOverride != null)
             {
-                if (label.Orientation == ELabelOrientation.Portrait)
+                if (label.Orientation == ELabelOrientation.Landscape)
                     actualHeight = sizeOverride.Value;
                 else
                     actualWidth = sizeOverride.Value;
@@ -338,7 +338,7 @@ namespace DYMO.LabelAPI.Skia
             }
 
             int xoffset = 0, yoffset = 0;
-            if (label.Orientation == ELabelOrientation.Portrait)
+            if (label.Orientation == ELabelOrientation.Landscape)
             {
                 // The layout is centred in the larger length; a height of 300 with an override of
                 // 400 gives a yoffset of 50. Integer division drops odd half pixels.

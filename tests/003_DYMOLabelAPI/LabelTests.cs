@@ -72,6 +72,26 @@ namespace Tests._003
 			doc.Validate((o, e) => throw e.Exception);
 		}
 
+		[Fact] // J9: objects on a tape follow one another along it, the tape grows to hold them and opens again as laid out
+		public void TapeLaysObjectsAlongAndGrows()
+		{
+			var tape = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)LabelInfoFactory.GetLabelInfoByName("12mm Black on White"), 1f);
+			var first = tape.LayoutManager.AddLabelObject<ITextObject>();
+			first.FormattedText = new DYMOFormattedText("FIRST", "Arial", 12, new DYMOSolidColorBrush(DYMOColor.Black));
+			var second = tape.LayoutManager.AddLabelObject<ITextObject>();
+			second.FormattedText = new DYMOFormattedText("SECOND", "Arial", 12, new DYMOSolidColorBrush(DYMOColor.Black));
+			Assert.Equal(first.Layout.Rect.Right, second.Layout.Rect.Left, 3);
+			Assert.Equal(first.Layout.Rect.Top, second.Layout.Rect.Top, 3);
+			Assert.Equal(second.Layout.Rect.Right, tape.LayoutBounds.Right, 3);
+			Assert.Equal(tape.LayoutBounds.Size.Width + 1f, tape.LabelSize.Width, 3); // leader and trailer of 0.5 in
+			var sb = new StringBuilder();
+			using (var w = XmlWriter.Create(sb))
+				tape.Save(w);
+			var opened = LabelFactory.Create(XmlReader.Create(new System.IO.StringReader(sb.ToString())));
+			Assert.Equal(tape.LabelSize.Width, opened.LabelSize.Width, 3);
+			Assert.Equal(new[] { first.Layout.Rect.Left, second.Layout.Rect.Left }.Select(x => Math.Round(x, 3)), opened.LayoutManager.LabelObjects.Select(o => Math.Round(o.Layout.Rect.Left, 3)));
+		}
+
 		[Fact] // J12
 		public void DesignMovedToAnotherPaper()
 		{

@@ -44,16 +44,22 @@ namespace Tests._003
 			Assert.Equal(new byte[] { 0x1B, 0x47, 0x1B, 0x45, 0x1B, 0x51 }, data.Skip(data.Length - 6)); // end of page, label, job
 		}
 
-		[Fact] // J16: LabelManager tape job (12 mm, centred on the tape by default)
+		[Fact] // J16: LabelManager tape jobs (centred on the tape by default): one raster line per dot of the label's length
 		public async Task TapeJob()
 		{
-			var info = LabelInfoFactory.GetAllLabelInfos().First(i => i.PaperInfo.Name.StartsWith("12mm"));
-			ILabel<ILayoutManager> label = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)info, 1f);
-			label.LayoutManager.AddLabelObject<IShapeObject>();
-			var data = await new PRNConverterHelpers().GetPrintData(new[] { label }, EPrinterModel.LM640, new PrintParameters(), new Resolution(180));
-			int raster = IndexOf(data, 0x1B, 0x44) + 12;
-			Assert.True(raster > 12 && data.Skip(raster).Take(data.Length - raster - 5).Any(b => b != 0)); // raster lines with the shape's dots
-			Assert.Equal(new byte[] { 0x1B, 0x51 }, data.Skip(data.Length - 2));
+			foreach (var (tape, length) in new[] { ("6mm", 2f), ("12mm", 3f), ("24mm", 4f) })
+				foreach (var model in new[] { EPrinterModel.LM640, EPrinterModel.MobileLabeler })
+				{
+					var info = LabelInfoFactory.GetAllLabelInfos().First(i => i.PaperInfo.Name.StartsWith(tape));
+					ILabel<ILayoutManager> label = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)info, length);
+					label.LayoutManager.AddLabelObject<IShapeObject>();
+					var data = await new PRNConverterHelpers().GetPrintData(new[] { label }, model, new PrintParameters(), new Resolution(180));
+					int header = IndexOf(data, 0x1B, 0x44);
+					Assert.Equal((int)((length - 1) * 180), BitConverter.ToInt32(data, header + 4)); // the length between leader and trailer
+					Assert.Equal((int)Math.Round(label.LayoutBounds.Size.Height * 180), BitConverter.ToInt32(data, header + 8)); // dots across the tape
+					Assert.True(data.Skip(header + 12).Take(data.Length - header - 17).Any(b => b != 0)); // raster lines with the shape's dots
+					Assert.Equal(new byte[] { 0x1B, 0x51 }, data.Skip(data.Length - 2));
+				}
 		}
 
 		private sealed class RecordingTransport : DYMO.CrossPlatform.Common.Interfaces.ICommunicationsProtocol

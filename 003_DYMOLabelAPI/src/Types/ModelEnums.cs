@@ -3,7 +3,7 @@ using System;
 
 namespace DYMO.LabelAPI
 {
-    public enum ELabelOrientation { Portrait, Landscape, Standard = Portrait }
+    public enum ELabelOrientation { Portrait, Landscape, Standard = Landscape }
 
     public enum EHorizAlignment { Left, Center, Right }
 

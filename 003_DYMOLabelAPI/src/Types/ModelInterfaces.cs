@@ -40,12 +40,12 @@ namespace DYMO.LabelAPI.Interfaces
         void AlignToLabelVertical(IEnumerable<ILabelObject> labelObjects, EVertAlignment vertAlignment);
     }
 
-    public interface IGrowingDynamicLayoutManager : IDynamicLayoutManager
+    public interface IGrowingDynamicLayoutManager : IDynamicLayoutManager, ISupportsResizeRequest
     {
         void GrowLayoutToContain(DYMORect rectInches);
     }
 
-    public interface IContinuousLayoutManager : ILayoutManager
+    public interface IContinuousLayoutManager : ILayoutManager, ISupportsResizeRequest
     {
         void ReSize(ILabelObject labelObj, DYMOSize newSize);
     }
