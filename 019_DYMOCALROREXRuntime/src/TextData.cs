@@ -49,8 +49,28 @@ namespace DYMO.CALROREX.Runtime
                 writer.WriteEndElement();
             }
             else
-                writer.WriteElementString(TextTag, _text);
+            {
+                // Kept as written: a mapping's separator is often a lone space.
+                writer.WriteStartElement(TextTag);
+                writer.WriteAttributeString("xml", "space", "", "preserve");
+                writer.WriteString(_text);
+                writer.WriteEndElement();
+            }
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Equal when the plain text and the styled form are equal (data mapping items compare their text this way).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as TextData;
+            return other != null && _text == other._text && Equals(_styledText, other._styledText);
+        }
+
+        public override int GetHashCode()
+        {
+            return _text.GetHashCode();
         }
 
         public static TextData ItemFromXml(XmlReader reader)
