@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
@@ -67,11 +68,13 @@ namespace DYMO.CALROREX
             _labelTemplateManager = new LabelTemplateManager();
             _labelTemplateManager.Load();
             _savedLabels = new SavedLabels();
-            _savedLabels.Load(App.SavedLabelsMruFileName);
+            if (File.Exists(App.SavedLabelsMruFileName))
+                _savedLabels.Load(App.SavedLabelsMruFileName);
             _savedLabels.RemoveBrokenAndUnsupported(_printers);
             SavedLabelsListBox.ItemsSource = _savedLabels;
             _printedLabels = new PrintedLabels(App.PrintedLabelsMruFolder);
-            _printedLabels.Load(App.PrintedLabelsMruFileName);
+            if (File.Exists(App.PrintedLabelsMruFileName))
+                _printedLabels.Load(App.PrintedLabelsMruFileName);
             _printedLabels.RemoveBrokenAndUnsupported(_printers);
             PrintedLabelsListBox.ItemsSource = _printedLabels;
         }
