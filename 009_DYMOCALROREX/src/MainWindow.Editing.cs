@@ -518,7 +518,7 @@ namespace DYMO.CALROREX
             LabelObject obj;
             switch (objType)
             {
-                case "Address": obj = new AddressObject(name, Strings.ObjectDefaultText_Address, font); break;
+                case "Address": obj = new AddressObject(name, objData as string ?? Strings.ObjectDefaultText_Address, font); break;
                 case "Text": obj = new TextObject(name, new StyledText(Strings.ObjectDefaultText_Text, new TextStyle(font, CALROREXDefaults.LabelObjectFontColor))); break;
                 case "Barcode": obj = new BarcodeObject(name, BarcodeType.Code128Auto, "12345"); break;
                 case "Counter": obj = new CounterObject(name); break;
