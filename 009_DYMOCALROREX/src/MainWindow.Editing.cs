@@ -639,6 +639,19 @@ namespace DYMO.CALROREX
             e.Handled = true;
         }
 
+        /// <summary>Dragging an Insert tab object or a clip art file starts the drop that DesignCanvas_Drop takes.</summary>
+        private void InsertTabItems_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            FrameworkElement source = e.OriginalSource as FrameworkElement;
+            if (e.LeftButton != MouseButtonState.Pressed || source == null)
+                return;
+            ClipartInfoViewModel art = source.DataContext as ClipartInfoViewModel;
+            if (source.DataContext is DesignerObject)
+                DragDrop.DoDragDrop(source, new DataObject(typeof(DesignerObject), source.DataContext), DragDropEffects.Copy);
+            else if (art != null && !string.IsNullOrEmpty(art.FileName))
+                DragDrop.DoDragDrop(source, new DataObject(DataFormats.FileDrop, new[] { art.FileName }), DragDropEffects.Copy);
+        }
+
         /// <summary>The font list of the text toolbar.</summary>
         private void SetupFontFamilyComboBoxBindings()
         {
