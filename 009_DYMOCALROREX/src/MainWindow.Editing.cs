@@ -777,14 +777,27 @@ namespace DYMO.CALROREX
         {
             Option<string> fileName = CalrorexDialogs.ShowOpenImageDialog(this);
             if (fileName.HasValue)
+            {
                 ClipartItemsControl.SelectedItem = ClipartModel.Add(fileName.Value);
+                SaveClipart();
+            }
         }
 
         private void ClipartDeleteButton_Click(object sender, RoutedEventArgs e)
         {
             ClipartInfoViewModel art = ClipartItemsControl.SelectedItem as ClipartInfoViewModel;
             if (art != null)
+            {
                 ClipartModel.Delete(art);
+                SaveClipart();
+            }
+        }
+
+        /// <summary>The clip-art list is written to the file the panel reads at start (as the 500TS clip-art page saves it).</summary>
+        private void SaveClipart()
+        {
+            using (FileStream stream = new FileStream(Path.Combine(App.AppSettingsFolder, "Clipart.xml"), FileMode.Create, FileAccess.Write))
+                ClipartModel.ClipartManager.Save(stream);
         }
 
         private void ClipartShowAllButton_Click(object sender, RoutedEventArgs e)
