@@ -129,6 +129,11 @@ namespace DYMO.CALROREX
         {
             if (App.CommandLineParams.IsInitializingOnly)
                 return;
+            if (!SaveLabelIfNeeded(true))
+            {
+                e.Cancel = true;
+                return;
+            }
             Settings s = Settings.Default;
             s.MainWindowState = WindowState;
             if (ZoomToFitButton.IsChecked != true)
