@@ -518,7 +518,7 @@ namespace DYMO.CALROREX
             LabelObject obj;
             switch (objType)
             {
-                case "Address": obj = new AddressObject(name, Strings.ObjectDefaultText_Address, font); break;
+                case "Address": obj = new AddressObject(name, objData as string ?? Strings.ObjectDefaultText_Address, font); break;
                 case "Text": obj = new TextObject(name, new StyledText(Strings.ObjectDefaultText_Text, new TextStyle(font, CALROREXDefaults.LabelObjectFontColor))); break;
                 case "Barcode": obj = new BarcodeObject(name, BarcodeType.Code128Auto, "12345"); break;
                 case "Counter": obj = new CounterObject(name); break;
@@ -637,6 +637,19 @@ namespace DYMO.CALROREX
                 foreach (string file in (string[])e.Data.GetData(DataFormats.FileDrop))
                     ObjectEditor_AddLabelObject("Image", new Size(96, 96), file);
             e.Handled = true;
+        }
+
+        /// <summary>Dragging an Insert tab object or a clip art file starts the drop that DesignCanvas_Drop takes.</summary>
+        private void InsertTabItems_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            FrameworkElement source = e.OriginalSource as FrameworkElement;
+            if (e.LeftButton != MouseButtonState.Pressed || source == null)
+                return;
+            ClipartInfoViewModel art = source.DataContext as ClipartInfoViewModel;
+            if (source.DataContext is DesignerObject)
+                DragDrop.DoDragDrop(source, new DataObject(typeof(DesignerObject), source.DataContext), DragDropEffects.Copy);
+            else if (art != null && !string.IsNullOrEmpty(art.FileName))
+                DragDrop.DoDragDrop(source, new DataObject(DataFormats.FileDrop, new[] { art.FileName }), DragDropEffects.Copy);
         }
 
         /// <summary>The font list of the text toolbar.</summary>
@@ -764,14 +777,27 @@ namespace DYMO.CALROREX
         {
             Option<string> fileName = CalrorexDialogs.ShowOpenImageDialog(this);
             if (fileName.HasValue)
+            {
                 ClipartItemsControl.SelectedItem = ClipartModel.Add(fileName.Value);
+                SaveClipart();
+            }
         }
 
         private void ClipartDeleteButton_Click(object sender, RoutedEventArgs e)
         {
             ClipartInfoViewModel art = ClipartItemsControl.SelectedItem as ClipartInfoViewModel;
             if (art != null)
+            {
                 ClipartModel.Delete(art);
+                SaveClipart();
+            }
+        }
+
+        /// <summary>The clip-art list is written to the file the panel reads at start (as the 500TS clip-art page saves it).</summary>
+        private void SaveClipart()
+        {
+            using (FileStream stream = new FileStream(Path.Combine(App.AppSettingsFolder, "Clipart.xml"), FileMode.Create, FileAccess.Write))
+                ClipartModel.ClipartManager.Save(stream);
         }
 
         private void ClipartShowAllButton_Click(object sender, RoutedEventArgs e)
