@@ -758,7 +758,7 @@ namespace DYMO.CALROREX
         #region Clip art
         private void UpdateClipartGroupping()
         {
-            _clipartViewModel = new ClipartViewModel(Path.Combine(App.AppSettingsFolder, "Clipart.xml"));
+            _clipartViewModel = new ClipartViewModel(LM500TS.Models.TSSelectClipArtModel.ClipartSettingsFile);
             ClipartControl.DataContext = _clipartViewModel;
             ClipartItemsControl.ItemsSource = _clipartViewModel.Arts;
         }
@@ -796,7 +796,7 @@ namespace DYMO.CALROREX
         /// <summary>The clip-art list is written to the file the panel reads at start (as the 500TS clip-art page saves it).</summary>
         private void SaveClipart()
         {
-            using (FileStream stream = new FileStream(Path.Combine(App.AppSettingsFolder, "Clipart.xml"), FileMode.Create, FileAccess.Write))
+            using (FileStream stream = new FileStream(LM500TS.Models.TSSelectClipArtModel.ClipartSettingsFile, FileMode.Create, FileAccess.Write))
                 ClipartModel.ClipartManager.Save(stream);
         }
 

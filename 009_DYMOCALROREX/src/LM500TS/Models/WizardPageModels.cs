@@ -498,7 +498,7 @@ namespace DYMO.CALROREX.LM500TS.Models
             ClipArtViewModel = new ClipartViewModel(ClipartSettingsFile);
         }
         
-        private static string ClipartSettingsFile
+        internal static string ClipartSettingsFile
         {
             get
             {
