@@ -105,13 +105,13 @@ namespace DYMO.AddressFixer
 		#region PInvokes
 
 		[DllImport("User32.DLL")]
-		private static extern long SetWindowLong(
+		private static extern int SetWindowLong(
 			IntPtr hwnd,
 			int index,
-			long value);
+			int value);
 
 		[DllImport("User32.DLL")]
-		private static extern long GetWindowLong(
+		private static extern int GetWindowLong(
 			IntPtr hwnd,
 			int index);
 		
@@ -154,8 +154,8 @@ namespace DYMO.AddressFixer
 			else
 				style_ex &= ~WS_EX_CONTEXTHELP;
 
-			SetWindowLong(wi.Handle, GWL_STYLE, style);
-			SetWindowLong(wi.Handle, GWL_EXSTYLE, style_ex);
+			SetWindowLong(wi.Handle, GWL_STYLE, unchecked((int)style));
+			SetWindowLong(wi.Handle, GWL_EXSTYLE, unchecked((int)style_ex));
 		}
 		#endregion
 
