@@ -69,6 +69,10 @@ namespace DYMO.AddressFixer
 		{
 			//Revert back updated address typed by user to default
 			//which will set the address to the result address when applying changes
+			if (_setResultAddress == null || _fixingInfo == null)
+			{
+				return;
+			}
 			_setResultAddress(_fixingInfo, _fixingInfo.OriginalAddress);
 		}
 		#endregion
