@@ -48,7 +48,9 @@ namespace DYMO.CALROREX.Printing.Service
             {
                 try
                 {
-                    var httpHeader = reply.Properties["httpResponse"] as HttpResponseMessageProperty;
+                    object httpResponse;
+                    reply.Properties.TryGetValue("httpResponse", out httpResponse);
+                    var httpHeader = httpResponse as HttpResponseMessageProperty;
                     if (httpHeader == null)
                     {
                         httpHeader = new HttpResponseMessageProperty();
