@@ -23,7 +23,7 @@ namespace DYMO.CALROREX.Printing.Service
       using (StreamReader reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))
       {
         var paramString = reader.ReadToEnd();
-        var pl = paramString.Split('&');
+        var pl = paramString.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
         foreach (var param in pl)
         {
           var pair = param.Split('=');
@@ -32,7 +32,7 @@ namespace DYMO.CALROREX.Printing.Service
             throw new InvalidDataException("Invalid parameter in stream: " + param);
           }
           var key = Uri.UnescapeDataString(pair[0]);
-          parameters[key] = Uri.UnescapeDataString(pair[1]);
+          parameters[key] = Uri.UnescapeDataString(pair[1].Replace('+', ' '));
         }
       }
       return parameters;

@@ -51,6 +51,13 @@ namespace Tests._002
         }
 
         [Fact]
+        public void FormBodyPlusIsSpaceAndTrailingAmpersandIsIgnored()
+        {
+            var print = MacHost.Send(_base + "PrintLabel", "printerName=My+Printer&printParamsXml=&labelXml=x&labelSetXml=&");
+            Assert.Contains("Printer not found: My Printer", MacHost.Body(print));
+        }
+
+        [Fact]
         public void BusyPortFallsBackToNext()
         {
             var busy = new TcpListener(IPAddress.Loopback, 41958);
