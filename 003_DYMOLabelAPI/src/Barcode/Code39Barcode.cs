@@ -67,9 +67,9 @@ namespace DYMO.LabelAPI.Barcode
 			// Lowercase input is reported as its own error before the general invalid-character
 			// check.
 			AddValidationRule(new LowercaseValidationRule());
-			// Only table keys pass, so every later table lookup in GetEncoding finds its entry,
-			// '*' included.
-			AddValidationRule(new InvalidCharValidationRule(_encodingTable.Keys));
+			// Only table keys pass, so every later table lookup in GetEncoding finds its entry;
+			// '*' is reserved for the start and stop characters and does not pass.
+			AddValidationRule(new InvalidCharValidationRule(_encodingTable.Keys.Where(k => k != '*').ToList()));
 		}
 
 		/// <summary>
