@@ -4,9 +4,9 @@ namespace DYMO.LabelAPI.Barcode
     {
         public override BarcodeError Validate(string data)
         {
-            // Applies only to 7-character input. Shorter input is left-padded with '0' and always
+            // Applies to 7- and 8-character input. Shorter input is left-padded with '0' and always
             // starts with 0.
-            if (data.Length == 7 && data[0] != '0' && data[0] != '1')
+            if ((data.Length == 7 || data.Length == 8) && data[0] != '0' && data[0] != '1')
             {
                 return BarcodeError.InvalidChar;
             }
