@@ -181,12 +181,11 @@ namespace DYMO.LabelAPI
         public string DriverName { get; internal set; }
 
         /// <summary>
-        /// The hash stays per instance while Equals compares names, so two equal labels may hash
-        /// differently and hash-based lookups by value can miss.
+        /// The hash is taken from the name, matching Equals, so two equal labels hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Name == null ? 0 : this.Name.GetHashCode();
         }
         public override bool Equals(object obj)
         {
