@@ -56,6 +56,7 @@ namespace DYMO.LabelAPI
         /// <param name="layout"></param>
         public BaseLabelObject(string name, ObjectLayout layout)
         {
+            _margin.PropertyChanged += _margin_PropertyChanged;
             Name = name;
             Layout = layout;
         }
@@ -66,7 +67,7 @@ namespace DYMO.LabelAPI
         /// </summary>
         public BaseLabelObject()
         {
-
+            _margin.PropertyChanged += _margin_PropertyChanged;
         }
 
         #region properties
@@ -94,7 +95,7 @@ namespace DYMO.LabelAPI
 
             set
             {
-                if (!value.Equals(this._layout))
+                if (!object.Equals(value, this._layout))
                 {
                     if (_layout != null)
                     {
@@ -508,7 +509,7 @@ namespace DYMO.LabelAPI
             writer.WriteElementString(NAME, Name);
             WriteBrushes(writer);
             writer.WriteElementString(ROTATION, Rotation.ToString());
-            writer.WriteElementString(OUTLINETHICKNESS, BorderThickness.ToString());
+            writer.WriteElementString(OUTLINETHICKNESS, XmlConvert.ToString(BorderThickness));
             writer.WriteElementString(ISOUTLINED, ShowBorder.ToString());
             writer.WriteElementString(BORDER_STYLE, BorderStyle.ToString());
             writer.WriteStartElement(MARGIN);

@@ -700,7 +700,7 @@ namespace DYMO.LabelAPI
             writer.WriteElementString(LABEL_NAME, LabelInfo.Name);
 
             // Save IntialLength ( even if it is not serialized but calculated
-            writer.WriteElementString(INITIAL_LENGTH, InitialLength.ToString());
+            writer.WriteElementString(INITIAL_LENGTH, XmlConvert.ToString(InitialLength));
 
             // BorderStyle
             writer.WriteElementString(BORDER_STYLE, BorderStyle.ToString());
@@ -714,7 +714,7 @@ namespace DYMO.LabelAPI
             writer.WriteEndElement();
 
             // BorderThickness
-            writer.WriteElementString(BORDER_THICKNESS, BorderThickness.ToString());
+            writer.WriteElementString(BORDER_THICKNESS, XmlConvert.ToString(BorderThickness));
 
             // ShowBorder
             writer.WriteElementString(SHOW_BORDER, ShowBorder.ToString());

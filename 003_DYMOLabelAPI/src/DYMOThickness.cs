@@ -141,16 +141,16 @@ namespace DYMO.LabelAPI
 
         #region Serialization
         /// <summary>
-        /// Written as one empty element carrying four attributes, in the current culture's number
+        /// Written as one empty element carrying four attributes, in the invariant XML number
         /// format.
         /// </summary>
         public void Serialize(System.Xml.XmlWriter writer)
         {
             writer.WriteStartElement(XML_ROOT);
-            writer.WriteAttributeString(DYMOThickness.XML_LEFT, Left.ToString());
-            writer.WriteAttributeString(DYMOThickness.XML_TOP, Top.ToString());
-            writer.WriteAttributeString(DYMOThickness.XML_RIGHT, Right.ToString());
-            writer.WriteAttributeString(DYMOThickness.XML_BOTTOM, Bottom.ToString());
+            writer.WriteAttributeString(DYMOThickness.XML_LEFT, System.Xml.XmlConvert.ToString(Left));
+            writer.WriteAttributeString(DYMOThickness.XML_TOP, System.Xml.XmlConvert.ToString(Top));
+            writer.WriteAttributeString(DYMOThickness.XML_RIGHT, System.Xml.XmlConvert.ToString(Right));
+            writer.WriteAttributeString(DYMOThickness.XML_BOTTOM, System.Xml.XmlConvert.ToString(Bottom));
             writer.WriteEndElement();
         }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -93,6 +95,28 @@ namespace Tests._003
 			var opened = LabelFactory.Create(XmlReader.Create(new System.IO.StringReader(sb.ToString())));
 			Assert.Equal(tape.LabelSize.Width, opened.LabelSize.Width, 3);
 			Assert.Equal(new[] { first.Layout.Rect.Left, second.Layout.Rect.Left }.Select(x => Math.Round(x, 3)), opened.LayoutManager.LabelObjects.Select(o => Math.Round(o.Layout.Rect.Left, 3)));
+		}
+
+		[Fact] // J10: a tape written as a host writes it (label.Serialize) under a comma-decimal culture opens again
+		public void TapeWrittenUnderCommaCultureOpens()
+		{
+			var tape = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)LabelInfoFactory.GetLabelInfoByName("12mm Black on White"), 1.5f);
+			tape.LayoutManager.AddLabelObject<IShapeObject>();
+			var sb = new StringBuilder();
+			var culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (var w = XmlWriter.Create(sb))
+					tape.Serialize(w);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+			var opened = LabelFactory.Create(XmlReader.Create(new System.IO.StringReader(sb.ToString())));
+			Assert.Equal(tape.LabelSize.Width, opened.LabelSize.Width, 3);
+			Assert.Equal(tape.LayoutManager.LabelObjects.Single().Layout.Size.Height, opened.LayoutManager.LabelObjects.Single().Layout.Size.Height, 3);
 		}
 
 		[Fact] // J12
