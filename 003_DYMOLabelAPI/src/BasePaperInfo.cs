@@ -94,7 +94,7 @@ namespace DYMO.LabelAPI
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.Name != null ? this.Name.GetHashCode() : 0;
 		}
 	}
 }
