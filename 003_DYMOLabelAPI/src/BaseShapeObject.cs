@@ -121,7 +121,7 @@ namespace DYMO.LabelAPI
         protected override void WriteProperties(XmlWriter writer)
         {
             base.WriteProperties(writer);
-            writer.WriteElementString(STROKE_WIDTH, StrokeWidth.ToString());
+            writer.WriteElementString(STROKE_WIDTH, XmlConvert.ToString(StrokeWidth));
             writer.WriteElementString(DASH_PATTERN, DashPattern.ToString());
         }
 
