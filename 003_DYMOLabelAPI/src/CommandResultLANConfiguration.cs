@@ -44,15 +44,15 @@ namespace DYMO.LabelAPI
 
             pointer = pointer + 4; // Almost 4 Bytes of default gateway
             // IPv6Address
-             LANConfiguration.IPv6Address = GetIPv4Address(rawBytes, pointer);
+             LANConfiguration.IPv6Address = GetIPv6Address(rawBytes, pointer);
 
             pointer = pointer + 16; // Almost 16 Bytes of IPv6 address
             // IPv6Mask
-            LANConfiguration.IPv6SubnetMask = GetIPv4Address(rawBytes, pointer);
+            LANConfiguration.IPv6SubnetMask = GetIPv6Address(rawBytes, pointer);
 
             pointer = pointer + 16; // Almost 16 Bytes of IPv6 mask
             //IPv6 default gateway
-            LANConfiguration.IPv6DefaultGateway = GetIPv4Address(rawBytes, pointer);
+            LANConfiguration.IPv6DefaultGateway = GetIPv6Address(rawBytes, pointer);
         }
 
         #region "Private methods"
