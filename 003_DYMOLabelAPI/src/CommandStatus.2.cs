@@ -600,8 +600,8 @@ namespace DYMO.LabelAPI
       this.BatteryHealth = (CommandResultStatus.EBatteryHealth)Enum.ToObject(typeof(CommandResultStatus.EBatteryHealth), eps_value);
       i += (int)TPL.SingleByte;
 
-      // Convert.ToSByte throws OverflowException for raw values above 127.
-      this.BatteryLevel = Convert.ToSByte(byteBuffer[i]);
+      // Raw values above 127 wrap to negative values, so 0xFF reads as -1.
+      this.BatteryLevel = unchecked((sbyte)byteBuffer[i]);
     }
   }
 }
