@@ -120,10 +120,12 @@ namespace DYMO.LabelAPI
 			{
 				if (value != _isVertical)
 				{
-					// Suppresses the notification this setter raises; IgnoreChanges is left true
-					// afterwards, so later changes stay silent until something resets it to false.
+					// Suppression is held while the field changes and then restored to its previous
+					// state before the notification is raised.
+					bool prevIgnoreChanges = IgnoreChanges;
 					IgnoreChanges = true;
 					_isVertical = value;
+					IgnoreChanges = prevIgnoreChanges;
 					OnFormattedTextChanged(null, new TextSpanChangedEventArgs(ETextSpanChange.IsVertical));
 				}
 			}
