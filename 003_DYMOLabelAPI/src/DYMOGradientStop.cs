@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using DYMO.CrossPlatform.Common.Interfaces;
 
@@ -32,9 +33,9 @@ namespace DYMO.LabelAPI
         {
             writer.WriteStartElement(ROOT_NAME);
 
-            // The offset is written with the current culture's number format and read back the
-            // same way, so files move between cultures only if they share a decimal separator.
-            writer.WriteAttributeString(OFFSET, Offset.ToString());
+            // The offset is written with the invariant number format so files move between
+            // cultures regardless of their decimal separator.
+            writer.WriteAttributeString(OFFSET, Offset.ToString(CultureInfo.InvariantCulture));
             Color.Serialize(writer);
 
             writer.WriteEndElement();
@@ -44,7 +45,11 @@ namespace DYMO.LabelAPI
         {
             // The attribute must be read before ReadStartElement moves the reader past the
             // element's start tag; a missing attribute makes the parse throw.
-            Offset = float.Parse(reader.GetAttribute(OFFSET));
+            string offsetText = reader.GetAttribute(OFFSET);
+            float parsedOffset;
+            Offset = float.TryParse(offsetText, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedOffset)
+                ? parsedOffset
+                : float.Parse(offsetText);
 
             reader.ReadStartElement(ROOT_NAME);
             Color = new DYMOColor();
