@@ -478,7 +478,7 @@ namespace DYMO.LabelAPI
                     _layoutBounds = ((IDieCutPaperInfo) PaperInfo).LayoutBounds(Orientation);
                 }
                 //Ignore any size requests for fixedlength continous labels
-                else if (PaperInfo is IContinuousPaperInfo && !_layoutBounds.Equals(value))
+                else if (PaperInfo is IContinuousPaperInfo && !LayoutBounds.Equals(value))
                 {
                     DYMORect LB = value;
                     // the software must ensure that all objects on a label are no longer than the initial length of the label.
