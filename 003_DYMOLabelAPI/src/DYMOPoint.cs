@@ -144,8 +144,8 @@ namespace DYMO.LabelAPI
         public void Serialize(XmlWriter writer)
         {
             writer.WriteStartElement(ROOT_NAME);
-            writer.WriteElementString(POINT_X, X.ToString());
-            writer.WriteElementString(POINT_Y, Y.ToString());
+            writer.WriteElementString(POINT_X, XmlConvert.ToString(X));
+            writer.WriteElementString(POINT_Y, XmlConvert.ToString(Y));
             writer.WriteEndElement();
         }
 
