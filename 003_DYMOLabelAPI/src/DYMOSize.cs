@@ -152,8 +152,8 @@ namespace DYMO.LabelAPI
         public void Serialize(XmlWriter writer)
         {
             writer.WriteStartElement(SIZE);
-            writer.WriteElementString(WIDTH, Width.ToString());
-            writer.WriteElementString(HEIGHT, Height.ToString());
+            writer.WriteElementString(WIDTH, XmlConvert.ToString(Width));
+            writer.WriteElementString(HEIGHT, XmlConvert.ToString(Height));
             writer.WriteEndElement();
         }
 
