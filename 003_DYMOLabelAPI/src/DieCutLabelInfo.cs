@@ -2,6 +2,7 @@ namespace DYMO.LabelAPI
 {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Linq;
 	using System.Xml.Linq;
 	using DYMO.CrossPlatform.Common.Interfaces;
@@ -41,9 +42,9 @@ namespace DYMO.LabelAPI
 		public DieCutLabelInfo(XElement element)
 			:base(element)
 		{
-			// CornerRadius is required, and float.Parse uses the current culture here, outside the
+			// CornerRadius is required, and float.Parse uses the invariant culture here, like the
 			// invariant scope used for draw commands.
-			this.CornerRadius = float.Parse(element.Attribute("CornerRadius").Value);
+			this.CornerRadius = float.Parse(element.Attribute("CornerRadius").Value, CultureInfo.InvariantCulture);
 
 			// Only the first descendant is checked; draw commands are read only when that first
 			// child element is named DrawCommands.
