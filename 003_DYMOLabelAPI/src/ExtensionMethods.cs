@@ -265,16 +265,21 @@ namespace DYMO.LabelAPI
         {
             float width = 0;
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(text) && text.Trim(' ').Length > 0)
             {
                 width = fontPaint.MeasureText(text, ref textRect);
             }
             else
             {
-                // Empty or null text is measured as a single placeholder glyph, so textRect gets a
-                // real line height for alignment instead of an empty rectangle.
+                // Empty, null or all-space text is measured as placeholder glyphs, one per character
+                // and at least one, so textRect gets a real line height for alignment instead of an
+                // empty rectangle. All-space text keeps the advance of its own spaces.
                 var putText = new string('/', Math.Max(text?.Length ?? 0, 1));
                 width = fontPaint.MeasureText(putText, ref textRect);
+                if (!string.IsNullOrEmpty(text))
+                {
+                    width = fontPaint.MeasureText(text);
+                }
             }
 
             return width;
