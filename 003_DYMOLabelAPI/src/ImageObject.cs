@@ -175,11 +175,10 @@ namespace DYMO.LabelAPI
             {
                 if (result)
                 {
-                    // Data.Equals is called on this object's Data, so it requires that Data is not
-                    // null.
+                    // Data is compared with string.Equals, so a null Data on either side is allowed.
                     if
                     (
-                        !Data.Equals(l.Data) ||
+                        !string.Equals(Data, l.Data) ||
                         !ScaleMode.Equals(l.ScaleMode) ||
                         !HorizontalAlignment.Equals(l.HorizontalAlignment) ||
                         !VerticalAlignment.Equals(l.VerticalAlignment)
