@@ -23,6 +23,7 @@ namespace DYMO.LabelAPI
         protected EPrintState _printState = EPrintState.Idle;
         const int STATUS_INTERVALMS = 5000;
         private IDYMOTimer _statusTimer = null;
+        private bool _polling = false;
         private ILabelInfo<IPaperInfo> _currentConsumable;
 
         #endregion // Fields
@@ -281,11 +282,13 @@ namespace DYMO.LabelAPI
             // Stopping before starting restarts the interval, so calling Activate again does not
             // stack timers.
             this.StatusTimer.Stop();
+            _polling = true;
             this.StatusTimer.Start();
         }
 
         void StopTimer()
         {
+            _polling = false;
             this.StatusTimer.Stop();
         }
 
@@ -322,7 +325,8 @@ namespace DYMO.LabelAPI
             finally
             {
                 // set our next timer
-                _statusTimer.Start();
+                if (_polling)
+                    _statusTimer.Start();
             }
         }
 
