@@ -84,13 +84,14 @@ namespace DYMO.LabelAPI
             var supportedPapers = paperInfos.Cast<IPaperInfo>().Select(paperInfo => paperInfo.Name).ToList();
 
             //create new list of label infos that fit the printer papers
-            var retListLabelInfo = GetAllLabelInfos().Cast<ILabelInfo<IPaperInfo>>().Where(labelInfo => supportedPapers.Contains(labelInfo.PaperInfo.Name)).ToList();
+            var retListLabelInfo = GetAllLabelInfos().Cast<ILabelInfo<IPaperInfo>>().Where(labelInfo => supportedPapers.Contains(labelInfo.PaperInfo.Name))
+                .Select(labelInfo => (ILabelInfo<IPaperInfo>)typeof(object).GetTypeInfo().GetDeclaredMethod("MemberwiseClone").Invoke(labelInfo, null)).ToList();
 
             //replace paper info instances with the ones directly pulled from the printer
             foreach (ILabelInfo<IPaperInfo> li in retListLabelInfo)
             {
-                // The stored label infos are changed in place by reflection, so the shared list
-                // ends up holding the last printer's paper info and driver name.
+                // Shallow copies of the stored label infos are changed by reflection, so the shared
+                // list keeps its original paper info and driver name.
                 li.GetType().GetRuntimeProperty("PaperInfo").SetValue(li, paperInfos.Where(p => { return p.Name == li.PaperInfo.Name; }).FirstOrDefault());
                 // replace initial driver name
                 li.GetType().GetRuntimeProperty("DriverName").SetValue(li, driverName);
