@@ -94,8 +94,16 @@ namespace DYMO.LabelAPI
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // This hash is per reference, so margins that compare equal can hash differently.
-            return base.GetHashCode();
+            // This hash is built from the four margin values, so margins that compare equal hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = (hash * 31) + this.Header.GetHashCode();
+                hash = (hash * 31) + this.Footer.GetHashCode();
+                hash = (hash * 31) + this.Leader.GetHashCode();
+                hash = (hash * 31) + this.Trailer.GetHashCode();
+                return hash;
+            }
         }
 
       /// <summary>
