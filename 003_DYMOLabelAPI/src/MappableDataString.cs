@@ -41,6 +41,14 @@ namespace DYMO.LabelAPI
             {
                 this.Text = string.Empty;
             }
+            catch (ArgumentException)
+            {
+                this.Text = string.Empty;
+            }
+            catch (IndexOutOfRangeException)
+            {
+                this.Text = string.Empty;
+            }
 
         }
 

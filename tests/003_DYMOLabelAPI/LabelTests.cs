@@ -149,5 +149,17 @@ namespace Tests._003
 			var labels = DataMappingHelper.GetMappedLabels((ILabel<ILayoutManager>)label, table).ToList();
 			Assert.Equal(new[] { "Ann", "Bob", "Cy" }, labels.Select(l => l.LayoutManager.LabelObjects.OfType<ITextObject>().Single().FormattedText.ToString().Trim()));
 		}
+
+		[Fact] // J13: a table of column names only, as after opening a data file with no rows
+		public void MappingWithoutRowsLeavesTextEmpty()
+		{
+			var label = Label("30252 Address");
+			var text = label.LayoutManager.AddLabelObject<ITextObject>();
+			text.AddMapping("Name");
+			var table = new DataTable();
+			table.Columns.Add(new DataColumn("Name"));
+			DataMappingHelper.ApplyMappings((ILabel<ILayoutManager>)label, table, 0);
+			Assert.Equal(string.Empty, text.FormattedText.ToString().Trim());
+		}
 	}
 }

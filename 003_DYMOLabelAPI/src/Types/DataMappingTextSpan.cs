@@ -34,6 +34,10 @@ namespace DYMO.LabelAPI
             {
                 Text = string.Empty;
             }
+            catch (ArgumentException)
+            {
+                Text = string.Empty;
+            }
         }
 
         public override object Clone()
