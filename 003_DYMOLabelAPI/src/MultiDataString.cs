@@ -131,7 +131,7 @@ namespace DYMO.LabelAPI
             {
                 // Each child's Deserialize must consume its whole element, or this loop would not
                 // advance. A nested MultiDataString consumes its own end tag.
-                while (reader.Name != MULTI_DATA_STRING)
+                while (reader.NodeType != XmlNodeType.EndElement)
                 {
                     DataString ds = GetDataStringFromReader(reader);
                     this.Items.Add(ds);
