@@ -129,19 +129,20 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
       // Whole bytes dropped by the shift. For example, a shift of 11 on 4 bytes drops 1 byte and
       // shifts the rest by 3 bits.
       int end = ret.Length - (shiftValue / 8);
+      int offsetPerByte = shiftValue / 8;
 
       shiftValue %= 8;
 
       if (end > 0 && data.Length != 0)
       {
         int i = 0;
-        for (; i < data.Length - 1 && i < end; i++)
+        for (; i + offsetPerByte < data.Length - 1 && i < end; i++)
         {
-          ret[i] = (byte)((data[i] << shiftValue) | (data[i + 1] >> (8 - shiftValue)));
+          ret[i] = (byte)((data[i + offsetPerByte] << shiftValue) | (data[i + offsetPerByte + 1] >> (8 - shiftValue)));
         }
         if (i < end)
         {
-          ret[data.Length - 1] = (byte)(data[data.Length - 1] << shiftValue);
+          ret[i] = (byte)(data[data.Length - 1] << shiftValue);
         }
       }
 
