@@ -141,7 +141,7 @@ namespace DYMO.LabelAPI
 						if (_printers.Where(w => w.Name == e.Name)
 								   .Select(s => s.PrinterCommunication as IRollSelection)
 								   .ToList()
-								   .FirstOrDefault(f => f.RollSelection == newTwinTurboPrinter.RollSelection) == null)
+								   .FirstOrDefault(f => f != null && f.RollSelection == newTwinTurboPrinter.RollSelection) == null)
 						{
 							_printers.Add(e);
 
@@ -159,13 +159,16 @@ namespace DYMO.LabelAPI
 		}
         public void RefreshPrinters()
         {            
+            // Names are captured before any additions, so a printer added in this pass is not
+            // checked for removal.
+            var previousprinters = _printers.Select(p => p.Name).ToList();
+            var foundPrinters = new List<string>();
+
             foreach (var agent in ServiceLocator.Instance.CreateMany<IDeviceDiscoveryAgent>())
             {
                 if (agent.Value != null)
                     agent.Value.Start();
 
-                // Names are captured before any additions, so a printer added in this pass is not
-                // checked for removal.
                 var currentprinters = _printers.Select(p => p.Name).ToList();
 
                 foreach (var fp in agent.Value.FoundPrinters.Where(w => !currentprinters.Contains(w.Name)))
@@ -173,21 +176,22 @@ namespace DYMO.LabelAPI
                     OnPrinterFound(this, fp);
                 }
 
-                var foundPrinters = agent.Value.FoundPrinters.Select(s => s.Name).ToList();
-                foreach (var item in currentprinters.Where(s => !foundPrinters.Contains(s)).ToList())
-                {
-                    var printer = _printers.FirstOrDefault(f => f.Name == item);
-                    if (printer != null)
-                    {
-                        _printers.Remove(printer);
-                        printer.Dispose();
-                    }
-                }
+                foundPrinters.AddRange(agent.Value.FoundPrinters.Select(s => s.Name));
 
                 agent.Value.PrinterFound -= OnPrinterFound;
                 agent.Value.PrinterFound += OnPrinterFound;
                 if (agent.Value != null)
                     agent.Value.Stop();
+            }
+
+            foreach (var item in previousprinters.Where(s => !foundPrinters.Contains(s)).ToList())
+            {
+                var printer = _printers.FirstOrDefault(f => f.Name == item);
+                if (printer != null)
+                {
+                    _printers.Remove(printer);
+                    printer.Dispose();
+                }
             }
         }
     }
