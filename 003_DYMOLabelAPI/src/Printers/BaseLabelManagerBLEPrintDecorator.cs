@@ -128,10 +128,10 @@ namespace DYMO.LabelAPI.Printers
                         foreach (var chunk in chunks)
                         {
                             // A failed write stops sending with the rest of the chunks unsent and
-                            // no error raised.
+                            // raises an error.
                             if (!await WriteData(chunk))
                             {
-                                return;
+                                throw new DYMOPrinterException("Sending print data to the printer failed.");
                             }
                             else
                             {
@@ -139,6 +139,14 @@ namespace DYMO.LabelAPI.Printers
                             }
                         }
                     }
+                    else
+                    {
+                        throw new DYMOPrinterException("Could not get a print lock from the printer.");
+                    }
+                }
+                else
+                {
+                    throw new DYMOPrinterException("Could not connect to the printer.");
                 }
             }
             finally
