@@ -410,13 +410,8 @@ namespace DYMO.LabelAPI.Printers
                 SkuNumberRight = (RollValidityRight == ERollValidity.Invalid || RollValidityRight == ERollValidity.NotPresent) ? string.Empty : otherBayStatus.InsertedSKU;
 
                 // A foreign roll with no SKU reported counts as not present.
-                RollValidityLeft = UpdateRollValidity(RollValidityLeft, SkuNumberLeft);
-                RollValidityRight = UpdateRollValidity(RollValidityRight, SkuNumberRight);
-
-                // Overwrites the values saved at 698 before the poll ends, so
-                // IsUnknownLabelInserted sees equal values afterward.
-                LastRollValidityLeft = RollValidityLeft;
-                LastRollValidityRight = RollValidityRight;
+                RollValidityLeft = UpdateRollValidity(RollValidityLeft, activeBayStatus.InsertedSKU);
+                RollValidityRight = UpdateRollValidity(RollValidityRight, otherBayStatus.InsertedSKU);
             }
             finally
             {
