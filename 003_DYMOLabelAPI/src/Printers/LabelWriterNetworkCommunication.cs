@@ -115,10 +115,13 @@ namespace DYMO.LabelAPI.Printers
       var success = false;
       try
       {
-        // OpenClient returns null on timeout; the using then leads to a NullReferenceException,
-        // which is not caught here and goes to the caller.
+        // OpenClient returns null on timeout; the job then reports false.
         using (var client = await OpenClient())
         {
+          if (client == null)
+          {
+            return false;
+          }
           using (var printStream = client.GetStream())
           {
 
@@ -166,7 +169,7 @@ namespace DYMO.LabelAPI.Printers
               // The write is abandoned after 15000 ms; success is false then, and also when no
               // lock was granted.
               var completedTask = await Task.WhenAny(writeTask, Task.Delay(_timeout));
-              success = completedTask == writeTask;
+              success = completedTask == writeTask && writeTask.Status == TaskStatus.RanToCompletion;
             }
           }
         }
@@ -225,6 +228,7 @@ namespace DYMO.LabelAPI.Printers
         var completedTask = await Task.WhenAny(connecTask, Task.Delay(_timeout));
         if (completedTask == connecTask)
         {
+          await connecTask;
           return newTcpClient;
         }
       }
