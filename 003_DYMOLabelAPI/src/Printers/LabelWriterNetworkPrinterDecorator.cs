@@ -18,7 +18,7 @@ namespace DYMO.LabelAPI.Printers
     {
     }
 
-    public override Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
+    public override async Task Print(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
     {
       // Groupable labels go out as one job. Without collation, each label is repeated Copies
       // times, so [A,B] with 2 copies becomes [A,A,B,B] and Copies is reset to 1.
@@ -46,7 +46,7 @@ namespace DYMO.LabelAPI.Printers
             foreach (var label in labels)
             {
               var labelList = new List<ILabel<ILayoutManager>> { label };
-              PrintAsOneJob(communication, labelList, printParam, resolution);
+              await PrintAsOneJob(communication, labelList, printParam, resolution);
             }
           }
         }
@@ -57,12 +57,12 @@ namespace DYMO.LabelAPI.Printers
           foreach (var label in labels)
           {
             var labelList = new List<ILabel<ILayoutManager>> { label };
-            PrintAsOneJob(communication, labelList, printParam, resolution);
+            await PrintAsOneJob(communication, labelList, printParam, resolution);
           }
         }
       }
 
-      return Task.CompletedTask;
+      return;
     }
 
     public override async Task PrintAsOneJob(BaseLegacyPrinterCommunication communication, IEnumerable<ILabel<ILayoutManager>> labels, PrintParameters printParam, IResolution resolution)
