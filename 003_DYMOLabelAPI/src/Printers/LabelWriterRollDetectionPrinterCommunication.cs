@@ -107,7 +107,7 @@ namespace DYMO.LabelAPI.Printers
         return;
       }
 
-      var aborted = false;
+      var aborted = true;
       ILabelInfo<IPaperInfo> newConsumable = null;
 
       try
@@ -212,7 +212,14 @@ namespace DYMO.LabelAPI.Printers
       var useStandByMonitoting = !Connected && IsConnected && NonActiveStatusEnabled;
       if (useStandByMonitoting)
       {
-        await UpdatePrinterStatus();
+        try
+        {
+          await UpdatePrinterStatus();
+        }
+        catch (Exception ex)
+        {
+          DYMOLog.Info($"Standby status read failed: {ex.Message}");
+        }
       }
     }
 
