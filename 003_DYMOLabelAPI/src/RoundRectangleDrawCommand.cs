@@ -50,9 +50,9 @@ namespace DYMO.LabelAPI
             // The path is created directly here, not through the service locator used by Rectangle
             // and Path.
             IPath path = new SkiaPath();
-            // Rx is passed for both radii, so Ry is not used when drawing.
+            // Rx and Ry are passed as the horizontal and vertical radii.
             IPathElement element = new RoundRectangleDrawCommand(
-                X, Y, Width, Height, Rx, Rx);
+                X, Y, Width, Height, Rx, Ry);
             path.AddElement(element, drawingContext.Resolution);
 
             drawingContext.DrawLabelShapePath(path, fillBrush, label);
