@@ -154,12 +154,12 @@ namespace DYMO.LabelAPI
         #region IDYMOCloneable Members
 
         /// <summary>
-        /// Goes through the constructor without a radius, so the clone's radius is recomputed from
-        /// Size, and IsAntialiased is reset to true.
+        /// Goes through the constructor with the current radius, and copies IsAntialiased.
         /// </summary>
         public object Clone()
         {
-            ShapeDrawingParameters sdp = new ShapeDrawingParameters(ShapeType, (IDYMOBrush)FillBrush, (IDYMOBrush) LineBrush, LineThickness, Size, DashPattern);
+            ShapeDrawingParameters sdp = new ShapeDrawingParameters(ShapeType, (IDYMOBrush)FillBrush, (IDYMOBrush) LineBrush, LineThickness, Size, DashPattern, RoundedCornerRadius);
+            sdp.IsAntialiased = IsAntialiased;
             return sdp;
         }
 
