@@ -249,7 +249,7 @@ namespace DYMO.LabelAPI
                     IsAntialias = _antiAlias
                 };
 
-                DYMORect rect = new DYMORect(prms.Size);
+                DYMORect rect = new DYMORect(drawHelper.GetAdjustedSize());
                 DYMOPoint start;
                 DYMOPoint end;
 

@@ -278,7 +278,7 @@ namespace DYMO.LabelAPI.Skia
                 return;
             }
 
-            using (new DrawHelper(this, prms.Size))
+            using (var drawHelper = new DrawHelper(this, prms.Size))
             {
                 var penWidth = ResolutionHelper.ToPixelFromPoint(prms.LineThickness, Resolution);
 
@@ -291,7 +291,7 @@ namespace DYMO.LabelAPI.Skia
                     IsAntialias = _antiAlias,
                 })
                 {
-                    var rect = new DYMORect(prms.Size);
+                    var rect = new DYMORect(drawHelper.GetAdjustedSize());
                     DYMOPoint start; DYMOPoint end;
                     switch (prms.LineType)
                     {

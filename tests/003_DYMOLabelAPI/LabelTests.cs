@@ -9,6 +9,7 @@ using DYMO.CrossPlatform.Common;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
+using SkiaSharp;
 using Xunit;
 
 namespace Tests._003
@@ -160,6 +161,21 @@ namespace Tests._003
 			table.Columns.Add(new DataColumn("Name"));
 			DataMappingHelper.ApplyMappings((ILabel<ILayoutManager>)label, table, 0);
 			Assert.Equal(string.Empty, text.FormattedText.ToString().Trim());
+		}
+
+		[Fact] // J14: a line turned by 90 degrees is drawn along its box
+		public void RotatedLineIsDrawn()
+		{
+			using (var bitmap = new SKBitmap(200, 200))
+			using (var canvas = new SKCanvas(bitmap))
+			{
+				canvas.Clear(SKColors.White);
+				var dc = DrawingContextFactory.CreateDrawingContext(canvas, new Resolution(300), false);
+				dc.Rotate(ERotation.Rotation90, 10, 100);
+				dc.DrawLine(new LineDrawingParameters(ELineType.Horizontal, new DYMOSolidColorBrush(DYMOColor.Black), 2, new DYMOSize(20, 200), EDashPattern.SolidLine));
+				canvas.Flush();
+				Assert.True(bitmap.Pixels.Count(p => p.Red < 128) > 1000);
+			}
 		}
 	}
 }
