@@ -39,12 +39,9 @@ namespace DYMO.WPFCommon.AttachedCommands
         {
             base.OnAttached();
             // The PasswordChanged handler is hooked only once the box is loaded; if it is already
-            // loaded, hook it now since Loaded will not fire again.
-            if (!AssociatedObject.IsLoaded)
-            {
-                AssociatedObject.Loaded += AssociatedObject_Loaded;
-            }
-            else
+            // loaded, hook it now since Loaded will not fire until the box is reloaded.
+            AssociatedObject.Loaded += AssociatedObject_Loaded;
+            if (AssociatedObject.IsLoaded)
             {
                 Init();
             }
