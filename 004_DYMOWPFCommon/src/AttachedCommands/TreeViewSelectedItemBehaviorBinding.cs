@@ -83,6 +83,7 @@ namespace DYMO.WPFCommon.AttachedCommands
             else
             {
                 Init();
+                AssociatedObject.Loaded += AssociatedObject_Loaded;
             }
 
             AssociatedObject.Unloaded += AssociatedObject_Unloaded;
@@ -107,6 +108,7 @@ namespace DYMO.WPFCommon.AttachedCommands
 
         private void Init()
         {
+            AssociatedObject.SelectedItemChanged -= OnTreeViewSelectedItemChanged;
             AssociatedObject.SelectedItemChanged += OnTreeViewSelectedItemChanged;
         }
 
