@@ -27,8 +27,8 @@ namespace DYMO.WPFCommon.AttachedProperties
         }
 
         /// <summary>
-        /// Needs a parent Canvas in the visual tree when the value changes; without one the handler
-        /// fails with a null reference.
+        /// Needs a parent Canvas in the visual tree when the value is cleared; when set before the
+        /// element is in a Canvas, the canvas is looked up again once the element has loaded.
         /// </summary>
         private static void OnCenterOnCanvasChanged(DependencyObject obj,
             DependencyPropertyChangedEventArgs args)
@@ -39,6 +39,11 @@ namespace DYMO.WPFCommon.AttachedProperties
                 element.SizeChanged += element_SizeChanged;
 
                 Canvas parentCanvas = element.FindVisualParent<Canvas>();
+                if (parentCanvas == null)
+                {
+                    element.Loaded += element_Loaded;
+                    return;
+                }
                 parentCanvas.SizeChanged += canvas_SizeChanged;
 
                 // Example: a 200x100 canvas and a 50x20 element give Left 75 and Top 40.
@@ -74,6 +79,22 @@ namespace DYMO.WPFCommon.AttachedProperties
                         canvas.ActualHeight / 2 - element.ActualHeight / 2);
                 }
             }
+        }
+
+        private static void element_Loaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = (FrameworkElement)sender;
+            element.Loaded -= element_Loaded;
+            if (!GetCenterOnCanvas(element))
+                return;
+            Canvas parentCanvas = element.FindVisualParent<Canvas>();
+            if (parentCanvas == null)
+                return;
+            parentCanvas.SizeChanged += canvas_SizeChanged;
+            Canvas.SetLeft(element,
+                parentCanvas.ActualWidth / 2 - element.ActualWidth / 2);
+            Canvas.SetTop(element,
+                parentCanvas.ActualHeight / 2 - element.ActualHeight / 2);
         }
 
         static void element_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -115,6 +136,11 @@ namespace DYMO.WPFCommon.AttachedProperties
                 element.SizeChanged += elementTopLeft_SizeChanged;
 
                 Canvas parentCanvas = element.FindVisualParent<Canvas>();
+                if (parentCanvas == null)
+                {
+                    element.Loaded += elementTopLeft_Loaded;
+                    return;
+                }
                 parentCanvas.SizeChanged += canvasTopLeft_SizeChanged;
 
                 // Example: a 200-wide canvas gives Left 100, whatever the element's width.
@@ -144,6 +170,22 @@ namespace DYMO.WPFCommon.AttachedProperties
                         canvas.ActualHeight / 2 - element.ActualHeight / 2);
                 }
             }
+        }
+
+        private static void elementTopLeft_Loaded(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement element = (FrameworkElement)sender;
+            element.Loaded -= elementTopLeft_Loaded;
+            if (!GetCenterTopLeftOnCanvas(element))
+                return;
+            Canvas parentCanvas = element.FindVisualParent<Canvas>();
+            if (parentCanvas == null)
+                return;
+            parentCanvas.SizeChanged += canvasTopLeft_SizeChanged;
+            Canvas.SetLeft(element,
+                parentCanvas.ActualWidth / 2);
+            Canvas.SetTop(element,
+                parentCanvas.ActualHeight / 2 - element.ActualHeight / 2);
         }
 
         static void elementTopLeft_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -186,6 +228,9 @@ namespace DYMO.WPFCommon.AttachedProperties
                 element.SizeChanged += element_SizeChanged2;
                
                 Canvas parentCanvas = element.FindVisualParent<Canvas>();
+                // Before the element is in a Canvas, its first resize places it.
+                if (parentCanvas == null)
+                    return;
                
                 // Example: a 200-wide canvas and a 50-wide element give Left 150.
                 Canvas.SetLeft(element,
