@@ -326,9 +326,17 @@ namespace DYMO.WPFCommon.AttachedProperties
                     rData.UpdateLayout();
                     // Old cells are reset before new ones are highlighted, so cells shared by both
                     // ranges end up highlighted.
-                    RemoveAdorners(rData, (GridAdornerDetails)args.OldValue);
+                    if (args.OldValue != null)
+                    {
+                        RemoveAdorners(rData, (GridAdornerDetails)args.OldValue);
+                    }
                     AddAdorners(rData, (GridAdornerDetails)args.NewValue);
                 }
+            }
+            else if (args.OldValue != null && rData.Columns.Count > 0)
+            {
+                rData.UpdateLayout();
+                RemoveAdorners(rData, (GridAdornerDetails)args.OldValue);
             }
         }
 
@@ -472,11 +480,16 @@ namespace DYMO.WPFCommon.AttachedProperties
 
         /// <summary>
         /// The range is inclusive at both ends. A row index of -1, which IndexOf gives for an item
-        /// not in this grid, falls outside it whenever RowStart is zero or more.
+        /// not in this grid, falls outside it whenever RowStart is zero or more. With no details,
+        /// no row is in the range.
         /// </summary>
         private static bool RowInDetails(DataGrid dg, int rowIndex, GridAdornerDetails details)
         {
             bool inDetails = false;
+            if (details == null)
+            {
+                return false;
+            }
             try
             {
                 if (rowIndex >= details.RowStart && rowIndex <= details.LastRow)
