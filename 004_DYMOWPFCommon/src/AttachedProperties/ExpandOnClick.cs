@@ -28,10 +28,12 @@ namespace DYMO.WPFCommon.AttachedProperties
             DependencyPropertyChangedEventArgs args)
         {
             // Non-UIElement targets and a value of false attach nothing.
-            if ((bool) args.NewValue && obj is UIElement)
+            if (obj is UIElement)
             {
                 var element = obj as UIElement;
-                element.MouseLeftButtonDown += ExpandOnClick_MouseLeftButtonDown;
+                element.MouseLeftButtonDown -= ExpandOnClick_MouseLeftButtonDown;
+                if ((bool) args.NewValue)
+                    element.MouseLeftButtonDown += ExpandOnClick_MouseLeftButtonDown;
             }
         }
 
