@@ -76,6 +76,7 @@ namespace DYMO.WPFCommon.AttachedProperties
 				// filters for column headers.
 				foreach (ButtonBase gvch in sender.GetVisualChildCollection<ButtonBase>())
 				{
+					ButtonBaseClickEventManager.RemoveListener(gvch, Instance);
 					ButtonBaseClickEventManager.AddListener(gvch, Instance);
 				}
 			}
@@ -136,7 +137,7 @@ namespace DYMO.WPFCommon.AttachedProperties
 		/// Dependency property which enables sorting when user clicks on the column header
 		/// </summary>
 		public static readonly DependencyProperty SortOnHeaderClickProperty =
-			DependencyProperty.RegisterAttached("SortOnHeaderrClick", typeof(bool), typeof(GridViewAutoSort), new PropertyMetadata(false));
+			DependencyProperty.RegisterAttached("SortOnHeaderClick", typeof(bool), typeof(GridViewAutoSort), new PropertyMetadata(false));
 
 		/// <summary>
 		/// Gets the SortOnHeaderClickProperty
@@ -204,6 +205,7 @@ namespace DYMO.WPFCommon.AttachedProperties
 			// further Loaded handling.
 			if (value)
 			{
+				LoadedEventManager.RemoveListener(view, Instance);
 				LoadedEventManager.AddListener(view, Instance);
 			}
 			else
@@ -368,11 +370,14 @@ namespace DYMO.WPFCommon.AttachedProperties
 			if (GetEnabled(listView) == false)
 				return;
 
-			// The default view is cast to ListCollectionView, which WPF creates for IList sources.
+			// The default view may be any collection view type; views that cannot sort are skipped.
 			// A null ItemsSource gives a null view and returns below.
-			ListCollectionView view = (ListCollectionView)CollectionViewSource.GetDefaultView(listView.ItemsSource);
+			ICollectionView view = CollectionViewSource.GetDefaultView(listView.ItemsSource);
 
 			if (view == null)
+				return;
+
+			if (!view.CanSort)
 				return;
 
 			if (view.SortDescriptions == null)
@@ -395,7 +400,9 @@ namespace DYMO.WPFCommon.AttachedProperties
 			//get the custom sorter if any
 			GridDataComparer comparer = GetCustomSorter(listView);
 
-			if (comparer != null)
+			ListCollectionView listCollectionView = view as ListCollectionView;
+
+			if (comparer != null && listCollectionView != null)
 			{
 				// This must be read before CustomSort is set, because assigning CustomSort clears
 				// SortDescriptions on a ListCollectionView. The comparer then holds the only copy
@@ -403,7 +410,7 @@ namespace DYMO.WPFCommon.AttachedProperties
 				comparer.SortDescription = view.SortDescriptions[0];
 				comparer.ColumnIndex = iColIndex;
 
-				view.CustomSort = comparer;
+				listCollectionView.CustomSort = comparer;
 			}
 
 			// Refresh re-sorts even when the column, direction and comparer are all unchanged,
