@@ -342,11 +342,12 @@ namespace DYMO.WPFCommon.AttachedProperties
                     }
                     else
                     {
-                        // The cast requires the check column to hold a bool in every item. Rows
+                        // A check column value that isn't a bool, such as a database null, counts
+                        // as unchecked. Rows
                         // with errors are counted out. With 5 items all checked and 1 in error, 4
                         // != 5, so the header stays unchecked.
                         IEnumerable<DataRowView> selection = parent.Items.Cast<DataRowView>().
-                            Where(drv => (bool) (drv.Row[GetCheckColumnBindingPath(parent.View)]) && !drv.Row.HasErrors);
+                            Where(drv => true.Equals(drv.Row[GetCheckColumnBindingPath(parent.View)]) && !drv.Row.HasErrors);
                         if (selection.Count() == parent.Items.Count)
                         {
                             _preventRowSelectionChange = true;
