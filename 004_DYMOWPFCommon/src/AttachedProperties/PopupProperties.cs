@@ -52,12 +52,12 @@ namespace DYMO.WPFCommon.AttachedProperties {
                     popup.HorizontalOffset = ((comboBox.ActualWidth - popup.Width) / 2);
                 }
                 else if (isCentered == "Left") {
-                    popup.VerticalOffset = comboBox.ActualHeight;
-                    popup.HorizontalOffset = ((comboBox.ActualWidth - popup.Width) / 2);
+                    popup.VerticalOffset = ((comboBox.ActualHeight - popup.Height) / 2);
+                    popup.HorizontalOffset = 0 - popup.Width;
                 }
                 else if (isCentered == "Right") {
-                    popup.VerticalOffset = comboBox.ActualHeight;
-                    popup.HorizontalOffset = ((comboBox.ActualWidth - popup.Width) / 2);
+                    popup.VerticalOffset = ((comboBox.ActualHeight - popup.Height) / 2);
+                    popup.HorizontalOffset = comboBox.ActualWidth;
                 }
             }
 
