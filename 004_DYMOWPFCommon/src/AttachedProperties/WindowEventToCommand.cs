@@ -37,7 +37,9 @@ namespace DYMO.WPFCommon.AttachedProperties
         {
             // The CancelEventArgs is passed as the parameter so the command can set Cancel and
             // keep the window open.
-            WindowEventToCommand.GetClosingCommand(sender as Window).Execute(e);
+            ICommand command = WindowEventToCommand.GetClosingCommand(sender as Window);
+            if (command != null)
+                command.Execute(e);
         }
 
         public static readonly DependencyProperty LoadedCommandProperty = 
@@ -63,7 +65,9 @@ namespace DYMO.WPFCommon.AttachedProperties
         private static void MainWindowOnLoaded_Loaded(object sender, RoutedEventArgs e)
         {
             // The window itself is the command parameter.
-            WindowEventToCommand.GetLoadedCommand(sender as Window).Execute(sender);
+            ICommand command = WindowEventToCommand.GetLoadedCommand(sender as Window);
+            if (command != null)
+                command.Execute(sender);
         }
 
         /// <summary>
@@ -94,7 +98,9 @@ namespace DYMO.WPFCommon.AttachedProperties
         {
             // Closed fires after the window is gone, so the command cannot cancel anything; it
             // receives the window as parameter.
-            WindowEventToCommand.GetClosedCommand(sender as Window).Execute(sender);
+            ICommand command = WindowEventToCommand.GetClosedCommand(sender as Window);
+            if (command != null)
+                command.Execute(sender);
         }
     }
 }
