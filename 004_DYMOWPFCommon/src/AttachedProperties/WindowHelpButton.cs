@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -18,6 +19,8 @@ namespace DYMO.WPFCommon.AttachedProperties
     public class WindowHelpButton : IWeakEventListener
     {
         private static WindowHelpButton _instance;
+
+        private static readonly ConditionalWeakTable<Window, object> _registeredWindows = new ConditionalWeakTable<Window, object>();
 
         private static WindowHelpButton Instance
         {
@@ -47,6 +50,12 @@ namespace DYMO.WPFCommon.AttachedProperties
             target.SetValue(WindowHelpIDProperty, value);
             // Only setting the ID subscribes the window. A help file on its own adds no button and
             // no F1 binding.
+            object registered;
+            if (_registeredWindows.TryGetValue(target, out registered))
+            {
+                return;
+            }
+            _registeredWindows.Add(target, new object());
             WeakEventManagerBase<SourceInitializedEventManager, Window>.AddListener(target, Instance);
             WeakEventManagerBase<WindowClosedEventManager, Window>.AddListener(target, Instance);
         }
