@@ -23,6 +23,11 @@ namespace DYMO.WPFCommon.AttachedProperties
             target.SetValue(LogOnPageOpenCloseProperty, value);
         }
 
+        public static void SetLogOnPageOpenClose(Page target, bool value)
+        {
+            SetLogOnOpenClose(target, value);
+        }
+
         private static PageLogger Instance
         {
             get

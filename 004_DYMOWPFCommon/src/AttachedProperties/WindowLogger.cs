@@ -30,6 +30,11 @@ namespace DYMO.WPFCommon.AttachedProperties
         {
             target.SetValue(LogOnWindowOpenCloseProperty, value);
         }
+
+        public static void SetLogOnWindowOpenClose(Window target, bool value)
+        {
+            SetLogOnOpenClose(target, value);
+        }
         #endregion
 
         #region Private functionality
