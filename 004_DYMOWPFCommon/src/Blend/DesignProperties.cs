@@ -78,7 +78,7 @@ namespace DYMO.WPFCommon.Blend
                     .Cast<object>()
                     .Where((o) =>
                         o is DataTemplate &&
-                        (o as DataTemplate).DataType.Equals(designType))
+                        ((o as DataTemplate).DataType as Type) == designType)
                     .Select<object, DataTemplate>((o) => o as DataTemplate)
                     .First();
 
