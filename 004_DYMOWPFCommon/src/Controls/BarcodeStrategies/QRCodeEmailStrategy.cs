@@ -59,9 +59,10 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             DataMapping = mapping;
 
             // Index 2 skips the "MATMSG:" and "TO:" items. Each separator must be its own text
-            // item with exactly the text CreateDataMapping writes.
+            // item with exactly the text CreateDataMapping writes; without it, all remaining items
+            // go to the current part.
             int i = 2;
-            while (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";"))
+            while (i < DataMapping.Items.Count && (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";")))
             {
                 DataMappingItem item = DataMapping.Items[i];
                 AdjustFontSize(item);
@@ -72,7 +73,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             // Skip the ";" and "SUB:" items.
             i += 2;
 
-            while (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";"))
+            while (i < DataMapping.Items.Count && (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";")))
             {
                 DataMappingItem item = DataMapping.Items[i];
                 AdjustFontSize(item);
@@ -86,7 +87,7 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             // anything after that is not kept.
             i += 2;
 
-            while (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";;"))
+            while (i < DataMapping.Items.Count && (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ";;")))
             {
                 DataMappingItem item = DataMapping.Items[i];
                 AdjustFontSize(item);

@@ -55,9 +55,9 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             DataMapping = mapping;
 
             // The phone part runs from index 1 to the first text item whose text is exactly ":".
-            // That separator must exist.
+            // Without that separator, all remaining items go to the phone part.
             int i = 1;
-            while (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ":"))
+            while (i < DataMapping.Items.Count && (!(DataMapping.Items[i] is DataMappingTextItem) || !((DataMapping.Items[i] as DataMappingTextItem).Text.Text == ":")))
             {
                 DataMappingItem item = DataMapping.Items[i];
                 AdjustFontSize(item);
