@@ -118,10 +118,13 @@ namespace DYMO.WPFCommon.Controls.BarcodeStrategies
             string txt = mapping.Map(row).Text;
 
             // Kinds with QRCodeType.None are never picked by recognition. When several kinds
-            // accept the text, the earlier entry wins.
+            // accept the text, the earlier entry wins, except that the plain text kind is tried last.
+            // A kind's pattern must match at the start, so plain text such as "Hotel: ..." stays text.
             var fStrategy = from strategy
                             in this.TypeStrategies.Cast<QRCodeTypeStrategy>()
                             where strategy.QRCodeType != QRCodeType.None && strategy.IsValidData(txt, DataMapping)
+                                  && (strategy.ValidationRegex == null || strategy.ValidationRegex.Match(txt).Index == 0)
+                            orderby strategy is QRCodeTextStrategy
                             select strategy;
 
             var item = fStrategy.FirstOrDefault();
