@@ -398,7 +398,7 @@ namespace DYMO.WPFCommon.Controls
         private void mapEditBox_ContentChanged(object sender, EventArgs e)
         {
             MapEditBox box = sender as MapEditBox;
-            DataMappingListCollection mappings = DataMappings;
+            DataMappingListCollection mappings = new DataMappingListCollection(DataMappings);
 
             // remove the changed one if it exists
             try
