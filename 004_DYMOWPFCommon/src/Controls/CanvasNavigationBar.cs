@@ -400,6 +400,14 @@ namespace DYMO.WPFCommon.Controls
                             throw new FormatException();
                         }
                     }
+                    catch (OverflowException)
+                    {
+                        tb.Text = CurrentLabelWithIssueIndex.ToString();
+                        tb.SelectAll();
+
+                        UpdateErrorNumberMessage();
+                        ShowLabelNumberBalloon = true;
+                    }
                     catch (FormatException)
                     {
                         tb.Text = CurrentLabelWithIssueIndex.ToString();
@@ -448,6 +456,14 @@ namespace DYMO.WPFCommon.Controls
                            
                             throw new FormatException();
                         }
+                    }
+                    catch (OverflowException)
+                    {
+                        tb.Text = CurrentLabelIndex.ToString();
+                        tb.SelectAll();
+
+                        UpdateLabelNumberMessage();
+                        ShowLabelNumberBalloon = true;
                     }
                     catch (FormatException)
                     {
