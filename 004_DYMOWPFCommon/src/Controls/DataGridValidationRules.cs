@@ -100,7 +100,7 @@ namespace DYMO.WPFCommon.Controls
 
             // Only messages longer than ten characters count as errors; shorter or empty strings
             // pass as valid.
-            if (error.Length > 10)
+            if (error != null && error.Length > 10)
             {
                 return new ValidationResult(false, error);
             }
