@@ -254,7 +254,11 @@ namespace DYMO.WPFCommon.Controls.DataSerializationControls
 		/// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
 		private void SerializingCharacterOutline_Loaded(object sender, RoutedEventArgs e)
 		{
+			btnRemoveSegment.Click -= new RoutedEventHandler(btnRemoveSegment_Click);
 			btnRemoveSegment.Click += new RoutedEventHandler(btnRemoveSegment_Click);
+			this.RemoveHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(Seg_DragStart));
+			this.RemoveHandler(Thumb.DragDeltaEvent, new DragDeltaEventHandler(Seg_DragDelta));
+			this.RemoveHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler(OSeg_DragCompleted));
 			// Drag events from both thumbs bubble up to the control, and the handlers tell them
 			// apart by OriginalSource name.
 			this.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(Seg_DragStart));
@@ -490,7 +494,7 @@ namespace DYMO.WPFCommon.Controls.DataSerializationControls
 
 			// Without such a neighbour, the drag may start only if this segment's value has more
 			// than one character. An unknown start index refuses it.
-			var existing1 = serializingControl.SegmentList.Where(s => s.startindx == this.startIndex).FirstOrDefault();
+			var existing1 = serializingControl.SegmentList.Where(s => s.RowOrder == this.rowIndex && s.startindx == this.startIndex).FirstOrDefault();
 			if (existing1 == null)
 			{
 				return false;
