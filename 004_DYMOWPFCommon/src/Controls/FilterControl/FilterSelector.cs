@@ -303,8 +303,8 @@ namespace DYMO.WPFCommon.Controls.FilterControl
         private bool Search(object o)
         {
             // Matching ignores case and looks for a substring anywhere in the value. A missing
-            // property or a null value throws here.
-            string searchPropertyValue = GetDotPathValue(TemplateData.SearchFilterPropertyName, o).ToString();
+            // property throws here; a null value does not match.
+            string searchPropertyValue = Convert.ToString(GetDotPathValue(TemplateData.SearchFilterPropertyName, o));
             return searchPropertyValue.ToLower().Contains(SearchString.ToLower());
         }
 
@@ -386,7 +386,7 @@ namespace DYMO.WPFCommon.Controls.FilterControl
         private void UpdateFilters()
         {
             ListView lv = VisualTreeHelpers.FindVisualChild<ListView>(this, "filterList");
-            if (lv != null)
+            if (lv != null && TemplateData != null)
             {
                 //clear out the old RenderSettings
                 _filterCriteria.Clear();
