@@ -56,12 +56,14 @@ namespace DYMO.WPFCommon.Controls.FilterControl
             if (newValue <= -1)
             {
                 lv.Loaded -= new RoutedEventHandler(lv_Loaded);
+                lv.Unloaded -= new RoutedEventHandler(lv_Unloaded);
                 itemsSourcePropDesc.RemoveValueChanged(lv, ItemsSourceChanged);
             }
             //else if just being turned on then hook
             else if (oldValue <= -1)
             {
                 lv.Loaded += new RoutedEventHandler(lv_Loaded);
+                lv.Unloaded += new RoutedEventHandler(lv_Unloaded);
                 itemsSourcePropDesc.AddValueChanged(lv, ItemsSourceChanged);
             }
 
@@ -75,7 +77,18 @@ namespace DYMO.WPFCommon.Controls.FilterControl
         static void lv_Loaded(object sender, RoutedEventArgs e)
         {
             ListView lv = (ListView)sender;
+            DependencyPropertyDescriptor itemsSourcePropDesc =
+                DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListView));
+            itemsSourcePropDesc.RemoveValueChanged(lv, ItemsSourceChanged);
+            itemsSourcePropDesc.AddValueChanged(lv, ItemsSourceChanged);
             ApplyDefaultSortColumnIndex(lv, GetDefaultSortColumnIndex(lv));
+        }
+
+        static void lv_Unloaded(object sender, RoutedEventArgs e)
+        {
+            ListView lv = (ListView)sender;
+            DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListView))
+                .RemoveValueChanged(lv, ItemsSourceChanged);
         }
 
         static void ItemsSourceChanged(object sender, EventArgs args)
