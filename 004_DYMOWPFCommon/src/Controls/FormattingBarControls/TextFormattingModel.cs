@@ -833,10 +833,10 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                         this.DisplayFontSize = Math.Truncate(Math.Round(this.UIFontSize, 3)).ToString();
                         propInfo.propValue = firstSize;
 
-                        // More than one element with a different size counts as mixed. The
+                        // Any element with a different size counts as mixed. The
                         // sentinel 0.1 DIP then makes the box display empty, and propValue is
                         // null.
-                        if (this.currentTextObject.StyledText.Elements.Where(at => at.Attributes.FontInfo.Size != firstSize).Count() > 1)
+                        if (this.currentTextObject.StyledText.Elements.Where(at => at.Attributes.FontInfo.Size != firstSize).Count() > 0)
                         {
                             UIFontSizeProperty = 0.1;
                             OnPropertyChanged(propInfo.propertyName);
@@ -911,7 +911,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                         {
                             foreach (LabelObject w in this.SelectedjectList)
                             {
-                                ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, IsBoldName, IsBoldProperty.Value).StyledText;
+                                if (w is TextObject) ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, IsBoldName, IsBoldProperty.Value).StyledText;
                             }
                         }
                     }
@@ -924,7 +924,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                         {
                             foreach (LabelObject w in this.SelectedjectList)
                             {
-                                ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, IsItalicName, IsItalicProperty.Value).StyledText;
+                                if (w is TextObject) ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, IsItalicName, IsItalicProperty.Value).StyledText;
                             }
                         }
                     }
@@ -938,7 +938,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                         {
                             foreach (LabelObject w in this.SelectedjectList)
                             {
-                                ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, UnderlinedName, UnderlinedProperty.Value).StyledText;
+                                if (w is TextObject) ((TextObject)w).StyledText = TextEditorHelper.GetStyledTextWithNewStyle(w as TextObject, UnderlinedName, UnderlinedProperty.Value).StyledText;
                             }
                         }
                     }
@@ -1218,7 +1218,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
                     {
                         foreach (LabelObject w in SelectedjectList)
                         {
-                            ((TextObject)w).FitMode = (TextFitMode)propInfo.propValue;
+                            if (w is TextObject) ((TextObject)w).FitMode = (TextFitMode)propInfo.propValue;
                         }
                     }
                 }
