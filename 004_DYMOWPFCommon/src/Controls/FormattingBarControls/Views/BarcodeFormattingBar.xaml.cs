@@ -77,7 +77,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
                 {
                     bfb.SelectedType = descriptor;
                 }
-                else
+                else if (descriptor != null)
                 {
                     // Always re-initialize, because the OnBarcodeModelChanged is usually called when a new document has been loaded (in which case SelectedType doesn't change)
                     descriptor.DataMapping = bfb.BarcodeModel.CurrentDataMapping;
@@ -186,7 +186,9 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
             { //maxi code displayed with +,-,fit, : they're equal.
                 // MaxiCode mode 2 adds an auto-fit entry and selects it. The else branch removes
                 // that entry again when the type changes, so it never persists for other types.
-                int iAutoFit = bfb.cmbSize.Items.Add(new BarcodeSizeDescriptor()
+                BarcodeSizeDescriptor existingAutoFit = bfb.cmbSize.Items.OfType<BarcodeSizeDescriptor>()
+                                                  .FirstOrDefault(bc => bc.Data == BarcodeSize.AutoFit);
+                int iAutoFit = existingAutoFit != null ? bfb.cmbSize.Items.IndexOf(existingAutoFit) : bfb.cmbSize.Items.Add(new BarcodeSizeDescriptor()
                 {
                     Header = DYMO.WPFCommon.Resources.LocalizationResources.Barcode.AutoFitSize,
                     Data = BarcodeSize.AutoFit
@@ -462,8 +464,8 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
         }
 
         /// <summary>
-        /// Does nothing when there is no data row or the bar is hidden. Unlike
-        /// strategy_MappingsLoaded, it does not check that each field exists in the row.
+        /// Does nothing when there is no data row or the bar is hidden. Like
+        /// strategy_MappingsLoaded, it skips fields that are absent from the row's table.
         /// </summary>
         private void UpdateMappingText()
         {
@@ -482,7 +484,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls.Views
                     if (container != null)
                     {
                         StaticElement element = container.Child as StaticElement;
-                        if (element != null && !(element is SpaceStaticElement))
+                        if (element != null && !(element is SpaceStaticElement) && CurrentDataRow.Table.Columns.Contains(element.FieldName))
                         {
                             element.Data = CurrentDataRow[element.FieldName].ToString();
                         }
