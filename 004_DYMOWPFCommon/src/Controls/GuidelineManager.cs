@@ -201,11 +201,12 @@ namespace DYMO.WPFCommon.Controls
                     double d = hLeftToHLeft.OrderBy(p => Math.Abs(p)).First();
                     w -= d;                    //Width changes
                     x += d;  //position moves
-                    // With the aspect ratio locked, the same offset is applied to the other
-                    // dimension. A top corner thumb also moves y so that the bottom edge stays in
-                    // place.
+                    // With the aspect ratio locked, the offset is scaled by the aspect ratio and
+                    // applied to the other dimension. A top corner thumb also moves y so that the
+                    // bottom edge stays in place.
                     if (e.checkAspecratio)
                     {
+                        d = objectFrame.ObjectBounds.Width > 0 ? d * objectFrame.ObjectBounds.Height / objectFrame.ObjectBounds.Width : d;
                         if (e.ThumbName == "PART_TopLeftSize")
                         {
                             y += d;
@@ -220,6 +221,7 @@ namespace DYMO.WPFCommon.Controls
                     w += d;
                     if (e.checkAspecratio)
                     {
+                        d = objectFrame.ObjectBounds.Width > 0 ? d * objectFrame.ObjectBounds.Height / objectFrame.ObjectBounds.Width : d;
                         if (e.ThumbName == "PART_TopRightSize")
                         {
                             y -= d;
@@ -238,6 +240,7 @@ namespace DYMO.WPFCommon.Controls
                     y += d;
                     if (e.checkAspecratio)
                     {
+                        d = objectFrame.ObjectBounds.Height > 0 ? d * objectFrame.ObjectBounds.Width / objectFrame.ObjectBounds.Height : d;
                         if (e.ThumbName == "PART_TopLeftSize")
                         {
                             x += d;
@@ -251,6 +254,7 @@ namespace DYMO.WPFCommon.Controls
                     h += d;
                     if (e.checkAspecratio)
                     {
+                        d = objectFrame.ObjectBounds.Height > 0 ? d * objectFrame.ObjectBounds.Width / objectFrame.ObjectBounds.Height : d;
                         if (e.ThumbName == "PART_BottomLeftSize")
                         {
                             x -= d;
