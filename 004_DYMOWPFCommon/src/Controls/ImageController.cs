@@ -160,7 +160,7 @@ namespace DYMO.WPFCommon.Controls
 
             foreach (var item in undefinedItems.ToList<Item>())
             {
-                string title = item.Image.ToString();
+                string title = Convert.ToString(item.Image);
             }
         }
 
