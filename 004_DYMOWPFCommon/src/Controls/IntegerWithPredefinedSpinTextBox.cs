@@ -149,9 +149,9 @@ namespace DYMO.WPFCommon.Controls
         /// </summary>
         private void FireInCompatibleDataSelectionEvent()
         {
-            // Both Minimum and Maximum must be set here, since .Value throws on a null bound.
+            // A bound that is not set is formatted as empty text.
             string strMessage = string.Format(DYMO.WPFCommon.Resources.LocalizationResources.Controls.PleaseEnterAValue,
-                Minimum.Value, Maximum.Value);
+                Minimum, Maximum);
 
             // The balloon id travels with the event so a handler can show the matching help hint.
             string balloonId = HelpBalloon.GetHelpBalloonId(this, null);
