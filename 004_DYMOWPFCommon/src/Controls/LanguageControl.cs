@@ -51,7 +51,8 @@ namespace DYMO.WPFCommon.Controls
             }
 
             // Subscribes in the constructor, so the default model keeps a reference to each
-            // control created, and a model set later on the property is not subscribed.
+            // control created; a model set later on the property is subscribed by its change callback.
+            languageControlModel.OnLanguageControlChanged -= new LanguageControlModel.OnLanguageControlModelChangedHandler(languageControlModel_OnlanguageControlChanged);
             languageControlModel.OnLanguageControlChanged += new LanguageControlModel.OnLanguageControlModelChangedHandler(languageControlModel_OnlanguageControlChanged);
         }
 
@@ -59,7 +60,22 @@ namespace DYMO.WPFCommon.Controls
             "languageControlModel",
             typeof(LanguageControlModel),
             typeof(LanguageControl),
-            new FrameworkPropertyMetadata(null));
+            new FrameworkPropertyMetadata(null, OnlanguageControlModelPropertyChanged));
+
+        private static void OnlanguageControlModelPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            LanguageControl control = (LanguageControl)d;
+            LanguageControlModel oldModel = e.OldValue as LanguageControlModel;
+            if (oldModel != null)
+            {
+                oldModel.OnLanguageControlChanged -= new LanguageControlModel.OnLanguageControlModelChangedHandler(control.languageControlModel_OnlanguageControlChanged);
+            }
+            LanguageControlModel newModel = e.NewValue as LanguageControlModel;
+            if (newModel != null)
+            {
+                newModel.OnLanguageControlChanged += new LanguageControlModel.OnLanguageControlModelChangedHandler(control.languageControlModel_OnlanguageControlChanged);
+            }
+        }
 
         public LanguageControlModel languageControlModel
         {
