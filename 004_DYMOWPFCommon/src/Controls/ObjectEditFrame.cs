@@ -879,13 +879,13 @@ namespace DYMO.WPFCommon.Controls
         }
         else
         {
-          // On a pure axis drag the motion is moved to the other axis with its sign flipped. Only
-          // one of deltaX and deltaY is set here, and the corner mapping below then overwrites
-          // deltaY.
+          // On a pure vertical drag the motion is moved to the X axis with its sign flipped. On a
+          // pure horizontal drag deltaX takes the X motion. Only deltaX is set here, and the
+          // corner mapping below then sets deltaY.
           if (p.X == 0)
             deltaX = -p.Y;
           if (p.Y == 0)
-            deltaY = -p.X;
+            deltaX = p.X;
         }
         //turn toward the different directions...
         if (handlerName == _topLeftSize.Name || handlerName == _bottomRightSize.Name)
