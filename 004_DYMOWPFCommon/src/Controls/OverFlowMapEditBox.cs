@@ -579,9 +579,10 @@ namespace DYMO.WPFCommon.Controls
 
                 // In consistent mode an undo step is pushed only when the number of mapping items
                 // changed.
-                if (this.ConsistentFormat && this.EditedDataMappingList.Count != this.OverFlowDataMapItems.Count)
+                int ov_Count = OverFlowDataMapItems == null ? 0 : OverFlowDataMapItems.Count;
+                if (this.ConsistentFormat && this.EditedDataMappingList.Count != ov_Count)
                 {
-                    if (EditedDataMappingList.Count != OverFlowDataMapItems.Count)
+                    if (EditedDataMappingList.Count != ov_Count)
                         handleUndoStack();
                 }
             }
@@ -2580,6 +2581,8 @@ namespace DYMO.WPFCommon.Controls
 
             foreach (Block block in Document.Blocks)
             {
+                if (!(block is Paragraph))
+                    continue;
                 InlineCollection ilcollection = ((block as Paragraph).Inlines);
                 {
                     foreach (Inline inline in ilcollection)
@@ -2619,6 +2622,8 @@ namespace DYMO.WPFCommon.Controls
 
             foreach (Block block in Document.Blocks)
             {
+                if (!(block is Paragraph))
+                    continue;
                 InlineCollection ilcollection = ((block as Paragraph).Inlines);
                 {
                     foreach (Inline inline in ilcollection)
