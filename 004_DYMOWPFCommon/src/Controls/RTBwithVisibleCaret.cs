@@ -137,8 +137,8 @@ namespace DYMO.WPFCommon.Controls
                 if (parent == null)
                     break;
 
-                // This cast assumes every ancestor on the way up is a FrameworkElement.
-                if ( ((FrameworkElement) parent).Name == "ZoomTarget" )
+                // Ancestors that are not FrameworkElements have no name and are skipped.
+                if ( parent is FrameworkElement && ((FrameworkElement) parent).Name == "ZoomTarget" )
                 {
                     ZoomTarget = parent as FrameworkElement;
                 }
