@@ -923,11 +923,11 @@ namespace DYMO.WPFCommon.Controls
         selectRows.Clear();
         selectRows = null;
       }
-      else if (_selectedRowIndex > -1) //進行單選
-        data.Table.Rows[_selectedRowIndex].Delete();
+      else if (this.SelectedItem is DataRowView) //進行單選
+        ((DataRowView)this.SelectedItem).Row.Delete();
 
       if (this.Items.Count == 0)
-        data.Table.NewRow();
+        data.Table.Rows.Add(data.Table.NewRow());
     }
 
     /// <summary>
@@ -984,7 +984,7 @@ namespace DYMO.WPFCommon.Controls
       }
 
       DataView data = this.ItemsSource as DataView;
-      data.Table.NewRow();
+      data.Table.Rows.Add(data.Table.NewRow());
       // This scrolls to the last item and the first column so the end of the list is visible.
       ScrollIntoView(this.Items[this.Items.Count - 1], Columns[0]);
     }
@@ -1331,6 +1331,8 @@ namespace DYMO.WPFCommon.Controls
     /// </summary>
     private void RhinoDataGrid_Loaded(object sender, RoutedEventArgs e)
     {
+      if (_timer != null)
+        return;
       // 給 DataGrid show SerializeHelpBalloon 說明顯示時間監聽器
       _timer = new DispatcherTimer();
       // The timer is created on Loaded. Setting IsSerializationApplied to true before the grid has
@@ -1383,9 +1385,9 @@ namespace DYMO.WPFCommon.Controls
                   cellInControl.Focus();
                 }
                 DataGridRow selectedRow = DataGridHelper.FindVisualParent<DataGridRow>(cellInControl);
-                // The row's position in the underlying table is used as the item index. This
-                // matches only while the view shows the rows in table order.
-                int k = ((DataView)ItemsSource).Table.Rows.IndexOf(((DataRowView)selectedRow.Item).Row);
+                // The row's position in the view is used as the item index, so deleted or
+                // sorted rows do not shift it.
+                int k = Items.IndexOf(selectedRow.Item);
                 DataGridCellInfo newDataGridCell = new DataGridCellInfo(Items[k], cellInControl.Column);
                 CurrentCell = newDataGridCell;
                 BeginEdit();
@@ -1409,7 +1411,7 @@ namespace DYMO.WPFCommon.Controls
                   cellInControl.Focus();
                 }
                 DataGridRow selectedRow = DataGridHelper.FindVisualParent<DataGridRow>(cellInControl);
-                int k = ((DataView)ItemsSource).Table.Rows.IndexOf(((DataRowView)selectedRow.Item).Row);
+                int k = Items.IndexOf(selectedRow.Item);
                 DataGridCellInfo newDataGridCell = new DataGridCellInfo(Items[k], cellInControl.Column);
                 // 搶到頭部然後 進去編輯邊框
                 cellInControl.Focus();
@@ -1555,7 +1557,8 @@ namespace DYMO.WPFCommon.Controls
                 CurrentCell = newDataGridCell;
                 BeginEdit();
                 TextBox cellEditingTextBox = DataGridHelper.FindVisualChild<TextBox>(selectedCell);
-                cellEditingTextBox.CaretIndex = cellEditingTextBox.Text.Length;
+                if (cellEditingTextBox != null)
+                  cellEditingTextBox.CaretIndex = cellEditingTextBox.Text.Length;
                 args.Handled = true;
               }
             }
@@ -1566,7 +1569,7 @@ namespace DYMO.WPFCommon.Controls
       {
         // Delete pressed on a cell that is not editing removes the selected row or rows.
         FrameworkElement selectedRowHeader = args.OriginalSource as FrameworkElement;
-        if (selectedRowHeader != null && selectedRowHeader is DataGridCell)
+        if (selectedRowHeader != null && selectedRowHeader is DataGridCell && CanRemoveRow())
           RemoveSelectedRow();
       }
     }
@@ -1588,7 +1591,7 @@ namespace DYMO.WPFCommon.Controls
             if (selectedCell != null && selectedCell.IsEditing)
             {
               DataGridRow selectedRow = DataGridHelper.FindVisualParent<DataGridRow>(selectedCell);
-              int k = ((DataView)ItemsSource).Table.Rows.IndexOf(((DataRowView)selectedRow.Item).Row);
+              int k = Items.IndexOf(selectedRow.Item);
               // Arrow keys leave the editor only at a boundary. Up needs the caret on the first
               // line, Down on the last line, Left at position 0 and Right at the end of the text.
               // Otherwise the key moves the caret inside the text as usual.
@@ -2291,8 +2294,9 @@ namespace DYMO.WPFCommon.Controls
 
       // Measuring with unlimited space gives the text's natural width. The tooltip with the full
       // text appears only when that width exceeds the width shown.
-      cellContent.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-      double sizeWidth = cellContent.DesiredSize.Width;
+      if (cellContent != null)
+        cellContent.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
+      double sizeWidth = cellContent != null ? cellContent.DesiredSize.Width : 0;
 
       if (cellContent != null && !String.IsNullOrEmpty(cellContent.Text) && cellContent.ActualWidth < sizeWidth)
       {
@@ -2308,7 +2312,7 @@ namespace DYMO.WPFCommon.Controls
         // #2464 - [人機測試][EConnect] cell內容顯示字體錯誤
         ToolTipService.SetToolTip(cellContent, g);
       }
-      else
+      else if (cellContent != null)
       {// #2455 - [人機測試][EConnect] 修改夾層的值，會造成字型不見
         // Removing the tooltip for text that fits keeps an old tooltip from showing stale content.
         ToolTipService.SetToolTip(cellContent, null);
