@@ -10,7 +10,7 @@ namespace DYMO.WPFCommon.Controls
     public partial class SegmentControl : UserControl
     {
         public static readonly DependencyProperty SerializingSegProperty =
-               DependencyProperty.Register("SerializingSeg", typeof(SerializationSegment), typeof(SerializationControl),
+               DependencyProperty.Register("SerializingSeg", typeof(SerializationSegment), typeof(SegmentControl),
                     new PropertyMetadata(OnSerializingSegChanged));
 
         public SerializationSegment SerializingSeg
