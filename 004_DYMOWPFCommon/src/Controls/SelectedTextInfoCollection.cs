@@ -28,6 +28,9 @@ namespace DYMO.WPFCommon.Controls {
 		/// </summary>
 		public SelectedTextInfoCollection(IEnumerable<SelectedTextInfo> objects) : base(objects) {
 			_innerChangeHandler = new PropertyChangedEventHandler(item_PropertyChanged);
+			foreach(SelectedTextInfo item in this) {
+				item.PropertyChanged += _innerChangeHandler;
+			}
 		}
 
 		#endregion
@@ -43,6 +46,9 @@ namespace DYMO.WPFCommon.Controls {
 			base.InsertItem(index, item);
 		}
 		protected override void ClearItems() {
+			foreach(SelectedTextInfo item in this) {
+				item.PropertyChanged -= _innerChangeHandler;
+			}
 			base.ClearItems();
 		}
 		protected override void RemoveItem(int index) {
