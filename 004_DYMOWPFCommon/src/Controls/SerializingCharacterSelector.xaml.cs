@@ -82,6 +82,11 @@ namespace DYMO.WPFCommon.Controls
 
         private void SerializingCharacterSelector_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is SerializationSegments)
+            {
+                ((SerializationSegments)e.OldValue).PropertyChanged -= SerializingCharacterSelector_PropertyChanged;
+            }
+
             if (DataContext is SerializationSegments)
             {
                 ((SerializationSegments)DataContext).PropertyChanged += SerializingCharacterSelector_PropertyChanged;
@@ -261,7 +266,7 @@ namespace DYMO.WPFCommon.Controls
                         // Uses only the row directly above. If that row is empty, the offset found
                         // by the loop above stays in effect.
                         lastEndIndex = segmentList.Where(s => s.RowOrder == row - 1).Max(s => s.endindx);
-                        maxLength = Math.Max(maxLength, lastEndIndex);
+                        maxLength = Math.Max(maxLength, Math.Abs(strtRowIndx - lastEndIndex));
                     }
                 }
 
