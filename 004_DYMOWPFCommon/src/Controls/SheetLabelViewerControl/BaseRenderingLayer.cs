@@ -188,7 +188,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
         public override bool Equals(Object obj)
         {
             IRenderingLayer rl = obj as IRenderingLayer;
-            if (Name.Equals(rl.Name))
+            if (rl != null && Name.Equals(rl.Name))
                 return true;
 
             return false;
