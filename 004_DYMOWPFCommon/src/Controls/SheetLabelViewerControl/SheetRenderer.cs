@@ -76,7 +76,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 					// Example: with 10 rows, index 12 becomes -12.
 					if (this_value > last_row_index - 1)
 					{
-						this_value = -this_value;
+						this_value = this_value == 0 ? -1 : -this_value;
 					}
 					info.DataRowNumber = this_value;
 					data_row_index++;

@@ -169,6 +169,11 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             SheetNumber = SheetVisualCollection.SheetNumberForDataRowIndex(dataRowIndex);
 
             var sticker = Sheet.StickerForDataRowIndex(dataRowIndex);
+            // A table with no rows has no sticker showing row 0.
+            if (sticker == null)
+            {
+                return;
+            }
 
             // Scrolls the row's sticker into view, marks it active and reports it as a click at
             // its own location.
