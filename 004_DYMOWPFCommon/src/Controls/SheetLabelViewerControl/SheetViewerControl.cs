@@ -74,9 +74,10 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             Adorner.PositionX = 0;
             Adorner.PositionY = 0;
 
-            // The adorner is positioned only when an adorner layer exists above this control.
+            // The adorner is positioned only when an adorner layer exists above this control and a
+            // sheet has been built.
             AdornerLayer aLayer = AdornerLayer.GetAdornerLayer(this);
-            if (aLayer != null)
+            if (aLayer != null && Sheet != null && SheetVisualCollection != null)
             {
                 InitializeAdorner();
             }
@@ -334,10 +335,16 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
             // SheetNumber is set first because its change callback swaps Sheet. FirstOnSheetIndex
             // and StickerAtIndex then act on the new sheet, not the old one.
             SheetNumber = currentLocation.Key;
-            Sheet.FirstOnSheetIndex = currentLocation.Value;
-            AdornedSticker = Sheet.StickerAtIndex(currentLocation.Value);
+            if (Sheet != null)
+            {
+                Sheet.FirstOnSheetIndex = currentLocation.Value;
+                AdornedSticker = Sheet.StickerAtIndex(currentLocation.Value);
 
-            Adorner.SnapToLocation(AdornedSticker.Location);
+                if (Adorner != null)
+                {
+                    Adorner.SnapToLocation(AdornedSticker.Location);
+                }
+            }
 
             SettingFirstCellOnSVC = false;
         }
@@ -361,7 +368,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
         /// </summary>
         void SheetViewerControl_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (!Adorner.AdornerMoving)
+            if (!Adorner.AdornerMoving && Sheet != null)
             {
                 var mouseLoc = e.GetPosition(this);
                 var sticker = Sheet.StickerAtLocation(mouseLoc);
@@ -419,7 +426,7 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 
         void SheetViewerControl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (!Adorner.AdornerMoving)
+            if (!Adorner.AdornerMoving && Sheet != null)
             {
                 var mouseLoc = e.GetPosition(this);
                 var sticker = Sheet.StickerAtLocation(mouseLoc);
@@ -654,15 +661,18 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
         protected override void OnRender(DrawingContext dc)
         {
             // Copied with ToArray because RemoveVisual changes _visuals during the loop. The
-            // children are rebuilt from Sheet on every render, so Sheet must be set by then.
+            // children are rebuilt from Sheet on every render, and none are added while Sheet is null.
             foreach (TaggedDrawingVisual visual in _visuals.ToArray())
             {
                 RemoveVisual(visual);
             }
 
-            foreach (TaggedDrawingVisual visual in Sheet.DrawingVisuals)
+            if (Sheet != null)
             {
-                AddVisual(visual);
+                foreach (TaggedDrawingVisual visual in Sheet.DrawingVisuals)
+                {
+                    AddVisual(visual);
+                }
             }
 
             base.OnRender(dc);
