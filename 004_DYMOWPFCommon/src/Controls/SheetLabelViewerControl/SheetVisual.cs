@@ -64,6 +64,11 @@ namespace DYMO.WPFCommon.Controls.SheetLabelViewerControl
 		{
 			foreach (TaggedDrawingVisual visual in DrawingVisuals)
 			{
+				var previousParent = VisualTreeHelper.GetParent(visual) as ContainerVisual;
+				if (previousParent != null)
+				{
+					previousParent.Children.Remove(visual);
+				}
 				dvMain.Children.Add(visual);
 			}
 			return dvMain;
