@@ -20,7 +20,32 @@ namespace DYMO.WPFCommon.Controls
         // StackedImages
         public static readonly DependencyProperty StackedImagesProperty = 
             DependencyProperty.Register("StackedImages", typeof(FreezableCollection<StackedImage>), typeof(_110BlockImageControl), 
-                                        new FrameworkPropertyMetadata(null));
+                                        new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnStackedImagesChanged)));
+
+        static void OnStackedImagesChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        {
+            _110BlockImageControl control = obj as _110BlockImageControl;
+            FreezableCollection<StackedImage> oldImages = args.OldValue as FreezableCollection<StackedImage>;
+            FreezableCollection<StackedImage> newImages = args.NewValue as FreezableCollection<StackedImage>;
+            if (oldImages != null)
+            {
+                oldImages.Changed -= new EventHandler(control.StackedImages_Changed);
+                foreach (StackedImage si in oldImages)
+                    si.StackedImageRepetitionsChanged -= new EventHandler(control.si_StackedImageRepetitionsChanged);
+            }
+            if (newImages != null)
+            {
+                newImages.Changed -= new EventHandler(control.StackedImages_Changed);
+                newImages.Changed += new EventHandler(control.StackedImages_Changed);
+            }
+            if (control._contentPanel != null)
+            {
+                if (newImages != null)
+                    control.PopulateContentPanel();
+                else
+                    control._contentPanel.Children.Clear();
+            }
+        }
 
         public FreezableCollection<StackedImage> StackedImages
         {
@@ -55,6 +80,7 @@ namespace DYMO.WPFCommon.Controls
 
             // Changed on a FreezableCollection fires for changes to the collection and to its
             // frozen-capable items, so edits trigger a full rebuild.
+            StackedImages.Changed -= new EventHandler(StackedImages_Changed);
             StackedImages.Changed += new EventHandler(StackedImages_Changed);
 
             // subscribe to the loaded event only if in design mode (need to do this
