@@ -550,11 +550,12 @@ namespace DYMO.WPFCommon.DataSerialization
             }
 
             SerializationSegment seg = CreteSegment(content, sIndx, eIndx, ordernumber, _segType, _rowOrder, _serializeOrder);
-            // CreteSegment returns null for content that is empty after CRLF removal, and this
-            // line calls a method on seg before the null check.
-            seg.SetSerializationType(SerializationType);
+            // CreteSegment returns null for content that is empty after CRLF removal.
             if (seg != null)
+            {
+                seg.SetSerializationType(SerializationType);
                 _segmentList.Add(seg);
+            }
         }
 
         private void Create_AddSegment(string content, int sIndx, int eIndx, int ordernumber, ESegmentType _segType, int _rowOrder, int Count, ref RangeObservableCollection<SerializationSegment> _segmentList)
@@ -570,19 +571,23 @@ namespace DYMO.WPFCommon.DataSerialization
             }
 
             SerializationSegment seg = CreteSegment(content, sIndx, eIndx, ordernumber, _segType, _rowOrder, _serializeOrder);
-            seg.SetCount(Count);
-            seg.SetSerializationType(SerializationType);
             if (seg != null)
+            {
+                seg.SetCount(Count);
+                seg.SetSerializationType(SerializationType);
                 _segmentList.Add(seg);
+            }
         }
 
         private void Create_AddSegment(string content, int sIndx, int eIndx, int ordernumber, ESegmentType _segType, int _rowOrder, int Count, int serOrder, ref RangeObservableCollection<SerializationSegment> _segmentList)
         {
             SerializationSegment seg = CreteSegment(content, sIndx, eIndx, ordernumber, _segType, _rowOrder, serOrder);
-            seg.SetCount(Count);
-            seg.SetSerializationType(SerializationType);
             if (seg != null)
+            {
+                seg.SetCount(Count);
+                seg.SetSerializationType(SerializationType);
                 _segmentList.Add(seg);
+            }
         }
         public List<string> ApplySerialization()
         {
@@ -665,7 +670,7 @@ namespace DYMO.WPFCommon.DataSerialization
             {
                 int currentRow = 0;
                 string currentResult = "";
-                foreach (var v in serialSegments)
+                foreach (var v in serialSegments.OrderBy(s => s.RowOrder).ThenBy(s => s.Order))
                 {
                     // The gap in RowOrder adds one CRLF for each row skipped, which rebuilds the
                     // line breaks that were stripped from the segments.
@@ -728,7 +733,7 @@ namespace DYMO.WPFCommon.DataSerialization
                     }
                 }
             }
-            segment.CurrentValue = segment.CurrentValue;
+            segment.CurrentValue = segment.originalValue;
         }
 
         /// <summary>
@@ -936,6 +941,10 @@ namespace DYMO.WPFCommon.DataSerialization
                 {
                     SerializationSegment segment = removesegment.Clone();
                     serialSegments.Remove(removesegment);
+                    foreach (var s in serialSegments.Where(s => s.SerializeOrder > segment.SerializeOrder && s.SegmentType == ESegmentType.Variable).OrderBy(s => s.SerializeOrder))
+                    {
+                        s.setSerializationOrder(s.SerializeOrder - 1);
+                    }
                     char[] chars = segment.originalValue.ToCharArray();
                     int orderIndex = segment.Order + chars.Length;
                     foreach (var item in serialSegments.Where(s => s.Order > segment.Order && s.RowOrder == segment.RowOrder).OrderBy(s => s.Order))
@@ -1122,10 +1131,9 @@ namespace DYMO.WPFCommon.DataSerialization
                                 value = originalValue.Substring(0, Math.Min(originalValue.Length, currentEndInt - startInt + 1));
                                 if (procState != -1)
                                 {
-                                    // This overload takes currentEndInt as the count, so the
-                                    // shrunk segment's Count becomes its new end index and not
-                                    // splitSegment.Count.
-                                    Create_AddSegment(value, currentStartInt, currentEndInt, getOrderNumber(newSerialSegments, splitSegment.RowOrder), splitSegment.SegmentType, splitSegment.RowOrder, currentEndInt, procState, ref  newSerialSegments);
+                                    // This overload takes the count, so the shrunk segment
+                                    // keeps splitSegment.Count.
+                                    Create_AddSegment(value, currentStartInt, currentEndInt, getOrderNumber(newSerialSegments, splitSegment.RowOrder), splitSegment.SegmentType, splitSegment.RowOrder, splitSegment.Count, procState, ref  newSerialSegments);
                                 }
                                 else
                                 {
