@@ -94,7 +94,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
             }
             bool equal = false;
             // first compare for Text content
-            if( Text.Equals(castObject.Text ) )
+            if( object.Equals(Text, castObject.Text ) )
             {
                 FontInfo fnt1 = null;
                 FontInfo fnt2 = null;
