@@ -331,6 +331,10 @@ namespace DYMO.WPFCommon.DataSourceClasses
 				{
 					return null;
 				}
+				catch (DbException)
+				{
+					return null;
+				}
 
 				// create dataadapter for all records
 				DbCommand command = connection.CreateCommand();
@@ -392,7 +396,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
 		}
 
 		/// <summary>
-		/// Header row duplicates get "_1" appended once; columns beyond the header get default
+		/// Header row duplicates get a numeric suffix such as "_1"; columns beyond the header get default
 		/// names numbered from 1.
 		/// </summary>
 		private DataTable GetSourceDataTable_OleDbText(bool hasHeaderLine)
@@ -425,7 +429,12 @@ namespace DYMO.WPFCommon.DataSourceClasses
 				foreach (String column in csvReader[0])
 				{
 					if (result.Columns.Contains(column))
-						result.Columns.Add(CreateOldDBTextDataColumn(column + "_1"));
+					{
+						int suffix = 1;
+						while (result.Columns.Contains(column + "_" + suffix))
+							suffix++;
+						result.Columns.Add(CreateOldDBTextDataColumn(column + "_" + suffix));
+					}
 					else
 						result.Columns.Add(CreateOldDBTextDataColumn(column));
 				}
