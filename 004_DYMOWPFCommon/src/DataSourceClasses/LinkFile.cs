@@ -25,11 +25,11 @@ namespace DYMO.WPFCommon.DataSourceClasses
 
             bool equals = false;
 
-            // Any of these three strings being null on this instance throws rather than returning
-            // false.
-            if (DataFileName.Equals(toCompareWith.DataFileName) &&
-                TableName.Equals(toCompareWith.TableName) &&
-                ConnectionString.Equals(toCompareWith.ConnectionString))
+            // Any of these three strings may be null on either instance; they are compared
+            // by value.
+            if (String.Equals(DataFileName, toCompareWith.DataFileName) &&
+                String.Equals(TableName, toCompareWith.TableName) &&
+                String.Equals(ConnectionString, toCompareWith.ConnectionString))
             {
                 if (IsFirstLineHeader.Equals(toCompareWith.IsFirstLineHeader))
                 {
