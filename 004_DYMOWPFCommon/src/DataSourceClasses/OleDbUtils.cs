@@ -237,10 +237,9 @@ namespace DYMO.WPFCommon.DataSourceClasses
 				{
 					string checkedTable = table.Replace("#", @".");
 					// Unlike the instance version, only the prefix match is tried here.
-					if (fileName.IndexOf(checkedTable) == 0)
+					if (fileName.IndexOf(checkedTable) == 0 && checkedTable.Length > tableName.Length)
 					{
 						tableName = table;
-						break;
 					}
 				}
 
