@@ -7,8 +7,8 @@ namespace DYMO.WPFCommon.HelperClasses
     public static class ApplicationLocationHelper
     {
         /// <summary>
-        /// Returns the top-left of the main window; when maximized, X is the sum of the right edges
-        /// of screens lying left of the window's restored centre, and Y stays 0.
+        /// Returns the top-left of the main window; when maximized, X is the right edge of the last
+        /// screen lying left of the window's restored centre, and Y stays 0.
         /// </summary>
         public static Point getCurrentApplicationPoint()
         {
@@ -33,7 +33,7 @@ namespace DYMO.WPFCommon.HelperClasses
                     // right edge. Example: restored Right 2500, Width 800, first screen Right
                     // 1920: 580 > 400, so X becomes 1920.
                     if (Application.Current.MainWindow.RestoreBounds.Right - rightScreen > Application.Current.MainWindow.RestoreBounds.Width/2) 
-                        X += screen.Bounds.Right;
+                        X = screen.Bounds.Right;
                     else 
                         break;
                 }
