@@ -308,6 +308,11 @@ namespace DYMO.WPFCommon.HelperClasses.ClipboardHelpers
                     {
                         if (c2 == value[i])
                         {
+                            if (i + 1 < length && value[i + 1] == c2)
+                            {
+                                i += 2;
+                                continue;
+                            }
                             i++;
 
                             break;
@@ -321,7 +326,7 @@ namespace DYMO.WPFCommon.HelperClasses.ClipboardHelpers
                     index++;
                     // Takes the text between the quotes, without either quote, and then moves past
                     // the separator that follows.
-                    strList.Add(value.Substring(index, lastIndex - (index + 1)));
+                    strList.Add(value.Substring(index, lastIndex - (index + 1)).Replace("\"\"", "\""));
 
                     // move index to after the comma
                     index = lastIndex + 1;
