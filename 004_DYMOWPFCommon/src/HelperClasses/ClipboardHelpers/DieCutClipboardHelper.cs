@@ -65,7 +65,8 @@ namespace DYMO.WPFCommon.HelperClasses.ClipboardHelpers
                             Rect rect = val.Bounds;
                             PasteBounds = new Rect(rect.X, val.Bounds.Y, val.Bounds.Width, val.Bounds.Height);
                             DieCutLabel.ObjectInfo objInfo = LabelObjectHelpers.CreateObjectInfo(val.LabelObject, val.Mapping, PasteBounds, label, minGroupID, ToolBoxItemList, PrintableArea, colors, mappingCollection, IsTapChanged);
-                            lstObjName.Add(objInfo.LabelObject.Name);
+                            if (objInfo != null)
+                                lstObjName.Add(objInfo.LabelObject.Name);
                             if (i == LableObjectDataList.Count - 1)
                             {
                                 label.FireAllChangeEvents = true;
