@@ -89,8 +89,8 @@ namespace DYMO.WPFCommon.HelperClasses
                             }
                             if (label is DieCutLabel && ((DieCutLabel)label).FindObjectsLinkedTo(lblObj.Name).Count() > 0)
                             {
-                                DieCutLabel.ObjectInfo linkObj = ((DieCutLabel)label).FindObjectsLinkedTo(lblObj.Name).FirstOrDefault();
-                                if (linkObj != null && linkObj.LabelObject != null)
+                                foreach (DieCutLabel.ObjectInfo linkObj in ((DieCutLabel)label).FindObjectsLinkedTo(lblObj.Name))
+                                if (linkObj != null && linkObj.LabelObject is TextObject)
                                 {
                                     ((TextObject)linkObj.LabelObject).StyledText = text.StyledText;
                                 }
