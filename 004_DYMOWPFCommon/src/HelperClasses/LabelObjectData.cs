@@ -82,8 +82,8 @@ namespace DYMO.WPFCommon.HelperClasses
         /// </summary>
         private static void SaveToStream(Stream stream, LabelObject labelObj)
         {
-            // Flush does not reset a MemoryStream; a second save appends after the existing data.
-            stream.Flush();
+            // The stream is emptied first so a second save replaces the existing data.
+            stream.SetLength(0);
 
             if (labelObj != null)
             {
@@ -118,7 +118,7 @@ namespace DYMO.WPFCommon.HelperClasses
         {
             try
             {
-                stream.Flush();
+                stream.SetLength(0);
 
                 if (mapping != null)
                 {
@@ -174,6 +174,10 @@ namespace DYMO.WPFCommon.HelperClasses
 
         private static LabelObject LoadFromStream(Stream stream)
         {
+            // An empty stream means no object was stored, e.g. after setting null, and yields null.
+            if (stream.Length == 0)
+                return null;
+
             XmlDocument xdoc = new XmlDocument();
             // No resolver, so external entities in the stored XML are not fetched.
             xdoc.XmlResolver = null;
@@ -361,8 +365,8 @@ namespace DYMO.WPFCommon.HelperClasses
 
         private static void SaveToStream(Stream stream, StyledText styleText)
         {
-            // Same append-on-reuse behaviour as LabelObjectData.SaveToStream.
-            stream.Flush();
+            // Same replace-on-reuse behaviour as LabelObjectData.SaveToStream.
+            stream.SetLength(0);
 
             if (styleText != null)
             {
@@ -373,7 +377,7 @@ namespace DYMO.WPFCommon.HelperClasses
 
         private static void SaveToStream(Stream stream, DataMappingFieldItem mapping)
         {
-            stream.Flush();
+            stream.SetLength(0);
 
             if (mapping != null)
             {
