@@ -118,7 +118,7 @@ namespace DYMO.WPFCommon.HelperClasses
 				}
 				else
 				{
-					double yPosition = Math.Floor( frameList.CurrentlabelBounds.Height - oef.ObjectBounds.Height );
+					double yPosition = Math.Floor( frameList.CurrentlabelBounds.Top + frameList.CurrentlabelBounds.Height - oef.ObjectBounds.Height );
 					newBound = new Rect( oef.ObjectBounds.X, yPosition, oef.ObjectBounds.Width, oef.ObjectBounds.Height );
 				}
 				oef.Relocate( newBound );
@@ -613,6 +613,8 @@ namespace DYMO.WPFCommon.HelperClasses
 						// The mapping is rebuilt under the clone's new name with each item
 						// recoloured. Item types other than text, field and new line are not
 						// copied.
+						if ( objMapping != null )
+						{
 						var objMappingClone = objMapping.Clone() as DataMapping;
 						var objDataMapping = new DataMapping( objTxt.Name );
 						foreach ( DataMappingItem item in objMappingClone.Items )
@@ -635,6 +637,7 @@ namespace DYMO.WPFCommon.HelperClasses
 						}
 
 						mappingCollection.Add( objDataMapping );
+						}
 					}
 					else
 					{
