@@ -1444,7 +1444,8 @@ namespace DYMO.WPFCommon.HelperClasses
                     paragraph.Inlines.Add(cloneInline);
 
                 }
-                flowDocument.Blocks.Add(paragraph);
+                if (paragraph.Parent == null)
+                    flowDocument.Blocks.Add(paragraph);
             }
             return flowDocument;
         }
