@@ -97,11 +97,22 @@ namespace DYMO.WPFCommon.KeyboardShortcuts
 
         private void ButtonClick(IKeyboardShortcut shortcut)
         {
-            // The bound Command runs directly rather than raising Click, so Click handlers do not
-            // run and CanExecute is not checked first.
+            // The bound Command runs directly when CanExecute allows it; a button with no Command
+            // raises Click instead. A disabled button does nothing.
             var control = shortcut.Control as Button;
+            if (!control.IsEnabled)
+            {
+                return;
+            }
             control.Focus();
-            control.Command.Execute(shortcut.CommandParameter);
+            if (control.Command == null)
+            {
+                control.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+            }
+            else if (control.Command.CanExecute(shortcut.CommandParameter))
+            {
+                control.Command.Execute(shortcut.CommandParameter);
+            }
         }
 
         public ICommand ControlFocusCommand 
@@ -340,9 +351,16 @@ namespace DYMO.WPFCommon.KeyboardShortcuts
                 control.SelectedIndex = index;
             }
             // ContainerFromIndex gives null when the item has no generated container yet, for
-            // example in an empty or virtualised list; Focus would then throw.
+            // example in an empty or virtualised list; the list itself then gets focus.
             var listviwitem = control.ItemContainerGenerator.ContainerFromIndex(index) as ListViewItem;
-            listviwitem.Focus();
+            if (listviwitem != null)
+            {
+                listviwitem.Focus();
+            }
+            else
+            {
+                control.Focus();
+            }
         }
 
         public ICommand ListBoxActivateCommand
@@ -386,7 +404,14 @@ namespace DYMO.WPFCommon.KeyboardShortcuts
                 control.SelectedIndex = index;
             }
             var listviwitem = control.ItemContainerGenerator.ContainerFromIndex(index) as ListBoxItem;
-            listviwitem.Focus();
+            if (listviwitem != null)
+            {
+                listviwitem.Focus();
+            }
+            else
+            {
+                control.Focus();
+            }
         }
 
         public ICommand ToolBoxlFocusCommand
