@@ -654,7 +654,7 @@ namespace DYMO.CALROREX.Runtime
         private List<PropertyChangedEventHandler> _handlers = new List<PropertyChangedEventHandler>();
 
         /// <summary>
-        /// _handlers records every handler ever added and is not trimmed on remove. That lets
+        /// _handlers records the handlers added and not yet removed. That lets
         /// ClearPropertyChangedHandlers detach handlers the caller no longer holds. Both accessors
         /// lock on the instance.
         /// </summary>
@@ -670,6 +670,7 @@ namespace DYMO.CALROREX.Runtime
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
+                _handlers.Remove(value);
                 _propertyChanged -= value;
             }
         }
@@ -711,7 +712,7 @@ namespace DYMO.CALROREX.Runtime
         /// </summary>
         public void ClearPropertyChangedHandlers()
         {
-            foreach(PropertyChangedEventHandler oneHandler in _handlers)
+            foreach(PropertyChangedEventHandler oneHandler in _handlers.ToList())
             {
                 this.PropertyChanged -= oneHandler;
             }

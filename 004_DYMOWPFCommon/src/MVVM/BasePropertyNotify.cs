@@ -19,7 +19,7 @@ namespace DYMO.WPFCommon.MVVM
     {
         private PropertyChangedEventHandler _propertyChanged;
         /// <summary>
-        /// Every handler ever added is recorded here so ClearPropertyChangedHandlers can detach
+        /// Every handler currently subscribed is recorded here so ClearPropertyChangedHandlers can detach
         /// listeners it cannot otherwise enumerate.
         /// </summary>
         private List<PropertyChangedEventHandler> _handlers = new List<PropertyChangedEventHandler>();
@@ -42,8 +42,9 @@ namespace DYMO.WPFCommon.MVVM
             {
                 lock (this)
                 {
-                    // Removal does not touch _handlers, so a later clear will try to remove this
-                    // handler again; removing an absent delegate has no effect.
+                    // One recorded entry is dropped along with the delegate so the list tracks
+                    // only current subscriptions.
+                    _handlers.Remove(value);
                     _propertyChanged -= value;
                 }
             }
@@ -107,7 +108,7 @@ namespace DYMO.WPFCommon.MVVM
         {
             // Goes through the event's remove accessor so each removal takes the same lock as
             // subscription.
-            foreach (var eventHandler in _handlers)
+            foreach (var eventHandler in _handlers.ToList())
             {
                 this.PropertyChanged -= eventHandler;
             }
