@@ -8,12 +8,12 @@ namespace DYMO.WPFCommon
 	static class UiUtils
 	{
 		[System.Runtime.InteropServices.DllImport("User32.DLL", EntryPoint = "SetWindowLong")]
-		static extern long SetWindowLong(IntPtr hwnd,
+		static extern int SetWindowLong(IntPtr hwnd,
 			int index,
-			long value);
+			int value);
 
 		[System.Runtime.InteropServices.DllImport("User32.DLL", EntryPoint = "GetWindowLong")]
-		static extern long GetWindowLong(IntPtr hwnd,
+		static extern int GetWindowLong(IntPtr hwnd,
 			int index);
 
 		const int GWL_STYLE = -16;
@@ -57,8 +57,8 @@ namespace DYMO.WPFCommon
 
 			// Style and extended style are written back separately; the help box bit lives in the
 			// extended style word only.
-			SetWindowLong(hwnd.Handle, GWL_STYLE, oldStyle);
-			SetWindowLong(hwnd.Handle, GWL_EXSTYLE, oldStyleEx);
+			SetWindowLong(hwnd.Handle, GWL_STYLE, unchecked((int)oldStyle));
+			SetWindowLong(hwnd.Handle, GWL_EXSTYLE, unchecked((int)oldStyleEx));
 		}
 
 		/// <summary>
