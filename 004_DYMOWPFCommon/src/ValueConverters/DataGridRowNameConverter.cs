@@ -22,10 +22,9 @@ namespace DYMO.WPFCommon.ValueConverters
 				// prefix followed by 1.
 				var rowIndex = owner.Items.IndexOf(dgRow.Item);
 				header = LocalizationResources.DatagridControl.RhinoDataGridPatchPanelRowHeader + (rowIndex + 1).ToString();
-				// Assumes the item is a DataRowView; any other item makes rowData null and this
-				// line throws.
+				// The item may be a DataRowView; any other item makes rowData null and tmp null.
 				var rowData = dgRow.Item as System.Data.DataRowView;
-				var tmp = rowData.Row.ItemArray[0].ToString();
+				var tmp = rowData?.Row.ItemArray[0].ToString();
 			}
 
 			return header;
