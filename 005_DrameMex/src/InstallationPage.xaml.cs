@@ -76,7 +76,7 @@ namespace DrameMex
 				}
 			}
 
-			if (mfg != null || mdl != null)
+			if (mfg != null && mdl != null)
 			{
 				_modelName = string.Format("{0} {1}", mfg, mdl);
 			}
