@@ -162,6 +162,8 @@ namespace DYMO.CALROREX.Runtime.TS
             // The assignment inside the call updates the cached Ts type and the runtime type
             // together.
             _calrorexBarcode.BarcodeType = TsLabel.ToCalrorexBarcodeType(_type = TsLabel.ToBarcodeType(subNode.InnerText));
+            _calrorexBarcode.HRTEmbedding = (_type == TsBarcodeType.CODE128B || _type == TsBarcodeType.CODE39)
+                ? BarcodeRenderer.HRTEmbedding.None : BarcodeRenderer.HRTEmbedding.Half;
 
             subNode = barcodeNode.SelectSingleNode(Consts.BarcodeLayoutTag);
             _calrorexBarcode.BarcodeHRTPosition = TsLabel.ToCalrorexHRTPosition(subNode.InnerText);
