@@ -16,8 +16,7 @@ namespace DYMO.ImageLibrary.ImageHelper
 
         /// <summary>
         /// Copies the whole image, then greys only the pixels inside bounds, clipped at the right
-        /// and bottom edges. Greyed pixels are written with alpha 0, so they end up fully
-        /// transparent.
+        /// and bottom edges. Greyed pixels keep their alpha.
         /// </summary>
         public static Bitmap ConvertBlckAndWhite(Bitmap image, Rectangle bounds)
         {
@@ -42,7 +41,7 @@ namespace DYMO.ImageLibrary.ImageHelper
                     // Plain integer average, e.g. (200, 100, 30) gives 330 / 3 = 110.
                     int avg = (temp.R + temp.G + temp.B) / 3;
 
-                    bitmap.SetPixel(x, y, Color.FromArgb(0, avg, avg, avg));
+                    bitmap.SetPixel(x, y, Color.FromArgb(temp.A, avg, avg, avg));
                 }
             }
 

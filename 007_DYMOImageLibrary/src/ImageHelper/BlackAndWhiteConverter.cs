@@ -37,7 +37,7 @@ namespace DYMO.ImageLibrary.ImageHelper
                     Color color = grayScale.GetPixel(i, j);
                     // Plain channel average, e.g. (30, 60, 90) gives 60.
                     int gray = (color.R + color.G + color.B) / 3;
-                    grayScale.SetPixel(i, j, Color.FromArgb(0, gray, gray, gray));
+                    grayScale.SetPixel(i, j, Color.FromArgb(color.A, gray, gray, gray));
                 }
             }
  
