@@ -58,7 +58,8 @@ namespace DYMO.ImageLibrary.ImageHelper
                                 | BindingFlags.Instance).GetValue(isoStore).ToString();
 
                     // OpenOrCreate makes an empty file on first run instead of throwing.
-                    StreamReader isoStreamReader = new StreamReader(new IsolatedStorageFileStream(FILENAME, FileMode.OpenOrCreate, isoStore));
+                    isoStream = new IsolatedStorageFileStream(FILENAME, FileMode.OpenOrCreate, isoStore);
+                    StreamReader isoStreamReader = new StreamReader(isoStream);
                     while (!isoStreamReader.EndOfStream)
                     {
                         var convertedItemsString = isoStreamReader.ReadLine();
