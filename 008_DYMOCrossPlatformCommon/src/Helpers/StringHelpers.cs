@@ -129,9 +129,8 @@ namespace DYMO.CrossPlatform.Common.Helpers
         /// <returns>The converted string</returns>
         public static string UrlEncode(this string original)
         {
-            // Only spaces become '+'; every other character, including '+' and '&', passes through
-            // unchanged.
-            return original.Replace(' ', '+');
+            // Reserved characters are percent-encoded, and spaces become '+'.
+            return Uri.EscapeDataString(original).Replace("%20", "+");
         }
 
         /// <summary>
