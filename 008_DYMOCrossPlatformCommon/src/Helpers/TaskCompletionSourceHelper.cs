@@ -32,19 +32,22 @@ namespace DYMO.CrossPlatform.Common.Helpers
         /// <returns>Task for acquiring the value</returns>
         public async Task<U> GetValueAsync(T key, int timeoutMs)
         {
-            // The lock covers only the check-and-add; the reads of _sources below run outside it.
+            // The lock covers the check-and-add and the lookup of the source used below.
+            TaskCompletionSource<U> source;
             lock (_sources)
             {
                 if (!_sources.ContainsKey(key))
                 {
                     _sources.Add(key, new TaskCompletionSource<U>());
                 }
+
+                source = _sources[key];
             }
 
             // Any negative value other than -1 makes Task.Delay throw ArgumentOutOfRangeException.
             var timeoutTask = Task.Delay(timeoutMs);
 
-            var completedTask = await Task.WhenAny(this._sources[key].Task, timeoutTask);
+            var completedTask = await Task.WhenAny(source.Task, timeoutTask);
             if (completedTask == timeoutTask)
             {
                 // When a timeout occurs, the pending source stays in the dictionary, so a later
@@ -54,7 +57,7 @@ namespace DYMO.CrossPlatform.Common.Helpers
 
             // Entries are never removed, so each key resolves once and later calls get that first
             // value immediately.
-            return await this._sources[key].Task;
+            return await source.Task;
         }
 
         /// <summary>
@@ -67,17 +70,20 @@ namespace DYMO.CrossPlatform.Common.Helpers
         /// <param name="value">The value to set</param>
         public void SetValue(T key, U value)
         {
+            TaskCompletionSource<U> source;
             lock (_sources)
             {
                 if (!_sources.ContainsKey(key))
                 {
                     _sources.Add(key, new TaskCompletionSource<U>());
                 }
+
+                source = _sources[key];
             }
 
             // TrySetResult ignores every value after the first for a key, so a later SetValue
             // cannot replace the first value.
-            this._sources[key].TrySetResult(value);
+            source.TrySetResult(value);
         }
 
         private readonly Dictionary<T, TaskCompletionSource<U>> _sources = new Dictionary<T, TaskCompletionSource<U>>();
