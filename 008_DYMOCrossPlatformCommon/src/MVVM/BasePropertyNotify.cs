@@ -29,7 +29,7 @@ namespace DYMO.CrossPlatform.Common.MVVM
         private PropertyChangedEventHandler _propertyChanged;
         /// <summary>
         /// Records every subscriber so ClearPropertyChangedHandlers can detach them. The remove
-        /// accessor leaves this list unchanged, so entries stay until it is cleared.
+        /// accessor drops the matching entry from this list.
         /// </summary>
         private List<PropertyChangedEventHandler> _handlers = new List<PropertyChangedEventHandler>();
 
@@ -46,6 +46,7 @@ namespace DYMO.CrossPlatform.Common.MVVM
             }
             remove
             {
+                _handlers.Remove(value);
                 _propertyChanged -= value;
             }
         }
@@ -108,7 +109,7 @@ namespace DYMO.CrossPlatform.Common.MVVM
         {
             foreach (PropertyChangedEventHandler pc in _handlers)
             {
-                PropertyChanged -= pc;
+                _propertyChanged -= pc;
             }
             _handlers.Clear();
         }
