@@ -425,7 +425,7 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
                 _isSettingDestination = false;
             }
         }
-        private Object GetDestinationPropertyResolver()
+        protected Object GetDestinationPropertyResolver()
         {
             // An ExpandoObject has no reflected properties, so the expando itself acts as the
             // resolver and its members are reached through its dictionary.
@@ -438,7 +438,7 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
                 return Destination.GetType().GetProperty(DestinationPropName);
             };
         }
-        private Object GetPropertyValue(Object propertyResolver)
+        protected Object GetPropertyValue(Object propertyResolver)
         {
             if(propertyResolver is ExpandoObject destAsExpando)
             {
@@ -511,7 +511,8 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
                 var oldBinding = curNode.Value;
                 // Each later node gets a fresh BindingInfo subscribed to the new object. The old
                 // one is disposed afterwards to detach it from the previous object.
-                BindingInfo newBinding = new BindingInfo(curSource, oldBinding.PropertyName, () => this.HandleValueChanged(node), oldBinding.SourceNotification);
+                IPropertyChangedNotification newNotification = curNode.Next == null ? null : (SourceNotification ?? NotificationResolver?.Invoke(curSource));
+                BindingInfo newBinding = new BindingInfo(curSource, oldBinding.PropertyName, () => this.HandleValueChanged(node), newNotification);
                 curNode.Value = newBinding;
                 oldBinding.Dispose();
 
@@ -547,7 +548,7 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
         /// </summary>
         protected virtual void SetSourceValue()
         {
-            Object destValue = Destination.GetType().GetProperty(DestinationPropName).GetValue(Destination);
+            Object destValue = GetPropertyValue(GetDestinationPropertyResolver());
             // A destination value that is not of type DEST is passed to the action as
             // default(DEST).
             DEST destAsDest = destValue is DEST ? (DEST)destValue : default;

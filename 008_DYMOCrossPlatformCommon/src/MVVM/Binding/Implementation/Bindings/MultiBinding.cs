@@ -181,7 +181,7 @@ namespace DYMO.CrossPlatform.Common.MVVM.Binding.Implementation.Bindings
         protected override void SetSourceValue()
         {
             //get the value from the destination
-            Object destValue = Destination.GetType().GetProperty(DestinationPropName).GetValue(Destination);
+            Object destValue = GetPropertyValue(GetDestinationPropertyResolver());
             // The converter must return the source values in that same order. They are written
             // back to s00, s01 and so on in sequence.
             var sourceValues = Converter.PropertySetConverter((DEST)destValue);
