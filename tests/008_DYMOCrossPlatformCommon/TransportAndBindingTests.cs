@@ -69,6 +69,37 @@ namespace Tests._008
 		}
 
 		[Fact]
+		public async Task TcpTransportReadsAReplyThatArrivesInParts()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			try
+			{
+				int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+				Task printer = Task.Run(async () =>
+				{
+					using (var peer = listener.AcceptTcpClient())
+					{
+						peer.GetStream().Write(new byte[] { 1, 2 }, 0, 2);
+						await Task.Delay(300);
+						peer.GetStream().Write(new byte[] { 3 }, 0, 1);
+					}
+				});
+
+				ICommunicationsProtocol tcp = new TcpCommunications();
+				await tcp.Open("127.0.0.1;" + port);
+				var reply = new byte[3];
+				Assert.Equal(3, tcp.Read(reply, 3, EChannels.Command));
+				Assert.Equal(new byte[] { 1, 2, 3 }, reply);
+				Assert.True(printer.Wait(5000));
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
 		public void OneWayBindingUpdatesItsTarget()
 		{
 			var person = new Person { Name = "Ann" };

@@ -87,7 +87,10 @@ namespace DYMO.CrossPlatform.Common.Shared.Communications
                 _client.ReceiveBufferSize = byteCount;
                 // A single Read can return fewer bytes than requested even while the connection is
                 // healthy.
-                bytesRead = _client.GetStream().Read(inBytes, 0, byteCount);
+                var stream = _client.GetStream();
+                int n;
+                while (bytesRead < byteCount && (n = stream.Read(inBytes, bytesRead, byteCount - bytesRead)) > 0)
+                    bytesRead += n;
             }
             catch (Exception ex)
             {
