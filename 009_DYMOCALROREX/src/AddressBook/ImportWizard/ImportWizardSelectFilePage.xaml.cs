@@ -96,7 +96,7 @@ namespace DYMO.CALROREX.AddressBook.ImportWizard
             {
                 _fileType = null;
             }
-			OptionsGroup.Visibility = (_fileType.FileType.IsOneTablePerFile)?Visibility.Hidden:Visibility.Visible;
+			OptionsGroup.Visibility = (_fileType != null && _fileType.FileType.IsOneTablePerFile)?Visibility.Hidden:Visibility.Visible;
 			_tableNames.UpdateTableNames(new List<String>());
 			FileNameTextBox.Text = String.Empty;
         }
@@ -126,7 +126,8 @@ namespace DYMO.CALROREX.AddressBook.ImportWizard
 		{
 			//open file dialog
 			Microsoft.Win32.OpenFileDialog openFileDialog = new Microsoft.Win32.OpenFileDialog();
-			openFileDialog.Filter = GetSelectedFileTypeFilter(_fileType);
+			if (_fileType != null)
+				openFileDialog.Filter = GetSelectedFileTypeFilter(_fileType);
 			if (String.IsNullOrEmpty(Properties.Settings.Default.ABImportLastUsedFolder))
 			{
 				openFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
