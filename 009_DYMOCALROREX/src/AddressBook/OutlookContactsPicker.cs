@@ -357,8 +357,7 @@ namespace DYMO.CALROREX.AddressBook
             // progress while the security prompt may be shown.
             Interlocked.Exchange(ref _status, (int)LoadStatusInfo.FolderLoadInProgress);
             System.Collections.Generic.List<OutlookFolder> _newlist = new System.Collections.Generic.List<OutlookFolder>();
-            // On failure the handler is notified here, but failures caught below only set the
-            // status without raising the event.
+            // On failure the handler is notified here, as it is for failures caught below.
             if( helper.ActivateOutlook() == false )
             {
                 helper.Dispose();
@@ -415,6 +414,9 @@ namespace DYMO.CALROREX.AddressBook
                 Trace.TraceError
                     ("Loading Outlook folders failed");
                 Interlocked.Exchange(ref _status, (int)LoadStatusInfo.FoldersLoadFailed);
+
+                if (OnOutlookFoldersLoaded != null)
+                    OnOutlookFoldersLoaded(new OutlookFoldersLoadResult(LoadStatusInfo.FoldersLoadFailed));
             }
             finally
             {
