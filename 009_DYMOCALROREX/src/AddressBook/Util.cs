@@ -492,6 +492,7 @@ namespace DYMO.CALROREX.AddressBook
                         {
                             p = string.Empty;
                         }
+                        idx = p.IndexOf(delimit);
 
                         if (curLevel == numParentLevels)
                         {
