@@ -155,12 +155,6 @@ namespace DYMO.CALROREX.AddressBook
 		/// <param name="progressData">Outlook contact progress UI data</param>
 		public void ReadOutlookContactsAsync( string folderId, string storeId, OutlookProgressUIData progressData )
 		{
-			// These fields are what DoWork reads on the worker thread, so they must be set before
-			// RunWorkerAsync.
-			_folderId = folderId;
-			_storeId = storeId;
-			_progressData = progressData;
-
 			// The worker and its handlers are created once and reused for later reads, so handlers
 			// are never attached twice.
 			if ( _backgroundWorker == null )
@@ -178,6 +172,12 @@ namespace DYMO.CALROREX.AddressBook
 				// throws if the worker is still busy.
 				WaitBackgroundThreadComplete();
 			}
+
+			// These fields are what DoWork reads on the worker thread, so they are set only after
+			// any previous read has ended, and before RunWorkerAsync.
+			_folderId = folderId;
+			_storeId = storeId;
+			_progressData = progressData;
 
 			// The argument only shows up in the DoWork trace. DoWork reads its inputs from the
 			// fields.
@@ -369,14 +369,33 @@ namespace DYMO.CALROREX.AddressBook
 				return;
 
 			// Polls every 100 ms and re-requests cancellation until the worker is no longer busy.
-			// This blocks the caller, including the UI thread if that is where it is called.
+			// On a thread with a dispatcher, pending dispatcher work is processed while waiting.
 			while ( IsBackgroundThreadWorking )
 			{
 				if ( false == _backgroundWorker.CancellationPending )
 					_backgroundWorker.CancelAsync();
 
-				Thread.Sleep( 100 );
+				System.Windows.Threading.Dispatcher dispatcher = System.Windows.Threading.Dispatcher.FromThread( Thread.CurrentThread );
+				if ( dispatcher != null )
+					PumpDispatcher( dispatcher );
+				else
+					Thread.Sleep( 100 );
 			}
+		}
+
+		private static void PumpDispatcher( System.Windows.Threading.Dispatcher dispatcher )
+		{
+			System.Windows.Threading.DispatcherFrame frame = new System.Windows.Threading.DispatcherFrame();
+			dispatcher.BeginInvoke(
+				System.Windows.Threading.DispatcherPriority.Background,
+				new System.Windows.Threading.DispatcherOperationCallback( delegate( object f )
+				{
+					( (System.Windows.Threading.DispatcherFrame)f ).Continue = false;
+					return null;
+				} ),
+				frame );
+			System.Windows.Threading.Dispatcher.PushFrame( frame );
+			Thread.Sleep( 10 );
 		}
 
 		private void backgroundWorker_DoWork( object sender, DoWorkEventArgs e )
