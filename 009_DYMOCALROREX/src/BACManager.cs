@@ -155,7 +155,10 @@ namespace DYMO.CALROREX
     public void ReadXml(System.Xml.XmlReader reader)
     {
       // Consumes the wrapper element written by the caller; WriteXml writes only the children.
+      bool isEmptyWrapper = reader.IsEmptyElement;
       reader.ReadStartElement();
+      if (isEmptyWrapper)
+        return;
 
       while (reader.IsStartElement(PrinterTag))
       {
@@ -188,7 +191,7 @@ namespace DYMO.CALROREX
         reader.ReadEndElement();
       }
 
-      // Closes the wrapper; an empty list still needs an empty start and end tag pair here.
+      // Closes the wrapper; a self-closing wrapper has already returned above.
       reader.ReadEndElement();
     }
 

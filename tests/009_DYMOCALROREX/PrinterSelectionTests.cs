@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using DYMO.CALROREX;
 using DYMO.CALROREX.Runtime;
@@ -56,6 +57,20 @@ namespace Tests._009
             Assert.Null(changedTo);
             selection.ChangePrinter(true, p => changedTo = p);
             Assert.Same(online, changedTo);
+        }
+
+        // The printer list kept in the user settings: with no printer it is written as an empty element,
+        // which must read back (else the saved settings cannot be loaded).
+        [Fact]
+        public void EmptyPrinterListReadsBack()
+        {
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(PrinterPersistInfos));
+            var text = new StringWriter();
+            serializer.Serialize(text, new PrinterPersistInfos());
+
+            var read = (PrinterPersistInfos)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.Empty(read);
         }
     }
 }
