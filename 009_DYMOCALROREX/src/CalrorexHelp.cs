@@ -193,7 +193,7 @@ namespace DYMO.CALROREX
 			try
 			{
 				System.Windows.Forms.Help.ShowHelp(null, HelpFile,
-					System.Windows.Forms.HelpNavigator.TopicId, null);
+					System.Windows.Forms.HelpNavigator.Index, null);
 			}
 			catch (Exception ex)
 			{
