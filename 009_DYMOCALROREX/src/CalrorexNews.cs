@@ -108,7 +108,10 @@ public class CalrorexNews
                             } );
 
             RssItem rssItem = items[ 0 ];
-            CalrorexNewsInfo newsInfo = new CalrorexNewsInfo( DateTime.Now, rssItem.Title, rssItem.Link );
+            DateTime publicationDate;
+            if ( !DateTime.TryParseExact( rssItem.Pubdate, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out publicationDate ) )
+                publicationDate = DateTime.Now;
+            CalrorexNewsInfo newsInfo = new CalrorexNewsInfo( publicationDate, rssItem.Title, rssItem.Link );
             return newsInfo;
         }
         catch ( Exception ex )
