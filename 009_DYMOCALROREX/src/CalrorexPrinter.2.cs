@@ -182,7 +182,14 @@ namespace DYMO.CALROREX
             var status = GetMlsStatus();
             // Options are usable only while the device answers a status query.
             OptionsEnabled = status != null;
-            GetBluetoothConfig();
+            try
+            {
+                GetBluetoothConfig();
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceWarning("GetBluetoothConfig(): failed to read the config: {0}", ExceptionUtils.GetExceptionTraceInfo(ex));
+            }
             PnpPrinterStatus newStatus;
             if (status == null)
                 newStatus = PnpPrinterStatus.Disconected;
