@@ -310,8 +310,15 @@ namespace DYMO.CALROREX
                     _lastKnownStatus = _lastStatusResult;
                 }
             }
+            catch (PrinterBuzyException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
+                // A busy exception of another type, named in its message, also goes to the caller.
+                if (ex.Message.Contains("PrinterBuzyException"))
+                    throw;
                 Trace.TraceWarning("GetPnpPrinterStatus(): failed to read the status: {0}", ExceptionUtils.GetExceptionTraceInfo(ex));
                 _lastStatusResult = null;
             }
