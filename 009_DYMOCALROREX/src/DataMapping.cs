@@ -183,9 +183,9 @@ namespace DYMO.CALROREX
 
             public void VisitText(IDataMappingTextItem textItem)
             {
-                HasStyle = HasStyle || textItem.Text.StyledText != null;
+                HasStyle = HasStyle || (textItem.Text.StyledText != null && textItem.Text.StyledText.Length > 0);
 
-                if (DefaultStyle == null && textItem.Text.StyledText != null)
+                if (DefaultStyle == null && textItem.Text.StyledText != null && textItem.Text.StyledText.Length > 0)
                     DefaultStyle = textItem.Text.StyledText.First().Attributes;
             }
 
