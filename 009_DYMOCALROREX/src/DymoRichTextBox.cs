@@ -175,13 +175,12 @@ namespace DYMO.CALROREX
                 }
                 // Text left over after the walk takes the style of the last element already built,
                 // or the default style if nothing was built. The last element is removed and
-                // re-added, so the leftover text replaces that element's text instead of being
-                // appended after it.
+                // re-added with the leftover text appended after its own text.
                 if (!String.IsNullOrEmpty(currentString))
                 {
                     AttributedStringElement<TextStyle> lastElement = stBuilder.RemoveLast();
                     if (lastElement != null)
-                        stBuilder.Append(currentString, lastElement.Attributes);
+                        stBuilder.Append(lastElement.String + currentString, lastElement.Attributes);
                     else
                         stBuilder.Append(currentString, _defaultTextStyle);
                 }
@@ -347,13 +346,13 @@ namespace DYMO.CALROREX
                     else if (inline is LineBreak)
                     {
                         // The break is glued onto the text of the last element, so it carries that
-                        // element's style. With nothing built yet, it takes the parent style,
-                        // which may be null.
+                        // element's style. With nothing built yet, it takes the parent style
+                        // combined with the break's own style.
                         AttributedStringElement<TextStyle> lastElement = styledTextBuilder.RemoveLast();
                         if (lastElement != null)
                             styledTextBuilder.Append(lastElement.String + "\r\n", lastElement.Attributes);
                         else
-                            styledTextBuilder.Append("\r\n", parentElementTextStyle);
+                            styledTextBuilder.Append("\r\n", CombineTextStyle(parentElementTextStyle, ToTextStyle(inline, ignoreTextColors)));
                     }
                     else if (inline is Run)
                     {
