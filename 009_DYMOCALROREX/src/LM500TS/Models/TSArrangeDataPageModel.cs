@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Windows;
 using DYMO.CALROREX.Runtime.TS;
@@ -55,7 +56,7 @@ namespace DYMO.CALROREX.LM500TS.Models
         {
             // A new data source can differ in header support and header setting, so those bindings
             // are refreshed along with the table.
-            ModelMediator.Instance.PropertyChanged += (a, e) =>
+            PropertyChangedEventManager.AddHandler(ModelMediator.Instance, (a, e) =>
             {
                 if (e.PropertyName == ModelMediator.DATASOURCE)
                 {
@@ -67,7 +68,7 @@ namespace DYMO.CALROREX.LM500TS.Models
                 {
                     OnPropertyChanged(CURRENTLABEL);
                 }
-            };
+            }, string.Empty);
 
 
 

@@ -25,7 +25,7 @@ namespace DYMO.CALROREX.LM500TS.Models
 
         public TSModifyLabelPageModel()
         {
-            ModelMediator.Instance.PropertyChanged += Mediator_PropertyChanged;
+            PropertyChangedEventManager.AddHandler(ModelMediator.Instance, Mediator_PropertyChanged, string.Empty);
         }
 
         private void Mediator_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -35,7 +35,7 @@ namespace DYMO.CALROREX.LM500TS.Models
         /// </summary>
         public TSSelectDataFileModel()
         {
-            ModelMediator.Instance.PropertyChanged += Mediator_PropertyChanged;
+            PropertyChangedEventManager.AddHandler(ModelMediator.Instance, Mediator_PropertyChanged, string.Empty);
             DataFileFullPath = ModelMediator.Instance.DymoDataSource.GetDataFileName();
         }
 

@@ -21,13 +21,13 @@ namespace DYMO.CALROREX.LM500TS.Models
         public TSSelectToDownloadPageModel()
         {
             // Any data source change means the table shown must be read again.
-            ModelMediator.Instance.PropertyChanged += (a, e) =>
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(ModelMediator.Instance, (a, e) =>
             {
                 if (e.PropertyName == ModelMediator.DATASOURCE)
                 {
                     OnPropertyChanged(DATATABLE);
                 }
-            };
+            }, string.Empty);
         }
         #endregion
 

@@ -34,11 +34,11 @@ namespace DYMO.CALROREX.LM500TS.Models
         {
             // A new data source drops the cached table, so the next DataTable read loads the new
             // one.
-            ModelMediator.Instance.PropertyChanged += (sender, e) =>
+            PropertyChangedEventManager.AddHandler(ModelMediator.Instance, (sender, e) =>
             {
                 if (e.PropertyName == "DymoDataSource")
                     _dataTable = null;
-            };
+            }, string.Empty);
         }
 
         public List<int> RowIndicesToDownload

@@ -516,7 +516,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
 
             // Listens for a new CurrentLabel from the shared mediator. This is only acted on while
             // the page is not loaded.
-            ModelMediator.Instance.PropertyChanged += Instance_PropertyChanged;
+            System.ComponentModel.PropertyChangedEventManager.AddHandler(ModelMediator.Instance, Instance_PropertyChanged, string.Empty);
             _isMetric = (Settings.Default.MeasurementUnits == MeasureUnits.Metric);
         }
 
