@@ -221,7 +221,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
         {
             // The chosen label is saved to the recent list before the dialog result is set.
             _model.SaveToRecent(CurrentLabel);
-            this.DialogResult = false;
+            this.DialogResult = true;
         }
         #endregion
 
