@@ -225,10 +225,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             try
             {
                 List<string> sl = _model.NeptuneDevice.SplitPath(CurrentFolder.PathInfo.Path);
-                // Drops the last path part to reach the parent; Remove takes away the first part
-                // equal to that text, so a parent part with the same name would be removed
-                // instead.
-                sl.Remove(sl.Last());
+                // Drops the last path part to reach the parent.
+                sl.RemoveAt(sl.Count - 1);
                 CurrentFolder = new PathInfoWrapper() { PathInfo = _model.NeptuneDevice.GetPathInfo(_model.NeptuneDevice.CombinePath(sl)) };
             }
             catch
