@@ -542,7 +542,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             if (_selectedItems.Count == 0) { return false; }
             
             /* for the clipart copy is disabled */
-            if (this._currentCategory.Type == TsFolderCategoryType.TsClipart) { return false; }
+            if (this._currentCategory != null && this._currentCategory.Type == TsFolderCategoryType.TsClipart) { return false; }
             return true;
         }
 
@@ -597,6 +597,10 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                     if(item.IsFolder)
                     {
                         this.CopyFolder(this._currentFolder, item, this._copiedItems.IsCut);
+                        if(this._copiedItems.IsCut)
+                        {
+                            this.DeleteSingleItem(item);
+                        }
                     }
                     else
                     {
@@ -639,7 +643,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                 throw new InvalidOperationException("invalid use of CopyFolder method");
             }
             TsFolderItem newFolder = parent.CreateNewFolder(folderToCopy.Name);
-            foreach (TsFolderItem item in folderToCopy.Items)
+            // A snapshot, because a cut deletes each child from the list that Items walks.
+            foreach (TsFolderItem item in new List<TsFolderItem>(folderToCopy.Items))
             {
                 if (item.IsFolder)
                 {
