@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Windows.Data;
 
 namespace DYMO.CALROREX
@@ -11,6 +12,9 @@ namespace DYMO.CALROREX
     /// </summary>
     public class LabelToPreviewListItemConverter : IValueConverter
     {
+        private static readonly ConditionalWeakTable<DYMO.CALROREX.Runtime.Label, object> localizedLabels =
+            new ConditionalWeakTable<DYMO.CALROREX.Runtime.Label, object>();
+
         #region IValueConverter Members
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -36,11 +40,16 @@ namespace DYMO.CALROREX
                 }
 
                 DYMO.CALROREX.Runtime.Label label = val as DYMO.CALROREX.Runtime.Label;
-                if (label != null)
+                if (label != null && templateInfo != null && templateInfo.IsBuiltIn)
                 {
-                    // Every binding localizes the label in place, treating its text as English, so
-                    // the shared Label instance itself is changed.
-                    DYMO.CALROREX.TemplateInfo.UpdateObjectNameAndText(label, true);
+                    // A built-in template label is localized in place once, treating its text as
+                    // English; user templates, saved and printed labels keep their own text.
+                    object marker;
+                    if (!localizedLabels.TryGetValue(label, out marker))
+                    {
+                        localizedLabels.Add(label, new object());
+                        DYMO.CALROREX.TemplateInfo.UpdateObjectNameAndText(label, true);
+                    }
                 }
             }
             else if (targetType == typeof(string))
