@@ -59,17 +59,37 @@ namespace DYMO.CALROREX
         {
             if (_isUpdateTextToolbar)
                 return;
-            // Null clears the decoration property of the selected text.
+            // Null removes the underline from the selected text.
             InplaceEditor_UnderlineSelectionTextDecoration(null);
         }
         
         /// <summary>
-        /// The value replaces the selection's whole TextDecorations collection; null removes every
-        /// decoration on the range.
+        /// The value replaces the selection's underline decorations and keeps the others; null
+        /// removes the underline on the range.
         /// </summary>
         private void InplaceEditor_UnderlineSelectionTextDecoration(TextDecorationCollection value)
         {
-            SetSelectionProperty(InplaceEditor.Selection, Run.TextDecorationsProperty, value);
+            InplaceEditor_ReplaceSelectionTextDecoration(TextDecorationLocation.Underline, value);
+        }
+
+        private void InplaceEditor_ReplaceSelectionTextDecoration(TextDecorationLocation location, TextDecorationCollection value)
+        {
+            TextDecorationCollection result = new TextDecorationCollection();
+            TextDecorationCollection current = InplaceEditor.Selection.GetPropertyValue(Run.TextDecorationsProperty) as TextDecorationCollection;
+            if (current != null)
+            {
+                foreach (TextDecoration d in current)
+                {
+                    if (d.Location != location)
+                        result.Add(d);
+                }
+            }
+            if (value != null)
+            {
+                foreach (TextDecoration d in value)
+                    result.Add(d);
+            }
+            SetSelectionProperty(InplaceEditor.Selection, Run.TextDecorationsProperty, result);
         }
         
         private void InplaceEditor_StrikeoutButton_Checked(object sender, RoutedEventArgs e)
@@ -88,7 +108,7 @@ namespace DYMO.CALROREX
         
         private void InplaceEditor_StrikeoutSelectionTextDecoration(TextDecorationCollection value)
         {
-            SetSelectionProperty(InplaceEditor.Selection, Run.TextDecorationsProperty, value);
+            InplaceEditor_ReplaceSelectionTextDecoration(TextDecorationLocation.Strikethrough, value);
         }
 
         private void InplaceEditor_TextHorizontalAlignButton_Checked(object sender, RoutedEventArgs e)
