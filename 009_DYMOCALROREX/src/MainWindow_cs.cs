@@ -680,6 +680,7 @@ namespace DYMO.CALROREX
                 // A handled release returns before the in-place edit check, so finishing a drag
                 // never opens the text editor.
                 _selObjMoved = _selObjResized = false;
+                _inplaceEditLayoutInfo = null;
 
                 // Update preview display
                 ObjectEditor_RefreshPreview(true);
