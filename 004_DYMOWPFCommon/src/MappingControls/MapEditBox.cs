@@ -152,6 +152,8 @@ namespace DYMO.CALROREX.MappingControls
         /// </summary>
         static void UpdateRecords(MapEditBox ctrl, IEnumerable<KeyValuePair<string, string>> records, DisplayMode mode)
         {
+            if (records == null)
+                return;
             foreach (KeyValuePair<string, string> item in records)
             {
                 ctrl.UpdateStaticElement(item.Key, (mode == DisplayMode.Fields) ? item.Key : item.Value);
@@ -160,6 +162,8 @@ namespace DYMO.CALROREX.MappingControls
 
         private void UpdateRecords()
         {
+            if (DisplayedRecord == null)
+                return;
             foreach (KeyValuePair<string, string> item in DisplayedRecord)
             {
                 UpdateStaticElement(item.Key, (DisplayMode == DisplayMode.Fields) ? item.Key : item.Value);
