@@ -51,6 +51,7 @@ namespace DYMO.CALROREX.MappingControls
             _preview.Width = adornedElement.RenderSize.Width;
             _preview.Height = adornedElement.RenderSize.Height;
             _preview.Fill = brush;
+            AddVisualChild(_preview);
 
 
 
