@@ -296,7 +296,7 @@ namespace DYMO.CALROREX.MergePrint
 			{
 				tableName = TablesListBox.SelectedItem as string;
 			}
-			if (String.IsNullOrEmpty(tableName))
+			if (String.IsNullOrEmpty(tableName) || _wizard.DataSource == null)
 			{
 				return;
 			}
