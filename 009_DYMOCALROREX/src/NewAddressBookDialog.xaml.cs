@@ -140,7 +140,7 @@ namespace DYMO.CALROREX
 
         /// <summary>
         /// The OK state depends on whichever text box changed last, so a valid name can re-enable
-        /// OK while the location is invalid, and the reverse.
+        /// OK while the location is invalid.
         /// </summary>
         private void FileName_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -164,7 +164,9 @@ namespace DYMO.CALROREX
         {
             string LocationText = FileLocation.Text.Trim();
             // OK is enabled only when the typed folder exists at the time of the edit.
-            if (!string.IsNullOrEmpty(LocationText) && Directory.Exists(LocationText))
+            string NameText = FileName.Text.Trim();
+            if (!string.IsNullOrEmpty(LocationText) && Directory.Exists(LocationText)
+                && !CheckIfNameIsEmpty(NameText) && !CheckIfAnyInvalidChars(_invalidFileNameChars, NameText))
             {
                 okButton.IsEnabled = true;
                 return;
