@@ -106,6 +106,7 @@ namespace DYMO.CALROREX
                 this._contentMoverMouseDownStopWatch.Stop();
                 this._cumulativeHorzChange = 0;
                 this._cumulativeVertChange = 0;
+                this._wasSelectedTransitioned = false;
             }
 
             double dLeft = Canvas.GetLeft(this);
