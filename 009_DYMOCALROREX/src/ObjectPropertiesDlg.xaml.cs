@@ -1011,7 +1011,12 @@ namespace DYMO.CALROREX
         protected override void OnHelp(EventArgs e)
         {
             // The Advanced tab uses a fixed help context, and every other tab uses the editor's
-            // topic.
+            // topic when there is an editor, or the base dialog help otherwise.
+            if (PropertiesTC.SelectedItem != AdvancedPropsTab && _editor == null)
+            {
+                base.OnHelp(e);
+                return;
+            }
             int contextId = PropertiesTC.SelectedItem == AdvancedPropsTab ? 1001 : _editor.HelpTopicId;
             CalrorexHelp.Show( contextId );
         }
