@@ -271,9 +271,10 @@ namespace DYMO.CALROREX
         printManager.IsPrintWorkspaceLabel = !(bool)e.NewValue;
       }
 
-      // Raised on every change; throws if no one has subscribed, since the field is invoked
-      // without a null check.
-      printManager._printSourceChanged(printManager, EventArgs.Empty);
+      // Raised on every change, whenever at least one subscriber exists.
+      var printSourceChanged = printManager._printSourceChanged;
+      if (printSourceChanged != null)
+        printSourceChanged(printManager, EventArgs.Empty);
 
       UpdateTotalPrintCopies(d as PrintManager);
     }
@@ -282,8 +283,10 @@ namespace DYMO.CALROREX
     {
       var printManager = d as PrintManager;
 
-      // Like PrintSourceChanged, needs at least one subscriber or this call throws.
-      printManager._canPrintFromAddressBookChanged(printManager, EventArgs.Empty);
+      // Like PrintSourceChanged, raised only when at least one subscriber exists.
+      var canPrintChanged = printManager._canPrintFromAddressBookChanged;
+      if (canPrintChanged != null)
+        canPrintChanged(printManager, EventArgs.Empty);
     }
 
     /// <summary>
