@@ -90,7 +90,7 @@ namespace DYMO.CALROREX {
 
       // With switching disabled, a current printer that still supports the label is kept even if a
       // better match exists.
-      if (!isSwitchEnabled && _currentPrinter.IsLabelTypeSupported(_labelInfo)) {
+      if (!isSwitchEnabled && _currentPrinter != null && _currentPrinter.IsLabelTypeSupported(_labelInfo)) {
         return;
       }
 
