@@ -291,7 +291,8 @@ namespace DYMO.CALROREX {
 			}
 
 			// Make sure the new item is in view.
-            int columns = Convert.ToInt32(Math.Floor(this.ActualWidth / _selectedElement.DesiredSize.Width));
+            double cellWidth = _selectedElement.DesiredSize.Width;
+            int columns = cellWidth > 0 ? Math.Max(1, Convert.ToInt32(Math.Floor(this.ActualWidth / cellWidth))) : 1;
             int row = newIndex / columns;
             int column = newIndex - (row * columns);
 
