@@ -63,7 +63,7 @@ namespace DYMO.CALROREX
                     SupportedCharacters(true, false, true);
                     break;
                 case BarcodeType.Pdf417:
-                    SupportedCharacters(true, false, true);
+                    SupportedCharacters(false, false, true);
                     break;
                 case BarcodeType.Planet:
                     SupportedCharacters(true, false, true);
@@ -72,7 +72,7 @@ namespace DYMO.CALROREX
                     SupportedCharacters(true, false, true);
                     break;
                 case BarcodeType.QRCode:
-                    SupportedCharacters(true, false, true);
+                    SupportedCharacters(false, false, true);
                     break;
                 case BarcodeType.UpcA:
                 case BarcodeType.UpcE:
