@@ -20,6 +20,7 @@ namespace DYMO.CALROREX
         public const int WM_CAP_SET_CALLBACK_FRAME = WM_USER + 5;
         public const int WM_CAP_SET_PREVIEW = WM_USER + 50;
         public const int WM_CAP_SET_PREVIEWRATE = WM_USER + 52;
+        public const int WM_CAP_GET_VIDEOFORMAT = WM_USER + 44;
         public const int WM_CAP_SET_VIDEOFORMAT = WM_USER + 45;
         public const int WM_CAP_SET_SCALE = WM_USER + 53;
         public const int WM_CAP_EDIT_COPY = WM_USER + 30;
@@ -144,12 +145,19 @@ namespace DYMO.CALROREX
         public static extern int SetWindowPos(IntPtr hWnd, int hWndInsertAfter,
             int x, int y, int cx, int cy, int wFlags);
 
-        [DllImport("avicap32.dll", EntryPoint = "capGetVideoFormat")]
-        public static extern int capGetVideoFormat(IntPtr hWnd, IntPtr psVideoFormat,
-            int wSize);
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
+        private static extern int SendCapMessage(IntPtr hWnd, int wMsg, int wParam, IntPtr lParam);
 
-        [DllImport("avicap32.dll", EntryPoint = "capEditCopy")]
-        public static extern bool capEditCopy(IntPtr hWnd);
+        public static int capGetVideoFormat(IntPtr hWnd, IntPtr psVideoFormat,
+            int wSize)
+        {
+            return SendCapMessage(hWnd, WM_CAP_GET_VIDEOFORMAT, wSize, psVideoFormat);
+        }
+
+        public static bool capEditCopy(IntPtr hWnd)
+        {
+            return SendCapMessage(hWnd, WM_CAP_EDIT_COPY, 0, IntPtr.Zero) != 0;
+        }
         #endregion
 
 
