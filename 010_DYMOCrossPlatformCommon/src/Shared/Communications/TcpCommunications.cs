@@ -28,7 +28,12 @@ namespace DYMO.CrossPlatform.Common.Shared.Communications
 						// BeginConnect plus a bounded wait caps the connect time at 15 seconds. On
 						// timeout the pending connect is not cancelled and the client is still
 						// kept.
-						didNotTimeOut = _client.BeginConnect(params1[0], int.Parse(params1[1]), null, null).AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(TIMEOUT_MS));
+						IAsyncResult connectResult = _client.BeginConnect(params1[0], int.Parse(params1[1]), null, null);
+						didNotTimeOut = connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(TIMEOUT_MS));
+						if (didNotTimeOut)
+						{
+							_client.EndConnect(connectResult);
+						}
             }
             catch (SocketException ex)
             {
@@ -65,9 +70,13 @@ namespace DYMO.CrossPlatform.Common.Shared.Communications
             {
                 // Sets the receive buffer to the requested count on each read.
                 _client.ReceiveBufferSize = byteCount;
-                // A single Read may return fewer bytes than arrived in total, so a partial read is
-                // treated as failure.
-                byteRead = _client.GetStream().Read(inBytes, 0, byteCount);
+                // A single Read may return fewer bytes than arrived in total, so reads continue
+                // until the count is met or the stream ends.
+                int chunk;
+                while (byteRead < byteCount && (chunk = _client.GetStream().Read(inBytes, byteRead, byteCount - byteRead)) > 0)
+                {
+                    byteRead += chunk;
+                }
             }
             catch (Exception ex)
             {
