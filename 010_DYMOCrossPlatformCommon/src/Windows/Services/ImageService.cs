@@ -30,7 +30,7 @@ namespace DYMO.CrossPlatform.Common.Windows.Services
 
         public string ConvertToBWString(string filePath)
         {
-            using (var stream = new FileStream(filePath, FileMode.Open))
+            using (var stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 return ConvertToBWString(stream);
             }
