@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using DYMO.CrossPlatform.Services.Events;
 using DYMO.CrossPlatform.Services.Interfaces;
 using DYMO.CrossPlatform.Common.ServiceLocator;
@@ -24,7 +25,7 @@ namespace DYMO.LabelAPI.Mac.Printers
 
         protected CommandResultStatus Status { get; set; }
 
-        internal override void UpdatePrinterStatus()
+        internal override Task UpdatePrinterStatus()
         {
             var result = PrintingSupportGateway.GetStatus(Printer);
             // Only a one-value reply is treated as an error code; empty, null or longer replies
@@ -37,11 +38,13 @@ namespace DYMO.LabelAPI.Mac.Printers
             {
                 Error = null;
             }
+            return Task.CompletedTask;
         }
 
-        protected override void UpdateConnectionStatus()
+        protected override Task UpdateConnectionStatus()
         {
             Connected = PrintingSupportGateway.IsConnected(Printer);
+            return Task.CompletedTask;
         }
 
         private void UpdatePrinterError(int val)
