@@ -168,7 +168,7 @@ namespace DYMO.LabelAPI.Windows
 		/// </returns>
 		public DymoOleDataSource Clone()
 		{
-			return new DymoOleDataSource(this.Name, this._dataFileName, this._tableName, this._isFirstLineHeader, 600)
+			return new DymoOleDataSource(this.Name, this._dataFileName, this._tableName, this._isFirstLineHeader, this._maxRows)
 			{
 			                     LabelFileName = this._labelFileName
 			};
