@@ -65,7 +65,7 @@ namespace DYMO.LabelAPI.Windows
                         {
                             // An empty span takes no characters, so the next span starts at the
                             // same offset.
-                            end = start;
+                            end = start - 1;
                         }
 
 
