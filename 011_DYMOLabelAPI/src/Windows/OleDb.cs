@@ -313,8 +313,8 @@ namespace DYMO.LabelAPI.Windows
                 }
             }
 
-            // For one-table-per-file types the directory holds many tables, so only the table
-            // whose name ('#' read as '.') is a prefix of the chosen file name is kept. If none
+            // For one-table-per-file types the directory holds many tables, so only the longest table
+            // name ('#' read as '.') that is a prefix of the chosen file name is kept. If none
             // matches, an empty list is returned.
             if (fileType.FileType.IsOneTablePerFile)
             {
@@ -327,10 +327,9 @@ namespace DYMO.LabelAPI.Windows
                 foreach (string tableName in tableNames)
                 {
                     string name = tableName.Replace("#", ".");
-                    if (filename.IndexOf(name) == 0)
+                    if (filename.IndexOf(name) == 0 && name.Length > selected.Length)
                     {
                         selected = tableName;
-                        break;
                     }
                 }
 
