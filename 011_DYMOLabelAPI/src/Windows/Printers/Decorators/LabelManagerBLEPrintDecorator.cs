@@ -47,6 +47,10 @@ namespace DYMO.LabelAPI.Windows.Printers.Decorators
             try
             {
                 _device = await BluetoothLEDevice.FromIdAsync(_deviceId);
+                if (_device == null)
+                {
+                    return false;
+                }
 
                 GattDeviceServicesResult serviceResult = await _device.GetGattServicesForUuidAsync(Guid.Parse("be3dd650-2b3e-42f1-99c1-f0f749dd0678"));
                 // Exactly one matching service is required; zero or several matches are treated as
