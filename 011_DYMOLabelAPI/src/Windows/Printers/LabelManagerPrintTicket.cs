@@ -493,8 +493,8 @@ namespace DYMO.LabelAPI.Windows.Printers
         public LabelManagerPrintTicket(System.Printing.PrintQueue printQueue, LabelAPI.Interfaces.ILabel<LabelAPI.Interfaces.ILayoutManager> label)
             : base(printQueue)
         {
-            // This returns null when the capabilities lack the matching size, and reading Width on
-            // line 439 then throws.
+            // This returns null when the capabilities lack the matching size; the paper size is
+            // then left unset.
             PaperSizeInfo tapePaperSizeInfo = GetTapeMetricsPaperInfo(((label.PaperInfo as LabelAPI.Interfaces.IContinuousPaperInfo).TapeWidth));
 
             int printAreaSize;
@@ -507,7 +507,10 @@ namespace DYMO.LabelAPI.Windows.Printers
             else
                 printAreaSize = (int)label.LabelSize.Height.ToPixelFromInches(new Resolution(25400));
 
-            SetPaperSize(label.PaperInfo.Name, label.RollOrientation(), tapePaperSizeInfo.Width, printAreaSize);
+            if (tapePaperSizeInfo != null)
+                SetPaperSize(label.PaperInfo.Name, label.RollOrientation(), tapePaperSizeInfo.Width, printAreaSize);
+            else
+                CrossPlatform.Common.DYMOLog.Info("LabelManagerPrintTicket(): Unable to get paper size for the tape width from print capabilities");
         }
 
         /// <summary>
