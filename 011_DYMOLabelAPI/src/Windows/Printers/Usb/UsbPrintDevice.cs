@@ -155,13 +155,15 @@ namespace DYMO.LabelAPI.Windows.Printers.Usb
                             return (int)dwWritten2;
                         }
 
-                        // After a timeout the pending write is cancelled before the buffer is
-                        // unpinned and the event released. A CancelIo failure is only logged, and
-                        // the timeout exception is still thrown.
+                        // After a timeout the pending write is cancelled and its completion awaited
+                        // before the buffer is unpinned and the event released. A CancelIo failure
+                        // is only logged, and the timeout exception is still thrown.
                         if (!PInvoke.CancelIo(_writeHandle))
                         {
                             DYMOLog.Info($"UsbPrintDevice::WriteBytes): CancelIo failed: {Marshal.GetLastWin32Error()}");
                         }
+
+                        PInvoke.GetOverlappedResult(_writeHandle, in nativeOverlapped, out _, true);
 
                         throw new DYMOPrinterException("Unable to write data to UsbPrint device");
                     }
@@ -230,6 +232,8 @@ namespace DYMO.LabelAPI.Windows.Printers.Usb
                         {
                             DYMOLog.Info($"UsbPrintDevice::WriteBytes): CancelIo failed: {Marshal.GetLastWin32Error()}");
                         }
+
+                        PInvoke.GetOverlappedResult(_readHandle, in nativeOverlapped, out _, true);
 
                         throw new DYMOPrinterException("Unable to read data from UsbPrint device, timeout");
                     }
