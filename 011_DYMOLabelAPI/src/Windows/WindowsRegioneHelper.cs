@@ -40,18 +40,18 @@ namespace DYMO.LabelAPI.Windows
 		private static EDYMO_Region GetData()
 		{
 
-			uint GEO_NATION = 0x0008;
+			uint GEO_ISO2 = 0x0004;
 			// GetGeoInfo's return value is ignored. If the call fails, the buffer stays empty and
 			// the region falls back to European.
 			int id = GetUserGeoID(16);
 			StringBuilder buf = new StringBuilder(256);
-			GetGeoInfo(id, GEO_NATION, buf, 256, 0);
+			GetGeoInfo(id, GEO_ISO2, buf, 256, 0);
 			String result = buf.ToString();
 
 			EDYMO_Region region = EDYMO_Region.European;
-			// The region is decided by matching text inside the nation name. Any name without
-			// these words counts as European.
-			if (result.Contains("United States") || result.Contains("Canada"))
+			// The region is decided by the two-letter ISO code of the nation. Any other code
+			// counts as European.
+			if (result == "US" || result == "CA")
 			{
 				region = EDYMO_Region.US;
 			}

@@ -26,10 +26,9 @@ namespace DYMO.LabelAPI.Windows.Helpers
         #region Fields and Properties
 
         /// <summary>
-        /// Friendly names are matched by substring, so any name that contains one of these entries
-        /// maps to North America.
+        /// Two-letter ISO codes of the home locations that map to North America.
         /// </summary>
-        private static readonly string[] _northAmericaRegionList = new string[] { "United States", "Canada", "Estados Unidos"}; //spanish US is the same USA (new MX)
+        private static readonly string[] _northAmericaRegionList = new string[] { "US", "CA" };
 
         public override EDYMO_Region Region
         {
@@ -51,20 +50,20 @@ namespace DYMO.LabelAPI.Windows.Helpers
         #region Private methods
 
         /// <summary>
-        /// Reads the friendly name of the user's home location and classifies it. If GetGeoInfo
+        /// Reads the two-letter ISO code of the user's home location and classifies it. If GetGeoInfo
         /// fails the buffer stays empty, nothing matches and the result is EMEA.
         /// </summary>
         private static EDYMO_Region GetData()
         {
-            uint getFriendlyNameGeoType = 0x00000008;
+            uint getIso2GeoType = 0x00000004;
             int iHome = WindowsRegioneHelper.GetUserGeoID(16);
             StringBuilder sFriendlyName = new StringBuilder(256);
             // The buffer holds 256 characters and the same size is passed as Length, so the call
             // cannot write past the buffer.
-            GetGeoInfo(iHome, getFriendlyNameGeoType, sFriendlyName, 256, 0);
+            GetGeoInfo(iHome, getIso2GeoType, sFriendlyName, 256, 0);
             string homeLocation = sFriendlyName.ToString();
 
-            bool inNorthAmerica = _northAmericaRegionList.Any(r => homeLocation.Contains(r)); //homeLocation not equals those i.e.spanish US has Estados Unidos as the homeLocation -then could not use Equal statement here.
+            bool inNorthAmerica = _northAmericaRegionList.Contains(homeLocation);
 
             return inNorthAmerica ? EDYMO_Region.NorthAmerica : EDYMO_Region.EMEA;
         }
