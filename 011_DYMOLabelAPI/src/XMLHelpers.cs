@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 
 namespace DYMO.LabelAPI
@@ -5,12 +6,12 @@ namespace DYMO.LabelAPI
     public static class XMLHelpers
     {
         /// <summary>
-        /// These parse an attribute of the node with the current culture and throw if the attribute
+        /// These parse an attribute of the node (floats with the invariant culture, others with the current culture) and throw if the attribute
         /// is missing or malformed.
         /// </summary>
         public static float FloatAttributeValue(this XmlNode node, string attrName)
         {
-            return float.Parse(node.SelectSingleNode(string.Format(@"@{0}", attrName)).Value);
+            return float.Parse(node.SelectSingleNode(string.Format(@"@{0}", attrName)).Value, CultureInfo.InvariantCulture);
         }
 
         public static int IntAttributeValue(this XmlNode node, string attrName)

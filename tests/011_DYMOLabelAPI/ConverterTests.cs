@@ -82,6 +82,23 @@ namespace Tests._011
         }
 
         [Fact]
+        public void DecimalBoundsReadAlikeInACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var label = Convert("<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Landscape</PaperOrientation><PaperName>30252 Address</PaperName>" +
+                    $"<ObjectInfo>{Text("TextObject", "Title", "Hello")}<Bounds X=\"720\" Y=\"143.9999999999999\" Width=\"2880\" Height=\"360\" /></ObjectInfo></DieCutLabel>");
+                Assert.Equal(0.1f, label.LayoutManager.LabelObjects.Single().Layout.Rect.Y, 3);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void DesignerFileWithDeclarationConverts()
         {
             ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
