@@ -552,7 +552,9 @@ namespace DYMO.LabelAPI
         public BarcodeError ValidateBarcode(BarcodeDrawingParameters bdParams)
         {
             TBarcodeEngine engine = this.GetEngineFromBarcodeDrawingParameters(bdParams);
-            return nativeCall_ValidateBarcode(ref engine);
+            BarcodeError error = nativeCall_ValidateBarcode(ref engine);
+            FreeEngine(engine);
+            return error;
         }
 
         public DYMOSize GetBarcodeSizeInPixels(BarcodeDrawingParameters bdp)
@@ -608,7 +610,15 @@ namespace DYMO.LabelAPI
                 result = new DYMOSize(barcodeSize.width, barcodeSize.height);
             }
 
+            FreeEngine(engine);
             return result;
+        }
+
+        private static void FreeEngine(TBarcodeEngine engine)
+        {
+            Utf8StringCodec.GetInstance(string.Empty).CleanUpNativeData(engine.barcodeText);
+            if (engine.privateContext != IntPtr.Zero)
+                GCHandle.FromIntPtr(engine.privateContext).Free();
         }
 
         private TBarcodeEngine GetEngineFromBarcodeDrawingParameters(BarcodeDrawingParameters bdp)
@@ -675,7 +685,9 @@ namespace DYMO.LabelAPI
         public TElemWidths GetElemWidths(BarcodeDrawingParameters bdParams)
         {
             TBarcodeEngine engine = this.GetEngineFromBarcodeDrawingParameters(bdParams);
-            return nativeCall_GetElemWidths(ref engine);
+            TElemWidths widths = nativeCall_GetElemWidths(ref engine);
+            FreeEngine(engine);
+            return widths;
         }
 
         public BarcodeError GenerateBarcode(BarcodeDrawingParameters bdp, DYMOPoint origin, HandleRef drawBar, HandleRef drawSpace)
@@ -728,13 +740,16 @@ namespace DYMO.LabelAPI
             if (barcodeEngine.barcodeHeight >= 0.0f)
                 barcodeEngine.barcodeHeight = System.Math.Max(barcodeEngine.barcodeHeight - offset, 0.0f);
 
-            return nativeCall_GenerateBarcode(ref barcodeEngine, nativeOrigin);
+            BarcodeError error = nativeCall_GenerateBarcode(ref barcodeEngine, nativeOrigin);
+            FreeEngine(barcodeEngine);
+            return error;
         }
 
         public string GetHumanReadableText(BarcodeDrawingParameters bdParams)
         {
             TBarcodeEngine engine = this.GetEngineFromBarcodeDrawingParameters(bdParams);
             IntPtr p = nativeCall_GetHumanReadableText(ref engine);
+            FreeEngine(engine);
 
             // The native string is copied into managed memory before it is freed, so the returned
             // string does not depend on native memory.
@@ -746,13 +761,14 @@ namespace DYMO.LabelAPI
 
         public void nativeCall_FreeHumanReadableText(string humanString)
         {
-            this.nativeCall_FreeHumanReadableText(humanString);
+            // a managed string holds no native memory, so nothing is released here
         }
 
         public void GetUPCEANHumanTextMetric(BarcodeDrawingParameters bdParams, ref int leftPartOrigin, ref int leftPartWidth, ref int rightPartOrigin, ref int rightPartWidth)
         {
             TBarcodeEngine engine = this.GetEngineFromBarcodeDrawingParameters(bdParams);
             nativeCall_GetUPCEANHumanTextMetric(ref engine, ref leftPartOrigin, ref leftPartWidth, ref rightPartOrigin, ref rightPartWidth);
+            FreeEngine(engine);
         }
     }
 
