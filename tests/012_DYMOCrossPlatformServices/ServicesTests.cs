@@ -95,6 +95,12 @@ namespace Tests._012
 			Assert.Equal(steps + 1, undo.Count);
 		}
 
+		[Fact] // a printer whose driver the label catalogue does not know
+		public void ConsumablesForAnUnknownDriverAreEmpty()
+		{
+			Assert.Empty(Service<IConsumableService>().ConsumablesForPrinter("DYMO Unknown Printer"));
+		}
+
 		[Fact] // J21: file names
 		public void RepairFilenameReplacesIllegalAndShortens()
 		{

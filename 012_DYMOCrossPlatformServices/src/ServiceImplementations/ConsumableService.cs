@@ -94,7 +94,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
         /// </summary>
         void AddCustomLabelInfos()
         {
-            if (_customLabelsFromFile == null)
+            if (_customLabelsFromFile == null || _labelInfos == null)
             {
                 return;
             }
@@ -366,7 +366,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
             var labels = LabelInfoFactory.GetRegionableLabelInfosForPrinter(driverName);
 
             // Die cut are always compatible
-            if (labels.First() is IDieCutLabelInfo)
+            if (labels.FirstOrDefault() is IDieCutLabelInfo)
             {
                 foreach (var label in CustomLabels)
                 {
