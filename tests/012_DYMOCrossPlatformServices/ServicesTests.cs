@@ -95,6 +95,16 @@ namespace Tests._012
 			Assert.Equal(steps + 1, undo.Count);
 		}
 
+		[Fact] // the stored "DontShowHint" list after its last hint is turned back on
+		public void EmptyHintTokensReadBack()
+		{
+			var xml = new System.Text.StringBuilder();
+			using (var writer = System.Xml.XmlWriter.Create(xml))
+				new HintTokens().Serialize(writer);
+			using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml.ToString())))
+				Assert.Empty(HintTokens.Create(reader));
+		}
+
 		[Fact] // a printer whose driver the label catalogue does not know
 		public void ConsumablesForAnUnknownDriverAreEmpty()
 		{

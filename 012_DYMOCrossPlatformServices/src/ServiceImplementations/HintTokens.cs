@@ -23,7 +23,13 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
 		#region IDYMOXMLSerializable Members
 		public void Deserialize(XmlReader reader)
 		{
+			reader.MoveToContent();
+			bool isEmpty = reader.IsEmptyElement;
 			reader.ReadStartElement(XMLROOT);
+			if (isEmpty)
+			{
+				return;
+			}
 			// Reads consecutive HintToken elements. Any other element name ends the loop, and then
 			// ReadEndElement expects the closing HintTokens tag.
 			while (reader.Name.Equals(HintToken.XMLROOT))
