@@ -77,6 +77,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 else
                 {
                     changedObjects = false;
+                    CollectionSubscibeToEvents();
                 }
 
                 if (changedObjects)
