@@ -91,10 +91,7 @@ namespace DYMO.WPFCommon.AttachedProperties
             if (parentCanvas == null)
                 return;
             parentCanvas.SizeChanged += canvas_SizeChanged;
-            Canvas.SetLeft(element,
-                parentCanvas.ActualWidth / 2 - element.ActualWidth / 2);
-            Canvas.SetTop(element,
-                parentCanvas.ActualHeight / 2 - element.ActualHeight / 2);
+            element_SizeChanged(element, null);
         }
 
         static void element_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -182,10 +179,7 @@ namespace DYMO.WPFCommon.AttachedProperties
             if (parentCanvas == null)
                 return;
             parentCanvas.SizeChanged += canvasTopLeft_SizeChanged;
-            Canvas.SetLeft(element,
-                parentCanvas.ActualWidth / 2);
-            Canvas.SetTop(element,
-                parentCanvas.ActualHeight / 2 - element.ActualHeight / 2);
+            elementTopLeft_SizeChanged(element, null);
         }
 
         static void elementTopLeft_SizeChanged(object sender, SizeChangedEventArgs e)
