@@ -154,7 +154,16 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
 
         public string UniqueUserID
         {
-            get { return Helper.GetValueOrDefault<string>("UniqueUserID", Guid.NewGuid().ToString()); }
+            get
+            {
+                var id = Helper.GetValueOrDefault<string>("UniqueUserID", string.Empty);
+                if (string.IsNullOrEmpty(id))
+                {
+                    id = Guid.NewGuid().ToString();
+                    Helper.AddOrUpdateValue<string>("UniqueUserID", id);
+                }
+                return id;
+            }
         }
 
         public ILabelInfo<IPaperInfo> LastUsedCartridgeBySize
