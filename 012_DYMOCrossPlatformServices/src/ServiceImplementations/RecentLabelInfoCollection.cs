@@ -63,6 +63,8 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
 
         public void Deserialize(XmlReader reader)
         {
+            reader.MoveToContent();
+            bool isEmptyRoot = reader.IsEmptyElement;
             reader.ReadStartElement(XMLROOT);
             // Reads consecutive Item elements until a different element, normally the closing
             // root, is reached.
@@ -80,7 +82,10 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                     base.Add(labelInfo);   
                 }
             }
-            reader.ReadEndElement();
+            if (!isEmptyRoot)
+            {
+                reader.ReadEndElement();
+            }
         }
 
         public void Serialize(XmlWriter writer)
