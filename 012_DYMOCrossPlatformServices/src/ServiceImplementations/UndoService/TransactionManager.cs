@@ -103,8 +103,8 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.UndoService
 
         public void BeginAction(ITransaction trans)
         {
-            // Beginning a group or chained transaction switches to the grouped strategy. Only
-            // committing a group transaction switches back to normal.
+            // Beginning a group or chained transaction switches to the grouped strategy.
+            // Committing the group transaction or rolling back in the group switches back to normal.
             if (trans.TransactionType == ETransactionType.Group && this.Strategy != this.Grouped)
             {
                 this.Strategy = this.Grouped;
@@ -130,6 +130,10 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.UndoService
         public void RollbackAction(ITransaction trans)
         {
             this.Strategy.RollbackAction(trans);
+            if (this.Strategy == this.Grouped)
+            {
+                this.Strategy = this.Normal;
+            }
         }
 
         /// <summary>
