@@ -21,7 +21,7 @@ namespace DYMO.LabelAPI.Skia
         private byte[] _bytes; 
         public byte[] Bytes
         {
-            // The pixel bytes are cached on first read and not refreshed after Rotate.
+            // The pixel bytes are cached on first read and refreshed after Rotate.
             get { return _bytes = _bytes??_skiaBitmap.Bytes; }
         }
 
@@ -68,6 +68,7 @@ namespace DYMO.LabelAPI.Skia
                 canvas.RotateDegrees(90);
                 canvas.DrawBitmap(_skiaBitmap, new SKPoint(0,0));
             }
+            _bytes = null;
             
             _skiaBitmap = skBmp;
         }
