@@ -313,7 +313,7 @@ namespace DYMO.LabelAPI
             {
                 // The path follows the curve through the full box; the text is pushed off it by
                 // half the font spacing so it sits centred on the arc.
-                using (var path = GetPathForTextCurve(prms.CurveType, prms.Size))
+                using (var path = GetPathForTextCurve(prms.CurveType, drawHelper.GetAdjustedSize()))
                 {
                     // Curved text uses the font of the first span for the whole string, so mixed
                     // fonts are not kept.

@@ -390,8 +390,8 @@ namespace DYMO.LabelAPI.Skia
 
         public void DrawCircularText(CircularTextDrawingParameters prms)
         {
-            using (new DrawHelper(this, prms.Size))
-            using (var path = GetPathForTextCurve(prms.CurveType, prms.Size))
+            using (var drawHelper = new DrawHelper(this, prms.Size))
+            using (var path = GetPathForTextCurve(prms.CurveType, drawHelper.GetAdjustedSize()))
             using (var paint = prms.FormattedText.FirstLineTextSpans.FirstSpan.GetFontPaint(Resolution, _antiAlias))
             {
                 // Only the first span's font is used for the whole curved string.
