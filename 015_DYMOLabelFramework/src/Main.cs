@@ -554,6 +554,10 @@ namespace DYMO.Label.Framework
 
         public static bool operator ==(Thickness t1, Thickness t2)
         {
+            if (object.ReferenceEquals(t1, null) || object.ReferenceEquals(t2, null))
+            {
+                return object.ReferenceEquals(t1, t2);
+            }
             return ((((t1.Left == t2.Left) && (t1.Top == t2.Top)) && (t1.Right == t2.Right)) && (t1.Bottom == t2.Bottom));
         }
 
