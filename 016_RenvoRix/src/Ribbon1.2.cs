@@ -204,7 +204,7 @@ namespace RenvoRix
 			}
 
 			Trace.TraceInformation("Exit CopySelectedCellsToString");
-			return !string.IsNullOrEmpty(strBuf) ? count : 0;
+			return (count > ctSelectionRowLimit || !string.IsNullOrEmpty(strBuf)) ? count : 0;
 		}
 
 		private bool SmartPasteSelection(bool showBlankCellsError)
