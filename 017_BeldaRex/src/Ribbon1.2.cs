@@ -124,7 +124,9 @@ namespace BeldaRex
                     {
                         for (int col = 1; col <= colsCount; col++)
                         {
-                            Word.Cell cell = table.Cell(row, col);
+                            Word.Cell cell = null;
+                            try { cell = table.Cell(row, col); }
+                            catch (System.Runtime.InteropServices.COMException) { continue; } // no cell at this position (merged cells)
                             if (cell != null) AddAddress(cell.Range);
                         }
                     }
