@@ -238,7 +238,7 @@ namespace BeldaRex
                                 AddAddress(selection.Text);
                             }
                         }
-                        else if (selection.get_Information(Word.WdInformation.wdWithInTable) != null)
+                        else if (true.Equals(selection.get_Information(Word.WdInformation.wdWithInTable)))
                         {
                             // selectionTable in IP or block
                             AddAddress(selection.Cells);

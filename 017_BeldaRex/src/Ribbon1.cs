@@ -315,7 +315,7 @@ namespace BeldaRex
                                 AddAddress(sel.Text);
                             }
                         }
-                        else if (sel.get_Information(Microsoft.Office.Interop.Word.WdInformation.wdWithInTable) != null)
+                        else if (true.Equals(sel.get_Information(Microsoft.Office.Interop.Word.WdInformation.wdWithInTable)))
                         {
                             // Highlighted a table or series of cells
                             AddAddress(sel.Cells);
