@@ -357,8 +357,12 @@ namespace DYMO.Common {
         [NoCoverage]
         public override int GetHashCode()
         {
-            // Hashes the list reference, so equal strings can have different hash codes.
-            return _list.GetHashCode();
+            // Hashes the runs in order, so equal strings have equal hash codes.
+            int hash = 17;
+            foreach (AttributedStringElement<T> element in _list) {
+                hash = unchecked(hash * 31 + element.GetHashCode());
+            }
+            return hash;
         }
     }
     #endregion
@@ -536,7 +540,11 @@ namespace DYMO.Common {
         [NoCoverage]
         public override int GetHashCode()
         {
-            return _list.GetHashCode();
+            int hash = 17;
+            foreach (AttributedStringElement<T> element in _list) {
+                hash = unchecked(hash * 31 + element.GetHashCode());
+            }
+            return hash;
         }
 
         public override bool Equals(object obj) {
