@@ -14,20 +14,23 @@ namespace DYMO.Common
             double result;
             try
             {
-                result = double.Parse(value);
+                result = double.Parse(value, NumberStyles.Float, CultureInfo.CurrentCulture);
             }
             catch (FormatException)
             {
+                string swapped;
                 if (CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == ".")
                 {
-                    value = value.Replace(',', '.');
+                    swapped = value.Replace(',', '.');
                 }
                 else
                 {
-                    value = value.Replace('.', ',');
+                    swapped = value.Replace('.', ',');
                 }
 
-                result = double.Parse(value);
+                // Where the swapped marks make no number, the other mark groups thousands.
+                if (!double.TryParse(swapped, out result))
+                    result = double.Parse(value);
             }
 
             return result;
