@@ -26,9 +26,9 @@ namespace DYMO.Common
         int _denominator; //the denominator of the fraction
 
         /// <summary>
-        /// Gets whether this Fraction has a positive numerator
+        /// Gets whether this Fraction has a nonzero numerator
         /// </summary>
-        public bool HasFraction { get { return _numerator > 0; } }
+        public bool HasFraction { get { return _numerator != 0; } }
 
         /// <summary>
         /// Creates a new Fraction with value 0
@@ -66,7 +66,7 @@ namespace DYMO.Common
             // conversion, which keeps the numerator within int range in ToFraction.
             double doubleVal = value;
             //truncate decimal sent in if greater than 7 decimal places
-            string[] s = value.ToString().Split(new char[] { '.', ',' });
+            string[] s = value.ToString("0.###############").Split(new char[] { '.', ',' });
             if (s.Length == 2 && s[1].Length > 7)
             {
                 s[1] = s[1].Substring(0, 7); //truncate
@@ -145,6 +145,8 @@ namespace DYMO.Common
                         this._wholeNumber = int.Parse(parts[0]);
                         this._numerator = int.Parse(parts[1]);
                         this._denominator = int.Parse(parts[2]);
+                        if (parts[0].StartsWith("-"))
+                            this._numerator = -this._numerator;
                     }
                     catch (FormatException)
                     {
@@ -250,7 +252,7 @@ namespace DYMO.Common
             string decSep = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             //get whole part of number
-            string number = value.ToString();
+            string number = value.ToString("0.###############");
             if (!number.Contains(decSep)) //if a whole number
             {
                 // A value with no decimal separator is stored as whole/1 with a zero numerator.
@@ -273,6 +275,8 @@ namespace DYMO.Common
 
                 _numerator = val1 / gcd;
                 _denominator = val4 / gcd;
+                if (s[0].StartsWith("-"))
+                    _numerator = -_numerator;
             }
         }
 
@@ -287,9 +291,9 @@ namespace DYMO.Common
             _denominator /= gcd; //reduce the denominator
 
             //add wholeNumber, set numerator = 0 if 
-            if (_numerator == _denominator)
+            if (Math.Abs(_numerator) == _denominator)
             {
-                _wholeNumber++;
+                _wholeNumber += _numerator;
                 _numerator = 0;
             }
 
@@ -313,7 +317,7 @@ namespace DYMO.Common
                 a = b;
                 b = temp;
             }
-            return a; //when b = 0 then a = GCD
+            return Math.Abs(a); //when b = 0 then a = GCD
         }
 
         /// <summary>
@@ -365,7 +369,7 @@ namespace DYMO.Common
             {
                 newString.Append(_wholeNumber.ToString());
                 newString.Append(" ");
-                newString.Append(_numerator);
+                newString.Append(Math.Abs(_numerator));
                 newString.Append("/");
                 newString.Append(_denominator);
             }
