@@ -123,11 +123,11 @@ namespace DYMO.Common
     }
 
     /// <summary>
-    /// Uses reference identity, so two equal LabelColors instances may hash differently.
+    /// Combines the background and foreground colors, so equal LabelColors instances hash alike.
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return unchecked(this.BackgroundColor.GetHashCode() * 397) ^ this.ForegroundColor.GetHashCode();
     }
 
 
