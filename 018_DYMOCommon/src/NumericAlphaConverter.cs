@@ -64,13 +64,13 @@ namespace DYMO.Common
 					break;
 				}
 
-				// Takes the largest letter weight j*power that fits. For example, 27 takes 1*26,
-				// giving A, and 1 is left for B, so the result is "AB".
+				// Takes the largest letter weight j*power that still leaves enough for the remaining
+				// letters. For example, 27 takes 1*26, giving A, and 1 is left for B, so the result is "AB".
 				for (int j = 26; j > 0; j--)
 				{
 					var divisor = j * power;
 
-					if (diff >= divisor)
+					if (diff - divisor >= (power - 26) / 25)
 					{
 						result += charset[j - 1];
 						diff -= divisor;

@@ -37,6 +37,12 @@ namespace Tests._004
         }
 
         [Fact]
+        public void ThreeLetterLabelsStepToTheNextLabel()
+        {
+            Assert.Equal("AZZ", Segment("AZY").IncrementFromCurrent());
+        }
+
+        [Fact]
         public void FixedTextAndOtherCharactersStayAsTheyAre()
         {
             Assert.Equal("AB", Segment("AB", ESegmentType.Fixed).IncrementFromInitial(4));
