@@ -90,17 +90,14 @@ namespace DYMO.Common
 
         public void ClearAndAddRange(IEnumerable<T> range)
         {
-            // Snapshot taken before Clear so the Replace event can report the old items.
-            List<T> oldItems = new List<T>(this);
-
             // Clear's own Reset event is swallowed; AddItems clears the flag in its finally, so
-            // the Replace event below is delivered.
+            // the Reset event below is delivered.
             this._suppressNotification = true;
             Clear();
 
-            List<T> newItems = AddItems(range);
+            AddItems(range);
 
-            NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, newItems, oldItems);
+            NotifyCollectionChangedEventArgs args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             this.OnCollectionChanged(args);
         }
 
