@@ -9,7 +9,7 @@ namespace DYMO.Common
         /// </summary>
         public static object Clone(this Rect rect)
         {
-            return new Rect { X = rect.X, Y = rect.Y, Height = rect.Height, Width = rect.Width };
+            return rect.IsEmpty ? Rect.Empty : new Rect { X = rect.X, Y = rect.Y, Height = rect.Height, Width = rect.Width };
         }
     }
 }
