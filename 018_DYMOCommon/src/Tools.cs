@@ -453,6 +453,11 @@ namespace DYMO.Common
                         chars = "\"";
                         conv = 36.0;
                     }
+                    else if(chars.IndexOf("pt") == 0 || chars.IndexOf("point") == 0)
+                    {
+                        chars = "\"";
+                        conv = 1.0 / 72.0;
+                    }
                     else
                     {
                         // chars is not recognized
@@ -475,7 +480,7 @@ namespace DYMO.Common
                 }
 
                 // calculate the value in the specified units
-                result = Convert.ToDouble(tempS) * conv * 96.0;
+                result = Convert.ToDouble(tempS) * conv * resolution;
 
                 // convert metric units to inches
                 if(chars == "mm")
