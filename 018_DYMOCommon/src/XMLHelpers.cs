@@ -15,7 +15,7 @@ namespace DYMO.Common
             XmlTextWriter xmlTextWriter = writer as XmlTextWriter;
             if (xmlTextWriter != null)
             {
-                if(xmlTextWriter.BaseStream.Position == 0L)
+                if(xmlTextWriter.BaseStream != null && xmlTextWriter.BaseStream.Position == 0L)
                     return true;
             }
 
