@@ -195,9 +195,9 @@ namespace DYMO.Common
         {
             MemoryStream ms = new MemoryStream();
             value.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-            // GetBuffer can return more bytes than the PNG holds, so the base64 text may carry
-            // trailing zero bytes.
-            return AppendChild(_root, elemName, Convert.ToBase64String(ms.GetBuffer()));
+            // GetBuffer can return more bytes than the PNG holds, so only the written length is
+            // encoded.
+            return AppendChild(_root, elemName, Convert.ToBase64String(ms.GetBuffer(), 0, (int)ms.Length));
         }
 
         public XmlElement Add(string elemName, IEnumerable<KeyValuePair<string, string>> attributes)

@@ -89,11 +89,11 @@ namespace DYMO.Common
         {
             MemoryStream ms = new MemoryStream();
             // GetBuffer returns the whole internal buffer, which may be longer than the PNG, so
-            // trailing zero bytes can be encoded after the image data.
+            // only the written length is encoded.
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
             return new TDictionary
             {
-                { ImageDataKey, Convert.ToBase64String(ms.GetBuffer()) }
+                { ImageDataKey, Convert.ToBase64String(ms.GetBuffer(), 0, (int)ms.Length) }
             };
         }
 

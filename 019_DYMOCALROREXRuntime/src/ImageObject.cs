@@ -680,7 +680,7 @@ namespace DYMO.CALROREX.Runtime
             encoder.Frames.Add(Media.Imaging.BitmapFrame.Create(image));
             MemoryStream stream = new MemoryStream();
             encoder.Save(stream);
-            return stream.GetBuffer(); // returns Array of size MaxCapacity
+            return stream.ToArray();
         }
 
         public static string EncodeAsPngBase64(Media.Imaging.BitmapSource image)
