@@ -68,10 +68,10 @@ namespace DYMO.Common
         {
             return new TDictionary
             {
-                { RedKey, color.R },
-                { GreenKey, color.G },
-                { BlueKey, color.B },
-                { AlphaKey, color.A }
+                { RedKey, (int)color.R },
+                { GreenKey, (int)color.G },
+                { BlueKey, (int)color.B },
+                { AlphaKey, (int)color.A }
             };
         }
 
