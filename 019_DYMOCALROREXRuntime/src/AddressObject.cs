@@ -90,7 +90,7 @@ namespace DYMO.CALROREX.Runtime
         {
             IsVariable = isVariable;
 
-            textBlock.StyledText = new StyledText(address, new TextStyle(CALROREXDefaults.LabelObjectFont, ForegroundColor));
+            textBlock.StyledText = new StyledText(address, new TextStyle(font, ForegroundColor));
             _barcodePosition = barcodePosition;
             _iMailBarcode = new IMailBarcodeRenderer(_bcid, _serviceid, _mailerid, "", Rotation);
             CreateLinesFontInfoCollection();
@@ -575,8 +575,8 @@ namespace DYMO.CALROREX.Runtime
                     return PostnetBarcodeError.PostnetBarcodeSuppressed;
                 }
 
-                // Status uses the ZIP rule set by Show9DigitBarcodeOnly, while rendering and
-                // sizing always pass false, so the status and what is drawn can disagree.
+                // Status, rendering and sizing all use the ZIP rule set by
+                // Show9DigitBarcodeOnly.
                 string zip = GetZipCode(Address.String, _show9DigitBarcodeOnly);
                 if (zip == string.Empty)
                 {
@@ -604,7 +604,7 @@ namespace DYMO.CALROREX.Runtime
             {
                 return new Rect(
                     GetAlignedPosX(bounds, szBarcode, rcAddress.Size),
-                    bounds.Y + rcAddress.Bottom + BarcodeMargin,
+                    rcAddress.Bottom + BarcodeMargin,
                     szBarcode.Width, szBarcode.Height);
             }
 
@@ -725,7 +725,7 @@ namespace DYMO.CALROREX.Runtime
             string zip = string.Empty;
             if (BarcodePosition != PostnetBarcodePosition.Suppress)
             {
-               zip = GetZipCode(GetAddressString(), false);
+               zip = GetZipCode(GetAddressString(), _show9DigitBarcodeOnly);
             }
             if (zip == string.Empty)
             {
@@ -783,7 +783,7 @@ namespace DYMO.CALROREX.Runtime
 
             if (BarcodePosition != PostnetBarcodePosition.Suppress)
             {
-                string zip = GetZipCode(GetAddressString(), false);
+                string zip = GetZipCode(GetAddressString(), _show9DigitBarcodeOnly);
                 if (zip != string.Empty)
                 {
                     _iMailBarcode.Route = zip;
