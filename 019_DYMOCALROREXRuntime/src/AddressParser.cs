@@ -451,6 +451,8 @@ namespace DYMO.CALROREX.Runtime
 				else 
 					normalBuffer[j++] = c;
 			}
+			if (j>0 && normalBuffer[j-1]==' ')
+				j--;
 			return new string(normalBuffer, 0, j);
 		}
 

@@ -37,6 +37,12 @@ namespace Tests._019
             Assert.Equal("", new AddressParser(address, true).Zip);
         }
 
+        [Fact]
+        public void ZipIsFoundBeforeATrailingSpace()
+        {
+            Assert.Equal("02110", new AddressParser("ACME\nPO BOX 12\nBoston MA 02110 ", false).Zip);
+        }
+
         [Theory]
         [InlineData("John Doe\n123 Main St\nSpringfield IL")]
         [InlineData("")]
