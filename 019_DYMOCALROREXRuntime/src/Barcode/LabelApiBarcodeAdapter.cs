@@ -94,6 +94,8 @@ internal static class LabelApiBarcodeAdapter
   /// </summary>
   private static LabelAPI.FontInfo Convert(Runtime.FontInfo fontInfo, Color textColor)
   {
+    if (fontInfo == null)
+      return null;
     return new LabelAPI.FontInfo(
       fontInfo.Name,
       (float)fontInfo.Size / 96f * 72,
