@@ -445,12 +445,12 @@ namespace DYMO.CALROREX.Runtime
       /// <returns>Rect with original dimensions adjusted by quiet zones</returns>
       public Rect GetBoundsRectAdjustedQuietZones(System.Windows.Rect bounds)
       {
-         // Left and top move the origin. Right and bottom shrink the size, and the size is clamped
+         // Left and top move the origin. All four paddings shrink the size, and the size is clamped
          // at 0 so large paddings never give a negative width or height.
          return new Rect(bounds.Left + _quietZonesPadding.Left,
                           bounds.Top + _quietZonesPadding.Top,
-                          Math.Max(0, bounds.Width - _quietZonesPadding.Right),
-                          Math.Max(0, bounds.Height - _quietZonesPadding.Bottom));
+                          Math.Max(0, bounds.Width - _quietZonesPadding.Left - _quietZonesPadding.Right),
+                          Math.Max(0, bounds.Height - _quietZonesPadding.Top - _quietZonesPadding.Bottom));
       }
 
       /// <summary>
