@@ -412,6 +412,10 @@ namespace DYMO.CALROREX.Runtime
 					{
 						cell.LabelObject = cell.LabelObject.Clone() as LabelObject;
 					}
+					else
+					{
+						cell.LabelObject.PropertyChanged -= cell._labelObject_PropertyChanged;
+					}
 				}
 				foreach (Cell subcell in Subcells)
 				{
