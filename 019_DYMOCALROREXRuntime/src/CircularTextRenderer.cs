@@ -218,8 +218,8 @@ namespace DYMO.CALROREX.Runtime
             foreach (CharMeasurement chRec in this._charRecords)
             {
                 string text = new string(chRec.Ch, 1);
-                // Each char is converted alone, so a surrogate half makes ConvertToUtf32 throw.
-                int c = Char.ConvertToUtf32(text, 0);
+                // Each char is read as its own code unit, so a surrogate half falls outside every range.
+                int c = text[0];
 
                 if (c >= 0x0590 && c <= 0x05FF) { isArabicOrHebrewCharacters = true; }
                 if (c >= 0x0600 && c <= 0x06FF) { isArabicOrHebrewCharacters = true; }
