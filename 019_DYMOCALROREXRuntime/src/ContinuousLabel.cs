@@ -218,11 +218,12 @@ namespace DYMO.CALROREX.Runtime
         {
             // Layout is cloned separately because the constructor builds a fresh empty layout
             // manager. The handler added by that constructor stays on the replaced root cell, so
-            // the clone's new root cell has no CellChanged handler.
+            // handlers are added again for the clone's new root cell.
             ContinuousLabel clone = new ContinuousLabel(PaperOrientation, _labelInfo, _lengthMode, _labelLength);
             // MinLengthOverride is not a constructor argument, so it is copied by hand.
             clone.MinLengthOverride = this.MinLengthOverride;
             clone._layoutManager = this._layoutManager.Clone() as CellLayoutManager;
+            clone.AddHandlers();
             return clone;
         }
         #endregion
@@ -1054,6 +1055,7 @@ namespace DYMO.CALROREX.Runtime
         
                     CellLayoutManager layoutManager = serializer.Deserialize(reader) as CellLayoutManager;
                     _layoutManager = layoutManager;
+                    AddHandlers();
                 }
                 // Any exception while reading is caught and dropped, so a failed read can leave
                 // the label partly updated.
