@@ -78,6 +78,12 @@ namespace DYMO.CALROREX.Runtime
             this[index].PropertyChanged -= _handler;
             base.RemoveItem(index);
         }
+        protected override void SetItem(int index, DieCutLabel.ObjectInfo item)
+        {
+            this[index].PropertyChanged -= _handler;
+            item.PropertyChanged += _handler;
+            base.SetItem(index, item);
+        }
         
         void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
