@@ -132,8 +132,8 @@ namespace DYMO.CALROREX.Runtime
     [NoCoverage]
     public override int GetHashCode()
     {
-      // Style does not take part in the hash; only the name and size do.
-      return _name.GetHashCode() ^ _size.GetHashCode();
+      // Size does not take part in the hash; only the name and style do.
+      return _name.GetHashCode() ^ _style.GetHashCode();
     }
 
     [NoCoverage]
