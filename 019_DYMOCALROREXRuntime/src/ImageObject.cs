@@ -271,6 +271,7 @@ namespace DYMO.CALROREX.Runtime
 				_imageLocation = value;
 				ClearLastError();
                 ClearImage();
+                _cachedSource = null;
                 OnPropertyChanged(ImageLocationTag);
 			}
 		}
@@ -519,6 +520,7 @@ namespace DYMO.CALROREX.Runtime
 					SetImage(null);
 				else
                     SetImage(DecodeFromPng(value.Text));
+				_cachedSource = null;
 				OnPropertyChanged("TextData");
 			}
 		}
