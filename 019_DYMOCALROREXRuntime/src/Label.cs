@@ -164,14 +164,13 @@ namespace DYMO.CALROREX.Runtime
         #region protected methods
 
         /// <summary>
-        /// Raises the "DimensionChanged" and "LabelLayoutChanged" events when there are
-        /// dimension listeners, then raises the "LabelChanged" event.
+        /// Raises the "DimensionChanged" event when there are dimension listeners, then raises
+        /// the "LabelLayoutChanged" and "LabelChanged" events.
         /// </summary>
         protected void OnDimensionChanged(DimensionChangeType type)
         {
-            // Layout and orientation events are raised only when someone listens to
-            // DimensionChanged. Otherwise only a LabelLength change is reported, even when the
-            // orientation is what changed.
+            // DimensionChanged is raised only when someone listens to it. Layout and label change
+            // events are raised either way, reporting an orientation change as such.
             if (DimensionChanged != null)
             {
                 var e = new DimensionChangedEventArgs(type);
@@ -187,7 +186,12 @@ namespace DYMO.CALROREX.Runtime
             }
             else
             {
+                OnLabelLayoutChanged();
+
                 var changeType = ELabelChangeType.LabelLength;
+                if (type == DimensionChangeType.Orientation)
+                    changeType = ELabelChangeType.LabelOrientation;
+
                 OnLabelChanged(changeType);
             }
         }
