@@ -473,17 +473,19 @@ namespace DYMO.CALROREX.Runtime
             }
 
             System.Drawing.Bitmap bitmap;
+            IntPtr hBitmap;
 
             using (Stream bmpStream = new MemoryStream())
             {
                 encoder.Save(bmpStream);
                 bitmap = new System.Drawing.Bitmap(bmpStream);
+                hBitmap = bitmap.GetHbitmap();
             }
 
             // The returned GDI bitmap handle is owned by the caller and must be released with
             // DeleteObject, which PrintPage does after the job call. The System.Drawing.Bitmap
             // itself is not disposed here.
-            return bitmap.GetHbitmap();
+            return hBitmap;
         }
 
         #endregion
