@@ -52,7 +52,7 @@ namespace DYMO.CALROREX.Runtime
                 {
                     var nameAttr = TypeDescriptor.GetAttributes(derivedType)[typeof(SerializationNameAttribute)] as SerializationNameAttribute;
 
-                    if (nameAttr.Name == tagName)
+                    if (nameAttr != null && nameAttr.Name == tagName)
                     {
                         return derivedType;
                     }
