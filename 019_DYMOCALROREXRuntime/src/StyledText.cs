@@ -140,8 +140,8 @@ namespace DYMO.CALROREX.Runtime
 
             bool bResult = false;
             // The base comparison runs first; FontInfo is read on both sides only when it
-            // succeeds.
-            if (base.Equals(obj) && this.FontInfo.Equals(other.FontInfo))
+            // succeeds and there are elements.
+            if (base.Equals(obj) && (this.List.Count == 0 || this.FontInfo.Equals(other.FontInfo)))
             {
                 bResult = true;
             }
