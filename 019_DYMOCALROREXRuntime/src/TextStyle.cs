@@ -142,7 +142,7 @@ namespace DYMO.CALROREX.Runtime
         return false;
 
       // Font and Color only for now
-      return other._textColor.Equals(_textColor) && other._fontInfo.Equals(_fontInfo);
+      return other._textColor.Equals(_textColor) && object.Equals(other._fontInfo, _fontInfo);
     }
     /// <summary>
     /// Assumes _fontInfo is not null whenever the mode actually changes. AlwaysFit makes font
