@@ -687,9 +687,9 @@ namespace DYMO.CALROREX.Runtime.WpfDrawingContext
                 return;
             }
 
-            // Removes surrogate code units, so characters outside the BMP are dropped rather than
-            // split into halves.
-            var withoutLineBreaks = Regex.Replace(text, @"\p{Cs}", "");
+            // Removes line breaks and surrogate code units, so characters outside the BMP are
+            // dropped rather than split into halves.
+            var withoutLineBreaks = Regex.Replace(text, @"[\r\n\p{Cs}]", "");
             if (withoutLineBreaks.Length > 0)
             {
                 for (int i = 0; i < withoutLineBreaks.Length; i++)
