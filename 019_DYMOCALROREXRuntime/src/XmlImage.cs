@@ -63,7 +63,7 @@ namespace DYMO.CALROREX.Runtime
                 png.Save(mstrm);
                 // GetBuffer returns the whole internal buffer, which can be longer than the
                 // written PNG data.
-                bitmapData = Convert.ToBase64String(mstrm.GetBuffer());
+                bitmapData = Convert.ToBase64String(mstrm.GetBuffer(), 0, (int)mstrm.Length);
                 mstrm.Close();
             }
 
