@@ -37,9 +37,14 @@ namespace DYMO.CALROREX.Runtime
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
+            bool isEmptyElement = reader.IsEmptyElement;
             reader.ReadStartElement();
 
             LineFonts = new List<FontInfo>();
+            if (isEmptyElement)
+            {
+                return;
+            }
             while (reader.NodeType != XmlNodeType.EndElement)
             {
                 LineFonts.Add(XMLSerializationHelpers.Deserialize<FontInfo>(reader));
