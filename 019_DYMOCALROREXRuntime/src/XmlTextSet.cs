@@ -101,9 +101,8 @@ namespace DYMO.CALROREX.Runtime
 
             if (xsl == null)
             {
-                // Only the path part of the URI is used here, while the transform branch uses the
-                // full absolute URI.
-                Process(new XPathDocument(xml.AbsolutePath));
+                // The full absolute URI is used here, as in the transform branch.
+                Process(new XPathDocument(xml.AbsoluteUri));
             }
             else
             {
