@@ -81,8 +81,8 @@ namespace DYMO.PrinterCommands
         public static IEnumerable<FileFrameData> GetFrames(byte[] source)
         {
             // Nothing is yielded for an empty source, or for one too long for the 2-byte length
-            // field.
-            if (source.Length == 0 || source.Length > ushort.MaxValue)
+            // field or the 1-byte frame count.
+            if (source.Length == 0 || source.Length > ushort.MaxValue || source.Length > FirstPacketDimension + byte.MaxValue * PacketDimension)
                 yield break;
             var sourceLength = Convert.ToUInt16(source.Length);
             // This is an int and is negative when the source is shorter than 240 bytes.
