@@ -36,6 +36,27 @@ namespace DYMO.PrinterCommands {
         public bool IsEthernetHost { get; private set; }
         public bool IsWifiHost { get; private set; }
 
+        /// <summary>
+        /// Reads until the reply is complete and returns its length, or 0 when the stream ends
+        /// first. A control reply gives its own length in its header and may be shorter than the
+        /// buffer; any other reply fills the buffer.
+        /// </summary>
+        private static async Task<int> ReadReplyAsync(NetworkStream stream, byte[] buffer, bool lengthInHeader) {
+            var count = buffer.Length;
+            var total = 0;
+            while (total < count) {
+                var read = await stream.ReadAsync(buffer, total, count - total);
+                if (read == 0) {
+                    return 0;
+                }
+                total += read;
+                if (lengthInHeader && total > ControlCommandConstants.LengthOffset) {
+                    count = Math.Min(buffer.Length, buffer[ControlCommandConstants.LengthOffset] + ControlCommandConstants.LengthOffset);
+                }
+            }
+            return total;
+        }
+
         public override async Task<ICommandResult<TResult>> ProcessCommand<TResult>(BaseCommand<TResult> command) {
             ICommandResult<TResult> result = EmptyCommandResult<TResult>.New();
 
@@ -53,14 +74,21 @@ namespace DYMO.PrinterCommands {
                     var responseBuffer = new byte[responseLength];
 
                     if (responseLength > 0) {
-                        // A single ReadAsync may return fewer bytes than asked for; whatever the
-                        // buffer holds is parsed.
-                        var readTask = networkStream.ReadAsync(responseBuffer, 0, responseLength);
+                        var controlCommand = command as ControlCommand<TResult>;
+                        var readTask = ReadReplyAsync(networkStream, responseBuffer, controlCommand != null);
                         // On timeout the read task is not cancelled, and the empty result is
-                        // returned.
+                        // returned. A complete control reply shorter than the buffer is parsed at
+                        // its own length only for a command that sizes its reply itself; for any
+                        // other control command the header check of the full buffer rejects it.
                         if (await Task.WhenAny(readTask, Task.Delay(_commandTimeout)) == readTask) {
-                            result = command.GetResult(responseBuffer);
-                            result.RawResponse = responseBuffer;
+                            var replyLength = await readTask;
+                            if (replyLength == responseLength || (replyLength > 0 && controlCommand != null)) {
+                                if (controlCommand?.AutoDetermineResponseLength == true) {
+                                    Array.Resize(ref responseBuffer, replyLength);
+                                }
+                                result = command.GetResult(responseBuffer);
+                                result.RawResponse = responseBuffer;
+                            }
                         }
                     }
                     // The raw buffer is attached even when the read timed out or was skipped.

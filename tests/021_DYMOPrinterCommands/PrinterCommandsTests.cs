@@ -12,14 +12,14 @@ using Xunit;
 
 namespace Tests._021
 {
-    /// <summary>A printer on 127.0.0.1: serves a fixed number of connections, one request each; a null answer means silence.</summary>
+    /// <summary>A printer on 127.0.0.1: serves a fixed number of connections, one request each; a null answer means silence, and splitAt sends a reply in two parts.</summary>
     sealed class FakePrinter : IDisposable
     {
         readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         public readonly List<byte[]> Requests = new List<byte[]>();
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
 
-        public FakePrinter(int connections, Func<byte[], byte[]> answer)
+        public FakePrinter(int connections, Func<byte[], byte[]> answer, int splitAt = 0)
         {
             _listener.Start();
             Task.Run(() =>
@@ -34,7 +34,8 @@ namespace Tests._021
                             var request = buffer.Take(stream.Read(buffer, 0, buffer.Length)).ToArray();
                             lock (Requests) Requests.Add(request);
                             var reply = answer(request);
-                            if (reply != null) stream.Write(reply, 0, reply.Length);
+                            if (reply != null && splitAt > 0) { stream.Write(reply, 0, splitAt); System.Threading.Thread.Sleep(300); stream.Write(reply, splitAt, reply.Length - splitAt); }
+                            else if (reply != null) stream.Write(reply, 0, reply.Length);
                             stream.Read(buffer, 0, buffer.Length); // until the processor closes
                         }
                 }
@@ -110,6 +111,24 @@ namespace Tests._021
                 Assert.Equal(config.IPv4Address, read.IPv4Address);
                 Assert.Equal(config.IPv4SubnetMask, read.IPv4SubnetMask);
                 Assert.Equal(config.IPv6Address, read.IPv6Address);
+            }
+        }
+
+        [Fact]
+        public async Task RepliesArrivingInTwoSegmentsAreReadWhole()
+        {
+            var ok = new Lw550PrinterStatus { PrintStatus = EPrintStatus.Printing, PrintJobID = 77, InsertedSKU = "30252", BatteryLevel = 60 };
+            // three networks found, five asked for: the reply is shorter than the buffer and gives its length in its header.
+            var networks = CommandWiFiAvailableNetworks.GetReadCommand(new WiFiAvailableNetworksRequest { MaxNetworks = 5 });
+            using (var printer = new FakePrinter(2, r => r[1] == 0x41 ? ok.ToByteArray() : networks.GetSimulatedBytes(), 10))
+            {
+                var status = await PrinterStatusCommand<Lw550PrinterStatus>.GetReadCommand().SendCommand(printer.Processor);
+                var started = DateTime.UtcNow;
+                var found = (await networks.SendCommand(printer.Processor)).Result;
+
+                Assert.Equal(ok, status.Result);
+                Assert.Equal(new[] { "Sample Office", "CoolNetwork", "Acme Inc." }, found.NetworkDetails.Select(n => n.SSID));
+                Assert.InRange(DateTime.UtcNow - started, TimeSpan.Zero, TimeSpan.FromSeconds(3));
             }
         }
 
