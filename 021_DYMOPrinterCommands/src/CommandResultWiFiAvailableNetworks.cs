@@ -87,7 +87,7 @@ namespace DYMO.PrinterCommands
 
                 //Let's find where the end of the string is
                 int endOfString = rawSSID.ToList().IndexOf((byte)0);
-                if (endOfString > 0)
+                if (endOfString >= 0)
                 {
                     //We found it.
                     //Trim ssid.
