@@ -226,13 +226,13 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
         {
             get
             {
-                // Widths up to 6 read back as thin and anything wider as thick, so the widths 1
+                // Widths below 4 read back as thin and 4 or wider as thick, so the widths 1
                 // and 4 set below round-trip to their own codes.
                 if (_imageObj.BorderWidth <= 0)
                 {
                     return (int)DYMO_GRAPHIC_BORDER.NONE;
                 }
-                else if (_imageObj.BorderWidth > 0 && _imageObj.BorderWidth <= 6 /* visible */)
+                else if (_imageObj.BorderWidth > 0 && _imageObj.BorderWidth < 4 /* visible */)
                 {
                     return (int)DYMO_GRAPHIC_BORDER.THIN;
                 }
