@@ -155,7 +155,8 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 {
                     _currentPrinter = firstCalrorexPrinter;
                     // The fallback choice is written back so the next start finds it.
-                    WriteCurrentPrinterRegValue(_currentPrinter.Printer.Name);
+                    if (_currentPrinter != null)
+                        WriteCurrentPrinterRegValue(_currentPrinter.Printer.Name);
                 }
 
                 // Here we will prepare for the next load label action -
