@@ -312,11 +312,11 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                     }
                 } 
 
-                // Size comes from the drawn content's bounds, rounded up so partial pixels are not
-                // cut off. Example: 200.3 by 99.1 becomes 201 by 100. Empty content yields zero,
-                // and the bitmap constructor then throws.
-                int width = System.Convert.ToInt32(Math.Ceiling(drawingVisual.Drawing.Bounds.Width));
-                int height = System.Convert.ToInt32(Math.Ceiling(drawingVisual.Drawing.Bounds.Height));
+                // Size comes from the drawn content's bounds scaled to the target's DPI, rounded up
+                // so partial pixels are not cut off. Example at 96 dpi: 200.3 by 99.1 becomes 201 by
+                // 100. Empty content yields zero, and the bitmap constructor then throws.
+                int width = System.Convert.ToInt32(Math.Ceiling(drawingVisual.Drawing.Bounds.Width * graphics.DpiX / 96.0));
+                int height = System.Convert.ToInt32(Math.Ceiling(drawingVisual.Drawing.Bounds.Height * graphics.DpiY / 96.0));
                 // Uses the target's DPI so the bitmap matches the device resolution.
                 RenderTargetBitmap bmp = new RenderTargetBitmap(width, height, graphics.DpiX, graphics.DpiY, PixelFormats.Pbgra32);
                 
@@ -336,15 +336,16 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                     {
                         ptr = new IntPtr(pBits);
                         // The Bitmap wraps the pinned array without copying it; the pointer is
-                        // only guaranteed valid inside the fixed block, yet the bitmap is drawn
-                        // after it ends.
+                        // only guaranteed valid inside the fixed block, so the bitmap is drawn
+                        // before it ends.
                         gdiBmp = new System.Drawing.Bitmap(width, height, stride, System.Drawing.Imaging.PixelFormat.Format32bppPArgb, ptr);
-                    }
-                }
 
-                if (gdiBmp != null)
-                {
-                    graphics.DrawImage(gdiBmp, new PointF(x, y));
+                        if (gdiBmp != null)
+                        {
+                            gdiBmp.SetResolution(graphics.DpiX, graphics.DpiY);
+                            graphics.DrawImage(gdiBmp, new PointF(x, y));
+                        }
+                    }
                 }
 				// Also reached when gdiBmp is null, so true means no exception, not that something
 				// was drawn.
