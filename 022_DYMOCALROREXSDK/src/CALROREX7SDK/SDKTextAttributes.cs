@@ -270,6 +270,10 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 StyledText styledText = DymoRichTextBox.DataFormatTextToStyledText(value, System.Windows.DataFormats.Rtf);
                 _runtimeObj.TextData = new TextData(styledText);
 
+                Common.Pair<FontInfo, FontInfo> font = GetFirstRestLineFontInfoFromStyledText(styledText);
+                _font1 = font.First;
+                _font2 = font.Second;
+
                 _isRtf = true;
             }
         }
