@@ -22,6 +22,7 @@ namespace DYMO.CALROREX.Printing.Host
         #region private
 
         WebAddin _framework;
+        readonly object _sync = new object();
 
         #endregion
 
@@ -68,7 +69,10 @@ namespace DYMO.CALROREX.Printing.Host
         {
             try
             {
-                LoadWebAddin();
+                lock (_sync)
+                {
+                    LoadWebAddin();
+                }
             }
             catch
             {
@@ -78,7 +82,7 @@ namespace DYMO.CALROREX.Printing.Host
         }
         public string GetPrinters()
         {
-            lock (_framework)
+            lock (_sync)
             {
                 using (var pool = new NSAutoreleasePool())
                 {
@@ -93,7 +97,7 @@ namespace DYMO.CALROREX.Printing.Host
             if(Uri.TryCreate(fileName, UriKind.Absolute, out uriFile))
                 fileName = uriFile.AbsoluteUri;
     
-            lock (_framework)
+            lock (_sync)
             {
                 using (var pool = new NSAutoreleasePool())
                 {
@@ -111,7 +115,7 @@ namespace DYMO.CALROREX.Printing.Host
         }
         public void PrintLabel(string printerName, string printParamsXml, string labelXml, string labelSetXml)
         {
-            lock (_framework)
+            lock (_sync)
             {
                 using (var pool = new NSAutoreleasePool())
                 {
@@ -121,7 +125,7 @@ namespace DYMO.CALROREX.Printing.Host
         }
         public void PrintLabel2(string printerName, string printParamsXml, string labelXml, string labelSetXml)
         {
-            lock (_framework)
+            lock (_sync)
             {
                 using (var pool = new NSAutoreleasePool())
                 {
@@ -132,7 +136,7 @@ namespace DYMO.CALROREX.Printing.Host
         public string RenderLabel(string labelXml, string renderParamsXml, string printerName)
         {
             string result;
-            lock (_framework)
+            lock (_sync)
             {
                 using (var pool = new NSAutoreleasePool())
                 {

@@ -128,5 +128,17 @@ namespace Tests._023
             Assert.Empty(Directory.GetFiles(MacHost.CertDir(copy)));
             Directory.Delete(copy, true);
         }
+
+        [Fact]
+        public void StatusCheckWhileListingPrinters()
+        {
+            // StatusConnected reloads the label engine while other requests use it
+            var framework = new DYMO.CALROREX.Printing.Host.CalrorexOSXFramework();
+            var checks = new Thread(() => { for (int i = 0; i < 20000; i++) framework.CheckServiceStatus(); });
+            checks.Start();
+            while (checks.IsAlive)
+                Assert.Equal("<Printers />", framework.GetPrinters());
+            checks.Join();
+        }
     }
 }
