@@ -209,6 +209,8 @@ namespace DYMO.CALROREX.Printing.Host
 		[Action("cbxLanguageChanged:")]
 		void cbxLanguageChanged (MonoMac.Foundation.NSObject sender)
 		{
+            if (cbxLanguage.SelectedIndex < 0)
+                return;
             _settings.LanguageInfo = _languages.ElementAt(cbxLanguage.SelectedIndex);
             setLanguage(_settings.LanguageInfo);
 		}
