@@ -14,7 +14,7 @@ namespace DYMO.CALROREX.Printing.Host {
         }
         internal IEnumerable<string> GetSectionNames() {
             var retList = new List<string>();
-            IntPtr pSections = Marshal.AllocCoTaskMem((int)BUFFER_SIZE);
+            IntPtr pSections = Marshal.AllocCoTaskMem((int)BUFFER_SIZE * sizeof(char));
             // The result is the character count, without the final terminator, of a null-separated
             // list. Zero means no sections or no file, and the list is returned empty.
             uint count = Win32.GetPrivateProfileSectionNames(pSections, BUFFER_SIZE, _fileName);
