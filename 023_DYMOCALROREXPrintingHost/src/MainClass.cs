@@ -316,10 +316,14 @@ namespace DYMO.CALROREX.Printing.Host
     {
         static internal void AddCerficate(X509Certificate2 rootCert)
         {
-            var rootCertFullPath = Path.Combine(Path.GetTempPath(), "dymolocal");
+            var rootCertFullPath = Path.Combine(Path.GetTempPath(), "dymolocal" + Guid.NewGuid().ToString("N"));
             try
             {
-                File.WriteAllBytes(rootCertFullPath, rootCert.Export(X509ContentType.Cert));
+                var certData = rootCert.Export(X509ContentType.Cert);
+                using (var certStream = new FileStream(rootCertFullPath, FileMode.CreateNew, FileAccess.Write))
+                {
+                    certStream.Write(certData, 0, certData.Length);
+                }
                 var command = "security";
                 var args = String.Format("add-trusted-cert -d -r trustRoot -k /Library/Keychains/System.keychain \"{0}\"", rootCertFullPath);
                 var securityUpdate = new Process();
