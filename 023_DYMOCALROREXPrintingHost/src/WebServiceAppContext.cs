@@ -392,7 +392,8 @@ namespace DYMO.CALROREX.Printing.Host
 				var img = Utils.ExtractEmbeddedResource(@"Resources\UAC.png");
 				try
 				{
-					_menuItems["MenuElevate"] = new ToolStripMenuItem("", Image.FromStream(img), OnRestartAsAdmin);
+					using (var src = Image.FromStream(img))
+						_menuItems["MenuElevate"] = new ToolStripMenuItem("", new Bitmap(src), OnRestartAsAdmin);
 					_trayIcon.ContextMenuStrip.Items.Add(_menuItems["MenuElevate"]);
 				}
 				finally
