@@ -175,25 +175,15 @@ namespace DYMO.CALROREX.Runtime
             {
                 var e = new DimensionChangedEventArgs(type);
                 DimensionChanged(this, e);
-
-                OnLabelLayoutChanged();
-
-                var changeType = ELabelChangeType.LabelLength;
-                if (type == DimensionChangeType.Orientation)
-                    changeType = ELabelChangeType.LabelOrientation;
-
-                OnLabelChanged(changeType);
             }
-            else
-            {
-                OnLabelLayoutChanged();
 
-                var changeType = ELabelChangeType.LabelLength;
-                if (type == DimensionChangeType.Orientation)
-                    changeType = ELabelChangeType.LabelOrientation;
+            OnLabelLayoutChanged();
 
-                OnLabelChanged(changeType);
-            }
+            var changeType = ELabelChangeType.LabelLength;
+            if (type == DimensionChangeType.Orientation)
+                changeType = ELabelChangeType.LabelOrientation;
+
+            OnLabelChanged(changeType);
         }
 
         #endregion Protected Methods
