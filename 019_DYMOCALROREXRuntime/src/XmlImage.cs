@@ -62,7 +62,7 @@ namespace DYMO.CALROREX.Runtime
                 // Save
                 png.Save(mstrm);
                 // GetBuffer returns the whole internal buffer, which can be longer than the
-                // written PNG data.
+                // written PNG data, so only the written length is encoded.
                 bitmapData = Convert.ToBase64String(mstrm.GetBuffer(), 0, (int)mstrm.Length);
                 mstrm.Close();
             }
