@@ -337,7 +337,7 @@ namespace DYMO.CALROREX.Runtime
 			{
 				char[] chars=elem.ToCharArray();
 				// Tokens are never empty because the split drops empty entries.
-				int firstCharIndex = (int)chars[0] - (int)'A';
+				int firstCharIndex = chars[0] - 'A';
 				if (firstCharIndex>=0 && firstCharIndex<26)
 				{
 					int startIndex=AddressParser.StreetAddressPatternIndeses[firstCharIndex];

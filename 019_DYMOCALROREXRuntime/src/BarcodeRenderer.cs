@@ -207,12 +207,12 @@ namespace DYMO.CALROREX.Runtime
 
         public System.Drawing.Size MeasureBarcode(Graphics gx, int layoutWidth, int layoutHeight, out bool fixedWidth, out bool fixedHeight)
         {
-            return MeasureBarcode((int)Convert.ToInt32(gx.DpiX), (int)Convert.ToInt32(gx.DpiY), layoutWidth, layoutHeight, out fixedWidth, out fixedHeight);
+            return MeasureBarcode(Convert.ToInt32(gx.DpiX), Convert.ToInt32(gx.DpiY), layoutWidth, layoutHeight, out fixedWidth, out fixedHeight);
         }
 
         public int GetBarcodeWidth(Graphics gx)
         {
-            return GetBarcodeWidth((int)Convert.ToInt32(gx.DpiX), (int)Convert.ToInt32(gx.DpiY), -1, -1);
+            return GetBarcodeWidth(Convert.ToInt32(gx.DpiX), Convert.ToInt32(gx.DpiY), -1, -1);
         }
 
         public System.Drawing.Bitmap BarcodeToBitmap(Graphics gx, int bitmapWidth, int bitmapHeight, WidgetRotation rotation)

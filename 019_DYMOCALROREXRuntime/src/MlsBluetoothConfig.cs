@@ -9,14 +9,14 @@ namespace DYMO.CALROREX.Runtime
     /// </summary>
     public class MlsBluetoothConfig
     {
-        private const byte BITMASK_RADIO = (byte)0x01;
+        private const byte BITMASK_RADIO = 0x01;
         /// <summary>
         /// Discoverability uses two bits, 1 and 2, so it is shifted right by one; for example, byte
         /// 0x05 gives discoverability 2.
         /// </summary>
-        private const byte BITMASK_DISCOVER = (byte)0x06;
-        private const byte BITMASK_AUTOLAUNCH = (byte)0x08;
-        private const byte BITMASK_OOB = (byte)0x10;
+        private const byte BITMASK_DISCOVER = 0x06;
+        private const byte BITMASK_AUTOLAUNCH = 0x08;
+        private const byte BITMASK_OOB = 0x10;
 
         public bool RadioEnabled { get; set; }
         public MlsDiscoverability Discoverability { get; set; }

@@ -48,23 +48,23 @@ namespace DYMO.CALROREX.Runtime {
             this.PrintStatus = (MlsStatus.Enums.PrintStatus)statusBuf [0];
             // The job ID is an unsigned 32-bit value, widened to long so it can never read as
             // negative.
-            this.PrintJobID = (long)BitConverter.ToUInt32(statusBuf, 1);
-            this.LabelIndex = (int)BitConverter.ToUInt16(statusBuf, 5);
+            this.PrintJobID = BitConverter.ToUInt32(statusBuf, 1);
+            this.LabelIndex = BitConverter.ToUInt16(statusBuf, 5);
             this.CutterStatus = (MlsStatus.Enums.CutterStatus)statusBuf [7];
             this.PrintHeadStatus = (MlsStatus.Enums.PrintHeadStatus)statusBuf [8];
             this.PrintDensity = statusBuf [9];
             this.MainBayStatus = (MlsStatus.Enums.BayStatus)statusBuf [10];
-            this.MainBayMediaType = (long)BitConverter.ToUInt32(statusBuf, 11);
+            this.MainBayMediaType = BitConverter.ToUInt32(statusBuf, 11);
             this.SecondaryBayStatus = (MlsStatus.Enums.BayStatus)statusBuf [15];
-            this.SecondaryBayMediaType = (long)BitConverter.ToUInt32(statusBuf, 16);
+            this.SecondaryBayMediaType = BitConverter.ToUInt32(statusBuf, 16);
             // Byte 20 holds two 4-bit fields: the low nibble is EPS status and the high nibble is
             // charging status. For example, 0x12 gives EPS 2 and charging 1.
-            this.EpsStatus = (MlsStatus.Enums.EpsStatus)((int)statusBuf [20] & 15);
-            this.ChargingStatus = (MlsStatus.Enums.ChargingStatus)(((int)statusBuf [20] & 240) >> 4);
-            this.BatteryStatus = (MlsStatus.Enums.BatteryStatus)((int)statusBuf [21] & 15);
+            this.EpsStatus = (MlsStatus.Enums.EpsStatus)(statusBuf [20] & 15);
+            this.ChargingStatus = (MlsStatus.Enums.ChargingStatus)((statusBuf [20] & 240) >> 4);
+            this.BatteryStatus = (MlsStatus.Enums.BatteryStatus)(statusBuf [21] & 15);
             // Byte 21 is split the same way: the low nibble is battery status and the high nibble
             // is battery health.
-            this.BatteryHealth = (MlsStatus.Enums.BatteryHealth)(((int)statusBuf [21] & 240) >> 4);
+            this.BatteryHealth = (MlsStatus.Enums.BatteryHealth)((statusBuf [21] & 240) >> 4);
             this.BatteryLevel = statusBuf [22];
             // Bytes 23-26 are cast straight to ErrorCode, so a value with no named member stays an
             // unnamed number.
