@@ -477,14 +477,14 @@ namespace DYMO.CALROREX.Runtime
             // types.
             for (int y = 0; y < bmp.Height; y++)
             {
-                var xx = 0;
+                var barX = 0;
                 for (int p = 0; p < pattern.Count; p++)
                 {
                     var width = pattern[p];
                     byte rgb = (byte)(width > 0 ? 0 : 255);
                     dc.DrawRectangle(new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, rgb, rgb, rgb)),
-                        null, new Rect(barcodeX + xx, barcodeY + y, Math.Abs(width), 1));
-                    xx += Math.Abs(width);
+                        null, new Rect(barcodeX + barX, barcodeY + y, Math.Abs(width), 1));
+                    barX += Math.Abs(width);
                 }
             }
             dc.Pop();

@@ -103,7 +103,7 @@ namespace DYMO.CALROREX.Runtime
                     {
                         try
                         {
-                            AutoResetEvent mrse = new AutoResetEvent( false );
+                            AutoResetEvent tapesBuilt = new AutoResetEvent( false );
                             // From a background thread the list is built on the application
                             // dispatcher and this thread blocks until it finishes. If the
                             // dispatcher thread is itself waiting on this thread, neither can
@@ -112,11 +112,11 @@ namespace DYMO.CALROREX.Runtime
                                 new Action ( () =>
                             {
                                 _tapes = new Tapes( InstalledPrinter );
-                                mrse.Set();
+                                tapesBuilt.Set();
                             } ), null );
                             // Blocks until the dispatcher action has set the event, so _tapes is
                             // assigned before it is returned below.
-                            mrse.WaitOne();                               
+                            tapesBuilt.WaitOne();                               
                         }
                         catch ( NullReferenceException ) //During design time Application is null
                         {

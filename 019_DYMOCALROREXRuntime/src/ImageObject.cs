@@ -820,13 +820,13 @@ namespace DYMO.CALROREX.Runtime
        
 		Media.Imaging.BitmapSource GetBitmapSource(System.Drawing.Bitmap bitmap)
 		{
-			Media.Imaging.BitmapSource ms = null;
+			Media.Imaging.BitmapSource bitmapSource = null;
 			 
-			IntPtr ip = bitmap.GetHbitmap();
+			IntPtr hBitmap = bitmap.GetHbitmap();
 
 			try
 			{
-				ms = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip,
+				bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
 															 IntPtr.Zero,
 															 System.Windows.Int32Rect.Empty,
 															 Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
@@ -834,10 +834,10 @@ namespace DYMO.CALROREX.Runtime
 			}
 			finally
 			{
-                DeleteObject(ip);
+                DeleteObject(hBitmap);
 			}
 
-			return ms;
+			return bitmapSource;
         }
 	}
 }
