@@ -119,7 +119,7 @@ namespace DYMO.CALROREX.Runtime
           _barcodeAlignment = xmlRetriever.AsEnum<Alignment>(AlignmentTag);
           // The padding is stored in twips and converted to pixels at 96 DPI. Serialize does the
           // reverse conversion, so the two must use the same DPI.
-          _quietZonesPadding = Utils.ToPixels(xmlRetriever.AsThickness(QuietZonesPaddingTag), 96, 96);
+          _quietZonesPadding = Utils.ToPixels(xmlRetriever.AsThickness(QuietZonesPaddingTag), Consts.DipsPerInch, Consts.DipsPerInch);
       }
 
       #region Serialization
@@ -138,7 +138,7 @@ namespace DYMO.CALROREX.Runtime
          xmlComposer.Add(AlignmentTag, this._barcodeAlignment.ToString());
          // The padding is written in twips at 96 DPI, matching the conversion in the XML
          // constructor.
-         xmlComposer.Add(QuietZonesPaddingTag, Utils.ToTwips(_quietZonesPadding, 96, 96));
+         xmlComposer.Add(QuietZonesPaddingTag, Utils.ToTwips(_quietZonesPadding, Consts.DipsPerInch, Consts.DipsPerInch));
       }
 
       #endregion

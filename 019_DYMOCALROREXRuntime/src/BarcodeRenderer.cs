@@ -322,8 +322,8 @@ namespace DYMO.CALROREX.Runtime
             bool fixedHeight;   // not relevant, we do not adjust barcode dimention on screen drawing
 
             // Bounds are in 96-dpi units; at 300 dpi a 96-unit-wide box becomes 300 device pixels.
-            int layoutWidth = DoubleToPixels(bounds.Width * deviceResX / 96);   // this way becuse device resolution may not be 96 dpi
-            int layoutHeight = DoubleToPixels(bounds.Height * deviceResY / 96);   // this we need because device resolution may not be 96 dpi
+            int layoutWidth = DoubleToPixels(bounds.Width * deviceResX / Consts.DipsPerInch);   // this way becuse device resolution may not be 96 dpi
+            int layoutHeight = DoubleToPixels(bounds.Height * deviceResY / Consts.DipsPerInch);   // this we need because device resolution may not be 96 dpi
             System.Drawing.Size sz = MeasureBarcode(deviceResX, deviceResY, layoutWidth, layoutHeight, out fixedWidth, out fixedHeight);
             System.Windows.Size szBars = ToDeviceIndependentUnits(sz, deviceResX, deviceResY);
             HRTMetric hrtMetric = new HRTMetric(_barcodeLib, deviceResX, deviceResY, szBars, fixedHeight, _barcodeLib.HRTextFont,_barcodeLib.HRTextCheckSumFont, _barcodeLib.HRTextPosition, _barcodeLib.HRTextEmbedding,_barcodeLib.HRTextPadding,_barcodeLib.HRTextCheckSumPadding, TextColor);
@@ -335,8 +335,8 @@ namespace DYMO.CALROREX.Runtime
             bool fixedWidth;    // not relevant, we do not adjust barcode dimention on screen drawing 
             bool fixedHeight;   // not relevant, we do not adjust barcode dimention on screen drawing
 
-            int layoutWidth = DoubleToPixels(bounds.Width * deviceResX / 96);   // this way becuse device resolution may not be 96 dpi
-            int layoutHeight = DoubleToPixels(bounds.Height * deviceResY / 96);   // this we need because device resolution may not be 96 dpi
+            int layoutWidth = DoubleToPixels(bounds.Width * deviceResX / Consts.DipsPerInch);   // this way becuse device resolution may not be 96 dpi
+            int layoutHeight = DoubleToPixels(bounds.Height * deviceResY / Consts.DipsPerInch);   // this we need because device resolution may not be 96 dpi
             System.Drawing.Size sz = MeasureBarcode(deviceResX, deviceResY, layoutWidth, layoutHeight, out fixedWidth, out fixedHeight);
 
             if (sz.Width == 0 || sz.Height == 0)
@@ -352,7 +352,7 @@ namespace DYMO.CALROREX.Runtime
             FillBackground(dc, bgBrush, rcBarcode);
 
             // ******************** draw bars 
-            int drawBarsHeight = DoubleToPixels(hrtMetric.ActualBarsHeight * deviceResY / 96);
+            int drawBarsHeight = DoubleToPixels(hrtMetric.ActualBarsHeight * deviceResY / Consts.DipsPerInch);
             if (drawBarsHeight <= 0)
             {
                 return;
@@ -467,10 +467,10 @@ namespace DYMO.CALROREX.Runtime
 
             // The pattern is in device pixels, so the context is scaled by 96/res; at 300 dpi one
             // device pixel becomes 0.32 device-independent units.
-            dc.PushTransform(new ScaleTransform(96.0 / resX, 96.0 / resY));
+            dc.PushTransform(new ScaleTransform(Consts.DipsPerInch / resX, Consts.DipsPerInch / resY));
 
-            int barcodeX = DoubleToPixels(rcBarcode.Left * resX / 96);    //this way becuse device resolution may not be 96 dpi
-            int barcodeY = DoubleToPixels(rcBarcode.Top * resY / 96);     //this way becuse device resolution may not be 96 dpi
+            int barcodeX = DoubleToPixels(rcBarcode.Left * resX / Consts.DipsPerInch);    //this way becuse device resolution may not be 96 dpi
+            int barcodeY = DoubleToPixels(rcBarcode.Top * resY / Consts.DipsPerInch);     //this way becuse device resolution may not be 96 dpi
 
             // Every row repeats the first row's pattern, so this path only suits barcodes whose
             // bars run the full height; that is why the caller keeps it for unrotated linear

@@ -307,7 +307,7 @@ namespace DYMO.CALROREX.Runtime
                     XmlNode widthNode = pageMediaSizeOptionNode.SelectSingleNode("psf:ScoredProperty[@name='psk:MediaSizeWidth']/psf:Value", PrintCapabilitiesNamespaceManager);
                     XmlNode heightNode = pageMediaSizeOptionNode.SelectSingleNode("psf:ScoredProperty[@name='psk:MediaSizeHeight']/psf:Value", PrintCapabilitiesNamespaceManager);
                     // set size
-                    int length = (int)Math.Round(labelLength / 96 * 25400);
+                    int length = (int)Math.Round(labelLength / Consts.DipsPerInch * 25400);
                     if (widthNode != null && heightNode != null)
                     {
                         // set to custom, need to convert names
@@ -393,8 +393,8 @@ namespace DYMO.CALROREX.Runtime
                     XmlNode widthNode = pageMediaSizeOptionNode.SelectSingleNode("psf:ScoredProperty[@name='psk:MediaSizeWidth']/psf:Value", PrintCapabilitiesNamespaceManager);
                     XmlNode heightNode = pageMediaSizeOptionNode.SelectSingleNode("psf:ScoredProperty[@name='psk:MediaSizeHeight']/psf:Value", PrintCapabilitiesNamespaceManager);
                     // set size
-                    int width = (int)Math.Round(paperWidth / 96 * 25400);
-                    int height = (int)Math.Round(paperHeight / 96 * 25400);
+                    int width = (int)Math.Round(paperWidth / Consts.DipsPerInch * 25400);
+                    int height = (int)Math.Round(paperHeight / Consts.DipsPerInch * 25400);
                     if (widthNode != null && heightNode != null)
                     {
                         // set to custom, need to convert names

@@ -130,7 +130,7 @@ namespace DYMO.CALROREX.Runtime
         else
         {
           ContinuousPaperInfo paperInfo = _paperInfo as ContinuousPaperInfo;
-          tapeWidth = Utils.ToTwips(paperInfo.Width, 96);
+          tapeWidth = Utils.ToTwips(paperInfo.Width, Consts.DipsPerInch);
         }
         return tapeWidth;
       }

@@ -111,7 +111,7 @@ namespace DYMO.CALROREX.Runtime
                 // Custom paper is stored as twips and held here as 96-dpi pixels.
                 // SaveCustomPaperInfo converts back with the same 96 dpi, so 1440 twips ↔ 96
                 // pixels round-trips.
-                _customPaperInfo = new DieCutPaperInfo(string.Empty, customPaperRetriever.AsSize("Size").ToPixels(96, 96), customPaperRetriever.AsSize("PrintableSize").ToPixels(96, 96), customPaperRetriever.AsPoint("PrintableOrigin").ToPixels(96, 96), customPaperRetriever.AsPoint("Offset").ToPixels(96, 96), false);
+                _customPaperInfo = new DieCutPaperInfo(string.Empty, customPaperRetriever.AsSize("Size").ToPixels(Consts.DipsPerInch, Consts.DipsPerInch), customPaperRetriever.AsSize("PrintableSize").ToPixels(Consts.DipsPerInch, Consts.DipsPerInch), customPaperRetriever.AsPoint("PrintableOrigin").ToPixels(Consts.DipsPerInch, Consts.DipsPerInch), customPaperRetriever.AsPoint("Offset").ToPixels(Consts.DipsPerInch, Consts.DipsPerInch), false);
             }
 
             _drawCommands = GetDrawCommands(new XmlRetriever(xmlRetriever.Root["DrawCommands"], xmlRetriever));
@@ -134,10 +134,10 @@ namespace DYMO.CALROREX.Runtime
         private void SaveCustomPaperInfo(XmlComposer composer)
         {
             var customPaperComposer = new XmlComposer(composer.Add("CustomPaper"), composer);
-            customPaperComposer.Add("Size", _customPaperInfo.Size.ToTwips(96, 96));
-            customPaperComposer.Add("PrintableSize", _customPaperInfo.PrintableSize.ToTwips(96, 96));
-            customPaperComposer.Add("PrintableOrigin", _customPaperInfo.PrintableOrigin.ToTwips(96, 96));
-            customPaperComposer.Add("Offset", _customPaperInfo.Offset.ToTwips(96, 96));
+            customPaperComposer.Add("Size", _customPaperInfo.Size.ToTwips(Consts.DipsPerInch, Consts.DipsPerInch));
+            customPaperComposer.Add("PrintableSize", _customPaperInfo.PrintableSize.ToTwips(Consts.DipsPerInch, Consts.DipsPerInch));
+            customPaperComposer.Add("PrintableOrigin", _customPaperInfo.PrintableOrigin.ToTwips(Consts.DipsPerInch, Consts.DipsPerInch));
+            customPaperComposer.Add("Offset", _customPaperInfo.Offset.ToTwips(Consts.DipsPerInch, Consts.DipsPerInch));
         }
 
         public override void Visit(ILabelInfoVisitor visitor)

@@ -199,7 +199,7 @@ namespace DYMO.CALROREX.Runtime
 		{
 			// Size
 			Size size;
-			size = Utils.ToTwips(Size, 96.0, 96.0);
+			size = Utils.ToTwips(Size, Consts.DipsPerInch, Consts.DipsPerInch);
 			writer.WriteStartElement("Size");
 			writer.WriteAttributeString("Width", size.Width.ToString(XmlSerializer.XmlNumberFormatInfo));
 			writer.WriteAttributeString("Height", size.Height.ToString(XmlSerializer.XmlNumberFormatInfo));
@@ -207,7 +207,7 @@ namespace DYMO.CALROREX.Runtime
 
 			// PrintableSize
 			Size printableSize;
-			printableSize = Utils.ToTwips(PrintableSize, 96.0, 96.0);
+			printableSize = Utils.ToTwips(PrintableSize, Consts.DipsPerInch, Consts.DipsPerInch);
 			writer.WriteStartElement("PrintableSize");
 			writer.WriteAttributeString("Width", printableSize.Width.ToString(XmlSerializer.XmlNumberFormatInfo));
 			writer.WriteAttributeString("Height", printableSize.Height.ToString(XmlSerializer.XmlNumberFormatInfo));
@@ -215,7 +215,7 @@ namespace DYMO.CALROREX.Runtime
 
 			//PrintableOrigin
 			Point printableOrigin;
-			printableOrigin = Utils.ToTwips(PrintableOrigin, 96.0, 96.0);
+			printableOrigin = Utils.ToTwips(PrintableOrigin, Consts.DipsPerInch, Consts.DipsPerInch);
 			writer.WriteStartElement("PrintableOrigin");
 			writer.WriteAttributeString("X", printableOrigin.X.ToString(XmlSerializer.XmlNumberFormatInfo));
 			writer.WriteAttributeString("Y", printableOrigin.Y.ToString(XmlSerializer.XmlNumberFormatInfo));
@@ -223,7 +223,7 @@ namespace DYMO.CALROREX.Runtime
 
 			// Offset
 			Point offset;
-			offset = Utils.ToTwips(Offset, 96.0, 96.0);
+			offset = Utils.ToTwips(Offset, Consts.DipsPerInch, Consts.DipsPerInch);
 			writer.WriteStartElement("Offset");
 			writer.WriteAttributeString("X", offset.X.ToString(XmlSerializer.XmlNumberFormatInfo));
 			writer.WriteAttributeString("Y", offset.Y.ToString(XmlSerializer.XmlNumberFormatInfo));
@@ -244,7 +244,7 @@ namespace DYMO.CALROREX.Runtime
 			height = double.Parse(reader.GetAttribute("Height"), XmlSerializer.XmlNumberFormatInfo);
 			Size size;
 			size = new Size(width, height);
-			size = Utils.ToPixels(size, 96.0, 96.0);
+			size = Utils.ToPixels(size, Consts.DipsPerInch, Consts.DipsPerInch);
 			reader.Read();
 
 			//PrintableSize
@@ -252,7 +252,7 @@ namespace DYMO.CALROREX.Runtime
 			height = double.Parse(reader.GetAttribute("Height"), XmlSerializer.XmlNumberFormatInfo);
 			Size printableSize;
 			printableSize = new Size(width, height);
-			printableSize = Utils.ToPixels(printableSize, 96.0, 96.0);
+			printableSize = Utils.ToPixels(printableSize, Consts.DipsPerInch, Consts.DipsPerInch);
 			reader.Read();
 
 			//PrintableOrigin
@@ -262,7 +262,7 @@ namespace DYMO.CALROREX.Runtime
 			y = double.Parse(reader.GetAttribute("Y"), XmlSerializer.XmlNumberFormatInfo);
 			Point printableOrigin;
 			printableOrigin = new Point(x, y);
-			printableOrigin = Utils.ToPixels(printableOrigin, 96.0, 96.0);
+			printableOrigin = Utils.ToPixels(printableOrigin, Consts.DipsPerInch, Consts.DipsPerInch);
 			reader.Read();
 
 			//Offset
@@ -270,7 +270,7 @@ namespace DYMO.CALROREX.Runtime
 			y = double.Parse(reader.GetAttribute("Y"), XmlSerializer.XmlNumberFormatInfo);
 			Point offset;
 			offset = new Point(x, y);
-			offset = Utils.ToPixels(offset, 96.0, 96.0);
+			offset = Utils.ToPixels(offset, Consts.DipsPerInch, Consts.DipsPerInch);
 			reader.Read();
 
 			// Assigned directly, so no update action runs afterwards; the name stays the one from

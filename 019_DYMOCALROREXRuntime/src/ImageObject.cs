@@ -762,7 +762,7 @@ namespace DYMO.CALROREX.Runtime
 
                         {
                             
-                            var renderTargetBitmap = new Media.Imaging.RenderTargetBitmap(width, height, 96.0, 96.0, Media.PixelFormats.Pbgra32);
+                            var renderTargetBitmap = new Media.Imaging.RenderTargetBitmap(width, height, Consts.DipsPerInch, Consts.DipsPerInch, Media.PixelFormats.Pbgra32);
                             renderTargetBitmap.Render(image);
                             dc.DrawImage(renderTargetBitmap, imageRect);
                         }

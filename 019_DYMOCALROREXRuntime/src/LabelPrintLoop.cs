@@ -251,8 +251,8 @@ namespace DYMO.CALROREX.Runtime
         private void DrawLabelBackground(Size labelSize, DrawingContext drawingContext)
         {
             var printerResolution = Printer.Resolutions.FirstOrDefault();
-            var labelW = Convert.ToInt32((labelSize.Width * printerResolution.X) / 96);
-            var labelH = Convert.ToInt32((labelSize.Height * printerResolution.Y) / 96);
+            var labelW = Convert.ToInt32((labelSize.Width * printerResolution.X) / Consts.DipsPerInch);
+            var labelH = Convert.ToInt32((labelSize.Height * printerResolution.Y) / Consts.DipsPerInch);
 
             drawingContext.DrawRectangle(
                 Brushes.White,
@@ -453,8 +453,8 @@ namespace DYMO.CALROREX.Runtime
         {
             // Converts the label size from 96-per-inch units to printer pixels. For example, 192
             // units at 300 dpi gives 600 pixels.
-            var labelW = Convert.ToInt32((labelSize.Width * resolution.X) / 96);
-            var labelH = Convert.ToInt32((labelSize.Height * resolution.Y) / 96);
+            var labelW = Convert.ToInt32((labelSize.Width * resolution.X) / Consts.DipsPerInch);
+            var labelH = Convert.ToInt32((labelSize.Height * resolution.Y) / Consts.DipsPerInch);
             var bit = new RenderTargetBitmap(labelW, labelH, resolution.X, resolution.Y, PixelFormats.Default);
             bit.Render(dv);
 

@@ -191,14 +191,14 @@ namespace DYMO.CALROREX.Runtime
                     // only when it is invoked.
                     setDimensionsCallback = () =>
                                                  new DieCutPaperDimensions(
-                                                     size: new Size(Utils.ToPixels(paper.Width, 96.0),
-                                                                    Utils.ToPixels(paper.Height, 96.0)),
+                                                     size: new Size(Utils.ToPixels(paper.Width, Consts.DipsPerInch),
+                                                                    Utils.ToPixels(paper.Height, Consts.DipsPerInch)),
 
-                                                     printableSize: new Size(Utils.ToPixels(paper.PrintableWidth, 96.0),
-                                                                     Utils.ToPixels(paper.PrintableHeight, 96.0)),
+                                                     printableSize: new Size(Utils.ToPixels(paper.PrintableWidth, Consts.DipsPerInch),
+                                                                     Utils.ToPixels(paper.PrintableHeight, Consts.DipsPerInch)),
 
-                                                     printableOrigin: new Point(Utils.ToPixels(paper.OriginX, 96.0),
-                                                                     Utils.ToPixels(paper.OriginY, 96.0)),
+                                                     printableOrigin: new Point(Utils.ToPixels(paper.OriginX, Consts.DipsPerInch),
+                                                                     Utils.ToPixels(paper.OriginY, Consts.DipsPerInch)),
                                                      offset: new Point(0.0, 0.0)
                                                  );
                 }

@@ -98,7 +98,7 @@ namespace DYMO.CALROREX.Runtime
             // paired with Serialize. For example, 1 DIP is 0.75 pt, which is written as 15 twips
             // if ToTwips scales by 1440/72, and 15 twips read back at 96 per inch gives 1 DIP
             // again.
-            _lineWidth = xmlRetriever.AsDouble(LineWidthTag).ToPixels(96.0);
+            _lineWidth = xmlRetriever.AsDouble(LineWidthTag).ToPixels(Consts.DipsPerInch);
             _lineAlignment = xmlRetriever.AsEnum<ImageAlignment>(LineAlignmentTag);
             _fillColor = xmlRetriever.AsColor(FillColorTag);
         }

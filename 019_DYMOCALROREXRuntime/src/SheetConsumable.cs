@@ -268,7 +268,7 @@ namespace DYMO.CALROREX.Runtime
                     // For continuous labels the tape width comes from the paper info, not the
                     // label info, converted to twips at 96 units per inch.
                     ContinuousPaperInfo cPaperInfo = this.InternalPaperInfo as ContinuousPaperInfo;
-                    return Utils.ToTwips(cPaperInfo.Width, 96.0);
+                    return Utils.ToTwips(cPaperInfo.Width, Consts.DipsPerInch);
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace DYMO.CALROREX.Runtime
 		{
 			reader.ReadStartElement();
 			// The element's text is in twips and is converted to pixels at 96 per inch.
-			LineWidth = DYMO.Common.Tools.ToPixels(double.Parse(reader.Value, XmlSerializer.XmlNumberFormatInfo), 96.0);
+			LineWidth = DYMO.Common.Tools.ToPixels(double.Parse(reader.Value, XmlSerializer.XmlNumberFormatInfo), Consts.DipsPerInch);
 			reader.Read();
 			reader.ReadEndElement();
 		}
