@@ -316,10 +316,9 @@ namespace DYMO.CALROREX.Runtime
 
                 // Custom paper returns its stored offset as is, with no orientation swap and no
                 // durable lookup.
-                if (((DieCutLabel)label).LabelInfo.IsCustomPaper)
+                if (diecutLabel.LabelInfo.IsCustomPaper)
                 {
-                    var paperCustomInfo = labelInfo.CustomPaperInfo.Offset;
-                    return paperCustomInfo;
+                    return labelInfo.CustomPaperInfo.Offset;
                 }
                 var paperInfo = VirtualPapers.Instance.DieCutPapers[Printer.DriverName, name];
                 
