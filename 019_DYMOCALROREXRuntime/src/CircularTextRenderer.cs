@@ -40,32 +40,32 @@ namespace DYMO.CALROREX.Runtime
         /// </summary>
         public void DrawCircularString(DrawingContext dc, System.Windows.Point center, double angle, double radius, int direction)
         {
-            CharMeasurement[] charsize = _ctm.CharRecords;
+            CharMeasurement[] charMeasurements = _ctm.CharRecords;
             System.Windows.Media.SolidColorBrush brush = new System.Windows.Media.SolidColorBrush(_textColor);
 
             if (direction == 0)
             {
-                for (int i = 0;i < charsize.Length; ++i)
+                for (int i = 0;i < charMeasurements.Length; ++i)
                 {
-                    DrawCharacter(dc, charsize[i], center, radius, angle, brush, 0);
+                    DrawCharacter(dc, charMeasurements[i], center, radius, angle, brush, 0);
 
                     // The step is only added between two characters, so the last one adds no
                     // trailing gap and an empty record array draws nothing.
-                    if (i < charsize.Length - 1)
+                    if (i < charMeasurements.Length - 1)
                     {
-                        angle += CalcStepAngle(radius, charsize[i].Size.Width, charsize[i + 1].Size.Width);
+                        angle += CalcStepAngle(radius, charMeasurements[i].Size.Width, charMeasurements[i + 1].Size.Width);
                     }
                 }
             }
             else
             {
-                for (int i = 0; i < charsize.Length; ++i)
+                for (int i = 0; i < charMeasurements.Length; ++i)
                 {
-                    DrawCharacter(dc, charsize[i], center, radius, angle, brush, 1);
+                    DrawCharacter(dc, charMeasurements[i], center, radius, angle, brush, 1);
 
-                    if (i < charsize.Length - 1)
+                    if (i < charMeasurements.Length - 1)
                     {
-                        angle -= CalcStepAngle(radius, charsize[i].Size.Width, charsize[i+ 1].Size.Width);
+                        angle -= CalcStepAngle(radius, charMeasurements[i].Size.Width, charMeasurements[i+ 1].Size.Width);
                     }
                 }
             }
@@ -92,8 +92,8 @@ namespace DYMO.CALROREX.Runtime
             // it stays inside the same box.
             if (_flow == FlowDirection.RightToLeft)
             {
-                Size size = cm.Size;
                 // Mirror image
+                Size size = cm.Size;
                 dc.PushTransform(new MatrixTransform(-1, 0, 0, 1, size.Width, 0));
                 dc.DrawText(ft, cm.Origin);
                 dc.Pop();
