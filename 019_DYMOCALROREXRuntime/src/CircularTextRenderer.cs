@@ -93,8 +93,7 @@ namespace DYMO.CALROREX.Runtime
             if (_flow == FlowDirection.RightToLeft)
             {
                 // Mirror image
-                Size size = cm.Size;
-                dc.PushTransform(new MatrixTransform(-1, 0, 0, 1, size.Width, 0));
+                dc.PushTransform(new MatrixTransform(-1, 0, 0, 1, cm.Size.Width, 0));
                 dc.DrawText(ft, cm.Origin);
                 dc.Pop();
             }
