@@ -217,9 +217,8 @@ namespace DYMO.CALROREX.Runtime
             bool isArabicOrHebrewCharacters = false;
             foreach (CharMeasurement chRec in this._charRecords)
             {
-                string text = new string(chRec.Ch, 1);
                 // Each char is read as its own code unit, so a surrogate half falls outside every range.
-                int c = text[0];
+                int c = chRec.Ch;
 
                 if (c >= 0x0590 && c <= 0x05FF) { isArabicOrHebrewCharacters = true; }
                 if (c >= 0x0600 && c <= 0x06FF) { isArabicOrHebrewCharacters = true; }
@@ -289,10 +288,8 @@ namespace DYMO.CALROREX.Runtime
         {
             get
             {
-                double innerRadius;
                 double diameter = TrigometryHelper.DiameterFromRect(_bounds);
-                innerRadius = diameter / 2 - GetCharsMaxHeight();
-                return innerRadius;
+                return diameter / 2 - GetCharsMaxHeight();
             }
         }
 
