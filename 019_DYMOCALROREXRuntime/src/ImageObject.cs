@@ -779,7 +779,7 @@ namespace DYMO.CALROREX.Runtime
 
             var newBitmap = new System.Drawing.Bitmap(original.Width, original.Height);
 
-            System.Drawing.Graphics g2 = System.Drawing.Graphics.FromImage(newBitmap);
+            System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(newBitmap);
 
             System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(new float[][]{
                 new float[]{1,0,0,0,0},
@@ -792,11 +792,11 @@ namespace DYMO.CALROREX.Runtime
 
             attributes.SetColorMatrix(colorMatrix);
             
-            g2.DrawImage(original,
+            graphics.DrawImage(original,
                 new System.Drawing.Rectangle(0, 0, original.Width, original.Height),
                 0, 0, original.Width, original.Height, System.Drawing.GraphicsUnit.Pixel, attributes);
 
-            g2.Dispose();
+            graphics.Dispose();
             return newBitmap;
         }
 

@@ -33,14 +33,14 @@ namespace DYMO.CALROREX.Runtime
             var array = Convert.FromBase64String(reader.ReadString());
             var mstrm = new MemoryStream(array);
 
-            var bi2 = new BitmapImage();
-            bi2.BeginInit();
-            bi2.StreamSource = mstrm;
-            bi2.EndInit();
+            var bitmapImage = new BitmapImage();
+            bitmapImage.BeginInit();
+            bitmapImage.StreamSource = mstrm;
+            bitmapImage.EndInit();
             // Freezing makes the decoded image usable from threads other than the one that loaded
             // it.
-            bi2.Freeze();
-            Source = bi2;
+            bitmapImage.Freeze();
+            Source = bitmapImage;
 
             reader.ReadEndElement();
         }
