@@ -114,9 +114,8 @@ namespace DYMO.ImageLibrary.ImageHelper
         /// </summary>
         public static void SaveConvertToBlackAndWhite(Bitmap source, string path)
         {
-            Bitmap output = source;
-            output.Save(path);
-            output.Dispose();
+            source.Save(path);
+            source.Dispose();
         }
  
         /// <summary>
@@ -127,8 +126,8 @@ namespace DYMO.ImageLibrary.ImageHelper
         {
             int ColorDetecteInRow = 0;
             Boolean Status = false;
-            int bmpH = int.Parse(image.Width.ToString());
-            int bmpW = int.Parse(image.Height.ToString());
+            int bmpH = image.Width;
+            int bmpW = image.Height;
 
             for (int i = 0; i < bmpH; ++i)
             {

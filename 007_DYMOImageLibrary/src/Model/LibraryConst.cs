@@ -233,13 +233,13 @@ namespace DYMO.ImageLibrary.Model
                     if (isFavorite != null && isFavorite is bool && (bool)isFavorite == true)
                     {
                         #region check the configured image
-                        int _defaultcount = this.categorizedList.Cast<T>().Where(rObj => rObj.CategoryId == 0 && rObj.FileName == "" && rObj.FolderName == "").Count();
+                        int _defaultcount = this.categorizedList.Where(rObj => rObj.CategoryId == 0 && rObj.FileName == "" && rObj.FolderName == "").Count();
                         // The placeholder is removed only when exactly one exists; if there are
                         // several, all are left in place.
                         if (_defaultcount == 1)
                         {
                             //remove the configured image
-                            T _defaultToRemove = this.categorizedList.Cast<T>().Where(rObj => rObj.CategoryId == 0 && rObj.FileName == "" && rObj.FolderName == "").FirstOrDefault();
+                            T _defaultToRemove = this.categorizedList.Where(rObj => rObj.CategoryId == 0 && rObj.FileName == "" && rObj.FolderName == "").FirstOrDefault();
                             this.categorizedList.Remove(_defaultToRemove);
                         }
                         #endregion
@@ -252,7 +252,7 @@ namespace DYMO.ImageLibrary.Model
                     else
                     {
                         //remove the same item with Favourites category
-                        T items = this.categorizedList.Cast<T>().Where(rObj => rObj.CategoryName == "Favorites" &&
+                        T items = this.categorizedList.Where(rObj => rObj.CategoryName == "Favorites" &&
                                                                                                         rObj.CategoryId == 0 &&
                                                                                                         rObj.FileName == item.FileName &&
                                                                                                          rObj.FolderName == item.FolderName).FirstOrDefault();
@@ -267,7 +267,7 @@ namespace DYMO.ImageLibrary.Model
                         // detached around the reset so it does not re-enter.
                         if (item.CategoryId == 0)
                         {
-                            this.categorizedList.Cast<T>()
+                            this.categorizedList
                                                                  .Where(rObj => rObj.CategoryId == item.CategoryId &&
                                                                                               rObj.CategoryName == this.GetCategoryNameFromFolder(item.FolderName) &&
                                                                                                rObj.FileName == item.FileName)
@@ -279,7 +279,7 @@ namespace DYMO.ImageLibrary.Model
                                                                  });
                         }
 
-                        int _count = this.categorizedList.Cast<T>()
+                        int _count = this.categorizedList
                                                        .Where(rObj => rObj.CategoryName == "Favorites" &&
                                                                                      rObj.CategoryId == 0).Count();
                         // The placeholder counts as a Favorites item, so this adds at most one.
@@ -419,7 +419,7 @@ namespace DYMO.ImageLibrary.Model
             {
                 // Category 7 "Custom", not favourite, not built in. FileName is the bare name,
                 // which FilePath appends to CustomImagePath.
-                _newItem = new Item(7, "Custom", false, false, 61374, p.FileNameNoPath, ((FileComponent)p).FileName, 12, 1);
+                _newItem = new Item(7, "Custom", false, false, 61374, p.FileNameNoPath, p.FileName, 12, 1);
                 _newItem.PropertyChanged += new PropertyChangedEventHandler(XmlListBaseClass_PropertyChanged);
                 this.categorizedList.Add(_newItem);
             }
@@ -465,7 +465,6 @@ namespace DYMO.ImageLibrary.Model
 
         /// <summary>
         /// Errors are ignored per file, so one locked or protected file does not stop the others.
-        /// Each element must be a FileComponent for the cast to succeed.
         /// </summary>
         public void DeleteCustomImage(IEnumerable<DYMO.Common.FileType> selectedFiles)
         {
@@ -473,7 +472,7 @@ namespace DYMO.ImageLibrary.Model
             {
                 try
                 {
-                    System.IO.File.Delete(((FileComponent)file).FileName);
+                    System.IO.File.Delete(file.FileName);
                 }
                 catch (System.IO.IOException)
                 {
