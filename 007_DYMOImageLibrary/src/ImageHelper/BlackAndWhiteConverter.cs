@@ -120,18 +120,18 @@ namespace DYMO.ImageLibrary.ImageHelper
  
         /// <summary>
         /// Returns true as soon as any pixel has unequal R, G and B channels, and false for an
-        /// empty image. bmpH holds the width and bmpW the height, which matches GetPixel(x, y).
+        /// empty image.
         /// </summary>
         public static Boolean IsColoredImage(Bitmap image)
         {
             int ColorDetecteInRow = 0;
             Boolean Status = false;
-            int bmpH = image.Width;
-            int bmpW = image.Height;
+            int width = image.Width;
+            int height = image.Height;
 
-            for (int i = 0; i < bmpH; ++i)
+            for (int i = 0; i < width; ++i)
             {
-                for (int j = 0; j < bmpW; ++j)
+                for (int j = 0; j < height; ++j)
                 {
                     Color pixel = image.GetPixel(i, j);
                     if ((pixel.A != 0 && pixel.A != 255) ||
