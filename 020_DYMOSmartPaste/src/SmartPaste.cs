@@ -64,7 +64,7 @@ namespace DYMO.SmartPaste
         }
 
 
-        private List<string> SplitLines(string srcString, string delimiter)
+        private List<string> SplitItems(string srcString, string delimiter)
         {
             // Quoted spans (single or double quotes, matched pairs) have the delimiter replaced by
             // NUL so the split below keeps them in one piece; the NUL is turned back into the
@@ -208,7 +208,7 @@ namespace DYMO.SmartPaste
                 {
                     String line = srcStringList[lineIndex];
                     String delimiter = GetDelimiter(line);
-                    List<String> rowitems = SplitLines(line, delimiter);
+                    List<String> rowitems = SplitItems(line, delimiter);
 
                     string collectedValue = string.Empty;
                     int maxIndex = rowitems.Count - 1;
