@@ -91,7 +91,7 @@ namespace DYMO.Common
         private unsafe void ComputeOutputPixelsAndNewErrors(int lineNo, BitmapData destData)
         {
             // destination data
-            byte* destPointer = (byte*)((byte*)destData.Scan0.ToPointer() + lineNo * _resultStride);
+            byte* destPointer = (byte*)destData.Scan0.ToPointer() + lineNo * _resultStride;
             for (int x = 0; x < _width; x++)
             {
                 // Threshold at 128; a set bit is white and a clear bit is black with the default 1
@@ -169,7 +169,7 @@ namespace DYMO.Common
 
         private unsafe void AssemblyGrayLine(int lineNo, BitmapData d)
         {
-            byte* sourcePointer = (byte*)((byte*)d.Scan0.ToPointer() + _srcStride * lineNo);
+            byte* sourcePointer = (byte*)d.Scan0.ToPointer() + _srcStride * lineNo;
             for (int x = 0, i = 0; x < _width; x++, i += 3)
             {
                 // GDI+ stores 24-bit pixels as blue, green, red; these names are therefore
