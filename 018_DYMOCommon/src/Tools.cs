@@ -46,13 +46,13 @@ namespace DYMO.Common
             bool ret = true;
             // Upper-casing first lets one uppercase table cover both cases. An empty string leaves
             // the loop unrun and returns true, and a null value throws.
-            string valueLowCase = value.ToUpper();
+            string valueUpperCase = value.ToUpper();
             string alphChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            for (int i = 0; i < valueLowCase.Length; i++)
+            for (int i = 0; i < valueUpperCase.Length; i++)
             {
                 // Any character outside A-Z, including digits, spaces and accented letters, makes
                 // the result false.
-                if (alphChars.IndexOf(valueLowCase[i]) == -1)
+                if (alphChars.IndexOf(valueUpperCase[i]) == -1)
                 {
                     ret = false;
                     break;
@@ -69,18 +69,18 @@ namespace DYMO.Common
         public static bool IsContainsAlphaOrNumeric(this string value)
         {
             bool ret = false;
-            string valueLowCase = value.ToUpper();
+            string valueUpperCase = value.ToUpper();
             string alphChars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            for (int i = 0; i < valueLowCase.Length; i++)
+            for (int i = 0; i < valueUpperCase.Length; i++)
             {
-                if (alphChars.IndexOf(valueLowCase[i]) != -1)
+                if (alphChars.IndexOf(valueUpperCase[i]) != -1)
                 {
                     ret = true;
                     break;
                 }
                 // Each single character goes through IsNumeric, so a digit counts, and so does
                 // anything else the UI culture parses as a number on its own.
-                if (valueLowCase[i].ToString().IsNumeric())
+                if (valueUpperCase[i].ToString().IsNumeric())
                 {
                     ret = true;
                     break;
