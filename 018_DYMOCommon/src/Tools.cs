@@ -244,7 +244,7 @@ namespace DYMO.Common
         {
             // 1440 twips make one inch. At 96 DPI, 1440 twips give 96 pixels and 720 twips give
             // 48.
-            return twips * res / 1440;
+            return twips * res / Constants.TWIPS;
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace DYMO.Common
         /// <returns>Value in pixels.</returns>
         public static double ToPixels(double twips, double res)
         {
-            return twips * res / 1440;
+            return twips * res / Constants.TWIPS;
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace DYMO.Common
         public static float ToTwips(float pixels, float res)
         {
             // A res of 0 gives Infinity or NaN, not an exception.
-            return pixels * 1440 / res;
+            return pixels * Constants.TWIPS / res;
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace DYMO.Common
         /// <returns>Value in TWIPS.</returns>
         public static double ToTwips(double pixels, double res)
         {
-            return pixels * 1440 / res;
+            return pixels * Constants.TWIPS / res;
         }
 
         /// <summary>
@@ -293,11 +293,11 @@ namespace DYMO.Common
         {
             if (useXRes)
             {
-                return twips * resX / 1440;
+                return twips * resX / Constants.TWIPS;
             }
             else
             {
-                return twips * resY / 1440;
+                return twips * resY / Constants.TWIPS;
             }
         }
 
@@ -313,11 +313,11 @@ namespace DYMO.Common
         {
             if (useXRes)
             {
-                return pixels * 1440f / resX;
+                return pixels * Constants.TWIPS / resX;
             }
             else
             {
-                return pixels * 1440f / resY;
+                return pixels * Constants.TWIPS / resY;
             }
         }
 
@@ -485,7 +485,7 @@ namespace DYMO.Common
                 // convert metric units to inches
                 if(chars == "mm")
                 {
-                    result /= 25.4f;
+                    result /= Constants.MMPERINCH;
                 }
             }
 
@@ -500,12 +500,12 @@ namespace DYMO.Common
             switch (units)
             {
                 case MeasureUnits.English:
-                    res = value / 1440f;
+                    res = value / Constants.TWIPS;
                     break;
 
                 case MeasureUnits.Metric:
                     // Twips to millimetres: 1440 twips make 25.4 mm, so 720 twips give 12.7.
-                    res = (value / 1440f) * 25.4f;
+                    res = (value / Constants.TWIPS) * Constants.MMPERINCH;
                     break;
             }
             return res;
@@ -517,11 +517,11 @@ namespace DYMO.Common
             switch (units)
             {
                 case MeasureUnits.English:
-                    res = value * 1440f;
+                    res = value * Constants.TWIPS;
                     break;
 
                 case MeasureUnits.Metric:
-                    res = (value * 1440f) / 25.4f;
+                    res = (value * Constants.TWIPS) / Constants.MMPERINCH;
                     break;
             }
             return res;
