@@ -267,14 +267,14 @@ namespace DYMO.Common
 
                 //convert to faction
 
-                int val1 = int.Parse(s[1]);
-                int val2 = s[1].Length;
-                double num2 = Math.Pow(10, val2);
-                int val4 = (int)num2;
-                int gcd = GetGCD(val1, val4);
+                int decimalDigits = int.Parse(s[1]);
+                int decimalPlaces = s[1].Length;
+                double num2 = Math.Pow(10, decimalPlaces);
+                int scale = (int)num2;
+                int gcd = GetGCD(decimalDigits, scale);
 
-                _numerator = val1 / gcd;
-                _denominator = val4 / gcd;
+                _numerator = decimalDigits / gcd;
+                _denominator = scale / gcd;
                 if (s[0].StartsWith("-"))
                     _numerator = -_numerator;
             }
