@@ -269,8 +269,7 @@ namespace DYMO.Common
 
                 int decimalDigits = int.Parse(s[1]);
                 int decimalPlaces = s[1].Length;
-                double num2 = Math.Pow(10, decimalPlaces);
-                int scale = (int)num2;
+                int scale = (int)Math.Pow(10, decimalPlaces);
                 int gcd = GetGCD(decimalDigits, scale);
 
                 _numerator = decimalDigits / gcd;
