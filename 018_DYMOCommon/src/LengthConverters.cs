@@ -154,11 +154,11 @@ namespace DYMO.Common
     /// </summary>
     private static double TwipsToMM = 1.0 / 56.7;
     
-    private static double DipsToInch = 1.0 / 96.0;
+    private static double DipsToInch = 1.0 / Constants.DIP;
     /// <summary>
     /// About 0.2646 mm per DIP; MMPERINCH is a float, so the product carries float precision.
     /// </summary>
-    private static double DipsToMM = (1.0 / 96.0) * Constants.MMPERINCH;
+    private static double DipsToMM = (1.0 / Constants.DIP) * Constants.MMPERINCH;
     #endregion
   }
 }
