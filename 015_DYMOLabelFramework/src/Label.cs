@@ -410,11 +410,11 @@ namespace DYMO.Label.Framework
 			if (renderParams.PngUseDisplayResolution)
 				bitmap = new RenderTargetBitmap(
 					(int)drawing.Bounds.Width + 1,
-					(int)drawing.Bounds.Height + 1, 96, 96, PixelFormats.Pbgra32);
+					(int)drawing.Bounds.Height + 1, Constants.DIP, Constants.DIP, PixelFormats.Pbgra32);
 			else
 				bitmap = new RenderTargetBitmap(
-					(int)(drawing.Bounds.Width * runtimeRenderParams.PrinterResolution.X / 96d) + 1,
-					(int)(drawing.Bounds.Height * runtimeRenderParams.PrinterResolution.Y / 96d) + 1,
+					(int)(drawing.Bounds.Width * runtimeRenderParams.PrinterResolution.X / Constants.DIP) + 1,
+					(int)(drawing.Bounds.Height * runtimeRenderParams.PrinterResolution.Y / Constants.DIP) + 1,
 					runtimeRenderParams.PrinterResolution.X, runtimeRenderParams.PrinterResolution.Y, PixelFormats.Pbgra32);
 
 			// Rendered after the transform is set, so the mirrored form is what gets encoded.
