@@ -351,7 +351,7 @@ namespace DYMO.Label.Framework
 
 			// The visitor dispatches on the label kind, because die-cut and continuous labels need
 			// different render parameter types.
-			var visitor = new CreateLabelRendeLabelParamsVisitor(calrorexPrinter, renderParams, dc);
+			var visitor = new CreateLabelRenderParamsVisitor(calrorexPrinter, renderParams, dc);
 			_label.Visit(visitor);
 			return visitor.Result;
 		}
@@ -435,10 +435,10 @@ namespace DYMO.Label.Framework
 		/// Builds Result for a single label. Result stays null until the label calls one of the
 		/// Visit methods.
 		/// </summary>
-		private class CreateLabelRendeLabelParamsVisitor : DYMO.CALROREX.Runtime.ILabelVisitor
+		private class CreateLabelRenderParamsVisitor : DYMO.CALROREX.Runtime.ILabelVisitor
 		{
 
-			internal CreateLabelRendeLabelParamsVisitor(DYMO.CALROREX.Runtime.Printer printer, ILabelRenderParams renderParams, DrawingContext dc)
+			internal CreateLabelRenderParamsVisitor(DYMO.CALROREX.Runtime.Printer printer, ILabelRenderParams renderParams, DrawingContext dc)
 			{
 				_printer = printer;
 				_renderParams = renderParams;
