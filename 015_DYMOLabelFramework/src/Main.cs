@@ -662,21 +662,21 @@ namespace DYMO.Label.Framework
         private static void Parse(XmlElement rootElem, TextStyle textStyle, DYMO.CALROREX.Runtime.StyledTextBuilder styledTextBuilder)
         {
             string strL = string.Empty;
-            foreach (object obj2 in rootElem.ChildNodes)
+            foreach (object node in rootElem.ChildNodes)
             {
                 XmlElement elem;
                 // handle end tag (sequence of chars before it)
-                if (obj2 is XmlText)
+                if (node is XmlText)
                 {
-                    strL = strL + ((XmlText)obj2).Value;
+                    strL = strL + ((XmlText)node).Value;
                     continue;
                 }
-                if (!(obj2 is XmlElement))
+                if (!(node is XmlElement))
                 {
                     continue;
                 }
                 // handle start tag
-                elem = (XmlElement)obj2;
+                elem = (XmlElement)node;
                 switch (elem.Name)
                 {
                     // new line
