@@ -426,8 +426,7 @@ namespace DYMO.Label.Framework
 			using (var ms = new MemoryStream())
 			{
 				encoder.Save(ms);
-				byte[] bytes = ms.ToArray();
-				return bytes;
+				return ms.ToArray();
 			}
 		}
 
