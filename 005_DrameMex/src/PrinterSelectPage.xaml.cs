@@ -186,8 +186,8 @@ namespace DrameMex
             this.Dispatcher.BeginInvoke((Action)(() =>
             {
                 // Resolution results are matched to their resolver by native service reference.
-                DnsResolveService resolver = _resolvers.Find(r => (IntPtr)r.Ref == svcRef);
-                if (resolver != null && (IntPtr)resolver.Ref == svcRef)
+                DnsResolveService resolver = _resolvers.Find(r => r.Ref == svcRef);
+                if (resolver != null && resolver.Ref == svcRef)
                 {
                     DnsServiceData serviceData = _services.Find(s => s == resolver.Source);
                     if (serviceData != null)
