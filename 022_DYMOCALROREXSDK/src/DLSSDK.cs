@@ -832,7 +832,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
         {
             get
             {
-                return 5;
+                return ThisObjectType;
             }
         }
     }
