@@ -1066,7 +1066,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 DieCutLabel.ObjectInfo objectInfo = GetObjectInfo(this._label, this._labelObj);
                 if (objectInfo != null)
                 {
-                    return Convert.ToInt32((double) (objectInfo.Bounds.Height * 15.0));
+                    return Convert.ToInt32(objectInfo.Bounds.Height * 15.0);
                 }
                 return 0;
             }
@@ -1077,7 +1077,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 {
                     Rect bounds = objectInfo.Bounds;
                     // Only the height changes; the position and width are kept.
-                    this._label.Move(this._labelObj, new Rect(bounds.X, bounds.Y, bounds.Width, ((double) value) * 0.06666666666666667));
+                    this._label.Move(this._labelObj, new Rect(bounds.X, bounds.Y, bounds.Width, value * 0.06666666666666667));
                 }
             }
         }
@@ -1148,7 +1148,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 DieCutLabel.ObjectInfo objectInfo = GetObjectInfo(this._label, this._labelObj);
                 if (objectInfo != null)
                 {
-                    return Convert.ToInt32((double) (objectInfo.Bounds.Width * 15.0));
+                    return Convert.ToInt32(objectInfo.Bounds.Width * 15.0);
                 }
                 return 0;
             }
@@ -1159,7 +1159,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 {
                     Rect bounds = objectInfo.Bounds;
                     // Only the width changes; the position and height are kept.
-                    this._label.Move(this._labelObj, new Rect(bounds.X, bounds.Y, ((double) value) * 0.06666666666666667, bounds.Height));
+                    this._label.Move(this._labelObj, new Rect(bounds.X, bounds.Y, value * 0.06666666666666667, bounds.Height));
                 }
             }
         }
@@ -1171,7 +1171,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 DieCutLabel.ObjectInfo objectInfo = GetObjectInfo(this._label, this._labelObj);
                 if (objectInfo != null)
                 {
-                    return Convert.ToInt32((double) (objectInfo.Bounds.Left * 15.0));
+                    return Convert.ToInt32(objectInfo.Bounds.Left * 15.0);
                 }
                 return 0;
             }
@@ -1182,7 +1182,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 {
                     Rect bounds = objectInfo.Bounds;
                     // Only the left edge changes, so the object moves without resizing.
-                    this._label.Move(this._labelObj, new Rect(((double) value) * 0.06666666666666667, bounds.Y, bounds.Width, bounds.Height));
+                    this._label.Move(this._labelObj, new Rect(value * 0.06666666666666667, bounds.Y, bounds.Width, bounds.Height));
                 }
             }
         }
@@ -1194,7 +1194,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 DieCutLabel.ObjectInfo objectInfo = GetObjectInfo(this._label, this._labelObj);
                 if (objectInfo != null)
                 {
-                    return Convert.ToInt32((double) (objectInfo.Bounds.Top * 15.0));
+                    return Convert.ToInt32(objectInfo.Bounds.Top * 15.0);
                 }
                 return 0;
             }
@@ -1205,7 +1205,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                 {
                     Rect bounds = objectInfo.Bounds;
                     // Only the top edge changes, so the object moves without resizing.
-                    this._label.Move(this._labelObj, new Rect(bounds.X, ((double) value) * 0.06666666666666667, bounds.Width, bounds.Height));
+                    this._label.Move(this._labelObj, new Rect(bounds.X, value * 0.06666666666666667, bounds.Width, bounds.Height));
                 }
             }
         }
