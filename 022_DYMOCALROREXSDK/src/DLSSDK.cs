@@ -236,26 +236,26 @@ namespace DYMO.CALROREX.SDK
         /// </summary>
         public CALROREXLabelObjectList(DYMO.CALROREX.Runtime.Label label)
         {
-            foreach (DYMO.CALROREX.Runtime.LabelObject obj2 in label.LabelObjects)
+            foreach (DYMO.CALROREX.Runtime.LabelObject labelObject in label.LabelObjects)
             {
-                if (obj2 is DYMO.CALROREX.Runtime.AddressObject)
+                if (labelObject is DYMO.CALROREX.Runtime.AddressObject)
                 {
-                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(obj2 as DYMO.CALROREX.Runtime.AddressObject));
+                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(labelObject as DYMO.CALROREX.Runtime.AddressObject));
                     continue;
                 }
-                if (obj2 is DYMO.CALROREX.Runtime.TextObject)
+                if (labelObject is DYMO.CALROREX.Runtime.TextObject)
                 {
-                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(obj2 as DYMO.CALROREX.Runtime.TextObject));
+                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(labelObject as DYMO.CALROREX.Runtime.TextObject));
                     continue;
                 }
-                if (obj2 is DYMO.CALROREX.Runtime.BarcodeObject)
+                if (labelObject is DYMO.CALROREX.Runtime.BarcodeObject)
                 {
-                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(obj2 as DYMO.CALROREX.Runtime.BarcodeObject));
+                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(labelObject as DYMO.CALROREX.Runtime.BarcodeObject));
                     continue;
                 }
-                if (obj2 is DYMO.CALROREX.Runtime.CircularTextObject)
+                if (labelObject is DYMO.CALROREX.Runtime.CircularTextObject)
                 {
-                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(obj2 as DYMO.CALROREX.Runtime.CircularTextObject));
+                    this._list.Add(new DYMO.CALROREX.SDK.CALROREXLabelObject(labelObject as DYMO.CALROREX.Runtime.CircularTextObject));
                 }
             }
         }
@@ -286,17 +286,17 @@ namespace DYMO.CALROREX.SDK
         /// </summary>
         public IDLSLabelObject LabelObjectByName(string objectName)
         {
-            IDLSLabelObject obj2 = null;
+            IDLSLabelObject found = null;
             for (int i = 0; i < this._list.Count; i++)
             {
-                DYMO.CALROREX.SDK.CALROREXLabelObject obj3 = this._list[i];
-                if (obj3.Name == objectName)
+                DYMO.CALROREX.SDK.CALROREXLabelObject labelObject = this._list[i];
+                if (labelObject.Name == objectName)
                 {
-                    obj2 = obj3;
+                    found = labelObject;
                     break;
                 }
             }
-            return obj2;
+            return found;
         }
     }
 
@@ -467,15 +467,15 @@ namespace DYMO.CALROREX.SDK
                 aset = new DYMO.CALROREX.Runtime.TextSet();
                 // The dictionary is non-empty here, so this start value is always replaced by a
                 // real count of zero or more.
-                int num = -2147483648;
+                int recordCount = -2147483648;
                 foreach (KeyValuePair<string, IDLSTextDataList> pair in this._dataSources)
                 {
-                    num = Math.Max(num, pair.Value.Count);
+                    recordCount = Math.Max(recordCount, pair.Value.Count);
                 }
                 // One record per row of the longest list. For example, lists of 3 and 1 entries
                 // give 3 records, and the shorter field is blank in records 2 and 3. If every list
                 // is empty, no records are added.
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < recordCount; i++)
                 {
                     DYMO.CALROREX.Runtime.TextRecord trec = new DYMO.CALROREX.Runtime.TextRecord();
                     foreach (KeyValuePair<string, IDLSTextDataList> pair2 in this._dataSources)
@@ -521,22 +521,22 @@ namespace DYMO.CALROREX.SDK
             {
                 if (printer.Name == printer2.Name)
                 {
-                    RollSelection auto;
+                    RollSelection roll;
                     switch (tray)
                     {
                         case CALROREXPrinterTray.TwinTurboLeftTray:
-                            auto = RollSelection.Right;
+                            roll = RollSelection.Right;
                             break;
 
                         case CALROREXPrinterTray.TwinTurboRightTray:
-                            auto = RollSelection.Left;
+                            roll = RollSelection.Left;
                             break;
 
                         default:
-                            auto = RollSelection.Auto;
+                            roll = RollSelection.Auto;
                             break;
                     }
-                    return this.Print(printJobTitle, printer2, auto, copies, isRightToLeft);
+                    return this.Print(printJobTitle, printer2, roll, copies, isRightToLeft);
                 }
             }
             return false;
@@ -814,10 +814,10 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             {
                 if (!string.IsNullOrEmpty(this._runtimeObject.LinkedObjectName))
                 {
-                    object obj2 = this.GetLinkedObjectByName(this._label, this._runtimeObject.LinkedObjectName);
-                    if (obj2 != null)
+                    object linkedObject = this.GetLinkedObjectByName(this._label, this._runtimeObject.LinkedObjectName);
+                    if (linkedObject != null)
                     {
-                        return obj2.GetHashCode();
+                        return linkedObject.GetHashCode();
                     }
                 }
                 return 0;
