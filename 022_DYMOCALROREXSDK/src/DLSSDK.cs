@@ -467,7 +467,7 @@ namespace DYMO.CALROREX.SDK
                 aset = new DYMO.CALROREX.Runtime.TextSet();
                 // The dictionary is non-empty here, so this start value is always replaced by a
                 // real count of zero or more.
-                int recordCount = -2147483648;
+                int recordCount = int.MinValue;
                 foreach (KeyValuePair<string, IDLSTextDataList> pair in this._dataSources)
                 {
                     recordCount = Math.Max(recordCount, pair.Value.Count);
