@@ -53,7 +53,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
 
         public int VJustify
         {
-            get { return (int)LWLReader.TextVerticalAlignmentToPascalJustifyVert(_runtimeObj.VerticalAlignment); }
+            get { return LWLReader.TextVerticalAlignmentToPascalJustifyVert(_runtimeObj.VerticalAlignment); }
             // Only the low byte of the value is used.
             set { _runtimeObj.VerticalAlignment = LWLReader.PascalJustifyVertEnumToTextVerticalAlignment((byte)value); }
         }
