@@ -35,10 +35,10 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
             {
                 using (Stream iStream = thisAssembly.GetManifestResourceStream(iResourceName))
                 {
-                    string mapFileName = Path.Combine(_labelFilesFolder, iResourceName.Replace(ResourcePrefix, ""));
+                    string resourceFileName = Path.Combine(_labelFilesFolder, iResourceName.Replace(ResourcePrefix, ""));
                     // Existing files are never overwritten, so a user-edited copy survives later
                     // unpacking.
-                    if (!File.Exists(mapFileName))
+                    if (!File.Exists(resourceFileName))
                     {
                         byte[] buff = new byte[iStream.Length];
                         int count = (int)iStream.Length;
@@ -56,7 +56,7 @@ namespace DYMO.CALROREX.SDK.CALROREX7SDK
                         }
                         // OpenOrCreate does not truncate, but the file is known not to exist here,
                         // so no stale tail remains.
-                        using (FileStream iFs = new FileStream(mapFileName, FileMode.OpenOrCreate))
+                        using (FileStream iFs = new FileStream(resourceFileName, FileMode.OpenOrCreate))
                         {
                             iFs.Write(buff, 0, (int)iStream.Length);
                         }
