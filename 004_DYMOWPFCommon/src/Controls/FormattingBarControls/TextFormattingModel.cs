@@ -569,7 +569,7 @@ namespace DYMO.WPFCommon.Controls.FormattingBarControls
             {
                 Color textCol = (fColor == null ? this.ForegroundColor : fColor.Value);
                 // A missing percentage means full strength, 100.
-                TextStyle tStyle = new TextStyle(this.fontInfor, textCol, FPercentageColor == null ? (int)100 : FPercentageColor.Value) ;
+                TextStyle tStyle = new TextStyle(this.fontInfor, textCol, FPercentageColor == null ? 100 : FPercentageColor.Value) ;
                 tStyle.setFitmode(this.fitMode);
                 return tStyle;
             }
