@@ -101,22 +101,22 @@ namespace DYMO.WPFCommon.Controls
             Nullable<int> convertedval = new Nullable<int>(0);
 
             //Handle bad data
-            int dummy;
+            int parsedValue;
             // Empty text, non-digits and numbers beyond the int range revert to the current value
             // without raising the notice.
-            if (!int.TryParse(text, out dummy))
+            if (!int.TryParse(text, out parsedValue))
             {
                 bError = true;
                 convertedval = Value;
             }
-            else if (dummy > Maximum && Maximum != null)
+            else if (parsedValue > Maximum && Maximum != null)
             {
                 // If Max was exceeded, keep the current value
                 this.FireInCompatibleDataSelectionEvent();
                 bError = true;
                 convertedval = Value;
             }
-            else if (dummy < Minimum && Minimum != null)
+            else if (parsedValue < Minimum && Minimum != null)
             {
                 this.FireInCompatibleDataSelectionEvent();
                 bError = true;
