@@ -443,17 +443,17 @@ namespace DYMO.LabelAPI
                         // Rotation and brushes
                         if (Rotation.Equals(otherlabelobject.Rotation) &&
                             FillBrush.Equals(otherlabelobject.FillBrush) &&
-                            BorderColor.Equals(((ISupportsBorder)otherlabelobject).BorderColor) &&
+                            BorderColor.Equals(otherlabelobject.BorderColor) &&
                             StrokeBrush.Equals(otherlabelobject.StrokeBrush) &&
                             BackgroundBrush.Equals(otherlabelobject.BackgroundBrush))
 
                         {
                             // Border
-                            if (BorderThickness.Equals(((ISupportsBorder)otherlabelobject).BorderThickness))
+                            if (BorderThickness.Equals(otherlabelobject.BorderThickness))
                             {
-                                if (ShowBorder.Equals(((ISupportsBorder)otherlabelobject).ShowBorder))
+                                if (ShowBorder.Equals(otherlabelobject.ShowBorder))
                                 {
-                                    if (BorderStyle.Equals(((ISupportsBorder)otherlabelobject).BorderStyle) &&
+                                    if (BorderStyle.Equals(otherlabelobject.BorderStyle) &&
                                         Margin.Equals(otherlabelobject.Margin))
                                     {
                                         isEqual = true;

@@ -543,9 +543,8 @@ namespace DYMO.LabelAPI
 
         public virtual void Serialize(XmlWriter writer)
         {
-            // The root name comes from the subclass's IDYMOXMLSerializable implementation; a
-            // manager without one fails this cast.
-            var rootName = ((IDYMOXMLSerializable)this).GetXmlRootName();
+            // The root name comes from the subclass's DYMOXMLRootExport attribute.
+            var rootName = this.GetXmlRootName();
             if(String.IsNullOrEmpty(rootName))
             {
                 throw new InvalidOperationException("XmlRoot name not defined. XmlRoot must be defined on any ILayoutManager");

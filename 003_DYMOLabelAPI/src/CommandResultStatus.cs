@@ -577,7 +577,7 @@ namespace DYMO.LabelAPI
       // Reads a fixed 12-byte ASCII field and removes NUL padding. An all-NUL field gives an empty
       // string.
       this.InsertedSKU = Encoding.ASCII.GetString(byteBuffer, i, 12).Replace("\0", string.Empty);
-      i += (int)(12);
+      i += 12;
 
       this.ErrorID = (CommandResultStatus.EErrorID)Enum.ToObject(typeof(CommandResultStatus.EErrorID), byteBuffer[i]);
       // As in the base layout, the error ID is one byte followed by three skipped bytes.

@@ -52,7 +52,7 @@ namespace DYMO.LabelAPI
 			// A non-continuous paper on the other label is never compatible.
 			IContinuousPaperInfo otherPaper = other.PaperInfo as IContinuousPaperInfo;
 
-			if (otherPaper == null || ((IContinuousPaperInfo)otherPaper).IsCompatibleWith(this.PaperInfo) == false)
+			if (otherPaper == null || otherPaper.IsCompatibleWith(this.PaperInfo) == false)
 			{
 				return false;
 			}

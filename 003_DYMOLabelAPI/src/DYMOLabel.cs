@@ -614,18 +614,16 @@ namespace DYMO.LabelAPI
             if (dl != null)
             {
 
-                // The other label is cast to ISupportsBorder for the border checks, so it must
-                // implement that interface.
                 if (Description.Equals(dl.Description) &&
                     LayoutBounds.Equals(dl.LayoutBounds) &&
                     LayoutManager.Equals(dl.LayoutManager) &&
                     Orientation.Equals(dl.Orientation) &&
                     LabelInfo.Equals(dl.LabelInfo) &&
                     LabelSize.Equals(dl.LabelSize) &&
-                    ShowBorder.Equals(((ISupportsBorder)dl).ShowBorder) &&
-                    BorderColor.Equals(((ISupportsBorder)dl).BorderColor) &&
-                    BorderThickness.Equals(((ISupportsBorder)dl).BorderThickness) &&
-                    BorderStyle.Equals(((ISupportsBorder)dl).BorderStyle))
+                    ShowBorder.Equals(dl.ShowBorder) &&
+                    BorderColor.Equals(dl.BorderColor) &&
+                    BorderThickness.Equals(dl.BorderThickness) &&
+                    BorderStyle.Equals(dl.BorderStyle))
                     retVal = true;
             }
 

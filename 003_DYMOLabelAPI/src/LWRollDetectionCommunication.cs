@@ -371,7 +371,7 @@ namespace DYMO.LabelAPI
                 ILabelInfo<IPaperInfo> prevBadge = null;
                 if (this._currentConsumable != null)
                 {
-                    prevBadge = (ILabelInfo<IPaperInfo>)((IDYMOCloneable)_currentConsumable).Clone();
+                    prevBadge = (ILabelInfo<IPaperInfo>)_currentConsumable.Clone();
                 }
 
                 // Once the current consumable is null, any assignment raises ConsumableChanged,
@@ -677,7 +677,7 @@ namespace DYMO.LabelAPI
 
                 foreach (ILabel<ILayoutManager> currentLabel in labels)
                 {
-                    ILabel<ILayoutManager> cloneLabel = ((IDYMOCloneable)currentLabel).Clone() as ILabel<ILayoutManager>;
+                    ILabel<ILayoutManager> cloneLabel = currentLabel.Clone() as ILabel<ILayoutManager>;
                     // Each clone is converted to a black-and-white label info, so the caller's
                     // labels are left unchanged.
                     cloneLabel.LabelInfo = ColorUtility.GetBWEquivalentForPrinting(cloneLabel.LabelInfo);

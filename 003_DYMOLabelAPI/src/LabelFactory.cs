@@ -117,7 +117,7 @@ namespace DYMO.LabelAPI
             {
                 // Die-cut stock has a fixed length, so the design is stretched to it rather than
                 // keeping its aspect ratio.
-                length = ((ILabelInfo<IDieCutPaperInfo>)(IDieCutLabelInfo)labelInfo).PaperInfo.Length - margins.Leader - margins.Trailer;
+                length = ((IDieCutLabelInfo)labelInfo).PaperInfo.Length - margins.Leader - margins.Trailer;
             }
             else
             {

@@ -72,7 +72,7 @@ namespace DYMO.LabelAPI
                 return null;
             }
 
-            var result = (ILabelInfo<IPaperInfo>)((IDYMOCloneable)labelInfo).Clone();
+            var result = (ILabelInfo<IPaperInfo>)labelInfo.Clone();
 
             // Clones that do not implement ILabelInfoUpdate keep the original paper and driver
             // name.

@@ -35,10 +35,8 @@ namespace DYMO.LabelAPI
 
         public static ILayoutManager Create(string xmlRootName)
         {
-            // Every registered builder's metadata is cast to IXMLCapabilities, so one that lacks
-            // it throws InvalidCastException before a later match is reached. The comparison is
-            // case-sensitive.
-            var builder = ServiceLocator.Instance.CreateMany<ILayoutManager, ILayoutManagerCapabilities>().FirstOrDefault(p => ((IXMLCapabilities)p.Metadata).RootName.Equals(xmlRootName));
+            // The comparison is case-sensitive.
+            var builder = ServiceLocator.Instance.CreateMany<ILayoutManager, ILayoutManagerCapabilities>().FirstOrDefault(p => p.Metadata.RootName.Equals(xmlRootName));
 
             if (builder == null)
                 throw new XmlException(string.Format("Could not find ILayoutManager of type {0}", xmlRootName));

@@ -15,7 +15,7 @@ namespace DYMO.LabelAPI
     /// </summary>
     internal class PathDrawCommand : BaseDrawCommand
     {
-        public IEnumerable<IPathElement> Commands { get { return _commands as IEnumerable<IPathElement>; } }
+        public IEnumerable<IPathElement> Commands { get { return _commands; } }
         
         #region Private Members
 

@@ -158,7 +158,7 @@ namespace DYMO.LabelAPI
         /// </summary>
         public object Clone()
         {
-            ShapeDrawingParameters sdp = new ShapeDrawingParameters(ShapeType, (IDYMOBrush)FillBrush, (IDYMOBrush) LineBrush, LineThickness, Size, DashPattern, RoundedCornerRadius);
+            ShapeDrawingParameters sdp = new ShapeDrawingParameters(ShapeType, FillBrush, LineBrush, LineThickness, Size, DashPattern, RoundedCornerRadius);
             sdp.IsAntialiased = IsAntialiased;
             return sdp;
         }

@@ -84,7 +84,7 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
         // At 128 or above the pixel counts as white (1). err is the remaining difference. For
         // example, 200 gives 200 - 255 = -55.
         pixelVal = (pixelVals[col] >= 128) ? 1 : 0;
-        int err = (int)pixelVals[col] - (pixelVal * 255); //error line
+        int err = pixelVals[col] - (pixelVal * 255); //error line
         if (_usePrinterColorSpace)
         {
           // The printer color space inverts the bit, so black becomes 1.
