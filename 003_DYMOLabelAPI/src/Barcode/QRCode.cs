@@ -44,11 +44,9 @@ namespace DYMO.LabelAPI.Barcode
 			int dimensions = qrCodeData.ModuleMatrix.Count;
 			bool[,] retVal = new bool[dimensions - 2 * QUIET_ZONE, dimensions - 2 * QUIET_ZONE];
 
-			// The literal 4 must stay equal to QUIET_ZONE, or the copied area and the array size
-			// disagree.
-			for (int i = QUIET_ZONE; i < (dimensions - 4); i++)
+			for (int i = QUIET_ZONE; i < (dimensions - QUIET_ZONE); i++)
 			{
-				for (int j = QUIET_ZONE; j < (dimensions - 4); j++)
+				for (int j = QUIET_ZONE; j < (dimensions - QUIET_ZONE); j++)
 				{
 					retVal[i - QUIET_ZONE, j - QUIET_ZONE] = qrCodeData.ModuleMatrix[i][j];
 				}
