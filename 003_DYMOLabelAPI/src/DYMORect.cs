@@ -192,8 +192,7 @@ namespace DYMO.LabelAPI
         public bool Contains(DYMOPoint point)
         {
             // Exact comparison with inclusive edges, so a point on the border counts as inside.
-            var round = Left <= point.X && Right >= point.X && Top <= point.Y && Bottom >= point.Y;
-            return round;
+            return Left <= point.X && Right >= point.X && Top <= point.Y && Bottom >= point.Y;
         }
 
         /// <summary>
