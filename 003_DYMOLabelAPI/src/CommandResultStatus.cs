@@ -358,19 +358,19 @@ namespace DYMO.LabelAPI
       // The high nibble holds charging status and the low nibble holds power-supply state. For
       // example, 0x12 gives charging value 1 and supply value 2.
       byte bfs = byteBuffer[i];                                                             // on request for sub-calc into enum (non-bitwise)
-      byte subbyteValue = (byte)(bfs & 0x0F);
-      byte eps_value = (byte)((bfs & 0xF0) >> 4);
-      this.EPSStatus = (EPowerSupply)Enum.ToObject(typeof(EPowerSupply), subbyteValue);     // note enum offsets mismatch because of "00" without declarations anywhere
-      this.ChargingStatus = (EChargingStatus)Enum.ToObject(typeof(EChargingStatus), eps_value);
+      byte lowNibble = (byte)(bfs & 0x0F);
+      byte highNibble = (byte)((bfs & 0xF0) >> 4);
+      this.EPSStatus = (EPowerSupply)Enum.ToObject(typeof(EPowerSupply), lowNibble);     // note enum offsets mismatch because of "00" without declarations anywhere
+      this.ChargingStatus = (EChargingStatus)Enum.ToObject(typeof(EChargingStatus), highNibble);
       i += (int)TPL.SingleByte;
 
       // Same nibble split as above: the high nibble is battery health and the low nibble is
       // battery status.
       byte bhs = byteBuffer[i];                                                             // on request for sub-calc into enum (non-bitwise)
-      subbyteValue = (byte)(bhs & 0x0F);
-      eps_value = (byte)((bhs & 0xF0) >> 4);
-      this.BatteryStatus = (EBatteryStatus)Enum.ToObject(typeof(EBatteryStatus), subbyteValue);
-      this.BatteryHealth = (EBatteryHealth)Enum.ToObject(typeof(EBatteryHealth), eps_value);
+      lowNibble = (byte)(bhs & 0x0F);
+      highNibble = (byte)((bhs & 0xF0) >> 4);
+      this.BatteryStatus = (EBatteryStatus)Enum.ToObject(typeof(EBatteryStatus), lowNibble);
+      this.BatteryHealth = (EBatteryHealth)Enum.ToObject(typeof(EBatteryHealth), highNibble);
       i += (int)TPL.SingleByte;
 
       // Puts the single level byte as the low byte of a big-endian int and reverses it on
@@ -587,17 +587,17 @@ namespace DYMO.LabelAPI
       i += (int)TPL.Word;
 
       byte bfs = byteBuffer[i];                                                             // on request for sub-calc into enum (non-bitwise)
-      byte subbyteValue = (byte)(bfs & 0x0F);
-      byte eps_value = (byte)((bfs & 0xF0) >> 4);
-      this.EPSStatus = (EPowerSupply)Enum.ToObject(typeof(EPowerSupply), subbyteValue);     // note enum offsets mismatch because of "00" without declarations anywhere
-      this.ChargingStatus = (CommandResultStatus.EChargingStatus)Enum.ToObject(typeof(CommandResultStatus.EChargingStatus), eps_value);
+      byte lowNibble = (byte)(bfs & 0x0F);
+      byte highNibble = (byte)((bfs & 0xF0) >> 4);
+      this.EPSStatus = (EPowerSupply)Enum.ToObject(typeof(EPowerSupply), lowNibble);     // note enum offsets mismatch because of "00" without declarations anywhere
+      this.ChargingStatus = (CommandResultStatus.EChargingStatus)Enum.ToObject(typeof(CommandResultStatus.EChargingStatus), highNibble);
       i += (int)TPL.SingleByte;
 
       byte bhs = byteBuffer[i];                                                             // on request for sub-calc into enum (non-bitwise)
-      subbyteValue = (byte)(bhs & 0x0F);
-      eps_value = (byte)((bhs & 0xF0) >> 4);
-      this.BatteryStatus = (CommandResultStatus.EBatteryStatus)Enum.ToObject(typeof(CommandResultStatus.EBatteryStatus), subbyteValue);
-      this.BatteryHealth = (CommandResultStatus.EBatteryHealth)Enum.ToObject(typeof(CommandResultStatus.EBatteryHealth), eps_value);
+      lowNibble = (byte)(bhs & 0x0F);
+      highNibble = (byte)((bhs & 0xF0) >> 4);
+      this.BatteryStatus = (CommandResultStatus.EBatteryStatus)Enum.ToObject(typeof(CommandResultStatus.EBatteryStatus), lowNibble);
+      this.BatteryHealth = (CommandResultStatus.EBatteryHealth)Enum.ToObject(typeof(CommandResultStatus.EBatteryHealth), highNibble);
       i += (int)TPL.SingleByte;
 
       // Raw values above 127 wrap to negative values, so 0xFF reads as -1.
