@@ -576,8 +576,8 @@ namespace DYMO.LabelAPI
             // formatted text's event, which wraps the span's event.
             if (e.InnerEventArgs != null && e.InnerEventArgs.InnerEventArgs != null)
             {
-                TextSpanChangedEventArgs taskoMat = e.InnerEventArgs.InnerEventArgs as TextSpanChangedEventArgs;
-                if (e.PropertyName == "FormattedText" && taskoMat != null && taskoMat.Change == ETextSpanChange.FontColor)
+                TextSpanChangedEventArgs spanChangedArgs = e.InnerEventArgs.InnerEventArgs as TextSpanChangedEventArgs;
+                if (e.PropertyName == "FormattedText" && spanChangedArgs != null && spanChangedArgs.Change == ETextSpanChange.FontColor)
                 {
                     result = true;
                 }

@@ -65,8 +65,8 @@ namespace DYMO.LabelAPI.Barcode
 		{
 			float width = await base.CalculateBarcodeWidth(prms, encoding, baseUnit);
 			// Quiet zones of 13 units on each side lie inside the bearer frame.
-			float quitZone = 13 * baseUnit;
-			return width + 2 * quitZone;
+			float quietZone = 13 * baseUnit;
+			return width + 2 * quietZone;
 		}
 
 		public override async Task<DYMOSize> GetDesiredSize(BarcodeDrawingParameters prms)

@@ -96,11 +96,11 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
     {
       int bytesPerPixel = (int)_inputImageType;
       int pixelIndex = (_inputImageType == EImageFormat.itXRGB) ? 1 : 0;
-      int RBG = (inputLine[bytesPerPixel * pixelNum + pixelIndex] << 16 | 
+      int rgb = (inputLine[bytesPerPixel * pixelNum + pixelIndex] << 16 | 
                  inputLine[bytesPerPixel * pixelNum + pixelIndex + 1] << 8 |
                  inputLine[bytesPerPixel * pixelNum + pixelIndex + 2]);
       // Returns 1 for any non-black pixel.
-      return (RBG > 0) ?  1 : 0;
+      return (rgb > 0) ?  1 : 0;
     }
 
     protected int CalcImageWidth(byte[] inputLine)
