@@ -17,16 +17,16 @@ namespace DYMO.LabelAPI
 
         public EIPAddressingMode IPAddressingMode { get; set; }
 
-        bool _ipv4DCHPEnabled;
+        bool _ipv4DHCPEnabled;
         /// <summary>
         /// Only this property raises change notifications; the other properties update silently.
         /// </summary>
         public bool IPv4DHCPEnabled
         {
-            get { return _ipv4DCHPEnabled; }
+            get { return _ipv4DHCPEnabled; }
             set
             {
-                _ipv4DCHPEnabled = value;
+                _ipv4DHCPEnabled = value;
                 OnPropertyChanged(nameof(IPv4DHCPEnabled));
             }
         }
