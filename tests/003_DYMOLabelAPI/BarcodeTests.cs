@@ -32,7 +32,7 @@ namespace Tests._003
 			}
 		}
 
-		[Theory] // J15
+		[Theory]
 		[InlineData(EBarcodeType.QRCode, "https://example.org/label")]
 		[InlineData(EBarcodeType.Pdf417, "PDF417 made-up value 123")]
 		[InlineData(EBarcodeType.DataMatrixSquare, "DM-0042")]
@@ -45,13 +45,13 @@ namespace Tests._003
 			Assert.True(DarkPixels(type, data) > 500);
 		}
 
-		[Fact] // J15: validation rule
+		[Fact] // validation rule
 		public void Ean13RefusesLetters()
 		{
 			Assert.NotEqual(BarcodeError.None, BarcodeFactory.GetBarcode(EBarcodeType.Ean13).Validate("59012341234A"));
 		}
 
-		[Fact] // J15: IMb bar letters
+		[Fact] // IMb bar letters
 		public void ImbGivesBarString()
 		{
 			var bars = new DYMO.LabelAPI.IMb.ImbEncoder().EncodeRaw("0123456709498765432101234567891");

@@ -10,7 +10,7 @@ namespace Tests._003
 {
 	public class FirmwareTests
 	{
-		[Fact] // J19
+		[Fact]
 		public async Task FirmwareFileCheckedByMd5()
 		{
 			var file = Path.Combine(Path.GetTempPath(), "lw5xx-" + Guid.NewGuid() + ".bin");

@@ -29,7 +29,7 @@ namespace Tests._003
 			return LabelFactory.CreateDynamicLabel((IDieCutLabelInfo)LabelInfoFactory.GetLabelInfoByName(name));
 		}
 
-		[Fact] // J8
+		[Fact]
 		public void LabelForCataloguePaper_UnknownNameRefused()
 		{
 			var label = Label("30252 Address");
@@ -40,7 +40,7 @@ namespace Tests._003
 			Assert.Throws<InvalidOperationException>(() => PaperInfoFactory.GetPaperInfoByName("99999 Unknown"));
 		}
 
-		[Fact] // J9
+		[Fact]
 		public void ObjectsAddedMovedAligned()
 		{
 			var label = Label("30252 Address");
@@ -60,7 +60,7 @@ namespace Tests._003
 			Assert.Empty(lm.LabelObjects);
 		}
 
-		[Fact] // J10
+		[Fact]
 		public void SaveWritesDocument()
 		{
 			var label = Label("30252 Address");
@@ -78,7 +78,7 @@ namespace Tests._003
 			doc.Validate((o, e) => throw e.Exception);
 		}
 
-		[Fact] // J9: objects on a tape follow one another along it, the tape grows to hold them and opens again as laid out
+		[Fact] // objects on a tape follow one another along it, the tape grows to hold them and opens again as laid out
 		public void TapeLaysObjectsAlongAndGrows()
 		{
 			var tape = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)LabelInfoFactory.GetLabelInfoByName("12mm Black on White"), 1f);
@@ -98,7 +98,7 @@ namespace Tests._003
 			Assert.Equal(new[] { first.Layout.Rect.Left, second.Layout.Rect.Left }.Select(x => Math.Round(x, 3)), opened.LayoutManager.LabelObjects.Select(o => Math.Round(o.Layout.Rect.Left, 3)));
 		}
 
-		[Fact] // J10: a tape written as a host writes it (label.Serialize) under a comma-decimal culture opens again
+		[Fact] // a tape written as a host writes it (label.Serialize) under a comma-decimal culture opens again
 		public void TapeWrittenUnderCommaCultureOpens()
 		{
 			var tape = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)LabelInfoFactory.GetLabelInfoByName("12mm Black on White"), 1.5f);
@@ -120,7 +120,7 @@ namespace Tests._003
 			Assert.Equal(tape.LayoutManager.LabelObjects.Single().Layout.Size.Height, opened.LayoutManager.LabelObjects.Single().Layout.Size.Height, 3);
 		}
 
-		[Fact] // J12
+		[Fact]
 		public void DesignMovedToAnotherPaper()
 		{
 			var label = Label("30252 Address");
@@ -133,7 +133,7 @@ namespace Tests._003
 			Assert.True(copy.Layout.Size.Width > 1.01f);
 		}
 
-		[Fact] // J13
+		[Fact]
 		public void MappedLabelsOnePerRow()
 		{
 			var label = Label("30252 Address");
@@ -151,7 +151,7 @@ namespace Tests._003
 			Assert.Equal(new[] { "Ann", "Bob", "Cy" }, labels.Select(l => l.LayoutManager.LabelObjects.OfType<ITextObject>().Single().FormattedText.ToString().Trim()));
 		}
 
-		[Fact] // J13: a table of column names only, as after opening a data file with no rows
+		[Fact] // a table of column names only, as after opening a data file with no rows
 		public void MappingWithoutRowsLeavesTextEmpty()
 		{
 			var label = Label("30252 Address");
@@ -163,7 +163,7 @@ namespace Tests._003
 			Assert.Equal(string.Empty, text.FormattedText.ToString().Trim());
 		}
 
-		[Fact] // J14: a line turned by 90 degrees is drawn along its box
+		[Fact] // a line turned by 90 degrees is drawn along its box
 		public void RotatedLineIsDrawn()
 		{
 			using (var bitmap = new SKBitmap(200, 200))

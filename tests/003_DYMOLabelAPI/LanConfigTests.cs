@@ -29,7 +29,7 @@ namespace Tests._003
 
 	public class LanConfigTests
 	{
-		[Fact] // J18
+		[Fact]
 		public async Task LanConfigurationReadFromPrinter()
 		{
 			// the printer answers a LAN configuration read with the payload of this configuration

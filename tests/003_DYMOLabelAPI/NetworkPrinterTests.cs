@@ -82,7 +82,7 @@ namespace Tests._003
 			ServiceLocator.Instance.AddAssemblyToLocator(typeof(DYMO.LabelAPI.Skia.SkiaDYMOBitmap).Assembly);
 		}
 
-		[Fact] // J17: print over TCP to the printer the network discovery creates
+		[Fact] // print over TCP to the printer the network discovery creates
 		public async Task PrintJobReachesNetworkPrinter()
 		{
 			using (var fake = new FakeNetworkPrinter())

@@ -33,7 +33,7 @@ namespace Tests._003
 			return -1;
 		}
 
-		[Fact] // J16: LabelWriter job
+		[Fact] // LabelWriter job
 		public async Task LabelWriterJob()
 		{
 			var prms = new PrintParameters { Copies = 2 };
@@ -44,7 +44,7 @@ namespace Tests._003
 			Assert.Equal(new byte[] { 0x1B, 0x47, 0x1B, 0x45, 0x1B, 0x51 }, data.Skip(data.Length - 6)); // end of page, label, job
 		}
 
-		[Fact] // J16: LabelManager tape jobs (centred on the tape by default): one raster line per dot of the label's length
+		[Fact] // LabelManager tape jobs (centred on the tape by default): one raster line per dot of the label's length
 		public async Task TapeJob()
 		{
 			foreach (var (tape, length) in new[] { ("6mm", 2f), ("12mm", 3f), ("24mm", 4f) })
@@ -71,7 +71,7 @@ namespace Tests._003
 			public void Write(byte[] outBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => Written.AddRange(outBytes.Take(byteCount));
 		}
 
-		[Fact] // J16: the converter the printer communications find in the locator
+		[Fact] // the converter the printer communications find in the locator
 		public void ConverterSendsBitmapAsRasterJob()
 		{
 			var transport = new RecordingTransport();

@@ -46,7 +46,7 @@ namespace Tests._013
 				return SKBitmap.Decode(png.ToArray());
 		}
 
-		[Fact] // J14
+		[Fact]
 		public void LabelRendersToPng_TextDark_QrDecodes_MirrorIsMirror()
 		{
 			var label = MakeLabel();
