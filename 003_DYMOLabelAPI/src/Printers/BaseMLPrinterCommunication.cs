@@ -96,13 +96,13 @@ namespace DYMO.LabelAPI.Printers
 
         public bool ExposeCutter()
         {
-            MoveCutterTo(180);
+            MoveCutterTo(CommandSPCutter.CutterPositionDown);
             return true;
         }
 
         public bool HideCutter()
         {
-            MoveCutterTo(0);
+            MoveCutterTo(CommandSPCutter.CutterPositionUp);
             return true;
         }
 
