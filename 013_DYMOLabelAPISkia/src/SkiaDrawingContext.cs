@@ -587,20 +587,20 @@ namespace DYMO.LabelAPI.Skia
         private SKPath GetPathForTextCurve(ECurvedTextType curveType, DYMOSize size)
         {
             var path = new SKPath();
-            var sReactF = new DYMORect(size).ToSKRect();
+            var rect = new DYMORect(size).ToSKRect();
             switch (curveType)
             {
                 case ECurvedTextType.TopArc:
                     // Arcs start at 180 degrees, the left middle. A +180 sweep goes over the top
                     // and a -180 sweep under the bottom.
-                    path.AddArc(sReactF, 180, 180);
+                    path.AddArc(rect, 180, 180);
                     break;
                 case ECurvedTextType.BottomArc:
-                    path.AddArc(sReactF, 180, -180);
+                    path.AddArc(rect, 180, -180);
                     break;
                 case ECurvedTextType.FullCircle:
                     // A 360 sweep goes round the full ellipse.
-                    path.AddArc(sReactF, 180, 360);
+                    path.AddArc(rect, 180, 360);
                     break;
                 default:
                     // Throws for any other curve type.
