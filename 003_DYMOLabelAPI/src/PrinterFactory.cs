@@ -97,19 +97,19 @@ namespace DYMO.LabelAPI
 				agent.Value.PrinterFound += OnPrinterFound;
 			}
 
-            IBLEDiscovery agent1 = null;
+            IBLEDiscovery bleDiscovery = null;
 
             try
             {
                 // An InvalidOperationException is read as no BLE discovery being available, and
-                // agent1 stays null.
-                agent1 = ServiceLocator.Instance.CreateTypeFromInterface<IBLEDiscovery>();
+                // bleDiscovery stays null.
+                bleDiscovery = ServiceLocator.Instance.CreateTypeFromInterface<IBLEDiscovery>();
             }
             catch (InvalidOperationException) { }
 
-            if (agent1 != null)
+            if (bleDiscovery != null)
             {
-                agent1.PrinterFound += (o, p) =>
+                bleDiscovery.PrinterFound += (o, p) =>
                 {
                     OnPrinterFound(this, p);
                 };
