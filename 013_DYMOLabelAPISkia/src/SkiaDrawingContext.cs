@@ -12,7 +12,6 @@ using DYMO.LabelAPI.Skia;
 using SkiaSharp;
 using System.Threading.Tasks;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace DYMO.LabelAPI.Skia
 {
