@@ -97,8 +97,7 @@ namespace DYMO.LabelAPI
                 li.GetType().GetRuntimeProperty("DriverName").SetValue(li, driverName);
             }
 
-            var returnList = new EnumerableCollection<ILabelInfo<IPaperInfo>>(retListLabelInfo);
-            return returnList;
+            return new EnumerableCollection<ILabelInfo<IPaperInfo>>(retListLabelInfo);
         }
 
         /// <summary>
@@ -114,8 +113,7 @@ namespace DYMO.LabelAPI
             var labelInfosAll = GetLabelInfosForPrinter(driverName).Cast<ILabelInfo<IPaperInfo>>().Where(li => li.Region == region || li.Region == EDYMO_Region.Global).ToList();
 
             //return final new collection
-            EnumerableCollection<ILabelInfo<IPaperInfo>> returnList = new EnumerableCollection<ILabelInfo<IPaperInfo>>(labelInfosAll);
-            return returnList;
+            return new EnumerableCollection<ILabelInfo<IPaperInfo>>(labelInfosAll);
         }
 
         /// <summary>

@@ -45,8 +45,7 @@ namespace DYMO.LabelAPI
 
                 // the instance comes from the service locator and may be shared,
                 // so a clone is returned to the caller
-                var returnValue = (ILabelObject)labelObject.Clone();
-                return returnValue;
+                return (ILabelObject)labelObject.Clone();
             }
         }
 

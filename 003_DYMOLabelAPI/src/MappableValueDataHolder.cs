@@ -95,8 +95,7 @@ namespace DYMO.LabelAPI
                 return Enumerable.Empty<string>();
             }
 
-            var result = dataMappable.GetMappedColumns().ToList();
-            return result;
+            return dataMappable.GetMappedColumns().ToList();
         }
 
         /// <summary>

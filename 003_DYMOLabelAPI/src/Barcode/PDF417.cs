@@ -46,8 +46,7 @@ namespace DYMO.LabelAPI.Barcode
                 // The 0.5 width-to-height ratio is set after Encode and before the matrix is
                 // created.
                 encoder.WidthToHeightRatio(0.50);
-                bool[,] retVal = encoder.CreateBarcodeMatrix();
-                return retVal;
+                return encoder.CreateBarcodeMatrix();
             }
 
         }
