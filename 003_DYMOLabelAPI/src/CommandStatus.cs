@@ -57,7 +57,7 @@ namespace DYMO.LabelAPI
 		{
 			// copy the leader bytes into a buffer
 			byte[] commandDataBuffer = new byte[_statusBytes.Length];
-			_statusBytes.CopyTo(commandDataBuffer, 0);
+			_statusBytes.CopyTo(commandDataBuffer, BEGIN_COPY_INDEX);
 			return commandDataBuffer;
 		}
 
