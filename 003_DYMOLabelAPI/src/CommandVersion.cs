@@ -26,7 +26,7 @@ namespace DYMO.LabelAPI
     /// </summary>
     public override int ResponseLength
     {
-      get { return 10; }
+      get { return CommandResultVersion.RESPONSE_VERSION_SIZE; }
     }
 
     /// <summary>
