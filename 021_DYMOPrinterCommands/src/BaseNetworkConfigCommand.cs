@@ -135,29 +135,29 @@ namespace DYMO.PrinterCommands
             // must supply at least 4 bytes.
             if (data.IPv4Address != null)
             {
-                System.Array.Copy(data.IPv4Address.GetAddressBytes(), 0, bytes, 1, (int)4);
+                System.Array.Copy(data.IPv4Address.GetAddressBytes(), 0, bytes, 1, 4);
             }
             if (data.IPv4SubnetMask != null)
             {
-                System.Array.Copy(data.IPv4SubnetMask.GetAddressBytes(), 0, bytes, 5, (int)4);
+                System.Array.Copy(data.IPv4SubnetMask.GetAddressBytes(), 0, bytes, 5, 4);
             }
             if (data.IPv4DefaultGateway != null)
             {
-                System.Array.Copy(data.IPv4DefaultGateway.GetAddressBytes(), 0, bytes, 9, (int)4);
+                System.Array.Copy(data.IPv4DefaultGateway.GetAddressBytes(), 0, bytes, 9, 4);
             }
             // The IPv6 slots start at 13, 29 and 45, each 16 bytes long, so the last one ends at
             // byte 61, the end of the payload.
             if (data.IPv6Address != null)
             {
-                System.Array.Copy(data.IPv6Address.GetAddressBytes(), 0, bytes, 13, (int)16);
+                System.Array.Copy(data.IPv6Address.GetAddressBytes(), 0, bytes, 13, 16);
             }
             if (data.IPv6SubnetMask != null)
             {
-                System.Array.Copy(data.IPv6SubnetMask.GetAddressBytes(), 0, bytes, 29, (int)16);
+                System.Array.Copy(data.IPv6SubnetMask.GetAddressBytes(), 0, bytes, 29, 16);
             }
             if (data.IPv6DefaultGateway != null)
             {
-                System.Array.Copy(data.IPv6DefaultGateway.GetAddressBytes(), 0, bytes, 45, (int)16);
+                System.Array.Copy(data.IPv6DefaultGateway.GetAddressBytes(), 0, bytes, 45, 16);
             }
             return bytes;
         }

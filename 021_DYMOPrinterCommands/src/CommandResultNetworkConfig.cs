@@ -52,7 +52,7 @@ namespace DYMO.PrinterCommands
         {
             // Array.Copy throws if fewer than 4 bytes remain after index.
             byte[] buffer = new byte[4];
-            Array.Copy(bytes, index, buffer, 0, (int)4);
+            Array.Copy(bytes, index, buffer, 0, 4);
             return new IPAddress(buffer);
         }
         /// <summary>
@@ -64,7 +64,7 @@ namespace DYMO.PrinterCommands
         private IPAddress GetIPv6Address(byte[] bytes, int index)
         {
             byte[] buffer = new byte[16];
-            Array.Copy(bytes, index, buffer, 0, (int)16);
+            Array.Copy(bytes, index, buffer, 0, 16);
             return new IPAddress(buffer);
         }
         /// <summary>

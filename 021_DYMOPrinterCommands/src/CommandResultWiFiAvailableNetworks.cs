@@ -86,7 +86,7 @@ namespace DYMO.PrinterCommands
                 }
 
                 //Let's find where the end of the string is
-                int endOfString = rawSSID.ToList().IndexOf((byte)0);
+                int endOfString = rawSSID.ToList().IndexOf(0);
                 if (endOfString >= 0)
                 {
                     //We found it.

@@ -61,7 +61,7 @@ namespace DYMO.PrinterCommands
         {
             // Reads exactly 6 bytes, and Array.Copy throws if fewer remain.
             byte[] buffer = new byte[6];
-            Array.Copy(bytes, index, buffer, 0, (int)6);
+            Array.Copy(bytes, index, buffer, 0, 6);
             return new PhysicalAddress(buffer);
         }
 
