@@ -20,7 +20,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
                 }
                 // Each read returns a new clone, so repeated pastes never share one element with
                 // the stored copy.
-                return ((IDYMOCloneable)_clipboardLabelObjectValue).Clone() as ILabelObject;
+                return _clipboardLabelObjectValue.Clone() as ILabelObject;
             }
 
             set

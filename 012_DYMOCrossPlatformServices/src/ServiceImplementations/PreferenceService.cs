@@ -522,7 +522,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
             {
                 using (var xmlWriter = XmlWriter.Create(stringWriter))
                 {
-                    SerializationHelper.Serialize(xmlWriter, (IDYMOXMLSerializable)clonedLabelObject);
+                    SerializationHelper.Serialize(xmlWriter, clonedLabelObject);
                 }
                 Helper.AddOrUpdateValue<string>(this.GetDefaultSettingName<T>(), stringWriter.ToString());
             }

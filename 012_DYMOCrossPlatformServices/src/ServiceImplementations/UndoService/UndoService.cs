@@ -69,7 +69,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.UndoService
 															 [CallerMemberName] string callingMethod = null,
 															 [CallerLineNumber] int lineNumber = 0)
 		{
-			Transaction transaction = TransactionManager.CreateTransaction<Transaction>() as Transaction;
+			Transaction transaction = TransactionManager.CreateTransaction<Transaction>();
 
 			if (startInBeginState)
 				transaction.Begin(sourceFile, callingMethod, lineNumber);
@@ -82,7 +82,7 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.UndoService
 																			[CallerMemberName] string callingMethod = null,
 																			[CallerLineNumber] int lineNumber = 0)
 		{
-			GroupTransaction groupTransaction = TransactionManager.CreateTransaction<GroupTransaction>() as GroupTransaction;
+			GroupTransaction groupTransaction = TransactionManager.CreateTransaction<GroupTransaction>();
 			// Child transactions of a group are created by the same manager, so they raise its
 			// memento operations.
 			groupTransaction.TransactionFactory = TransactionManager.CreateTransaction<ChainedTransaction>;
