@@ -33,10 +33,10 @@ namespace DYMO.LabelAPI
         /// </summary>
         protected virtual DYMOColor GetColorFromNode(XmlNode node)
         {
-            float a = node.FloatAttributeValue(A) / (float)255;
-            float r = node.FloatAttributeValue(R) / (float)255;
-            float g = node.FloatAttributeValue(G) / (float)255;
-            float b = node.FloatAttributeValue(B) / (float)255;
+            float a = node.FloatAttributeValue(A) / 255;
+            float r = node.FloatAttributeValue(R) / 255;
+            float g = node.FloatAttributeValue(G) / 255;
+            float b = node.FloatAttributeValue(B) / 255;
             return new DYMOColor(a, r, g, b);
         }
 

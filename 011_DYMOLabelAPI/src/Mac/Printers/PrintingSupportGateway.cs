@@ -146,7 +146,7 @@ public class PrintingSupportGateway
       // of the native call.
       IntPtr dataPtr = Marshal.AllocHGlobal(data.Length);
       Marshal.Copy(data, 0, dataPtr, data.Length);
-      var dataLen = (int)data.Length;
+      var dataLen = data.Length;
       var result = nativeCall_SetControlObject(printer, objectId, dataPtr, dataLen);
       Marshal.FreeHGlobal(dataPtr);
       return result;
@@ -156,7 +156,7 @@ public class PrintingSupportGateway
    {
       IntPtr dataPtr = Marshal.AllocHGlobal(data.Length);
       Marshal.Copy(data, 0, dataPtr, data.Length);
-      var dataLen = (int)data.Length;
+      var dataLen = data.Length;
       IntPtr responseDataPtr = IntPtr.Zero;
       int responseDataPtrLen = 0;
       // shouldLock and bidirect are forwarded as given; the response pointer and length are filled
