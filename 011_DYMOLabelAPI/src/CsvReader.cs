@@ -185,26 +185,26 @@ namespace DYMO.LabelAPI
 			// Codes 0 to 32 without CR and LF make 31 characters. The separator is also left out,
 			// so a tab separator is never skipped as whitespace.
 			char[] delims = new char[31];
-			int num = 0;
+			int count = 0;
 			for (int j = 0; j < 33; j++)
 			{
 				char c = (char)j;
 				if (c != '\r' && c != '\n' && c != separator)
 				{
-					delims[num++] = c;
+					delims[count++] = c;
 				}
 			}
-			return new string(delims, 0, num);
+			return new string(delims, 0, count);
 		}
 
 		private static char GetSeparatorChar(string content, char quoteChar)
 		{
 			int i = 0;
-			int num = content.Length;
+			int length = content.Length;
 			char tab = '\t';
 			// A tab outside quotes wins. Otherwise the culture's list separator is used, and a
 			// comma if that is empty.
-			while (i < num)
+			while (i < length)
 			{
 				if (content[i] == tab)
 				{
@@ -232,19 +232,19 @@ namespace DYMO.LabelAPI
 		private static string ExtractQuotedString(string quotedString, int startIndex, char quoteChar)
 		{
 			StringBuilder sb = new StringBuilder();
-			int num = quotedString.Length;
+			int length = quotedString.Length;
 			// Returns "" when startIndex is not on a quote. An unclosed quote returns everything
 			// up to the end of the text.
-			if (num == startIndex || quotedString[startIndex] != quoteChar)
+			if (length == startIndex || quotedString[startIndex] != quoteChar)
 			{
 				return "";
 			}
 			int i = startIndex + 1;
-			while (i < num)
+			while (i < length)
 			{
 				if (quotedString[i] == quoteChar)
 				{
-					if (i + 1 == num)
+					if (i + 1 == length)
 					{
 						return sb.ToString();
 					}
@@ -264,15 +264,15 @@ namespace DYMO.LabelAPI
 
 		private static int GetCharCount(IEnumerable<char> s, char ch)
 		{
-			int num = 0;
+			int count = 0;
 			foreach (char c in s)
 			{
 				if (c == ch)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 
