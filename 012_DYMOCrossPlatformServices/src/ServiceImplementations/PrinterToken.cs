@@ -193,10 +193,10 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations
             PrinterToken printerToken = new PrinterToken();
             // The string must contain the delimiter; otherwise IndexOf returns -1 and Substring
             // throws. Roll selection is left null.
-            int num = str.IndexOf(printerToken._delimiter);
-            printerToken.Name = str.Substring(0, num);
+            int delimiterIndex = str.IndexOf(printerToken._delimiter);
+            printerToken.Name = str.Substring(0, delimiterIndex);
             // Everything after the first delimiter becomes the driver name, delimiters included.
-            printerToken.DriverName = str.Substring(num + printerToken._delimiter.Length);
+            printerToken.DriverName = str.Substring(delimiterIndex + printerToken._delimiter.Length);
             return printerToken;
         }
         #endregion
