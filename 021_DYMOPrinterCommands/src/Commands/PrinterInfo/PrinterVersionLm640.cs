@@ -33,11 +33,11 @@ namespace DYMO.PrinterCommands.Commands.PrinterInfo
                 throw new ArgumentNullException(nameof(data));
             }
 
-            var tmp = Interop.ToStruct<Lm640Version>(data);
+            var version = Interop.ToStruct<Lm640Version>(data);
             // Only NUL padding at the ends is trimmed from the version strings.
-            HardwareVer = Encoding.UTF8.GetString(tmp.HwVer).Trim('\0');
-            FirmwareVer = Encoding.UTF8.GetString(tmp.FwVer).Trim('\0');
-            ProductId = tmp.ProdID;
+            HardwareVer = Encoding.UTF8.GetString(version.HwVer).Trim('\0');
+            FirmwareVer = Encoding.UTF8.GetString(version.FwVer).Trim('\0');
+            ProductId = version.ProdID;
         }
 
         public static PrinterVersionLm640 FromData(byte[] data)

@@ -33,13 +33,13 @@ namespace DYMO.PrinterCommands.Commands.PrinterInfo
                 throw new ArgumentNullException(nameof(data));
             }
 
-            var tmp = Interop.ToStruct<Lw550Version>(data);
-            HardwareVer = Encoding.UTF8.GetString(tmp.HwVer).Trim('\0');
-            FirmwareVer = Encoding.UTF8.GetString(tmp.FwVer).Trim('\0');
+            var version = Interop.ToStruct<Lw550Version>(data);
+            HardwareVer = Encoding.UTF8.GetString(version.HwVer).Trim('\0');
+            FirmwareVer = Encoding.UTF8.GetString(version.FwVer).Trim('\0');
             ushort pid;
             // The id text is parsed as hex and kept only when it maps to a known model. Otherwise
             // ProductId stays 0, which is PID.Undefined.
-            if (ushort.TryParse(Encoding.UTF8.GetString(tmp.ProdID).Trim('\0'), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out pid) && CommandUtils.PidToModel((PID)pid) != PrinterModel.Unknown)
+            if (ushort.TryParse(Encoding.UTF8.GetString(version.ProdID).Trim('\0'), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out pid) && CommandUtils.PidToModel((PID)pid) != PrinterModel.Unknown)
             {
                 ProductId = pid;
             }
