@@ -208,18 +208,18 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
             var baseClass = target.GetType();
             var implementedInterfaces = baseClass.GetTypeInfo().ImplementedInterfaces;
 
-            var ideoInterfaces = new EnumerableCollection<Type>();
+            var inheritedInterfaces = new EnumerableCollection<Type>();
             foreach (var i in implementedInterfaces)
             {
                 foreach (var ii in i.GetTypeInfo().ImplementedInterfaces)
                 {
-                    ideoInterfaces.Add(ii);
+                    inheritedInterfaces.Add(ii);
                 }
             }
 
             foreach (var pair in Instance.CreateMany<T, TMetadataType>())
             {
-                if (ideoInterfaces.Contains(pair.Metadata.MetadataType))
+                if (inheritedInterfaces.Contains(pair.Metadata.MetadataType))
                 {
                     continue;
                 }
