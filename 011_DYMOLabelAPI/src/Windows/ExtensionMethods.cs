@@ -48,7 +48,7 @@ namespace DYMO.LabelAPI.Windows
 				}
 
 			}
-			else if (dymoBitmap is DymoBitmapDto dydtoBitmap)
+			else if (dymoBitmap is DymoBitmapDto dtoBitmap)
 			{
 
 				Bitmap bitmap = new Bitmap(dymoBitmap.Width, dymoBitmap.Height, PixelFormat.Format32bppArgb);
