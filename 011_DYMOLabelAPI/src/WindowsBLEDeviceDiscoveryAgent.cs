@@ -140,8 +140,7 @@ namespace DYMO.LabelAPI
 						{
 							var decorator = new LabelManagerBLEPrinterCommunicationDecorator();
 							var printDecorator = new LabelManagerBLEPrintDecorator(deviceId);
-							var toret = new LabelManagerBLEPrinterCommunication(deviceName, decorator, printDecorator);
-							return toret;
+							return new LabelManagerBLEPrinterCommunication(deviceName, decorator, printDecorator);
 						});
 
 
