@@ -136,7 +136,7 @@ namespace DYMO.PrinterCommands
             // Each network takes 7 frames of 8 bytes (56), plus one 8-byte header frame, plus 6
             // header bytes. For MaxNetworks 3: 3×56+8 = 176, and the total is 182.
             int actualLen = _wiFiAvailableNetworksRequest.MaxNetworks * 7 * 8 + 8;
-            return 6 + actualLen;
+            return ControlCommandConstants.HeaderSize + actualLen;
         }
         /// <summary>
         /// Gets instance of command result from result bytes.
