@@ -297,10 +297,10 @@ namespace DYMO.CrossPlatform.Services.ServiceImplementations.UndoService
 
             public void CommitAction(ITransaction trans)
             {
-                var list = (from t in this.Manager where t.State == ETransactionState.Begin select t).Count();
+                var beginCount = (from t in this.Manager where t.State == ETransactionState.Begin select t).Count();
                 // The Commit memento is raised only when the outermost transaction commits,
                 // meaning no transaction is still in the Begin state.
-                if (list == 0)
+                if (beginCount == 0)
                 {
                     this.Manager.OnManagerOperation(EMementoOperation.Commit);
                     this.Manager.CleanTransactions();
