@@ -38,8 +38,8 @@ namespace DYMO.LabelAPI.Mac.Helpers
                     {
                         var list = new List<DYMOFontAttributes>();
                         list.Add(new DYMOFontAttributes() { FontName = family, CanBeItalic = true, CanBeBold = true }); // assume all fonts supports bold and italic - can be changed for some
-                        var obj = new DYMOFontFamilyAttributes { FamilyName = family, FontAttributes = list };
-                        _fonts.Add(family, obj);
+                        var familyAttributes = new DYMOFontFamilyAttributes { FamilyName = family, FontAttributes = list };
+                        _fonts.Add(family, familyAttributes);
                     }
                 }
 
