@@ -102,7 +102,7 @@ namespace CrossPlatformExample
             // Save through the file service, open the file again.
             var files = Service<IFileService>();
             var file = Path.Combine(outDir, "example.dlabel");
-            files.SaveFile(file, (IDYMOXMLSerializable)labels.CurrentLabel).GetAwaiter().GetResult();
+            files.SaveFile(file, labels.CurrentLabel).GetAwaiter().GetResult();
             ILabel<ILayoutManager> opened = files.OpenFile<DYMOLabel<ILayoutManager>>(file);
             Console.WriteLine($"saved and opened {file}: {opened.LayoutManager.LabelObjects.Count} objects");
 
