@@ -30,7 +30,7 @@ namespace Tests._011
                 row["Code"] = value;
                 table.Rows.Add(row);
             }
-            var labels = DataMappingHelper.GetMappedLabels((ILabel<ILayoutManager>)label, table).ToList();
+            var labels = DataMappingHelper.GetMappedLabels(label, table).ToList();
             Assert.Equal(new[] { "A-1", "B-22", "C-333" }, labels.Select(l => l.LayoutManager.LabelObjects.OfType<IBarcodeObject>().Single().Data.Text));
 
             var mapped = labels[2].LayoutManager.LabelObjects.OfType<IBarcodeObject>().Single();
