@@ -503,9 +503,9 @@ namespace DYMO.LabelAPI.Windows.Printers
             // label uses its height. The value is converted to pixels at 25400 per inch, which is
             // micrometres: for example, 2 inches gives 50800.
             if (label.Orientation == ELabelOrientation.Portrait)
-                printAreaSize = (int)label.LabelSize.Width.ToPixelFromInches(new Resolution(25400));
+                printAreaSize = (int)label.LabelSize.Width.ToPixelFromInches(new Resolution(MICRONS_PER_INCH));
             else
-                printAreaSize = (int)label.LabelSize.Height.ToPixelFromInches(new Resolution(25400));
+                printAreaSize = (int)label.LabelSize.Height.ToPixelFromInches(new Resolution(MICRONS_PER_INCH));
 
             if (tapePaperSizeInfo != null)
                 SetPaperSize(label.PaperInfo.Name, label.RollOrientation(), tapePaperSizeInfo.Width, printAreaSize);
