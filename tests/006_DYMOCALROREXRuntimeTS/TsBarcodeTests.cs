@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests._006
 {
-    // J30: 500TS template barcodes: data validation per symbology and the template's barcode fields.
+    // 500TS template barcodes: data validation per symbology and the template's barcode fields.
     public class TsBarcodeTests
     {
         [Theory]

@@ -39,7 +39,7 @@ namespace Tests._008
 		}
 	}
 
-	// J6: save an IDYMOXMLSerializable document and open it with schema validation.
+	// Save an IDYMOXMLSerializable document and open it with schema validation.
 	[Collection("ServiceLocator")]
 	public class CommonFileHelperTests
 	{

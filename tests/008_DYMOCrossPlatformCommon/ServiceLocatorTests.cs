@@ -18,7 +18,7 @@ namespace Tests._008
 	[DYMOExport(typeof(ITwiceExported))]
 	public class SecondTwiceExported : ITwiceExported { }
 
-	// J5: the locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
+	// The locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
 	[Collection("ServiceLocator")]
 	public class ServiceLocatorTests
 	{

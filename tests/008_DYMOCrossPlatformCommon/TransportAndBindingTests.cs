@@ -28,7 +28,7 @@ namespace Tests._008
 		public string Text { get; set; }
 	}
 
-	// J7: TCP transport to a printer over loopback, and a code-behind binding.
+	// TCP transport to a printer over loopback, and a code-behind binding.
 	[Collection("ServiceLocator")]
 	public class TransportAndBindingTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests._011
 {
-    /// <summary> J11: desktop-designer .label files written here and converted into the label model. </summary>
+    /// <summary> Desktop-designer .label files written here and converted into the label model. </summary>
     [Collection("ServiceLocator")]
     public class ConverterTests
     {

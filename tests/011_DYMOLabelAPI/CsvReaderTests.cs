@@ -9,7 +9,7 @@ namespace Tests._011
 {
     public class CsvReaderTests
     {
-        // J13: a file as the OLE DB text import opens it (encoding from the BOM, separator detected).
+        // A file as the OLE DB text import opens it (encoding from the BOM, separator detected).
         [Fact]
         public void ReadsQuotedFieldsDoubledQuotesNewLinesBomAndDetectedSeparator()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests._011
 {
-    /// <summary> J10: a label saved by the model and opened again by the platform helper (upgrade chain, schema check) and by the file service, date, circular text and the spaces between mapped fields included. </summary>
+    /// <summary> A label saved by the model and opened again by the platform helper (upgrade chain, schema check) and by the file service, date, circular text and the spaces between mapped fields included. </summary>
     [Collection("ServiceLocator")]
     public class LabelHelperTests
     {

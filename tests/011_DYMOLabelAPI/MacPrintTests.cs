@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests._011
 {
-    /// <summary> J20 (Mac build): a print is followed through the decorators to the macOS print-support library. </summary>
+    /// <summary> Mac build: a print is followed through the decorators to the macOS print-support library. </summary>
     [Collection("ServiceLocator")]
     public class MacPrintTests
     {

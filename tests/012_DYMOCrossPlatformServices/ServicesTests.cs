@@ -30,7 +30,7 @@ namespace Tests._012
 		private static T Service<T>() where T : DYMO.CrossPlatform.Common.Interfaces.IDYMOService
 			=> ServiceLocator.Instance.CreateServiceFromInterface<T>().Value;
 
-		[Fact] // J21: event bus
+		[Fact] // event bus
 		public void EventsRunPreviewNormalPostview()
 		{
 			var seen = new List<string>();
@@ -56,7 +56,7 @@ namespace Tests._012
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static void SubscribeAndForget(OrderEvent ev) => ev.Subscribe(new Listener().On);
 
-		[Fact] // J21: undo/redo over the current label
+		[Fact] // undo/redo over the current label
 		public void UndoRedoCurrentLabel()
 		{
 			var labels = Service<ILabelService>();
@@ -111,7 +111,7 @@ namespace Tests._012
 			Assert.Empty(Service<IConsumableService>().ConsumablesForPrinter("DYMO Unknown Printer"));
 		}
 
-		[Fact] // J21: file names
+		[Fact] // file names
 		public void RepairFilenameReplacesIllegalAndShortens()
 		{
 			var files = Service<IFileService>();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests._015
 {
-    // J31: the XML that the web service hands to the Label Framework (print params, render params,
+    // The XML that the web service hands to the Label Framework (print params, render params,
     // label sets) and the checks in front of printing. Printing and rendering themselves need WPF.
     public class LabelFrameworkTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests._019
 {
-    // J29: US address -> ZIP, ZIP+4 and delivery-point digits (used by the POSTNET/IMb address barcode).
+    // US address -> ZIP, ZIP+4 and delivery-point digits (used by the POSTNET/IMb address barcode).
     public class AddressParserTests
     {
         [Theory]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests._019
 {
-    // J27/J28 parts that run without Windows: the tape width a tape or DZ print ticket asks for,
+    // Parts that run without Windows: the tape width a tape or DZ print ticket asks for,
     // and a LabelManager PnP status read into error and tape width.
     public class TapeStatusTests
     {
