@@ -183,7 +183,7 @@ namespace DYMO.CALROREX.Printing.Host
 		[Action("btnOkClick:")]
 		void btnOkClick (NSObject sender)
 		{
-            _settings.PortNumber = Math.Max(Math.Min(stpPort.IntegerValue, 41960), 41951);
+            _settings.PortNumber = Math.Max(Math.Min(stpPort.IntegerValue, Settings.EndPort), Settings.StartPort);
             _settings.ForcePort = btnUseSinglePort.State == NSCellStateValue.On;
             NSApplication.SharedApplication.StopModalWithCode(1);
             Close();

@@ -107,12 +107,12 @@ namespace DYMO.CALROREX.Printing.Host
 
         public bool Setup()
         {
-            return _serviceHost.SetupHost("127.0.0.1", "/DYMO/CALROREX/Printing", 41951, 41960);
+            return _serviceHost.SetupHost("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.StartPort, Settings.EndPort);
         }
 
         public bool Cleanup()
         {
-            return _serviceHost.CleanupHost("127.0.0.1", "/DYMO/CALROREX/Printing", 41951, 41960);
+            return _serviceHost.CleanupHost("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.StartPort, Settings.EndPort);
         }
 
         public bool Start()
@@ -120,14 +120,14 @@ namespace DYMO.CALROREX.Printing.Host
             try
             {
                 if (Settings.Default.ForcePort &&
-                    Settings.Default.PortNumber >= 41951 &&
-                    Settings.Default.PortNumber <= 41960)
+                    Settings.Default.PortNumber >= Settings.StartPort &&
+                    Settings.Default.PortNumber <= Settings.EndPort)
                 {
                     _serviceHost.StartHost("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.Default.PortNumber);
                 }
                 else
                 {
-                    _serviceHost.StartHost("127.0.0.1", "/DYMO/CALROREX/Printing", 41951, 41960);
+                    _serviceHost.StartHost("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.StartPort, Settings.EndPort);
                 }
                 
             }
@@ -169,7 +169,7 @@ namespace DYMO.CALROREX.Printing.Host
             var restart = IsRunning &&
                 (
                     (newSettings.ForcePort && _serviceHost.ServicePort != newSettings.PortNumber) ||
-                    (Settings.Default.ForcePort && !newSettings.ForcePort && !(_serviceHost.ServicePort == 41951))
+                    (Settings.Default.ForcePort && !newSettings.ForcePort && !(_serviceHost.ServicePort == Settings.StartPort))
                 );
 
             if (restart)
@@ -194,7 +194,7 @@ namespace DYMO.CALROREX.Printing.Host
         {
             try
             {
-                int runningPort = _serviceHost.ValidateService("127.0.0.1", "/DYMO/CALROREX/Printing", 41951, 41960);
+                int runningPort = _serviceHost.ValidateService("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.StartPort, Settings.EndPort);
 
                 var txt = String.Format(StringsMac.LocalizedString("ServiceCheckOkText"), runningPort.ToString());
 

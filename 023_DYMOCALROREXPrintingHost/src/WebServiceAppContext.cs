@@ -82,14 +82,14 @@ namespace DYMO.CALROREX.Printing.Host
 				// A forced port is used only inside 41951–41960. Any other value falls back to
 				// trying the whole range.
 				if (Settings.Default.ForcePort &&
-						Settings.Default.PortNumber >= 41951 && Settings.Default.PortNumber <= 41960)
+						Settings.Default.PortNumber >= Settings.StartPort && Settings.Default.PortNumber <= Settings.EndPort)
 				{
 					_serviceHost.StartHost("127.0.0.1", "/DYMO/CALROREX/Printing", Settings.Default.PortNumber);
 				}
 				else
 				{
 					_serviceHost.StartHost("127.0.0.1", "/DYMO/CALROREX/Printing",
-					41951, 41960);
+					Settings.StartPort, Settings.EndPort);
 				}
 			}
 			catch (Exception ex)
@@ -115,7 +115,7 @@ namespace DYMO.CALROREX.Printing.Host
 
 		private static bool HasLiveServiceInstances()
 		{
-			var urls = Enumerable.Range(41951, 10)
+			var urls = Enumerable.Range(Settings.StartPort, 10)
 				.Select(p => string.Format("https://{0}:{1}{2}/StatusConnected", "127.0.0.1", p, "/DYMO/CALROREX/Printing"));
 
 			var query = urls.Select(u => CheckUrlAsync(u));
@@ -192,7 +192,7 @@ namespace DYMO.CALROREX.Printing.Host
 			bool needRestart = (IsRunning &&
 				((settings.ForcePort && _serviceHost.ServicePort != settings.PortNumber) ||
 				(Settings.Default.ForcePort && !settings.ForcePort &&
-					_serviceHost.ServicePort != 41951)
+					_serviceHost.ServicePort != Settings.StartPort)
 				));
 
 			Settings.Default.Merge(settings);
@@ -215,7 +215,7 @@ namespace DYMO.CALROREX.Printing.Host
 			{
 				int port = _serviceHost.ValidateService("127.0.0.1",
 					"/DYMO/CALROREX/Printing",
-					41951, 41960);
+					Settings.StartPort, Settings.EndPort);
 
 				MessageBoxResult ans = MessageBox.Show(
 					string.Format(Strings.ServiceCheckOkText, port.ToString()),
@@ -252,7 +252,7 @@ namespace DYMO.CALROREX.Printing.Host
 		{
 			return _serviceHost.SetupHost("127.0.0.1",
 				"/DYMO/CALROREX/Printing",
-				41951, 41960);
+				Settings.StartPort, Settings.EndPort);
 		}
 
 
@@ -260,7 +260,7 @@ namespace DYMO.CALROREX.Printing.Host
 		{
 			return _serviceHost.CleanupHost("127.0.0.1",
 				"/DYMO/CALROREX/Printing",
-				41951, 41960);
+				Settings.StartPort, Settings.EndPort);
 		}
 
 
@@ -268,7 +268,7 @@ namespace DYMO.CALROREX.Printing.Host
 		{
 			return _serviceHost.RepairHost("127.0.0.1",
 				"/DYMO/CALROREX/Printing",
-				41951, 41960);
+				Settings.StartPort, Settings.EndPort);
 		}
 
 
