@@ -586,7 +586,7 @@ namespace BeldaRex
             {
                 if (AddinUI != null)
                 {
-                    AddinUI.PrintAddressList(1);
+                    AddinUI.PrintAddressList((int)PrintMode.PrintMode_QuickPrint);
                 }
             }
             else
