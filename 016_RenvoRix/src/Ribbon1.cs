@@ -90,7 +90,7 @@ namespace RenvoRix
                 Range s = ThisAddIn.HostApplication.Selection as Range;
                 if (s != null)
                 {
-                    Excel.Areas _SelectedAreas = (Excel.Areas)s.Areas;
+                    Excel.Areas _SelectedAreas = s.Areas;
                     foreach (Excel.Range eachRange in _SelectedAreas)
                     {
                         i += eachRange.Rows.Count;
