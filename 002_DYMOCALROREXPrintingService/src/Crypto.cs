@@ -108,7 +108,7 @@ namespace DYMO.CALROREX.Printing.Service
         internal static DotNet.X509Certificate2 ToNetCertificate(this CryptoGenResult cert, bool addPrivateKey, DotNet.X509KeyStorageFlags flags, string friendlyName = null)
         {
             var pkcs12Store = new Pkcs12Store();
-            var certificateEntry = new X509CertificateEntry((X509Certificate)cert.Cert);
+            var certificateEntry = new X509CertificateEntry(cert.Cert);
             var certificateAlias = cert.Cert.SubjectDN.ToString();
             pkcs12Store.SetCertificateEntry(certificateAlias, certificateEntry);
             if (addPrivateKey)
