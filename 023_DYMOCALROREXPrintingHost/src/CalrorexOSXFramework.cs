@@ -166,7 +166,7 @@ namespace DYMO.CALROREX.Printing.Host
         {
             try
             {
-                Keychain.AddCerficate(rootCert);
+                Keychain.AddCertificate(rootCert);
             }
             catch (Exception) { }
 
@@ -199,7 +199,7 @@ namespace DYMO.CALROREX.Printing.Host
         {
             try
             {
-                Keychain.RemoveCerficate("DYMO Root CA (for localhost)");
+                Keychain.RemoveCertificate("DYMO Root CA (for localhost)");
             }
             catch (Exception) { }
 

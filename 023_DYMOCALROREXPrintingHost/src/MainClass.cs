@@ -314,7 +314,7 @@ namespace DYMO.CALROREX.Printing.Host
 
     class Keychain
     {
-        static internal void AddCerficate(X509Certificate2 rootCert)
+        static internal void AddCertificate(X509Certificate2 rootCert)
         {
             var rootCertFullPath = Path.Combine(Path.GetTempPath(), "dymolocal" + Guid.NewGuid().ToString("N"));
             try
@@ -346,7 +346,7 @@ namespace DYMO.CALROREX.Printing.Host
             }
         }
 
-        static internal void RemoveCerficate(string certName)
+        static internal void RemoveCertificate(string certName)
         {
             var command = "security";
             var args = String.Format("delete-certificate -c \"{0}\" /Library/Keychains/System.keychain", certName);
