@@ -41,14 +41,14 @@ namespace DYMO.CALROREX.Printing.Host
 
         void LoadWebAddin()
         {
-            var paf = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
-            var pad = Path.GetDirectoryName(paf);
-            var fwf = Path.Combine(pad, "libWebAddin.dylib");
+            var assemblyPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
+            var assemblyFolder = Path.GetDirectoryName(assemblyPath);
+            var webAddinPath = Path.Combine(assemblyFolder, "libWebAddin.dylib");
 
             _framework = null;
-            if (File.Exists(fwf))
+            if (File.Exists(webAddinPath))
             {
-                var handle = Dlfcn.dlopen(fwf, 0);
+                var handle = Dlfcn.dlopen(webAddinPath, 0);
                 if (IntPtr.Zero != handle)
                 {
                     _framework = new WebAddin();
