@@ -172,7 +172,7 @@ namespace DYMO.CALROREX.Printing.Host {
             // retVal == 122: The data area passed to a system call is too small
             SslSet retSslConfig = null;
             // Any other code, including a missing binding, skips straight to the empty result.
-            if (retVal == 122) {
+            if (retVal == (uint)WinError.ERROR_INSUFFICIENT_BUFFER) {
                 uint outputLength = returnLength;
                 IntPtr pQuerySslConfig = Marshal.AllocHGlobal((int)outputLength);
                 Win32.RtlZeroMemory(pQuerySslConfig, outputLength);
