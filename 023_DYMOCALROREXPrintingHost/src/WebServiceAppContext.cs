@@ -625,8 +625,7 @@ namespace DYMO.CALROREX.Printing.Host
 		{
 			// The caller owns the unmanaged copy and must release it with Marshal.FreeHGlobal.
 			byte[] saddr = endpoint.Serialize().ToArray();
-			var size = saddr.Length;
-			IntPtr addr = Marshal.AllocHGlobal(size);
+			IntPtr addr = Marshal.AllocHGlobal(saddr.Length);
 			Marshal.Copy(saddr, 0, addr, saddr.Length);
 			return addr;
 		}
