@@ -14,22 +14,22 @@ namespace DYMO.CALROREX.Printing.Host
 
         public static string LocalizedString(string key)
         {
-            var fw = AppDomain.CurrentDomain.BaseDirectory;
+            var baseFolder = AppDomain.CurrentDomain.BaseDirectory;
 
-            var af = Path.Combine(fw, Thread.CurrentThread.CurrentUICulture.Name, @"DYMO.CALROREX.Printing.Service.resources.dll");
-            if(!File.Exists(af))
+            var assemblyFile = Path.Combine(baseFolder, Thread.CurrentThread.CurrentUICulture.Name, @"DYMO.CALROREX.Printing.Service.resources.dll");
+            if(!File.Exists(assemblyFile))
             {
-                af = Path.Combine(fw, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName, @"DYMO.CALROREX.Printing.Service.resources.dll");
+                assemblyFile = Path.Combine(baseFolder, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName, @"DYMO.CALROREX.Printing.Service.resources.dll");
             }
-            if(!File.Exists(af))
+            if(!File.Exists(assemblyFile))
             {
-                af = Path.Combine(fw, @"DYMO.CALROREX.Printing.Service.dll");
+                assemblyFile = Path.Combine(baseFolder, @"DYMO.CALROREX.Printing.Service.dll");
             }
-            if(!File.Exists(af))
+            if(!File.Exists(assemblyFile))
             {
                 return key;
             }
-            var asm = Assembly.LoadFrom(af);
+            var asm = Assembly.LoadFrom(assemblyFile);
 
             if (asm == null)
             {
