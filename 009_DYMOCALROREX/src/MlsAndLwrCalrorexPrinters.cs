@@ -57,7 +57,7 @@ namespace DYMO.CALROREX
             {
                 // An IP-connected labeler shows the Bluetooth picture and a directly attached one
                 // shows the plain picture.
-                bool isWiFi = _printer is TapePrinter && ((TapePrinter)(_printer as TapePrinter)).IsIP;
+                bool isWiFi = _printer is TapePrinter && (_printer as TapePrinter).IsIP;
                 return App.ResourcePrefix + (isWiFi 
                                                  ? "Resources\\MobileLabelerBT.PNG" 
                                                  : "Resources\\MobileLabeler.PNG");
