@@ -489,11 +489,11 @@ namespace DYMO.CALROREX
                 if (fontInfo.IsStrikeout)
                     run.TextDecorations.Add(TextDecorations.Strikethrough[0]);
 
-                paragraph.Inlines.Add(run as Inline);
+                paragraph.Inlines.Add(run);
             }
             else
             {
-                paragraph.Inlines.Add(new Run(str) as Inline);
+                paragraph.Inlines.Add(new Run(str));
             }
 
             return paragraph;
@@ -553,11 +553,11 @@ namespace DYMO.CALROREX
                 // Bold takes precedence over the Italic wrapper. The run's FontStyle is already
                 // set from fontInfo, so an italic bold run still renders as italic.
                 if (textStyle.FontInfo.IsBold)
-                    newInline = new Bold(run as Inline);
+                    newInline = new Bold(run);
                 else if (textStyle.FontInfo.IsItalic)
-                    newInline = new Italic(run as Inline);
+                    newInline = new Italic(run);
                 else
-                    newInline = run as Inline;
+                    newInline = run;
                 // With addIfRunIsEmpty set, a run is added even when empty. This keeps an empty
                 // line as a paragraph with an inline, so the "omit empty paragraphs" test does not
                 // drop it.
@@ -1051,7 +1051,7 @@ namespace DYMO.CALROREX
                     run.Text = ch.ToString();
                     break;
             }
-            Paragraph paragraph = new Paragraph(run as Inline);
+            Paragraph paragraph = new Paragraph(run);
             if (elt != null)
             {
                 TextDecorationCollection textDecorations = null;

@@ -324,12 +324,12 @@ namespace DYMO.CALROREX {
 		protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e) {
 
 			// Set focus on the panel so it can handle key events
-			Keyboard.Focus(this as IInputElement);
+			Keyboard.Focus(this);
 
 			// determine if one of the elements was clicked
 			foreach (UIElement item in Children) {
 				HitTestResult result = VisualTreeHelper.HitTest(item,
-					e.GetPosition(item as IInputElement));
+					e.GetPosition(item));
 				if (result != null) {
 					Selected = item;
 					e.Handled = true;

@@ -152,7 +152,7 @@ namespace DYMO.CALROREX {
 		/// layer above it.
 		/// </summary>
 		public static void RemoveAllAdorners(UIElement element) {
-			var adornerLayer = AdornerLayer.GetAdornerLayer((Visual)element);
+			var adornerLayer = AdornerLayer.GetAdornerLayer(element);
 			var adorners = adornerLayer.GetAdorners(element);
 			if (adorners != null) {
 				foreach (Adorner adorner in adorners) {

@@ -41,7 +41,7 @@ namespace DYMO.CALROREX.AddressBook
         /// </summary>
         public void ReportProgress(int progressPercent, string progressDescription)
         {
-            this.ReportProgressBar.Value = (double)progressPercent;
+            this.ReportProgressBar.Value = progressPercent;
             this.ReportProgressText.Text = progressDescription;
 
             // Re-enables Cancel after a click disabled it, so the user can press it again on the

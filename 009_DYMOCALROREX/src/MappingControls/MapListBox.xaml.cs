@@ -335,7 +335,7 @@ namespace DYMO.CALROREX.MappingControls
 				// next drag starts without a stale adorner.
 				try
 				{
-					AdornerLayer layer = AdornerLayer.GetAdornerLayer((Visual)PART_ListCtrl);
+					AdornerLayer layer = AdornerLayer.GetAdornerLayer(PART_ListCtrl);
 					layer.Remove(_dragAdorner);
 				}
 				finally
@@ -380,7 +380,7 @@ namespace DYMO.CALROREX.MappingControls
 			{
 				//Add Adorner
 				this._dragAdorner = new StaticBlockAdorner(_visualElement);
-				AdornerLayer layer = AdornerLayer.GetAdornerLayer((Visual)PART_ListCtrl);
+				AdornerLayer layer = AdornerLayer.GetAdornerLayer(PART_ListCtrl);
 				layer.Add(_dragAdorner);
 				_dragStatus = DragStatus.Dragging;
 			}

@@ -432,7 +432,7 @@ namespace DYMO.CALROREX.MergePrint
 		private void ChangeLayoutButton_Click(object sender, RoutedEventArgs e)
 		{
 			MergePrintChangeLayoutForm dialog = new MergePrintChangeLayoutForm();
-			dialog.Owner = (Window)_wizard.WizardForm.Window;
+			dialog.Owner = _wizard.WizardForm.Window;
 
 			dialog.Printers = _wizard.Printers;
 			dialog.SavedLabels = _wizard.SavedLabels.Where(sli => sli.Label != null
