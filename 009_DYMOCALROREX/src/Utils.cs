@@ -86,26 +86,23 @@ namespace DYMO.CALROREX
 			{
 				// The probe holds only "en", which is all EntryComparer reads. If two entries
 				// share an English term, either one may be found.
-				int num = this._sortedEntries.BinarySearch(new ImmutableDictionary<string, string>(new KeyValuePair<string, string>[]
+				int index = this._sortedEntries.BinarySearch(new ImmutableDictionary<string, string>(new KeyValuePair<string, string>[]
 				{
 					new KeyValuePair<string, string>("en", text)
 				}), new LabelDictionary.EntryComparer());
-				string text2;
-				if (num >= 0)
+				if (index >= 0)
 				{
-					text2 = Tools.GetCultureSpecificName(this._sortedEntries[num], Settings.Default.CurrentCulture);
-					return text2;
+					return Tools.GetCultureSpecificName(this._sortedEntries[index], Settings.Default.CurrentCulture);
 				}
 				if (!assumeTextIsEnglish)
 				{
-					foreach (ImmutableDictionary<string, string> current in this._sortedEntries)
+					foreach (ImmutableDictionary<string, string> entry in this._sortedEntries)
 					{
-						foreach (string current2 in current.Values)
+						foreach (string value in entry.Values)
 						{
-							if (current2 == text)
+							if (value == text)
 							{
-								text2 = Tools.GetCultureSpecificName(current, Settings.Default.CurrentCulture);
-								return text2;
+								return Tools.GetCultureSpecificName(entry, Settings.Default.CurrentCulture);
 							}
 						}
 					}
