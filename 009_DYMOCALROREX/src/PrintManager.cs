@@ -239,11 +239,11 @@ namespace DYMO.CALROREX
 
       printManager._addressesCountChangedHandler = handler;
 
-      bool b1 = GetCanPrintFromAddressBook(printManager);
+      bool canPrintFromAddressBook = GetCanPrintFromAddressBook(printManager);
 
-      printManager.CanPrintFromAddressBook = b1;
+      printManager.CanPrintFromAddressBook = canPrintFromAddressBook;
       // Assigning a new list also switches the source to the address book whenever it can be used.
-      printManager.IsPrintFromAddressBook = b1;
+      printManager.IsPrintFromAddressBook = canPrintFromAddressBook;
 
       UpdateTotalPrintCopies(printManager);
     }
