@@ -332,7 +332,7 @@ namespace DYMO.CALROREX
           Trace.TraceWarning("PrintManager.UpdateTotalPrintCopies(): Addresses == null");
         }
 
-        int num = 0;
+        int labelsCount = 0;
 
         if (printManager.VariableWidgetNames != null)
         {
@@ -341,14 +341,14 @@ namespace DYMO.CALROREX
             Trace.TraceWarning("PrintManager.UpdateTotalPrintCopies(): VariableWidgetNames.Count == 0");
           }
 
-          num = LabelTemplateUtils.GetLabelsCountForPasting(printManager.VariableWidgetNames, addressesCount);
+          labelsCount = LabelTemplateUtils.GetLabelsCountForPasting(printManager.VariableWidgetNames, addressesCount);
         }
         else
         {
           Trace.TraceWarning("PrintManager.UpdateTotalPrintCopies(): VariableWidgetNames == null");
         }
 
-        count = printManager.PrintCopies * num;
+        count = printManager.PrintCopies * labelsCount;
       }
 
       // Writes only on change so read-only property listeners are not notified needlessly.
