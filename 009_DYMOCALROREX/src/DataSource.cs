@@ -444,10 +444,10 @@ namespace DYMO.CALROREX
 						if (prefix == 'F')
 						{
 							string number = name.Substring(1);
-							int num;
-							if (int.TryParse(number, out num))
+							int columnNumber;
+							if (int.TryParse(number, out columnNumber))
 							{
-								column.Caption = string.Format("{0}{1}", Strings.DataSource_DefaultColumnCaptionPrefix, num);
+								column.Caption = string.Format("{0}{1}", Strings.DataSource_DefaultColumnCaptionPrefix, columnNumber);
 							}
 						}
 					}
