@@ -297,14 +297,14 @@ namespace DYMO.CALROREX
 
         private string GetLocalizedFontName(string fontName)
         {
-            FontFamily fonFamily = new FontFamily(fontName);
-            XmlLanguage first = XmlLanguage.GetLanguage(Thread.CurrentThread.CurrentUICulture.Name);
+            FontFamily fontFamily = new FontFamily(fontName);
+            XmlLanguage uiLanguage = XmlLanguage.GetLanguage(Thread.CurrentThread.CurrentUICulture.Name);
             // Uses the family name for the current UI language when the font provides one.
             // Otherwise it falls back to the source name it was created from.
-            string localizedFontName = fonFamily.FamilyNames.ContainsKey(first) ? fonFamily.FamilyNames[first] : string.Empty;
+            string localizedFontName = fontFamily.FamilyNames.ContainsKey(uiLanguage) ? fontFamily.FamilyNames[uiLanguage] : string.Empty;
             if (!string.IsNullOrEmpty(localizedFontName))
                 return localizedFontName;
-            return fonFamily.Source;
+            return fontFamily.Source;
         }
 
         private void ObjectEditor_UpdateTextToolbar()
