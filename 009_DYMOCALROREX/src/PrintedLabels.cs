@@ -25,7 +25,7 @@ namespace DYMO.CALROREX {
 		/// </summary>
 		public PrintedLabels(String storageFolder) {
 			_storageFolder = storageFolder;
-			_mruList = new MruList<PrintedLabelInfo>(24);
+			_mruList = new MruList<PrintedLabelInfo>(Consts.PrintedLabelsMaxCount);
 		}
 
 		#region IEnumerable<PrintedLabelInfo> Members

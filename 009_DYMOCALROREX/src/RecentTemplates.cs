@@ -30,7 +30,7 @@ namespace DYMO.CALROREX
             internal const string FileName = "FileName";
         }
 
-        private const int MaxRecent = 24;
+        private const int MaxRecent = Consts.RecentTemplatesMaxCount;
 
         /// <summary>
         /// Index 0 is the newest entry.

@@ -122,7 +122,7 @@ public class SavedLabels : IEnumerable<SavedLabelInfo>, INotifyCollectionChanged
 
     public SavedLabels()
     {
-        _mruList = new MruList<SavedLabelInfo>( 24 );
+        _mruList = new MruList<SavedLabelInfo>( Consts.SavedLabelsMaxCount );
     }
 
     
