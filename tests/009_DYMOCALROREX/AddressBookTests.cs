@@ -28,7 +28,7 @@ namespace Tests._009
             Directory.Delete(_folder, true);
         }
 
-        // J43: the address panel adds, edits and deletes entries, saves the book and opens it again in file-as order.
+        // The address panel adds, edits and deletes entries, saves the book and opens it again in file-as order.
         [Fact]
         public void BookIsSavedAndOpenedInFileAsOrder()
         {
@@ -50,7 +50,7 @@ namespace Tests._009
             Assert.False(reopened.IsDataList);
         }
 
-        // J43: the file-as choices come from the name line: keywords dropped, "Last, Given" for persons, companies whole.
+        // The file-as choices come from the name line: keywords dropped, "Last, Given" for persons, companies whole.
         [Fact]
         public void NameKeywordsShapeTheFileAsChoices()
         {
@@ -60,7 +60,7 @@ namespace Tests._009
             Assert.Equal(new[] { "12 Apples" }, new AddressBookEntry("12 Apples\r\nred", false).NamePermutations);
         }
 
-        // J43: editing an address: a file-as choice from the list is a permutation, typed text is custom, cancel reverts.
+        // Editing an address: a file-as choice from the list is a permutation, typed text is custom, cancel reverts.
         [Fact]
         public void EditedAddressTracksFileAsChoice()
         {
@@ -78,7 +78,7 @@ namespace Tests._009
             Assert.False(edited.IsModified);
         }
 
-        // J43: the search box keeps the entries holding all (or any) of the words.
+        // The search box keeps the entries holding all (or any) of the words.
         [Fact]
         public void SearchMatchesAllOrAnyWord()
         {
@@ -91,7 +91,7 @@ namespace Tests._009
             Assert.Empty(book.Addresses.Search("paris bob", true));
         }
 
-        // J43: the import wizard's mapping turns each row into an address, skipping the header row and empty rows.
+        // The import wizard's mapping turns each row into an address, skipping the header row and empty rows.
         [Fact]
         public void ImportedRowsAreMappedAndFiledByLastName()
         {
@@ -111,7 +111,7 @@ namespace Tests._009
             Assert.Equal("John Smith" + Environment.NewLine + "Rome", book.Addresses[0].Value);
         }
 
-        // J44: the address fixer settings file keeps the standardization and the mixed-case words.
+        // The address fixer settings file keeps the standardization and the mixed-case words.
         [Fact]
         public void AddressFixerSettingsRoundTrip()
         {

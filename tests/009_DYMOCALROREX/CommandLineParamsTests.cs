@@ -5,7 +5,7 @@ namespace Tests._009
 {
     public class CommandLineParamsTests
     {
-        // J33: the switches the host's Main hands to App.Run, and the string a second instance forwards (Serialize).
+        // The switches the host's Main hands to App.Run, and the string a second instance forwards (Serialize).
         [Fact]
         public void SwitchesAreReadAndSerializedBack()
         {

@@ -16,7 +16,7 @@ namespace Tests._009
 {
     public class LM500TSTests
     {
-        // J45: the labels downloaded to the device are made from the wizard's label and the data row, their file
+        // The labels downloaded to the device are made from the wizard's label and the data row, their file
         // names from the file-name mapping; a name that several rows get is reported non-unique and numbered by the
         // rows before it.
         // (The wizard's ModelMediator holds an OLE DB data source, which Mono lacks: the creator is used alone.)
@@ -47,7 +47,7 @@ namespace Tests._009
             ModelMediator.Instance.Printer = (CalrorexPrinter)Activator.CreateInstance(typeof(CalrorexPrinter), internals, null, new object[] { null, printer, RollSelection.Auto }, null);
         }
 
-        // J45: clip art downloaded to the 500TS of the session lands in the device's clip-art folder.
+        // Clip art downloaded to the 500TS of the session lands in the device's clip-art folder.
         [Fact]
         public void DownloadedClipartIsListedBack()
         {

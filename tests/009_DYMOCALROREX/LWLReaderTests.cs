@@ -7,7 +7,7 @@ namespace Tests._009
 {
     public class LWLReaderTests
     {
-        // J35 (.lwl import): the legacy record codes read into 018/019 values and written back to the same codes.
+        // .lwl import: the legacy record codes read into 018/019 values and written back to the same codes.
         [Fact]
         public void LegacyCodesRoundTrip()
         {

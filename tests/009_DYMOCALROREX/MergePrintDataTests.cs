@@ -8,7 +8,7 @@ namespace Tests._009
 {
     public class MergePrintDataTests
     {
-        // J42: the merge print data source applies its mappings to each source row (reading the CSV itself goes
+        // The merge print data source applies its mappings to each source row (reading the CSV itself goes
         // through OleDbConnectionStringBuilder, which Mono lacks): two fields on two lines fill the address object.
         [Fact]
         public void RowsAreMappedToLabelText()

@@ -6,7 +6,7 @@ namespace Tests._009
 {
     public class NewsTests
     {
-        // J46: the news feed is read (RSS 2.0) and turned into the news page; an unreadable feed reports an error.
+        // The news feed is read (RSS 2.0) and turned into the news page; an unreadable feed reports an error.
         // (CalrorexNews.Check needs the program's Settings, which load WPF.)
         [Fact]
         public void FeedIsReadIntoTheNewsPage()

@@ -6,7 +6,7 @@ namespace Tests._009
 {
     public class ObjectPropertiesTests
     {
-        // J38: the QR code page picks its content page (text, phone, e-mail, SMS, vCard, web page) from the
+        // The QR code page picks its content page (text, phone, e-mail, SMS, vCard, web page) from the
         // barcode text; a vCard holding e-mail and URL lines stays a vCard.
         [Fact]
         public void QrCodeTextKindIsToldByItsPrefix()

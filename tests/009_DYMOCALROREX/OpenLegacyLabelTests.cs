@@ -8,7 +8,7 @@ namespace Tests._009
 {
     public class OpenLegacyLabelTests
     {
-        // J35 (open .lwl): the version the open job checks against 6.0 comes from the file header (minor, then major);
+        // Open .lwl: the version the open job checks against 6.0 comes from the file header (minor, then major);
         // a file without the label file signature reads as version 0 and the reader refuses it.
         [Fact]
         public void HeaderVersionIsReadAndFilesWithoutSignatureAreRefused()

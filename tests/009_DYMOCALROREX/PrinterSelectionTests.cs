@@ -29,7 +29,7 @@ namespace Tests._009
 
         static readonly LabelInfo Tape = new ContinuousLabelInfo("tape12", "12mm");
 
-        // J40: the printer chosen for a label (new label, merge print): a supporting printer, preferring one that is
+        // The printer chosen for a label (new label, merge print): a supporting printer, preferring one that is
         // online, then one with the label inserted, then the current one; none when no printer supports the label.
         [Fact]
         public void BestPrinterFollowsThePreferences()

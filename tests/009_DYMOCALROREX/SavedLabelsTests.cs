@@ -8,7 +8,7 @@ namespace Tests._009
 {
     public class SavedLabelsTests
     {
-        // J35: the saved-labels history (most recent first) is written to its XML file and read back; entries whose
+        // The saved-labels history (most recent first) is written to its XML file and read back; entries whose
         // label file is gone are dropped on load.
         [Fact]
         public void HistoryIsSavedAndLoadedMostRecentFirst()

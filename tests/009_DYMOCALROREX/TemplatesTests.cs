@@ -25,7 +25,7 @@ namespace Tests._009
             return file;
         }
 
-        // J34 (new label): the built-in layout list names the Address layout, and every layout it lists ships with the part.
+        // New label: the built-in layout list names the Address layout, and every layout it lists ships with the part.
         [Fact]
         public void BuiltInLayoutListNamesShippedLayouts()
         {
@@ -37,7 +37,7 @@ namespace Tests._009
             Assert.All(templates.Templates, t => Assert.True(t.IsBuiltIn && File.Exists(Src(t.FileName)), t.FileName));
         }
 
-        // J36 (save as layout): user layouts whose file is gone, and entries without a file name, are skipped on load.
+        // Save as layout: user layouts whose file is gone, and entries without a file name, are skipped on load.
         [Fact]
         public void UserLayoutListSkipsMissingFiles()
         {
@@ -54,7 +54,7 @@ namespace Tests._009
             Assert.False(t.IsBuiltIn);
         }
 
-        // J34: the recent layouts file drops entries whose layout file is gone and reads back what it wrote.
+        // The recent layouts file drops entries whose layout file is gone and reads back what it wrote.
         [Fact]
         public void RecentLayoutsDropMissingFilesAndReadBack()
         {
