@@ -524,7 +524,7 @@ namespace DYMO.CALROREX.Runtime
 
         private System.Windows.Size ToDeviceIndependentUnits(System.Drawing.Size sz, int resX, int resY)
         {
-            return new System.Windows.Size(sz.Width * 96d / resX, sz.Height * 96d / resY);
+            return new System.Windows.Size(sz.Width * Consts.DipsPerInch / resX, sz.Height * Consts.DipsPerInch / resY);
         }
     }
 
