@@ -187,7 +187,7 @@ namespace DYMO.CALROREX.Printing.Host {
                     IntPtr.Zero);
                 // The structure's pIpPort and pSslHash point into pQuerySslConfig, so SslSet must
                 // copy what it needs before the buffer is freed.
-                if (retVal == 0) {
+                if (retVal == (uint)WinError.NO_ERROR) {
                     retSslConfig = new SslSet((HTTP_SERVICE_CONFIG_SSL_SET)Marshal.PtrToStructure(pQuerySslConfig, typeof(HTTP_SERVICE_CONFIG_SSL_SET)));
                 }
                 Marshal.FreeHGlobal(pQuerySslConfig);
