@@ -54,7 +54,7 @@ namespace DYMO.LabelAPI
             var underline = fontNode.BoolAttributeValue(UNDERLINE);
             var color = GetColorFromNode(node.SelectSingleNode(FORECOLOR));
            
-            return new FontInfo(family, (float)size, new DYMOSolidColorBrush(color), bold, italic, underline);
+            return new FontInfo(family, size, new DYMOSolidColorBrush(color), bold, italic, underline);
         }
 
         protected EHorizAlignment GetHorizontalAlignment(XmlNode nodeParent)
