@@ -108,8 +108,9 @@ namespace DYMO.AddressFixer
         IEnumerable<string> FixAddressesInternal(Window ownerWindow, System.Windows.Forms.IWin32Window ownerForm, IEnumerable<string> addresses, Action help)
         {
             var fixingInfo = new ObservableCollection<FixingInfo>();
-            // Only the first ten addresses are queued and shown. On OK the result holds only
-            // those, while on Cancel every input address is returned unchanged.
+            // Only the first ten addresses are queued and shown. On OK the result holds those,
+            // followed by the later addresses unchanged; on Cancel every input address is returned
+            // unchanged.
             foreach (var address in addresses.Take(10))
             {
                 var info = new FixingInfo(this, address, null, FixError.NoError);
@@ -149,6 +150,7 @@ namespace DYMO.AddressFixer
                     else
                         res.Add(item.ResultAddress);
                 }
+                res.AddRange(addresses.Skip(fixingInfo.Count));
             }
             else
                 res.AddRange(addresses);
