@@ -19,5 +19,15 @@ namespace Tests._009
             Assert.Equal(HumanReadablePosition.Top, LWLReader.PascalHRPositionToCommonType(1));
             Assert.Equal(2, LWLReader.BarcodeHRTPositionToInt32(HumanReadablePosition.Bottom));
         }
+
+        // Text and barcode objects share the legacy justify codes: 2 is right, 3 is full (centre block).
+        [Fact]
+        public void JustifyCodeTwoIsRightForTextAsForBarcodes()
+        {
+            Assert.Equal(Alignment.Right, LWLReader.PascalJustifyEnumToCommonAlignment(2));
+            Assert.Equal(TextAlignment.Right, LWLReader.PascalJustifyEnumToTextAlignment(2));
+            Assert.Equal(TextAlignment.CenterBlock, LWLReader.PascalJustifyEnumToTextAlignment(3));
+            Assert.Equal(LWLReader.BarcodeAlignmentToInt32(Alignment.Right), LWLReader.TextAlignmentToPascalJustify(TextAlignment.Right));
+        }
     }
 }

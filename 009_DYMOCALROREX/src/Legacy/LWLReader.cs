@@ -902,9 +902,9 @@ namespace DYMO.CALROREX.Legacy
 					return DYMO.CALROREX.Runtime.TextAlignment.Left;
 				case 1:	//jtCenter
 					return DYMO.CALROREX.Runtime.TextAlignment.Center;
-				case 2:	//jtFull
+				case 3:	//jtFull
 					return DYMO.CALROREX.Runtime.TextAlignment.CenterBlock;
-				case 3:	//jtRight
+				case 2:	//jtRight
 					return DYMO.CALROREX.Runtime.TextAlignment.Right;
                 default:
                     break;
@@ -921,9 +921,9 @@ namespace DYMO.CALROREX.Legacy
 				case DYMO.CALROREX.Runtime.TextAlignment.Center: //jtCenter
 					return 1;					
 				case DYMO.CALROREX.Runtime.TextAlignment.CenterBlock: //jtFull
-					return 2;
-				case DYMO.CALROREX.Runtime.TextAlignment.Right: //jtRight
 					return 3;
+				case DYMO.CALROREX.Runtime.TextAlignment.Right: //jtRight
+					return 2;
 				default:
 					break;
 			}
