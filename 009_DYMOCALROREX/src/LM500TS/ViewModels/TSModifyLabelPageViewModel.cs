@@ -526,8 +526,10 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             {
                 _isFirstLoad = true;
                 // Keeps the label's incoming clip art so that it can be restored when clip art is
-                // switched back on before anything has been picked.
+                // switched back on before anything has been picked. A pick made for an earlier
+                // label is dropped, so the new label's clip art is rebuilt from its own.
                 _defaultClipart = Model.CurrentLabel.Clipart;
+                _selectedClipartInfo = null;
                 if (!_suppressUpdate)
                 {
                     InitProps();
