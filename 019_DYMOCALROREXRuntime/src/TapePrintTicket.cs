@@ -233,7 +233,7 @@ namespace DYMO.CALROREX.Runtime
     {
       var value = TapeCutMode.AutoCut;
       // When the device lists no auto-cut option, the ticket is not read at all and the mode is
-      // always reported as Manual.
+      // always reported as AutoCut.
       if (IsAutoCutSupported)
       {
         XmlNode node = PrintTicketXml.SelectSingleNode("psf:PrintTicket/psf:Feature[@name='ns0000:JobCutOptions']/psf:Option", PrintTicketNamespaceManager);
@@ -280,13 +280,13 @@ namespace DYMO.CALROREX.Runtime
     //Helper method
     private static TapeCutMode XmlOptionToTapeCutMode(string value)
     {
-      // Manual is stored as CutAtPageEnd and Auto as ChainMarksAtPageEnd. TapeCutToXmlOption uses
-      // the same pairing, so both must change together to keep a value round-tripping.
+      // AutoCut is stored as CutAtPageEnd and ChainMarks as ChainMarksAtPageEnd. TapeCutToXmlOption
+      // uses the same pairing, so both must change together to keep a value round-tripping.
       TapeCutMode cutMode = TapeCutMode.AutoCut;
       switch (value)
       {
         case TapeCutOptionAuto:
-          // CutAtPageEnd is read back as Manual, matching how TapeCutToXmlOption writes Manual.
+          // CutAtPageEnd is read back as AutoCut, matching how TapeCutToXmlOption writes AutoCut.
           cutMode = TapeCutMode.AutoCut;
           break;
         case TapeCutOptionchainMarks:
@@ -652,7 +652,7 @@ namespace DYMO.CALROREX.Runtime
     //Cut Mode Constants
     private const string TapeCutOptionAuto = "ns0000:CutAtPageEnd";
     /// <summary>
-    /// This is the option used for TapeCutMode.ChainMarks. Manual uses TapeCutOptionAuto.
+    /// This is the option used for TapeCutMode.ChainMarks. AutoCut uses TapeCutOptionAuto.
     /// </summary>
     private const string TapeCutOptionchainMarks = "ns0000:ChainMarksAtPageEnd";
 
