@@ -454,9 +454,10 @@ namespace DYMO.WPFCommon.DataSourceClasses
 				index = 1;
 
 
-			// The limit counts the header row, so with a header at most _maxRows - 1 records are
-			// read.
-			for (int j = index; j < Math.Min(csvReader.Count, _maxRows); j++)
+			// The limit counts records only, as in the provider path, so a header line is read
+			// besides them; the flag tells that records were left out.
+			_isMaximumSupportedRecordExceeded = csvReader.Count - index > _maxRows;
+			for (int j = index; j < Math.Min(csvReader.Count, index + _maxRows); j++)
 			{
 				DataRow addNewRow = result.NewRow();
 
