@@ -623,8 +623,9 @@ namespace DYMO.LabelAPI.Windows
 				firstRowIndex = 1;
 			}
 
-			// The header row counts toward the row limit here too. This path never sets the
-			// maximum-exceeded flag.
+			// The header row counts toward the row limit here too. The flag tells that rows were
+			// left out.
+			this._isMaximumSupportedRecordExceeded = data.Count > this._maxRows;
 			for (int r = firstRowIndex; r < Math.Min(data.Count, this._maxRows); ++r)
 			{
 				DataRow row = sourceData.NewRow();
