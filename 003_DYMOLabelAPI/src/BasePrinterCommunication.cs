@@ -578,9 +578,17 @@ namespace DYMO.LabelAPI
             _printStatusTimer.Interval = PrintStatusInterval;
             _printStatusTimer.Elapsed += (sender, args) => {
                 // The timer is stopped during each check so slow checks never overlap. It restarts
-                // only while the state is still Printing, or any state other than Idle or Error.
+                // only while the state is still Printing, or any state other than Idle or Error. A
+                // check that throws, as when the connection drops, ends the job as an error.
                 _printStatusTimer.Stop();
-                CheckPrinterStatus();
+                try
+                {
+                    CheckPrinterStatus();
+                }
+                catch (Exception)
+                {
+                    State = EPrintState.Error;
+                }
 
                 switch (State)
                 {

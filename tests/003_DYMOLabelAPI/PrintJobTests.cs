@@ -71,6 +71,40 @@ namespace Tests._003
 			public void Write(byte[] outBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => Written.AddRange(outBytes.Take(byteCount));
 		}
 
+		/// <summary> A LabelManager that answers the lock request with an idle status, then drops the connection. </summary>
+		private sealed class DroppingTransport : DYMO.CrossPlatform.Common.Interfaces.ICommunicationsProtocol
+		{
+			private int _reads;
+			public Task Open(string connectionString) => Task.CompletedTask;
+			public void Close() { }
+			public int Read(byte[] inBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel)
+			{
+				if (_reads++ > 0) throw new System.IO.IOException("connection dropped");
+				Array.Clear(inBytes, 0, byteCount);
+				inBytes[7] = 1; // cutter idle; print, head and error all 0 (idle, ok, none)
+				return byteCount;
+			}
+			public void Write(byte[] outBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) { }
+		}
+
+		[Fact] // the connection drops during a LabelManager job: the job ends with a printer error instead of waiting for ever
+		public async Task PrintEndsWhenConnectionDrops()
+		{
+			var info = LabelInfoFactory.GetAllLabelInfos().First(i => i.PaperInfo.Name.StartsWith("12mm"));
+			ILabel<ILayoutManager> label = LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)info, 2f);
+			var comm = new LabelManagerCommunication("LabelManager", "DYMO MobileLabeler", new DroppingTransport());
+			try
+			{
+				var job = Task.Run(() => comm.Print(label, new PrintParameters(), new Resolution(180)));
+				Assert.Same(job, await Task.WhenAny(job, Task.Delay(TimeSpan.FromSeconds(10))));
+				await Assert.ThrowsAsync<DYMOPrinterException>(() => job);
+			}
+			finally
+			{
+				await comm.Deactivate();
+			}
+		}
+
 		[Fact] // the converter the printer communications find in the locator
 		public void ConverterSendsBitmapAsRasterJob()
 		{
