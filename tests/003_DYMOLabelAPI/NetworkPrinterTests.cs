@@ -101,5 +101,29 @@ namespace Tests._003
 				}
 			}
 		}
+
+		[Fact] // a network printer that was reachable and then goes away is reported disconnected
+		public async Task UnreachablePrinterIsDisconnected()
+		{
+			IPrinter printer;
+			using (var fake = new FakeNetworkPrinter())
+			{
+				printer = new NetworkDeviceDiscoveryAgent().CreatePrinter("LabelWriter on loopback", "127.0.0.1", "DYMO LabelWriter 550 Turbo");
+				await Task.Delay(1000);
+			}
+			var comm = (DYMO.LabelAPI.Printers.LabelWriterNetworkCommunication)printer.PrinterCommunication;
+			try
+			{
+				Assert.True(comm.IsConnected);
+				// the next probe period (every 50 s) starts
+				typeof(DYMO.LabelAPI.Printers.LabelWriterNetworkCommunication).GetField("_isConnectionChecked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(comm, false);
+				await comm.RefreshPrinterConnection();
+				Assert.False(comm.IsConnected);
+			}
+			finally
+			{
+				printer.Dispose();
+			}
+		}
 	}
 }

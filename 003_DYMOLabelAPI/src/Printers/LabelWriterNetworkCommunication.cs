@@ -46,7 +46,7 @@ namespace DYMO.LabelAPI.Printers
       try
       {
         // Opening and closing the client only proves the port accepts connections; a failure
-        // leaves IsConnected unchanged.
+        // reports the printer disconnected.
         using (var tcpcl = new TcpClient(HostName, Port))
         {
           TcpClientInUse = true;
@@ -58,6 +58,7 @@ namespace DYMO.LabelAPI.Printers
       catch (Exception ex)
       {
         Console.WriteLine(ex);
+        IsConnected = false;
       }
       finally
       {
