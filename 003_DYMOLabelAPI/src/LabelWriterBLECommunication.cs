@@ -465,15 +465,14 @@ namespace DYMO.LabelAPI
             try
             {
                 // Stopped while the check runs so ticks cannot overlap; the finally block restarts
-                // it even after an exception, and the rethrow from an async void handler is raised
-                // on the calling context.
+                // it even after an exception, which is only logged, since an async void handler
+                // has no caller to catch it.
                 StatusTimer.Stop();
                 await CheckPrinterStatusAsync();
             }
             catch (Exception ex)
             {
                 DYMOLog.Error(ex);
-                throw;
             }
             finally
             {
