@@ -66,8 +66,7 @@ namespace DYMO.LabelAPI
         }
 
         /// <summary>
-        /// Set from the root element name and never reset, so after one continuous file this
-        /// instance treats later files as continuous too.
+        /// Set from the root element name of each file read.
         /// </summary>
         private bool IsContinuous { get; set; }
 
@@ -130,10 +129,7 @@ namespace DYMO.LabelAPI
         {
             string elementName = document.DocumentElement.Name;
 
-            if (elementName.Equals(CONTINUOUSLABEL))
-            {
-                IsContinuous = true;
-            }
+            IsContinuous = elementName.Equals(CONTINUOUSLABEL);
 
             XmlNode labelNode = document.GetElementsByTagName(elementName)[0];
 

@@ -82,6 +82,20 @@ namespace Tests._011
         }
 
         [Fact]
+        public void OneConverterReadsTapeThenDieCut()
+        {
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
+            ServiceLocator.Instance.AddAssemblyToLocator(typeof(CALROREXLabelConverter).Assembly);
+            var converter = new CALROREXLabelConverter();
+            using (var reader = XmlReader.Create(new StringReader("<ContinuousLabel Version=\"8.0\"><PaperOrientation>Landscape</PaperOrientation><PaperName>12mm</PaperName>" +
+                "<RootCell><BorderWidth>0</BorderWidth>" + Text("TextObject", "A", "Tape") + "<Length>1440</Length></RootCell></ContinuousLabel>")))
+                converter.Convert(reader);
+            using (var reader = XmlReader.Create(new StringReader("<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Landscape</PaperOrientation><PaperName>30252 Address</PaperName>" +
+                Object(Text("TextObject", "Title", "Hello"), 720, 144, 2880, 360) + "</DieCutLabel>")))
+                Assert.Equal("30252 Address", converter.Convert(reader).PaperInfo.Name);
+        }
+
+        [Fact]
         public void DecimalBoundsReadAlikeInACommaCulture()
         {
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
