@@ -74,6 +74,9 @@ internal class CounterLabelObjectNode : BaseLabelObjectNode, IDLSLabelObjectNode
         counter.StartAt = StartAt;
         counter.TextWidth = TextWidth;
         counter.PrintLeadingZeros = PrintLeadingZeros;
+        counter.FormattedText.ChangeAllFonts(FontInfo, null);
+        counter.HorizontalAlignment = HorizAlignment;
+        counter.VerticalAlignment = VertAlignment;
     }
 
     protected override void GetProperties()

@@ -82,6 +82,20 @@ namespace Tests._011
         }
 
         [Fact]
+        public void CounterKeepsItsFontAndAlignment()
+        {
+            var counter = (ICounterObject)Convert("<DieCutLabel Version=\"8.0\" Units=\"twips\"><PaperOrientation>Landscape</PaperOrientation><PaperName>30252 Address</PaperName>" +
+                Object($"<CounterObject><Name>N</Name>{Colors}<Rotation>Rotation0</Rotation>{Font}<PreText>No. </PreText><PostText /><Start>7</Start><Increment>1</Increment>" +
+                "<FormatWidth>3</FormatWidth><UseLeadingZeros>True</UseLeadingZeros><HorizontalAlignment>Right</HorizontalAlignment><VerticalAlignment>Top</VerticalAlignment>" +
+                "<TextFitMode>None</TextFitMode><Verticalized>False</Verticalized></CounterObject>", 720, 144, 2880, 360) + "</DieCutLabel>").LayoutManager.LabelObjects.Single();
+
+            Assert.Equal("No. 007", counter.FormattedText.ToString());
+            Assert.All(counter.FormattedText.AllTextSpans, span => Assert.True(span.FontInformation.IsBold));
+            Assert.Equal(EHorizAlignment.Right, counter.HorizontalAlignment);
+            Assert.Equal(EVertAlignment.Top, counter.VerticalAlignment);
+        }
+
+        [Fact]
         public void OneConverterReadsTapeThenDieCut()
         {
             ServiceLocator.Instance.AddAssemblyToLocator(typeof(LabelFactory).Assembly);
