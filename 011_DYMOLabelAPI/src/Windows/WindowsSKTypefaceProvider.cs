@@ -21,8 +21,8 @@ namespace DYMO.LabelAPI.Windows
 
         public SKTypeface GetTypeface(string name, SKFontStyle style)
         {
-            // A single lock guards both dictionary levels, since Dictionary does not support
-            // concurrent writes.
+            // A single lock guards both dictionary levels and the final read, since Dictionary does
+            // not support reads or writes while another thread writes.
             lock (_typefaceLock)
             {
                 try
@@ -45,8 +45,8 @@ namespace DYMO.LabelAPI.Windows
                     DYMOLog.Error(ooMemEx);
                 }
 
+                return _cachedTypefaces[name][style];
             }
-            return _cachedTypefaces[name][style];
         }
     }
 }
