@@ -346,11 +346,10 @@ namespace DYMO.Common
         public static bool operator <=(Fraction f1, Fraction f2) { return f1.AsDouble() <= f2.AsDouble(); }
         public static bool operator >=(Fraction f1, Fraction f2) { return f1.AsDouble() >= f2.AsDouble(); }
         /// <summary>
-        /// Equality compares double values, so 1/2 equals 2/4, and a null operand throws rather
-        /// than comparing false.
+        /// Equality compares double values, so 1/2 equals 2/4; a null operand equals only null.
         /// </summary>
-        public static bool operator ==(Fraction f1, Fraction f2) { return f1.AsDouble() == f2.AsDouble(); }
-        public static bool operator !=(Fraction f1, Fraction f2) { return !(f1.AsDouble() == f2.AsDouble()); }
+        public static bool operator ==(Fraction f1, Fraction f2) { return ReferenceEquals(f1, null) || ReferenceEquals(f2, null) ? ReferenceEquals(f1, f2) : f1.AsDouble() == f2.AsDouble(); }
+        public static bool operator !=(Fraction f1, Fraction f2) { return !(f1 == f2); }
         public static implicit operator Fraction(double value) { return new Fraction(value); }
         public static implicit operator Fraction(string value) { return new Fraction(value); }
         public static implicit operator double(Fraction fraction) { return fraction.AsDouble(); }

@@ -134,6 +134,15 @@ namespace Tests._018
             Assert.Equal("3/8 or 1/2 inch", TapeWidth.tw9or12.GetLocalizedDescription());
         }
 
+        [Fact]
+        public void FractionComparedWithNullByOperatorIsUnequal()
+        {
+            Fraction half = new Fraction(0.5), none = null;
+            Assert.False(half == none);
+            Assert.True(half != none);
+            Assert.True(none == null);
+        }
+
         public class Adapter { public int Width { get; set; } }
 
         [Fact]
