@@ -27,5 +27,12 @@ namespace Tests._004
             Assert.Equal("Text0", mapping.TargetFieldName);
             Assert.Equal(new[] { "Hi ", "Ann" }, mapping.Items.Cast<DataMappingTextItem>().Select(i => i.Text.Text).ToArray());
         }
+
+        [Fact]
+        public void FieldItemsWithoutStyleCompareByName()
+        {
+            Assert.True(new DataMappingFieldItem("Name", null).Equals(new DataMappingFieldItem("Name", null)));
+            Assert.False(new DataMappingFieldItem(null, null).Equals(new DataMappingFieldItem("Name", null)));
+        }
     }
 }

@@ -415,7 +415,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
 
 
         /// <summary>
-        /// FieldName and FieldStyle must be non-null on this item, or the comparison throws.
+        /// A null FieldName or FieldStyle equals only a null one on the other item.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -425,8 +425,8 @@ namespace DYMO.WPFCommon.DataSourceClasses
                 return false;
             }
             bool equal = false;
-            if( FieldName.Equals(castObject.FieldName) &&
-                FieldStyle.Equals(castObject.FieldStyle)  )
+            if( object.Equals(FieldName, castObject.FieldName) &&
+                (FieldStyle == null ? castObject.FieldStyle == null : FieldStyle.Equals(castObject.FieldStyle))  )
             {
                 equal = true;
             }
