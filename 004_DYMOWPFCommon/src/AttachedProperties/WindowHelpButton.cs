@@ -120,8 +120,11 @@ namespace DYMO.WPFCommon.AttachedProperties
         {
             var w = sender as Window;
             var hwnds = _hashHandles.Keys.Cast<object>().Where((key) => _hashHandles[key] == w);
-            // Only the first handle that maps to this window is removed.
-            _hashHandles.Remove(hwnds.First());
+            // Only the first handle that maps to this window is removed. There is none when the
+            // window closed before SourceInitialized or got its help ID after it.
+            var hwnd = hwnds.FirstOrDefault();
+            if (hwnd != null)
+                _hashHandles.Remove(hwnd);
         }
 
         private static void Help_Executed(object sender, ExecutedRoutedEventArgs e)
