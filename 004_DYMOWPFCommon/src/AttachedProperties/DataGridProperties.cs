@@ -33,8 +33,9 @@ namespace DYMO.WPFCommon.AttachedProperties
                 if (_instance == null)
                 {
                     _instance = new DataGridProperties();
-                    // Rows is shared by all grids; see MarchThruRows.
-                    _instance.Rows = new List<DataGridRow>();
+                    // Rows is shared by all grids; see MarchThruRows. It holds the rows weakly, so a
+                    // grid closed without unloading its rows is not kept alive by it.
+                    _instance.Rows = new List<WeakReference<DataGridRow>>();
                 }
                 return _instance;
             }
@@ -44,7 +45,7 @@ namespace DYMO.WPFCommon.AttachedProperties
 
         }
 
-        private List<DataGridRow> Rows { get; set; }
+        private List<WeakReference<DataGridRow>> Rows { get; set; }
 
         #region Object Properties
 
@@ -376,7 +377,7 @@ namespace DYMO.WPFCommon.AttachedProperties
         /// </summary>
         private static void dg_UnloadingRow(object sender, DataGridRowEventArgs e)
         {
-            Instance.Rows.Remove(e.Row);
+            Instance.Rows.RemoveAll(r => !r.TryGetTarget(out var target) || target == e.Row);
             DataGrid rData = sender as DataGrid;
             int rowIndex = rData.Items.IndexOf(e.Row.Item);
             GridAdornerDetails details = GetGridAdornerDetails(rData);
@@ -388,11 +389,11 @@ namespace DYMO.WPFCommon.AttachedProperties
 
         /// <summary>
         /// At LoadingRow the row's cells are not ready yet, so templates are applied on its Loaded
-        /// event. The row stays in Rows until it unloads.
+        /// event. The row stays in Rows until it unloads or is collected.
         /// </summary>
         private static void dg_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            Instance.Rows.Add(e.Row);
+            Instance.Rows.Add(new WeakReference<DataGridRow>(e.Row));
             e.Row.Loaded += Row_Loaded;
         }
 
@@ -428,8 +429,10 @@ namespace DYMO.WPFCommon.AttachedProperties
         private static void MarchThruRows(DataGrid dg, GridAdornerDetails details, ControlTemplate celltemp)
         {
             int rowIndex;
-            foreach (DataGridRow row in Instance.Rows)
+            foreach (var rowRef in Instance.Rows)
             {
+                if (!rowRef.TryGetTarget(out var row))
+                    continue;
                 rowIndex = dg.Items.IndexOf(row.Item);
                 if (RowInDetails(dg, rowIndex, details))
                 {
