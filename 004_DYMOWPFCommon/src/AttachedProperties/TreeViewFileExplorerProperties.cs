@@ -114,15 +114,14 @@ namespace DYMO.WPFCommon.AttachedProperties
                                         {
                                             fcTop.IsExpanded = true;
                                             fcit.Expand();
+                                        }
 
-                                            // Selection happens only when the matching node is
-                                            // expanded here for the first time; a node that is
-                                            // already expanded is walked through but not selected.
-                                            if (fullPath.Equals(DirectoryTrimTrailingSlashes(fcTop.RootDirectory)))
-                                            {
-                                                tv.Items.MoveCurrentTo(fcTop);
-                                                fcTop.IsSelected = true;
-                                            }
+                                        // The matching node is selected whether it was expanded
+                                        // here or already open.
+                                        if (fullPath.Equals(DirectoryTrimTrailingSlashes(fcTop.RootDirectory)))
+                                        {
+                                            tv.Items.MoveCurrentTo(fcTop);
+                                            fcTop.IsSelected = true;
                                         }
                                         ++recurseLevel;
                                         break; // exit the foreach
