@@ -146,15 +146,15 @@ namespace DYMO.CALROREX
 
         private static PrinterQueue GetQueue(string printerName)
         {
-            // Creation is locked so two callers for a new printer name cannot both start a worker
-            // thread.
+            // Creation and lookup are locked so two callers for a new printer name cannot both
+            // start a worker thread, and no read meets another caller's insertion.
             lock (_queueLock)
             {
                 if (!_queues.ContainsKey(printerName))
                     _queues[printerName] = new PrinterQueue(_cancel.Token);
-            }
 
-            return _queues[printerName];
+                return _queues[printerName];
+            }
         }
 
         internal static void Shutdown()
@@ -178,7 +178,7 @@ namespace DYMO.CALROREX
         internal static bool HasOutstandingJobs
         {
             // True while any queue has waiting jobs or is printing one.
-            get { return _queues.Values.Any(q => (q.JobsCount > 0 || q.JobInProgress)); }
+            get { lock (_queueLock) return _queues.Values.Any(q => (q.JobsCount > 0 || q.JobInProgress)); }
         }
     }
 }
