@@ -337,13 +337,13 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             {
                 _barcodeType = value;
                 // Rebuilds the barcode, then replaces its data with a sample that suits the new
-                // type, so that switching type keeps the barcode valid. BarcodeData itself is left
-                // unchanged.
+                // type, so that switching type keeps the barcode valid. BarcodeData takes the
+                // sample too, so later rebuilds (size, text position) keep it.
                 Model.CurrentLabel.Barcode = IncludeBarcode ? createBarcodeFromProps() : null;
 
                 if (Model.CurrentLabel.Barcode != null)
                 {
-                    Model.CurrentLabel.Barcode.Data = getBarcodeData(value);
+                    BarcodeData = getBarcodeData(value);
                 }
                 OnPropertyChanged("BarcodeType");
                 render();
