@@ -255,8 +255,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
 
         private void updateCurrentLabel()
         {
-            // Before the model has a table, there is no row to preview.
-            if (DataTable == null) { return; }
+            // Before the model has a table, or while it has no rows, there is no row to preview.
+            if (DataTable == null || DataTable.Rows.Count == 0) { return; }
 
             // update currentLabel template mappings
             CurrentLabel = _model.LabelCreator.CreateLabelFromMappings(_model.CurrentLabel, _model.DataMappings, DataTable.Rows[SelectedIndex]);
