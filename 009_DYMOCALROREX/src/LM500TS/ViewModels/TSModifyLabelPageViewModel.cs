@@ -838,8 +838,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
         }
 
         /// <summary>
-        /// The first load syncs all the properties, and InitProps then leaves rendering allowed
-        /// without raising a render itself. Later loads only redraw.
+        /// The first load syncs all the properties, and as InitProps leaves rendering allowed
+        /// without raising a render itself, redraws once after it. Later loads only redraw.
         /// </summary>
         private void loaded()
         {
@@ -848,6 +848,7 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
             {
                 _defaultClipart = Model.CurrentLabel.Clipart;
                 InitProps();
+                render();
                 return;
             }
             render();
