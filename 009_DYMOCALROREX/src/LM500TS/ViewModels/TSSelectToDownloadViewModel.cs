@@ -298,8 +298,8 @@ namespace DYMO.CALROREX.LM500TS.ViewModels
                     }
                 }
 
-                // only check text content if there is no barcode error
-                if (_numBarcodeErrorLabels == 0)
+                // only check text content if this row has no barcode error
+                if (row.HasErrors == false)
                 {
                     // check that text content doesn't exceed boundaries
                     TsLabel label = _model.LabelCreator.CreateLabelFromMappings(_model.CurrentLabel, _model.DataMappings, row);
