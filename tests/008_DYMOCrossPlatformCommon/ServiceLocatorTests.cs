@@ -18,6 +18,11 @@ namespace Tests._008
 	[DYMOExport(typeof(ITwiceExported))]
 	public class SecondTwiceExported : ITwiceExported { }
 
+	public interface ISingletonService : IDYMOService { }
+
+	[DYMOServiceExport(typeof(ISingletonService))]
+	public class SingletonService : ISingletonService { }
+
 	// The locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
 	[Collection("ServiceLocator")]
 	public class ServiceLocatorTests
@@ -51,6 +56,14 @@ namespace Tests._008
 			var error = Assert.Throws<InvalidOperationException>(() => locator.CreateTypeFromInterface<ITwiceExported>());
 			Assert.Contains("several implementations", error.Message);
 			Assert.Equal(2, locator.CreateMany<ITwiceExported>().Count);
+		}
+
+		[Fact]
+		public void AServiceLazyReturnsTheSharedSingleton()
+		{
+			var locator = ServiceLocator.Instance;
+			locator.AddAssemblyToLocator(typeof(ISingletonService).Assembly);
+			Assert.Same(locator.CreateType<SingletonService>(), locator.CreateServiceFromInterface<ISingletonService>().Value);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
 
         /// <summary>
         /// Keyed by implementation type, not interface, so one singleton is shared by CreateType,
-        /// CreateTypeFromInterface and the lazies from CreateMany&lt;T&gt;.
+        /// CreateTypeFromInterface, CreateServiceFromInterface and the lazies from CreateMany&lt;T&gt;.
         /// </summary>
         private readonly Dictionary<Type, object> _singletonInstances = new Dictionary<Type, object>();
 
@@ -271,7 +271,7 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
             if (_serviceLazys.ContainsKey(exportedClass.ExportedInterface))
                 return _serviceLazys[exportedClass.ExportedInterface] as Lazy<T>;
 
-            var myLazy = new Lazy<T>(exportedClass.CreateType<T>);
+            var myLazy = new Lazy<T>(() => CreateType<T>(true));
             _serviceLazys[exportedClass.ExportedInterface] = myLazy;
             return myLazy;
         }
