@@ -23,6 +23,11 @@ namespace Tests._008
 	[DYMOServiceExport(typeof(ISingletonService))]
 	public class SingletonService : ISingletonService { }
 
+	public interface ISingletonExport { }
+
+	[DYMOExport(typeof(ISingletonExport), true)]
+	public class SingletonExport : ISingletonExport { }
+
 	// The locator bootstraps from the Mac PlatformSpecific build beside DYMO.CrossPlatform.Common.dll.
 	[Collection("ServiceLocator")]
 	public class ServiceLocatorTests
@@ -64,6 +69,15 @@ namespace Tests._008
 			var locator = ServiceLocator.Instance;
 			locator.AddAssemblyToLocator(typeof(ISingletonService).Assembly);
 			Assert.Same(locator.CreateType<SingletonService>(), locator.CreateServiceFromInterface<ISingletonService>().Value);
+		}
+
+		[Fact]
+		public void CreateManyWithMetadataReturnsTheSharedSingleton()
+		{
+			var locator = ServiceLocator.Instance;
+			locator.AddAssemblyToLocator(typeof(ISingletonExport).Assembly);
+			Assert.Same(locator.CreateTypeFromInterface<ISingletonExport>(),
+				locator.CreateMany<ISingletonExport, DYMOExportAttribute>().Single().Value);
 		}
 	}
 }

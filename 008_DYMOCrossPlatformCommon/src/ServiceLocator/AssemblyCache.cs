@@ -30,7 +30,7 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
 
         /// <summary>
         /// Keyed by implementation type, not interface, so one singleton is shared by CreateType,
-        /// CreateTypeFromInterface, CreateServiceFromInterface and the lazies from CreateMany&lt;T&gt;.
+        /// CreateTypeFromInterface, CreateServiceFromInterface and the lazies from both CreateMany overloads.
         /// </summary>
         private readonly Dictionary<Type, object> _singletonInstances = new Dictionary<Type, object>();
 
@@ -378,6 +378,13 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
 
             foreach (ExportedClass exp in _assemblyExportInterfaceMap[typeof(T)])
             {
+                // Singleton exports share the instance cache, as in CreateMany<T>.
+                Func<T> create = () =>
+                {
+                    if (exp.IsSingleton && !_singletonInstances.ContainsKey(exp.Implementation))
+                        _singletonInstances[exp.Implementation] = exp.CreateType<T>();
+                    return exp.IsSingleton ? (T)_singletonInstances[exp.Implementation] : exp.CreateType<T>();
+                };
                 // Metadata comes only from the class's own DYMOExportAttribute. Types exported
                 // through assembly attributes get default(TMetadata).
                 var attrib = exp.Implementation.GetTypeInfo().GetCustomAttribute<DYMOExportAttribute>();
@@ -386,11 +393,11 @@ namespace DYMO.CrossPlatform.Common.ServiceLocator
                     // Boxed first because a DYMOExportAttribute cannot be cast directly to an
                     // unconstrained TMetadata.
                     object attribObject = attrib;
-                    eColl.Add(new Lazy<T, TMetadata>(exp.CreateType<T>, (TMetadata)attribObject));
+                    eColl.Add(new Lazy<T, TMetadata>(create, (TMetadata)attribObject));
                 }
                 else
                 {
-                    eColl.Add(new Lazy<T, TMetadata>(exp.CreateType<T>, default(TMetadata)));
+                    eColl.Add(new Lazy<T, TMetadata>(create, default(TMetadata)));
                 }
             }
 
