@@ -1057,12 +1057,12 @@ namespace DYMO.CALROREX.Runtime
                     _layoutManager = layoutManager;
                     AddHandlers();
                 }
-                // Any exception while reading is caught and dropped, so a failed read can leave
-                // the label partly updated.
                 reader.ReadEndElement();
             }
             catch (Exception)
             {
+                // A failed read goes up to Label.Load, which reports the label as unable to load.
+                throw;
             }
         }
         #endregion
