@@ -613,9 +613,11 @@ namespace DYMO.LabelAPI
         /// </summary>
         private void EndStatusWhilePrinting()
         {
-            // Blocks the printing thread with no timeout until a tick sees Idle or Error.
+            // Blocks the printing thread with no timeout until a tick sees Idle or Error. When the
+            // print failed before polling began, the event is still signalled and the first print
+            // has no print timer yet.
             _resetEvent.WaitOne();
-            _printStatusTimer.Stop();
+            _printStatusTimer?.Stop();
             if (!KeepConnectionAlive)
             {
                 CommunicationProtocol.Close();

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using DYMO.CrossPlatform.Common.ServiceLocator;
 using DYMO.LabelAPI;
 using DYMO.LabelAPI.Interfaces;
+using DYMO.LabelAPI.Public.Interfaces;
 using Xunit;
 
 namespace Tests._003
@@ -103,6 +104,28 @@ namespace Tests._003
 			{
 				await comm.Deactivate();
 			}
+		}
+
+		/// <summary> A printer that is not kept connected, with the given polling mode and model. </summary>
+		private sealed class PollingComm : BasePrinterCommunication<CommandResultStatus>
+		{
+			private readonly EPollingMode _mode;
+			private readonly EPrinterModel _model;
+			public PollingComm(EPollingMode mode, EPrinterModel model, RecordingTransport transport) : base("usb", "test", transport) { _mode = mode; _model = model; }
+			protected override EPollingMode PollingMode => _mode;
+			protected override TimeSpan IdleStatusInterval => TimeSpan.FromHours(1);
+			public override EPrinterModel PrinterModel => _model;
+			public override int MaxLineSize => 84;
+			public override bool KeepConnectionAlive => false;
+			protected override bool CheckPrinterStatus() => true;
+			protected override void HandleStatusResult(CommandResultStatus oldValue, CommandResultStatus newValue) { }
+		}
+
+		[Fact] // a conversion that fails before after-print polling began reports its own error
+		public async Task AfterPrintingConversionErrorSurfaces()
+		{
+			var comm = new PollingComm(EPollingMode.AfterPrinting, EPrinterModel.PnPDemo, new RecordingTransport());
+			await Assert.ThrowsAsync<InvalidOperationException>(() => comm.Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300)));
 		}
 
 		[Fact] // the converter the printer communications find in the locator
