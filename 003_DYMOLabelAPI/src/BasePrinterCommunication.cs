@@ -290,7 +290,8 @@ namespace DYMO.LabelAPI
             finally
             {
                 // Only with the lock is a print-status wait pending. EndStatusWhilePrinting blocks
-                // until the printer reports Idle or Error and may throw from finally.
+                // until the printer reports Idle or Error and may throw from finally; the other
+                // paths close a connection that is not kept alive here.
                 if (haveLock) // release lock if we have it
                 {
                     if (PollingMode == EPollingMode.DuringPrinting || PollingMode == EPollingMode.AfterPrinting)
@@ -299,11 +300,19 @@ namespace DYMO.LabelAPI
                     }
                     else
                     {
+                        if (!KeepConnectionAlive)
+                        {
+                            CommunicationProtocol.Close();
+                        }
                         EnableStatusWhileIdle();
                     }
                 }
                 else
                 {
+                    if (!KeepConnectionAlive)
+                    {
+                        CommunicationProtocol.Close();
+                    }
                     EnableStatusWhileIdle();
                 }
             }

@@ -66,8 +66,9 @@ namespace Tests._003
 		private sealed class RecordingTransport : DYMO.CrossPlatform.Common.Interfaces.ICommunicationsProtocol
 		{
 			public readonly List<byte> Written = new List<byte>();
+			public int Closed;
 			public Task Open(string connectionString) => Task.CompletedTask;
-			public void Close() { }
+			public void Close() => Closed++;
 			public int Read(byte[] inBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => 0;
 			public void Write(byte[] outBytes, int byteCount, DYMO.CrossPlatform.Common.Interfaces.EChannels channel) => Written.AddRange(outBytes.Take(byteCount));
 		}
@@ -126,6 +127,14 @@ namespace Tests._003
 		{
 			var comm = new PollingComm(EPollingMode.AfterPrinting, EPrinterModel.PnPDemo, new RecordingTransport());
 			await Assert.ThrowsAsync<InvalidOperationException>(() => comm.Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300)));
+		}
+
+		[Fact] // a printer that is not kept connected is disconnected after a print polled between pages
+		public async Task BetweenPagesPrintClosesConnection()
+		{
+			var transport = new RecordingTransport();
+			await new PollingComm(EPollingMode.BetweenPages, EPrinterModel.LabelWriter, transport).Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300));
+			Assert.Equal(1, transport.Closed);
 		}
 
 		[Fact] // the converter the printer communications find in the locator
