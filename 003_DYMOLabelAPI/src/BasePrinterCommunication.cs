@@ -29,6 +29,7 @@ namespace DYMO.LabelAPI
         private IDYMOTimer _printStatusTimer;
         private bool _errorOccured;
         private IDYMOTimer _statusTimer;
+        private object _statusTimerLock = new object();
         #endregion
 
         #region Protected Propetries
@@ -515,10 +516,13 @@ namespace DYMO.LabelAPI
         /// </summary>
         protected void DisableStatusWhileIdle()
         {
-            if (_statusTimer != null)
+            lock (_statusTimerLock)
             {
-                _statusTimer.Stop();
-                _statusTimer = null;
+                if (_statusTimer != null)
+                {
+                    _statusTimer.Stop();
+                    _statusTimer = null;
+                }
             }
         }
 
@@ -647,11 +651,19 @@ namespace DYMO.LabelAPI
         private void OnStatusTimer(object sender, EventArgs e)
         {
             // Stopping before the check prevents overlapping polls. A failed check leaves the
-            // timer stopped, which ends idle polling.
-            _statusTimer.Stop();
+            // timer stopped, which ends idle polling. The timer that fired is used, and restarted
+            // only while it is still the idle timer: a print may disable it during the check.
+            IDYMOTimer timer = (IDYMOTimer)sender;
+            timer.Stop();
             if (CheckPrinterStatusWithConnection())
             {
-                _statusTimer.Start();
+                lock (_statusTimerLock)
+                {
+                    if (timer == _statusTimer)
+                    {
+                        timer.Start();
+                    }
+                }
             }
         }
 
