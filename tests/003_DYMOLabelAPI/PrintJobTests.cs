@@ -137,6 +137,24 @@ namespace Tests._003
 			Assert.Equal(1, transport.Closed);
 		}
 
+		/// <summary> A BLE label maker that takes every write and never answers. </summary>
+		private sealed class SilentBLEDecorator : DYMO.LabelAPI.Printers.BaseLabelManagerBLEPrintDecorator
+		{
+			protected override Task<bool> InitializeConnection() => Task.FromResult(true);
+			protected override Task<bool> WriteData(byte[] data) => Task.FromResult(true);
+			protected override Task CleanupConnection() => Task.CompletedTask;
+			protected override Task SaveDebugPrintData(byte[] bytes) => Task.CompletedTask;
+		}
+
+		[Fact] // a BLE label maker that never answers the lock request fails the print instead of hanging
+		public async Task SilentBLEPrinterFailsPrint()
+		{
+			var info = LabelInfoFactory.GetAllLabelInfos().First(i => i.PaperInfo.Name.StartsWith("12mm"));
+			var job = new SilentBLEDecorator().Print(null, new[] { LabelFactory.CreateContinuousLabel((IContinuousLabelInfo)info, 2f) }, new PrintParameters(), new Resolution(180));
+			Assert.Same(job, await Task.WhenAny(job, Task.Delay(TimeSpan.FromSeconds(20))));
+			Assert.Contains("print lock", (await Assert.ThrowsAsync<DYMOPrinterException>(() => job)).Message);
+		}
+
 		[Fact] // the converter the printer communications find in the locator
 		public void ConverterSendsBitmapAsRasterJob()
 		{

@@ -26,6 +26,10 @@ namespace DYMO.LabelAPI.Printers
         /// dropped.
         /// </summary>
         const int BYTES_PER_RAW_PIXEL = 3;
+        /// <summary>
+        /// A lock request with no reply of the lock-status length within 5 s gets no print lock.
+        /// </summary>
+        const int LOCK_REPLY_TIMEOUT_MS = 5000;
         int _longStatusReplyLength = PrinterStatusCommand<Lm640PrinterStatus>.GetLockCommand().GetResponseLength();
 
         TaskCompletionSource<byte[]> _statusSource;
@@ -217,6 +221,11 @@ namespace DYMO.LabelAPI.Printers
                 }
             }
             //wait for response
+            if (await Task.WhenAny(_statusSource.Task, Task.Delay(LOCK_REPLY_TIMEOUT_MS)) != _statusSource.Task)
+            {
+                _statusSource = null;
+                return false;
+            }
             var response = await _statusSource.Task;
             _statusSource = null;
 
