@@ -144,6 +144,7 @@ namespace DYMO.LabelAPI
 
         void UseStatusInfo()
         {
+            ERollValidity lastRollValidity = this.RollValidity;
             // need a way to determine signal strength is out of range
             if (this.StatusResult.ErrorID == CommandResultStatus.EErrorID.CommunicationFailureX ||
                     this.StatusResult.ErrorID == CommandResultStatus.EErrorID.ConnectionFailure)
@@ -184,6 +185,12 @@ namespace DYMO.LabelAPI
             {
                 this.RollValidity = ERollValidity.Valid;
             }
+
+            // Each status tells subscribers of the roll; an unknown roll is told only when the
+            // roll first turns invalid, as the other roll-detecting printers do.
+            RollStatusChanged?.Invoke(this, null);
+            if (this.RollValidity == ERollValidity.Invalid && lastRollValidity != ERollValidity.Invalid)
+                UnknownLabelInserted?.Invoke(this, EventArgs.Empty);
         }
         #endregion // Properties
 

@@ -155,6 +155,31 @@ namespace Tests._003
 			Assert.Contains("print lock", (await Assert.ThrowsAsync<DYMOPrinterException>(() => job)).Message);
 		}
 
+		/// <summary> A BLE LabelWriter whose status replies the test hands in. </summary>
+		private sealed class RollComm : LWRollDetectionCommunication
+		{
+			public RollComm() : base("LabelWriter", "DYMO LabelWriter 550", null) { }
+			public void Report(byte mainBayStatus)
+			{
+				var status = new CommandResultStatusRollDetection();
+				var reply = new byte[32];
+				reply[10] = mainBayStatus;
+				status.SetRawBytes(reply);
+				StatusResult = status;
+			}
+		}
+
+		[Fact] // a status with a counterfeit roll tells the roll's subscribers
+		public void RollStatusRaisesRollEvents()
+		{
+			var comm = new RollComm();
+			int rolls = 0, unknown = 0;
+			comm.RollStatusChanged += (s, e) => rolls++;
+			comm.UnknownLabelInserted += (s, e) => unknown++;
+			comm.Report((byte)CommandResultStatus.EMainBayStatus.MediaPresentCounterfeit);
+			Assert.Equal((1, 1), (rolls, unknown));
+		}
+
 		[Fact] // the converter the printer communications find in the locator
 		public void ConverterSendsBitmapAsRasterJob()
 		{
