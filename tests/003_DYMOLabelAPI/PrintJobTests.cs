@@ -129,11 +129,11 @@ namespace Tests._003
 			await Assert.ThrowsAsync<InvalidOperationException>(() => comm.Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300)));
 		}
 
-		[Fact] // a printer that is not kept connected is disconnected after a print polled between pages
+		[Fact] // a wireless LabelWriter that is not kept connected prints, and is disconnected after a print polled between pages
 		public async Task BetweenPagesPrintClosesConnection()
 		{
 			var transport = new RecordingTransport();
-			await new PollingComm(EPollingMode.BetweenPages, EPrinterModel.LabelWriter, transport).Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300));
+			await new PollingComm(EPollingMode.BetweenPages, EPrinterModel.LabelWriterWireless, transport).Print(LabelWithShape("30252 Address"), new PrintParameters(), new Resolution(300));
 			Assert.Equal(1, transport.Closed);
 		}
 

@@ -5,8 +5,8 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
   public static class PortablePrinterDriver
   {
     /// <summary>
-    /// Picks the driver for a model. Twin and plain LabelWriter share one driver class and differ
-    /// only in roll selection.
+    /// Picks the driver for a model. Twin, wireless and plain LabelWriter share one driver class and
+    /// differ only in roll selection.
     /// </summary>
     public static IPortablePrinterDriver FromPrinterModel(EPrinterModel printerModel, JobProperty jobProperty)
     {
@@ -17,6 +17,7 @@ namespace DYMO.LabelAPI.PortablePrinterDriver
         case EPrinterModel.LM640:
           return new LM640PrinterDriver(jobProperty);
         case EPrinterModel.LabelWriter:
+        case EPrinterModel.LabelWriterWireless:
           return new LabelWriterPrinterDriver(jobProperty, false);
         case EPrinterModel.LabelWriterTwin:
           return new LabelWriterPrinterDriver(jobProperty, true);
