@@ -426,7 +426,7 @@ namespace DYMO.WPFCommon.DataSourceClasses
             }
             bool equal = false;
             if( object.Equals(FieldName, castObject.FieldName) &&
-                (FieldStyle == null ? castObject.FieldStyle == null : FieldStyle.Equals(castObject.FieldStyle))  )
+                object.Equals(FieldStyle, castObject.FieldStyle)  )
             {
                 equal = true;
             }
