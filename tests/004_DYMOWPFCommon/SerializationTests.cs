@@ -43,6 +43,12 @@ namespace Tests._004
         }
 
         [Fact]
+        public void ANumberWithADecimalPointStaysAsItIs()
+        {
+            Assert.Equal("9.99", Segment("9.99").IncrementFromCurrent());
+        }
+
+        [Fact]
         public void FixedTextAndOtherCharactersStayAsTheyAre()
         {
             Assert.Equal("AB", Segment("AB", ESegmentType.Fixed).IncrementFromInitial(4));

@@ -227,10 +227,11 @@ namespace DYMO.WPFCommon.DataSerialization
         {
             string retVal = startValue;
             // The numeric and alphabetic tests look at CurrentValue, but parsing uses startValue;
-            // the two differ when called from IncrementFromInitial(times).
-            if (Tools.IsNumeric(CurrentValue))
+            // the two differ when called from IncrementFromInitial(times). A number that is not
+            // a whole number, such as "9.99", stays unchanged like other text.
+            long asNumber;
+            if (Tools.IsNumeric(CurrentValue) && long.TryParse(startValue, out asNumber))
             {
-                long asNumber = long.Parse(startValue);
                 asNumber += increase;
                 retVal = asNumber.ToString();
                 // Left-pads with zeros to keep the original width. Example: "007" plus 5 gives
