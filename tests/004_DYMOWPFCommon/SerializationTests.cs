@@ -49,6 +49,14 @@ namespace Tests._004
         }
 
         [Fact]
+        public void TheSameNumberOnTwoLinesIsTwoSegments()
+        {
+            var row = new SerializationSegment("1", 4, 4, 4, 1, ESegmentType.Variable, 0);
+            var col = new SerializationSegment("1", 10, 10, 4, 0, ESegmentType.Variable, 1);
+            Assert.False(col.Equals(row));
+        }
+
+        [Fact]
         public void FixedTextAndOtherCharactersStayAsTheyAre()
         {
             Assert.Equal("AB", Segment("AB", ESegmentType.Fixed).IncrementFromInitial(4));

@@ -287,8 +287,8 @@ namespace DYMO.WPFCommon.DataSerialization
         public SerializationSegment Clone() { return new SerializationSegment() { startindx = this.startindx, endindx = this.endindx, CurrentValue = this.CurrentValue, originalValue = this.originalValue, Increment = this.Increment, Count = this.Count, Order = this.Order, RowOrder = this.RowOrder, SerializeOrder = this.SerializeOrder, SegmentType = this.SegmentType }; }
 
         /// <summary>
-        /// Compares only the original value, step, count and order; type, indices and current value
-        /// are ignored.
+        /// Compares only the original value, step, count, order and row; type, indices and current
+        /// value are ignored.
         /// </summary>
         public bool Equals(SerializationSegment other)
         {
@@ -296,7 +296,7 @@ namespace DYMO.WPFCommon.DataSerialization
             if (Increment != other.Increment) return false;
             if (Count != other.Count) return false;
             if (Order != other.Order) return false;
-            if (originalValue != other.originalValue) return false;
+            if (RowOrder != other.RowOrder) return false;
             return true;
         }
 
