@@ -4,6 +4,6 @@ namespace DYMO.WPFCommon.DataSerialization
 	/// <summary>
 	/// ESerializationType
 	/// </summary>
-	public enum ESerializationType { Sequential, Simultaneous, Composite }
+	public enum ESerializationType { Sequential, Simultaneous }
 	#endregion ESerializationType
 }

@@ -94,9 +94,9 @@ namespace DYMO.WPFCommon.DataSerialization
         {
             get
             {
-                // Composite serialization always allows editing the count; otherwise only a
+                // Sequential serialization always allows editing the count; otherwise only a
                 // segment with serialize order 0 can edit it.
-                if (SerializationType == ESerializationType.Composite)
+                if (SerializationType == ESerializationType.Sequential)
                     return true;
                 else
                     return SerializeOrder == 0;
